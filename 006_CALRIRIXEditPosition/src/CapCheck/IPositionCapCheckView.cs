@@ -1,0 +1,30 @@
+using System;
+using System.Collections.Generic;
+using L2.Business;
+using System.Drawing;
+
+namespace CALRIRIX.EditPosition.CapCheck
+{
+    /// <summary>
+    /// Exposes Dispose, Show and Hide so a presenter can manage the cap-check view without a
+    /// Windows Forms reference.
+    /// </summary>
+    public interface IPositionCapCheckView
+    {
+        void Dispose();
+
+		Point Location { set; }
+        int Width { get; set; }
+        int Height { get; set; }
+
+        void Show();
+        void Hide();
+        void SetCapCheckData(IList<IL2Position> positions, L2.Business.OrderManager.ICapCheckResult result);
+
+        /// <summary>
+        /// The bool payload tells whether the user accepted or declined the deal.
+        /// </summary>
+        event EventHandler<EventArgs<bool>> OnDealAcceptedOrDeclined;
+        
+    }
+}

@@ -1,0 +1,7 @@
+namespace Positions.Filtering
+{
+	/// <summary>
+	/// Signature for a callback that clears a filter.
+	/// </summary>
+	public delegate void ResetFilterDelegate();
+}
