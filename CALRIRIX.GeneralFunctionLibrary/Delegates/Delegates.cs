@@ -1,0 +1,7 @@
+using System;
+
+namespace CALRIRIX.GeneralFunctionLibrary.Delegates
+{
+  public delegate void SingleParamDelegate<T>(T param);
+  public delegate void TwoParamsDelegate<T1, T2>(T1 param1, T2 param2);
+}

@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+using System.Drawing;
+
+namespace CALRIRIX.GeneralFunctionLibrary
+{
+  /// <summary>
+  /// Shared cache of GDI objects, so that paint code does not create a pen on every paint.
+  /// </summary>
+  public class GraphicsManager
+  {
+    private static readonly GraphicsManager s_instance = new GraphicsManager();
+    private readonly Dictionary<KeyValuePair<Color, float>, Pen> m_pens = new Dictionary<KeyValuePair<Color, float>, Pen>();
+
+    public static GraphicsManager Instance
+    {
+      get { return s_instance; }
+    }
+
+    public Pen CreatePen(Color colour, float width)
+    {
+      lock (m_pens)
+      {
+        var key = new KeyValuePair<Color, float>(colour, width);
+        Pen pen;
+        if (!m_pens.TryGetValue(key, out pen))
+        {
+          pen = new Pen(colour, width);
+          m_pens.Add(key, pen);
+        }
+        return pen;
+      }
+    }
+  }
+}
