@@ -4,7 +4,8 @@
 cd "$(dirname "$0")"
 set -o pipefail
 dotnet build CALRIRIX.sln -nologo -v q -clp:ErrorsOnly || { echo "0 passed, 1 failed"; exit 1; }
-RUNNER=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
+PKGS=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
+RUNNER="$PKGS/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 export MONO_IOMAP=all
 xvfb-run -a -s "-screen 0 1280x1024x24" mono "$RUNNER" tests/CALRIRIX.Tests/bin/Debug/CALRIRIX.Tests.dll \
   -parallel none -noshadow -xml test-results.xml "$@" | tee test-output.txt
