@@ -1,0 +1,86 @@
+// Stand-in for the broker's servers: the instruments and accounts it serves, read from marketdata.xml.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Xml.Linq;
+
+namespace MarketServer
+{
+  public class InstrumentData
+  {
+    public string Symbol;
+    public string Name;
+    public string Exchange;
+    public string Type;
+    public string Currency;
+    public double ScaleFactor;
+    public double TickSize;
+    public double StartPrice;
+    public DateTime? Expiry;
+    public string Period;
+    public string Status;
+  }
+
+  public class AccountData
+  {
+    public string Id;
+    public string Name;
+    public string Currency;
+    public string Type;
+    public string Permissions;
+  }
+
+  public class MarketData
+  {
+    public readonly List<InstrumentData> Instruments = new List<InstrumentData>();
+    public readonly List<AccountData> Accounts = new List<AccountData>();
+
+    public static MarketData Load(string path)
+    {
+      var doc = XDocument.Load(path);
+      var data = new MarketData();
+      foreach (var e in doc.Root.Element("Instruments").Elements("Instrument"))
+      {
+        string expiry = (string)e.Attribute("expiry");
+        data.Instruments.Add(new InstrumentData
+        {
+          Symbol = (string)e.Attribute("symbol"),
+          Name = (string)e.Attribute("name"),
+          Exchange = (string)e.Attribute("exchange"),
+          Type = (string)e.Attribute("type"),
+          Currency = (string)e.Attribute("currency"),
+          ScaleFactor = Number(e, "scaleFactor", 1),
+          TickSize = Number(e, "tickSize", 0.01),
+          StartPrice = Number(e, "startPrice", 1),
+          Expiry = string.IsNullOrEmpty(expiry) ? (DateTime?)null : DateTime.ParseExact(expiry, "yyyy-MM-dd", CultureInfo.InvariantCulture),
+          Period = (string)e.Attribute("period") ?? "",
+          Status = (string)e.Attribute("status") ?? "Open"
+        });
+      }
+      foreach (var e in doc.Root.Element("Accounts").Elements("Account"))
+      {
+        data.Accounts.Add(new AccountData
+        {
+          Id = (string)e.Attribute("id"),
+          Name = (string)e.Attribute("name"),
+          Currency = (string)e.Attribute("currency"),
+          Type = (string)e.Attribute("type"),
+          Permissions = (string)e.Attribute("permissions") ?? ""
+        });
+      }
+      return data;
+    }
+
+    public InstrumentData Find(string symbol)
+    {
+      return Instruments.FirstOrDefault(i => string.Equals(i.Symbol, symbol, StringComparison.OrdinalIgnoreCase));
+    }
+
+    private static double Number(XElement e, string name, double fallback)
+    {
+      string text = (string)e.Attribute(name);
+      return string.IsNullOrEmpty(text) ? fallback : double.Parse(text, CultureInfo.InvariantCulture);
+    }
+  }
+}
