@@ -1,0 +1,67 @@
+using System;
+using System.Globalization;
+
+namespace CALRIRIX.Business
+{
+  public enum InstrumentDefinitionType
+  {
+    EQUITY,
+    FUTURE,
+    FX,
+    OTC,
+    SPREAD,
+    CURRENCY,
+    MULTIUSE
+  }
+
+  /// <summary>
+  /// An instrument's definition as the server gives it (35=d). The class is named InstrumentDefinitionClass
+  /// because CALRIRIX.Business.InstrumentDefinition is the namespace of the typed instruments.
+  /// </summary>
+  public class InstrumentDefinitionClass
+  {
+    public string Symbol { get; internal set; }
+    public string SymbolSfx { get; internal set; } = string.Empty;
+    public string Name { get; internal set; }
+    public string ShortName => Name;
+    public string DisplaySymbol => Symbol;
+    public ExchangeDefinition Exchange { get; internal set; }
+    public InstrumentDefinitionType Type { get; internal set; }
+    /// <summary>Equity, Future, FX, OTC, Spread or Currency.</summary>
+    public string InstrumentType { get; internal set; }
+    public string Currency { get; internal set; }
+    public string BaseCurrency => Currency;
+    public double TickSize { get; internal set; }
+    public double ScaleFactorFromFeed { get; internal set; } = 1;
+    public DateTime? ExpiryDate { get; internal set; }
+    public string PeriodPrompt { get; internal set; }
+    public string MarketStatus { get; internal set; }
+
+    public bool IsBetting => false;
+    public bool IsCFD => Type == InstrumentDefinitionType.OTC || Type == InstrumentDefinitionType.CURRENCY;
+    public bool IsPhysical => !IsCFD;
+
+    /// <summary>Decimal places of the tick size.</summary>
+    public int TickDecimals => CALRIRIX.Business.TickMatricies.Core.TickMatrix.DecimalsOf(TickSize);
+
+    /// <summary>The .NET format for a price of this instrument: the tick's decimals, more when the
+    /// price holds more (up to maxDecimals).</summary>
+    public string PriceFormatSpecifier(double price, int maxDecimals = 10)
+    {
+      return FormatStringFactory.GetFormatString(this, null).Format(price, maxDecimals);
+    }
+
+    /// <summary>A price as text in the instrument's format; empty for no price (NaN).</summary>
+    public string FormatPriceAsString(double price)
+    {
+      if (double.IsNaN(price) || double.IsInfinity(price))
+        return string.Empty;
+      return price.ToString(PriceFormatSpecifier(price), CultureInfo.CurrentCulture);
+    }
+
+    public override string ToString()
+    {
+      return Symbol;
+    }
+  }
+}

@@ -1,0 +1,25 @@
+using System;
+
+namespace CALRIRIX.Business
+{
+  /// <summary>The logged-on user: name (from Servers.xml), the server that serves user requests,
+  /// and the user's account.</summary>
+  public class UserManager : IDisposable
+  {
+    /// <summary>The server name user-level requests go to (Servers.xml; unlisted names use "fix").</summary>
+    public static string UserManagerServerName => "UserManager";
+
+    /// <summary>The user's (master) account.</summary>
+    public static string AccountStatic => AccountManager.Instance.Account;
+
+    public static bool IsIGUser => AccountManager.Instance.IGUser;
+
+    public string UserName => ServerSettings.UserName;
+
+    public bool IGUser => IsIGUser;
+
+    public void Dispose()
+    {
+    }
+  }
+}
