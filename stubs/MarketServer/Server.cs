@@ -138,7 +138,8 @@ namespace MarketServer
       }
       catch (Exception ex)
       {
-        Console.Error.WriteLine("session {0}: {1}", session.Id, ex.Message);
+        if (session.IsOpen)
+          Console.Error.WriteLine("session {0}: {1}", session.Id, ex.Message);
       }
       session.Close();
     }

@@ -1,0 +1,50 @@
+using System;
+using System.Collections.Generic;
+
+namespace CALRIRIX.Business.ScaleFactor
+{
+  /// <summary>The scale factors of instruments (points per price unit), from their definitions.
+  /// BeginGetScaleFactor answers from the cache at once and loads the others in the background,
+  /// raising ScaleFactorCacheUpdated when they are in.</summary>
+  public class ScaleFactorService
+  {
+    private static readonly ScaleFactorService s_instance = new ScaleFactorService();
+    private readonly Dictionary<string, double> m_cache = new Dictionary<string, double>(StringComparer.OrdinalIgnoreCase);
+
+    public event EventHandler ScaleFactorCacheUpdated;
+
+    public static ScaleFactorService Instance => s_instance;
+
+    public Dictionary<string, double> BeginGetScaleFactor(IEnumerable<string> symbols)
+    {
+      var known = new Dictionary<string, double>(StringComparer.OrdinalIgnoreCase);
+      var missing = new List<string>();
+      lock (m_cache)
+        foreach (string symbol in symbols)
+        {
+          double factor;
+          if (m_cache.TryGetValue(symbol, out factor))
+            known[symbol] = factor;
+          else
+            missing.Add(symbol);
+        }
+      if (missing.Count > 0)
+        System.Threading.ThreadPool.QueueUserWorkItem(state =>
+        {
+          bool added = false;
+          foreach (string symbol in missing)
+          {
+            var instrument = InstrumentDefinitionService.Instance.GetInstrument(symbol);
+            if (instrument == null)
+              continue;
+            lock (m_cache)
+              m_cache[symbol] = instrument.ScaleFactorFromFeed;
+            added = true;
+          }
+          if (added)
+            ScaleFactorCacheUpdated?.Invoke(this, EventArgs.Empty);
+        });
+      return known;
+    }
+  }
+}
