@@ -1,13 +1,12 @@
 // Stand-in for the broker's servers: the console program. Ports come from the command line
 // (--port name=N, e.g. --port fix=9401 --port http=9402) or App.config (port.NAME); 0 = any free port.
 // Each listener prints "LISTENING name port" on start, then "READY". Commands on stdin: "drop" closes
-// every client connection, "quit" stops the server.
+// every client connection, "quit" (or the end of stdin) stops the server.
 using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Globalization;
 using System.IO;
-using System.Threading;
 
 namespace MarketServer
 {
@@ -45,6 +44,7 @@ namespace MarketServer
       var server = new Server(MarketData.Load(dataFile), ports, tick);
       server.Start();
 
+      // the end of stdin (the starter went away) stops the server like "quit"
       string line;
       while ((line = Console.In.ReadLine()) != null)
       {
@@ -54,9 +54,6 @@ namespace MarketServer
         if (line == "drop")
           server.DropAll();
       }
-      // stdin closed (started in the background) or "quit": with stdin closed keep serving until killed
-      if (line == null)
-        Thread.Sleep(Timeout.Infinite);
       server.Stop();
       return 0;
     }
