@@ -5,6 +5,7 @@ namespace CALRIRIX.Business
 {
   public interface IExchangeDefinition
   {
+    string DisplayName { get; }
     string ExchangeID { get; }
     bool PermissionLevel1 { get; }
     bool PermissionLevel2 { get; }
@@ -16,11 +17,12 @@ namespace CALRIRIX.Business
   public interface IExchangeDefinitionService
   {
     IExchangeDefinition GetExchange(string exchangeId);
+    CALRIRIX.Business.Permissions.ExchangeDefinitionCollection GetPermissionedExchanges();
   }
 
   /// <summary>An exchange; what the user may see and do there follows the master account's
   /// permissions (L1, L2, TRADE).</summary>
-  public class ExchangeDefinition : IExchangeDefinition
+  public partial class ExchangeDefinition : IExchangeDefinition
   {
     public ExchangeDefinition(string exchangeId)
     {
@@ -28,11 +30,11 @@ namespace CALRIRIX.Business
     }
 
     public string ExchangeID { get; }
-    public bool PermissionLevel1 => HasPermission("L1");
-    public bool PermissionLevel2 => HasPermission("L2");
-    public bool Tradable => HasPermission("TRADE");
-    public bool VisibleInstruments => PermissionLevel1;
-    public bool PublicHierarchy => true;
+    public bool PermissionLevel1 => HasPermission("L1") && (Entitlement?.PermissionLevel1 ?? true);
+    public bool PermissionLevel2 => HasPermission("L2") && (Entitlement?.PermissionLevel2 ?? true);
+    public bool Tradable => HasPermission("TRADE") && (Entitlement?.Tradable ?? true);
+    public bool VisibleInstruments => Entitlement?.VisibleInstruments ?? PermissionLevel1;
+    public bool PublicHierarchy => Entitlement?.PublicHierarchy ?? true;
 
     private static bool HasPermission(string permission)
     {
@@ -47,7 +49,7 @@ namespace CALRIRIX.Business
   }
 
   /// <summary>The exchanges met in instrument definitions, one object per exchange.</summary>
-  public class ExchangeDefinitionService : IExchangeDefinitionService
+  public partial class ExchangeDefinitionService : IExchangeDefinitionService
   {
     private static readonly ExchangeDefinitionService s_instance = new ExchangeDefinitionService();
     private readonly Dictionary<string, ExchangeDefinition> m_exchanges =

@@ -35,5 +35,14 @@ namespace CALRIRIX.Business
         decimals = Math.Max(decimals, TickMatrixFactory.GetMatrix(alternative).Decimals);
       return new FormatString(decimals);
     }
+
+    public static FormatString GetFormatString(CALRIRIX.Business.Instruments.SymbolSearchResultElement instrument,
+                                               CALRIRIX.Business.Instruments.SymbolSearchResultElement alternative)
+    {
+      int decimals = TickMatrix.DecimalsOf(instrument.TickSize);
+      if (alternative != null)
+        decimals = Math.Max(decimals, TickMatrix.DecimalsOf(alternative.TickSize));
+      return new FormatString(decimals);
+    }
   }
 }

@@ -30,6 +30,8 @@ namespace CALRIRIX.Business
     /// <summary>Equity, Future, FX, OTC, Spread or Currency.</summary>
     public string InstrumentType { get; internal set; }
     public string Currency { get; internal set; }
+    public string Isin { get; internal set; }
+    public string DisplayIsin => Isin ?? string.Empty;
     public string BaseCurrency => Currency;
     public double TickSize { get; internal set; }
     public double ScaleFactorFromFeed { get; internal set; } = 1;

@@ -13,7 +13,7 @@ namespace CALRIRIX.Business
   /// A symbol the server does not know is remembered as not found. Requests still open when the
   /// connection drops are sent again after it is back.
   /// </summary>
-  public class InstrumentDefinitionService
+  public partial class InstrumentDefinitionService : IInstrumentDefinitionService
   {
     public const string ServerName = "InstrumentDefinition";
     public static int RequestTimeoutMilliseconds = 5000;

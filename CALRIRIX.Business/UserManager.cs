@@ -4,8 +4,20 @@ namespace CALRIRIX.Business
 {
   /// <summary>The logged-on user: name (from Servers.xml), the server that serves user requests,
   /// and the user's account.</summary>
-  public class UserManager : IDisposable
+  public interface IUserManager
   {
+    bool IsBetInputUser { get; }
+  }
+
+  public class UserManager : IDisposable, IUserManager
+  {
+    private static readonly UserManager s_instance = new UserManager();
+
+    public static UserManager Instance => s_instance;
+
+    /// <summary>True when an account of the user may enter bets.</summary>
+    public bool IsBetInputUser => AccountManager.Instance.BetInputUser;
+
     /// <summary>The server name user-level requests go to (Servers.xml; unlisted names use "fix").</summary>
     public static string UserManagerServerName => "UserManager";
 

@@ -161,7 +161,7 @@ namespace CALRIRIX.CommonControls
             tab.Control.Dock = DockStyle.Fill;
             tab.Control.Visible = false;
             m_Content.Controls.Add(tab.Control);
-            if (select || m_Selected == null) SelectTab(tab);
+            if (select) SelectTab(tab);
             DoTabStuff();
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace CALRIRIX.Business.ScaleFactor
 {
@@ -14,6 +15,23 @@ namespace CALRIRIX.Business.ScaleFactor
     public event EventHandler ScaleFactorCacheUpdated;
 
     public static ScaleFactorService Instance => s_instance;
+
+    /// <summary>The known factors of the instruments (an alternative's factor stands for the instrument
+    /// that names it); the others are fetched and announced by ScaleFactorCacheUpdated.</summary>
+    public Dictionary<string, double> BeginGetScaleFactor(List<CALRIRIX.Business.Instruments.SymbolSearchResultElement> instruments,
+                                                          Dictionary<string, CALRIRIX.Business.Instruments.SymbolSearchResultElement> alternatives)
+    {
+      var result = new Dictionary<string, double>(StringComparer.OrdinalIgnoreCase);
+      var known = BeginGetScaleFactor(instruments.Select(i => string.IsNullOrEmpty(i.AltInstrument) || !alternatives.ContainsKey(i.AltInstrument) ? i.Symbol : i.AltInstrument));
+      foreach (var instrument in instruments)
+      {
+        double factor;
+        string key = string.IsNullOrEmpty(instrument.AltInstrument) || !alternatives.ContainsKey(instrument.AltInstrument) ? instrument.Symbol : instrument.AltInstrument;
+        if (known.TryGetValue(key, out factor))
+          result[instrument.Symbol] = factor;
+      }
+      return result;
+    }
 
     public Dictionary<string, double> BeginGetScaleFactor(IEnumerable<string> symbols)
     {

@@ -49,7 +49,8 @@ namespace CALRIRIX.GeneralFunctionLibrary.Logger
     public void Warn(string message, Exception ex = null) { Write(LogLevel.WARNING, m_name, message, ex); }
     public void Error(string format, params object[] args) { Write(LogLevel.Error, m_name, Format(format, args), null); }
     public void Error(Exception ex) { Write(LogLevel.Error, m_name, ex.Message, ex); }
-    public bool IsDebugEnabled() { return Level <= LogLevel.DEBUG; }
+    public static bool IsDebugEnabled() { return Level <= LogLevel.DEBUG; }
+    bool ILogger.IsDebugEnabled() { return IsDebugEnabled(); }
 
     private static string Format(string format, object[] args)
     {

@@ -39,5 +39,12 @@ namespace CALRIRIX.Business.TickMatricies.Core
     {
       return new TickMatrix(instrument.TickSize);
     }
+
+    /// <summary>The matrix of a listed instrument; the routing instrument's, when it has one.</summary>
+    public static TickMatrix GetMatrix(CALRIRIX.Business.Instruments.SymbolSearchResultElement instrument,
+                                       CALRIRIX.Business.Instruments.SymbolSearchResultElement routing)
+    {
+      return new TickMatrix((routing ?? instrument).TickSize);
+    }
   }
 }
