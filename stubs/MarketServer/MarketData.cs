@@ -35,11 +35,13 @@ namespace MarketServer
   {
     public readonly List<InstrumentData> Instruments = new List<InstrumentData>();
     public readonly List<AccountData> Accounts = new List<AccountData>();
+    /// <summary>The file the data came from, for parts that read more of it.</summary>
+    public string SourcePath;
 
     public static MarketData Load(string path)
     {
       var doc = XDocument.Load(path);
-      var data = new MarketData();
+      var data = new MarketData { SourcePath = path };
       foreach (var e in doc.Root.Element("Instruments").Elements("Instrument"))
       {
         string expiry = (string)e.Attribute("expiry");
