@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
-using CALRIRIX.Business.CFD;
 using CALRIRIX.Business.Dictionary.DataModel;
 using CALRIRIX.Business.Instruments;
-using CALRIRIX.Business.Protocol;
 using CALRIRIX.GeneralFunctionLibrary.Delegates;
 using Syncfusion.Windows.Forms.Grid.Grouping;
 

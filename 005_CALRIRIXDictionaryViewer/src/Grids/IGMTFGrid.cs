@@ -1,9 +1,7 @@
 using System.Windows.Forms;
-using CALRIRIX.Business.CFD;
 using CALRIRIX.Business.Dictionary;
 using CALRIRIX.Business.Dictionary.DataModel;
 using CALRIRIX.Business.Instruments;
-using CALRIRIX.Business.Protocol;
 using CALRIRIX.GeneralFunctionLibrary.Delegates;
 using Syncfusion.Windows.Forms.Grid.Grouping;
 

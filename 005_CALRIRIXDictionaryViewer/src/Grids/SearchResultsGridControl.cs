@@ -4,7 +4,6 @@ using System.Windows.Forms;
 
 using CALRIRIX.Business.Instruments;
 using CALRIRIX.Business.Dictionary.Interfaces;
-using CALRIRIX.CommonControls.Grids;
 using CALRIRIX.CommonControls;
 using CALRIRIX.GeneralFunctionLibrary.EnumTypes;
 

@@ -5,15 +5,12 @@ using CALRIRIX.Business.Dictionary.Interfaces.Controllers;
 using CALRIRIX.Business.Dictionary.Interfaces.Views;
 using CALRIRIX.Business.InstrumentDefinition;
 using CALRIRIX.Business.Permissions;
-using CALRIRIX.Business.Permissions.Interface;
 using CALRIRIX.Business.Rest.GetHierarchy;
 using CALRIRIX.Business.Rest.GetHierarchy.Interface;
 using CALRIRIX.Business.Rest.GetHierarchyProjection;
 using CALRIRIX.GeneralFunctionLibrary.Logger;
 using CALRIRIX.Protobuf.Models;
 using CALRIRIX.DictionaryViewer.Properties;
-using CALRIRIX.DataGrid;
-using Syncfusion.Grid.Grouping.Windows;
 
 using System;
 using System.Collections.Concurrent;

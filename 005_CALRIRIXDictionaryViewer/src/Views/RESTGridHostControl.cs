@@ -9,7 +9,6 @@ using CALRIRIX.CommonControls;
 using CALRIRIX.DictionaryViewer.Grids;
 using CALRIRIX.DictionaryViewer.Utils;
 using CALRIRIX.GeneralFunctionLibrary.Logger;
-using CALRIRIX.Messaging;
 using Syncfusion.Drawing;
 using Syncfusion.Windows.Forms.Grid;
 using Syncfusion.Windows.Forms.Grid.Grouping;

@@ -11,7 +11,6 @@ using CALRIRIX.Business.Dictionary.DataModel;
 using CALRIRIX.Business.Instruments;
 using CALRIRIX.Business.InstrumentProviderService;
 using CALRIRIX.GeneralFunctionLibrary.EnumTypes;
-using CALRIRIX.GeneralFunctionLibrary.Helpers;
 using CALRIRIX.GeneralFunctionLibrary.Logger;
 using CALRIRIX.GeneralFunctionLibrary.Translator;
 
