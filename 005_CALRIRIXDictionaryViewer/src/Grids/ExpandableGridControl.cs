@@ -67,6 +67,12 @@ namespace CALRIRIX.DictionaryViewer.Grids
                         _instrumentGrid = new IGMTFGrid(this);
                         break;
 
+                    case EGridType.Standard:
+                        // Standard is the designer's placeholder until the owner sets the real
+                        // type: no grid yet (the owner checks InstrumentGrid for null).
+                        _instrumentGrid = null;
+                        return;
+
                     default:
                         throw new System.NotSupportedException(_gridType.ToString());
                 }

@@ -557,7 +557,8 @@ namespace CALRIRIX.DictionaryViewer.Views
             string path = response.Path;
 
             // Validation happens before marshalling to the UI thread. A reply with no fields for
-            // the requested exchange, or for an exchange without a grid host, is dropped.
+            // the requested exchange is dropped; so is one for an exchange without a grid host,
+            // checked on the UI thread, where the host is added after the request is sent.
             if (hierarchyTree == null) return;
             if (hierarchyTree.Tree == null) return;
             if (hierarchyTree.Tree.Fields == null) return;
@@ -566,14 +567,14 @@ namespace CALRIRIX.DictionaryViewer.Views
             if (hierarchyTree.Tree.Fields[path].StructValue == null) return;
             if (hierarchyTree.Tree.Fields[path].StructValue.Fields == null) return;
 
-            if (!_restGridHostDictionary.ContainsKey(path)) return;
-
             if (this.InvokeRequired)
             {
                 MethodInvoker method = delegate { PopulateETDRoot(response); };
                 this.BeginInvoke(method);
                 return;
             }
+
+            if (!_restGridHostDictionary.ContainsKey(path)) return;
 
             // Updates are suspended while the nodes are added, and resumed in the finally block,
             // so the tree repaints once even if adding fails part way.

@@ -126,6 +126,7 @@ namespace CALRIRIX.DictionaryViewer.Views
             {
                 _browseController.Unload();
                 _searchController.Unload();
+                _menu.Dispose();
             }
             base.Dispose(disposing);
         }

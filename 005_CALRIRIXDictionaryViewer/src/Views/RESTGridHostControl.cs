@@ -360,6 +360,11 @@ namespace CALRIRIX.DictionaryViewer.Views
                 {
                     components.Dispose();
                 }
+                // The menu this control created goes with it, not to the finalizer.
+                if (ContextMenuStrip != null)
+                {
+                    ContextMenuStrip.Dispose();
+                }
             }
             base.Dispose(disposing);
         }
