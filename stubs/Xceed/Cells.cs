@@ -1,0 +1,217 @@
+// Stand-in for Xceed Grid for WinForms (columns and cells), written from the project's calls.
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using Xceed.Grid.Editors;
+using Xceed.Grid.Viewers;
+
+namespace Xceed.Grid
+{
+  public class Column
+  {
+    private int m_width = 100;
+
+    public Column()
+    {
+    }
+
+    public Column(string fieldName, Type dataType)
+    {
+      Initialize(fieldName, dataType);
+    }
+
+    public void Initialize(string fieldName, Type dataType)
+    {
+      FieldName = fieldName;
+      DataType = dataType;
+    }
+
+    public GridControl GridControl { get; internal set; }
+    public string FieldName { get; private set; }
+    public Type DataType { get; private set; }
+    public object Tag { get; set; }
+    public bool Visible { get; set; } = true;
+    public int VisibleIndex { get; set; } = -1;
+    public SortDirection SortDirection { get; set; }
+    public CellViewerManager CellViewerManager { get; set; }
+    public CellEditorManager CellEditorManager { get; set; }
+
+    private string m_title;
+
+    public string Title
+    {
+      get { return m_title ?? FieldName; }
+      set { m_title = value; GridControl?.Invalidate(); }
+    }
+
+    /// <summary>-1: no minimum.</summary>
+    public int MinWidth { get; set; } = -1;
+
+    /// <summary>-1: no maximum.</summary>
+    public int MaxWidth { get; set; } = -1;
+
+    /// <summary>Kept within MinWidth and MaxWidth.</summary>
+    public int Width
+    {
+      get { return m_width; }
+      set
+      {
+        if (MaxWidth != -1 && value > MaxWidth) value = MaxWidth;
+        if (MinWidth != -1 && value < MinWidth) value = MinWidth;
+        m_width = value;
+        GridControl?.Invalidate();
+      }
+    }
+  }
+
+  public class Cell : GridElement
+  {
+    private Color m_backColor = Color.Empty;
+    private Color m_foreColor = Color.Empty;
+    private Font m_font;
+    private object m_value;
+
+    /// <summary>Binds the cell to the column with this field name.</summary>
+    public void Initialize(string fieldName)
+    {
+      FieldName = fieldName;
+    }
+
+    public string FieldName { get; internal set; }
+    public CellRow ParentRow { get; internal set; }
+
+    public Column ParentColumn
+    {
+      get { return GridControl?.Columns[FieldName]; }
+    }
+
+    public virtual object Value
+    {
+      get { return m_value; }
+      set { m_value = value; Invalidate(); }
+    }
+
+    public bool IsCurrent
+    {
+      get { return GridControl != null && GridControl.CurrentCell == this; }
+    }
+
+    private bool RowShowsSelection
+    {
+      get { return ParentRow is DataRow && ParentRow.IsSelected; }
+    }
+
+    /// <summary>The cell's own colour; else the selection colour on a selected data row; else the row's.</summary>
+    public Color BackColor
+    {
+      get
+      {
+        if (!m_backColor.IsEmpty) return m_backColor;
+        if (RowShowsSelection) return GridControl.Focused ? GridControl.SelectionBackColor : GridControl.InactiveSelectionBackColor;
+        return ParentRow != null ? ParentRow.BackColor : SystemColors.Window;
+      }
+      set { m_backColor = value; Invalidate(); }
+    }
+
+    public Color ForeColor
+    {
+      get
+      {
+        if (!m_foreColor.IsEmpty) return m_foreColor;
+        if (RowShowsSelection) return GridControl.Focused ? GridControl.SelectionForeColor : GridControl.InactiveSelectionForeColor;
+        return ParentRow != null ? ParentRow.ForeColor : SystemColors.WindowText;
+      }
+      set { m_foreColor = value; Invalidate(); }
+    }
+
+    public Font Font
+    {
+      get { return m_font ?? ParentRow?.Font ?? Control.DefaultFont; }
+      set { m_font = value; Invalidate(); }
+    }
+
+    public void ResetBackColor()
+    {
+      BackColor = Color.Empty;
+    }
+
+    public void ResetForeColor()
+    {
+      ForeColor = Color.Empty;
+    }
+
+    public void Invalidate()
+    {
+      GridControl?.Invalidate();
+    }
+
+    /// <summary>Paints the cell with the graphics moved to its top left corner and clipped to it.</summary>
+    internal void Paint(Graphics g, Rectangle bounds)
+    {
+      var state = g.Save();
+      g.TranslateTransform(bounds.X, bounds.Y);
+      var local = new Rectangle(0, 0, bounds.Width, bounds.Height);
+      g.SetClip(local);
+      var style = new VisualGridElementStyle { BackColor = BackColor, ForeColor = ForeColor, Font = Font };
+      var e = new GridPaintEventArgs(g, local, style);
+      PaintBackground(e);
+      PaintForeground(e);
+      g.Restore(state);
+    }
+
+    protected internal virtual void PaintBackground(GridPaintEventArgs e)
+    {
+      using (var brush = new SolidBrush(e.DisplayVisualStyle.BackColor))
+        e.Graphics.FillRectangle(brush, e.ClientRectangle);
+    }
+
+    protected internal virtual void PaintForeground(GridPaintEventArgs e)
+    {
+    }
+
+    /// <summary>Shows the column's editor over the cell.</summary>
+    public void EnterEdit()
+    {
+      var editor = ParentColumn?.CellEditorManager;
+      if (GridControl == null || editor == null || GridControl.EditedCell == this)
+        return;
+      GridControl.EditedCell?.LeaveEdit(true);
+      GridControl.EditedCell = this;
+      editor.Activate(this, GridControl.GetCellBounds(this));
+    }
+
+    /// <summary>Takes the editor away; with commit the editor's value becomes the cell's value.</summary>
+    public void LeaveEdit(bool commit)
+    {
+      if (GridControl == null || GridControl.EditedCell != this)
+        return;
+      GridControl.EditedCell = null;
+      ParentColumn?.CellEditorManager?.Deactivate(this, commit);
+    }
+  }
+
+  public class DataCell : Cell
+  {
+    /// <summary>Draws the value through the viewer of the cell's column or value type.</summary>
+    protected internal override void PaintForeground(GridPaintEventArgs e)
+    {
+      GridControl.GetViewer(this).Paint(this, e);
+    }
+  }
+
+  /// <summary>Header cell: shows its column's title.</summary>
+  public class ColumnManagerCell : Cell
+  {
+    public override object Value
+    {
+      get { return base.Value ?? ParentColumn?.Title; }
+      set { base.Value = value; }
+    }
+
+    protected internal override void PaintForeground(GridPaintEventArgs e)
+    {
+      using (var brush = new SolidBrush(e.DisplayVisualStyle.ForeColor))
+        e.Graphics.DrawString(Convert.ToString(Value), Font, brush, e.DisplayRectangle);
+    }
+  }
+}

@@ -1,0 +1,107 @@
+// Stand-in for Xceed Grid for WinForms (Xceed.Grid.Viewers), written from the project's calls.
+using System;
+using System.Drawing;
+using Xceed.UI;
+
+namespace Xceed.Grid.Viewers
+{
+  public enum ImageArea { LeftOfText }
+
+  public enum ViewerImageAlignment { MiddleCenter }
+
+  public class QueryViewerImageEventArgs : EventArgs
+  {
+    public QueryViewerImageEventArgs(GridElement gridElement, Image image)
+    {
+      GridElement = gridElement;
+      Image = image;
+    }
+
+    public GridElement GridElement { get; private set; }
+    public Image Image { get; set; }
+  }
+
+  public class QueryViewerTextEventArgs : EventArgs
+  {
+    public QueryViewerTextEventArgs(GridElement gridElement, string text)
+    {
+      GridElement = gridElement;
+      Text = text;
+    }
+
+    public GridElement GridElement { get; private set; }
+    public string Text { get; set; }
+  }
+
+  /// <summary>
+  /// Paints a cell's value: the text (QueryText may replace it) and an optional image (from QueryImage)
+  /// placed by ImageArea, ImageAlignment, ImageSize and ImagePadding.
+  /// </summary>
+  public class CellViewerManager
+  {
+    public event EventHandler<QueryViewerImageEventArgs> QueryImage;
+    public event EventHandler<QueryViewerTextEventArgs> QueryText;
+
+    public ImageArea ImageArea { get; set; }
+    public ViewerImageAlignment ImageAlignment { get; set; }
+    /// <summary>Empty: the image's own size.</summary>
+    public Size ImageSize { get; set; }
+    public Margins ImagePadding { get; set; }
+    public bool PreserveImageAspectRatio { get; set; }
+
+    internal void Paint(Cell cell, GridPaintEventArgs e)
+    {
+      var handled = false;
+      PaintCellForeground(cell, e, ref handled);
+    }
+
+    protected virtual string GetText(Cell cell)
+    {
+      return Convert.ToString(cell.Value);
+    }
+
+    protected internal virtual void PaintCellForeground(Cell cell, GridPaintEventArgs e, ref bool handled)
+    {
+      if (handled)
+        return;
+      var textArgs = new QueryViewerTextEventArgs(cell, GetText(cell));
+      QueryText?.Invoke(this, textArgs);
+      var imageArgs = new QueryViewerImageEventArgs(cell, null);
+      QueryImage?.Invoke(this, imageArgs);
+
+      var textArea = e.DisplayRectangle;
+      var image = imageArgs.Image;
+      if (image != null)
+      {
+        var size = ImageSize.IsEmpty ? image.Size : ImageSize;
+        if (PreserveImageAspectRatio)
+        {
+          var scale = Math.Min(size.Width / (float) image.Width, size.Height / (float) image.Height);
+          size = new Size((int) (image.Width * scale), (int) (image.Height * scale));
+        }
+        // LeftOfText: a column as wide as the padded image at the left; the text takes the rest.
+        var areaWidth = size.Width + ImagePadding.Left + ImagePadding.Right;
+        var inner = new Rectangle(textArea.X + ImagePadding.Left, textArea.Y + ImagePadding.Top,
+                                  size.Width, textArea.Height - ImagePadding.Top - ImagePadding.Bottom);
+        e.Graphics.DrawImage(image, inner.X, inner.Y + (inner.Height - size.Height) / 2, size.Width, size.Height);
+        textArea = new Rectangle(textArea.X + areaWidth, textArea.Y, Math.Max(0, textArea.Width - areaWidth), textArea.Height);
+      }
+
+      using (var brush = new SolidBrush(e.DisplayVisualStyle.ForeColor))
+      using (var format = new StringFormat(StringFormatFlags.NoWrap) { LineAlignment = StringAlignment.Center, Trimming = StringTrimming.EllipsisCharacter })
+        e.Graphics.DrawString(textArgs.Text ?? string.Empty, e.DisplayVisualStyle.Font, brush, textArea, format);
+      handled = true;
+    }
+  }
+
+  /// <summary>Text viewer with an edit mask.</summary>
+  public class TextViewer : CellViewerManager
+  {
+    public TextViewer(string mask)
+    {
+      Mask = mask;
+    }
+
+    public string Mask { get; private set; }
+  }
+}
