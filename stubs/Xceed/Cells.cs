@@ -35,6 +35,8 @@ namespace Xceed.Grid
     public SortDirection SortDirection { get; set; }
     public CellViewerManager CellViewerManager { get; set; }
     public CellEditorManager CellEditorManager { get; set; }
+    public bool ReadOnly { get; set; }
+    public HorizontalAlignment HorizontalAlignment { get; set; }
 
     private string m_title;
 
@@ -85,11 +87,33 @@ namespace Xceed.Grid
       get { return GridControl?.Columns[FieldName]; }
     }
 
+    /// <summary>Set values are converted to the column's data type where they can be; a sorted column re-sorts its rows.</summary>
     public virtual object Value
     {
       get { return m_value; }
-      set { m_value = value; Invalidate(); }
+      set
+      {
+        var type = ParentColumn?.DataType;
+        if (value is IConvertible && type != null && !type.IsInstanceOfType(value))
+        {
+          try
+          {
+            value = Convert.ChangeType(value, type, System.Globalization.CultureInfo.CurrentCulture);
+          }
+          catch (Exception ex) when (ex is InvalidCastException || ex is FormatException || ex is OverflowException)
+          {
+          }
+        }
+        m_value = value;
+        var row = ParentRow as DataRow;
+        if (row != null && !row.m_isNew && GridControl != null && GridControl.SortedColumns.Contains(ParentColumn))
+          GridControl.DataRows.Sort();
+        Invalidate();
+      }
     }
+
+    /// <summary>Format string for the displayed value.</summary>
+    public string FormatSpecifier { get; set; }
 
     public bool IsCurrent
     {
@@ -169,11 +193,20 @@ namespace Xceed.Grid
     {
     }
 
+    /// <summary>A copy for a new row, keeping the event handlers.</summary>
+    internal Cell CopyForRow()
+    {
+      var copy = (Cell) MemberwiseClone();
+      copy.ParentRow = null;
+      copy.GridControl = null;
+      return copy;
+    }
+
     /// <summary>Shows the column's editor over the cell.</summary>
     public void EnterEdit()
     {
       var editor = ParentColumn?.CellEditorManager;
-      if (GridControl == null || editor == null || GridControl.EditedCell == this)
+      if (GridControl == null || editor == null || ParentColumn.ReadOnly || GridControl.EditedCell == this)
         return;
       GridControl.EditedCell?.LeaveEdit(true);
       GridControl.EditedCell = this;
@@ -192,6 +225,13 @@ namespace Xceed.Grid
 
   public class DataCell : Cell
   {
+    public event EventHandler DoubleClick;
+
+    internal void OnDoubleClick()
+    {
+      DoubleClick?.Invoke(this, EventArgs.Empty);
+    }
+
     /// <summary>Draws the value through the viewer of the cell's column or value type.</summary>
     protected internal override void PaintForeground(GridPaintEventArgs e)
     {

@@ -14,6 +14,21 @@ namespace Xceed.Grid
 
   public enum GridScrollBars { None, Automatic, Vertical, ForcedVertical }
 
+  public enum HorizontalAlignment { Left, Right }
+
+  /// <summary>The licence key is only kept.</summary>
+  public static class Licenser
+  {
+    public static string LicenseKey { get; set; }
+  }
+
+  /// <summary>The bar between the fixed columns (none here) and the others.</summary>
+  public class FixedColumnSplitter
+  {
+    public bool Visible { get; set; } = true;
+    public int Width { get; set; } = 4;
+  }
+
   /// <summary>
   /// A grid control: fixed header rows, data rows and footer rows of cells under its columns, painted
   /// through the cell viewer managers, with a row selector pane, selection, a current cell and editing.
@@ -27,7 +42,6 @@ namespace Xceed.Grid
     private Cell m_currentCell;
     private Cell m_editedCell;
     private GridScrollBars m_scrollBars = GridScrollBars.Automatic;
-    internal readonly List<Row> m_selectedRows = new List<Row>();
     internal List<VisualGridElementStyle> m_dataRowStyles = new List<VisualGridElementStyle>();
     internal VisualGridElementStyle m_columnManagerRowStyle = new VisualGridElementStyle();
 
@@ -42,6 +56,8 @@ namespace Xceed.Grid
       FixedHeaderRows = new RowList(this);
       FooterRows = new RowList(this);
       RowSelectorPane = new RowSelectorPane(this);
+      SelectedRows = new SelectedRowList(this);
+      SortedColumns = new SortedColumnList(this);
       m_scrollBar.ValueChanged += (s, e) => { m_firstRow = m_scrollBar.Value; Invalidate(); };
       Controls.Add(m_scrollBar);
     }
@@ -53,6 +69,12 @@ namespace Xceed.Grid
     public RowList FooterRows { get; private set; }
     public RowSelectorPane RowSelectorPane { get; private set; }
     public GradientMap GradientMap { get; } = new GradientMap();
+    public FixedColumnSplitter FixedColumnSplitter { get; } = new FixedColumnSplitter();
+    public SelectedRowList SelectedRows { get; private set; }
+    public SortedColumnList SortedColumns { get; private set; }
+
+    /// <summary>Rows made by DataRows.AddNew copy the cells of this row (with their event handlers).</summary>
+    public DataRow DataRowTemplate { get; set; }
 
     /// <summary>Viewer used for the cells whose value is of the given type.</summary>
     public Dictionary<Type, CellViewerManager> CellViewerManagerMapping { get; } = new Dictionary<Type, CellViewerManager>();
@@ -150,7 +172,7 @@ namespace Xceed.Grid
 
     private int RowsLeft
     {
-      get { return RowSelectorPane.Visible ? RowSelectorPane.Width : 0; }
+      get { return (RowSelectorPane.Visible ? RowSelectorPane.Width : 0) + (FixedColumnSplitter.Visible ? FixedColumnSplitter.Width : 0); }
     }
 
     /// <summary>The rows on screen with their bounds: fixed header rows, data rows from the scroll position, footer rows.</summary>
@@ -196,7 +218,8 @@ namespace Xceed.Grid
       return Rectangle.Empty;
     }
 
-    internal GridElement HitTest(Point point)
+    /// <summary>The cell (or the row, where it has no cell) at this client point, or null.</summary>
+    public GridElement GetVisualGridElementAtPoint(Point point)
     {
       foreach (var row in RowLayout().Where(r => r.Value.Contains(point)))
       {
@@ -252,6 +275,9 @@ namespace Xceed.Grid
         }
       }
       gridPen.Dispose();
+      if (FixedColumnSplitter.Visible)
+        using (var brush = new SolidBrush(GridLineColor))
+          g.FillRectangle(brush, RowsLeft - FixedColumnSplitter.Width, 0, FixedColumnSplitter.Width, ClientSize.Height);
     }
 
     protected override void OnResize(EventArgs e)
@@ -271,14 +297,21 @@ namespace Xceed.Grid
     {
       base.OnMouseDown(e);
       Focus();
-      var cell = HitTest(e.Location) as DataCell;
+      var element = GetVisualGridElementAtPoint(e.Location);
+      var header = element as ColumnManagerCell;
+      if (header != null && header.ParentColumn != null && e.Button == MouseButtons.Left)
+      {
+        SortBy(header.ParentColumn);
+        return;
+      }
+      var cell = element as DataCell;
       if (cell == null)
         return;
       var row = cell.ParentRow;
       if (e.Button == MouseButtons.Left || !row.IsSelected)
       {
         if ((ModifierKeys & Keys.Control) == 0)
-          m_selectedRows.Clear();
+          SelectedRows.Clear();
         row.IsSelected = (ModifierKeys & Keys.Control) == 0 || !row.IsSelected;
       }
       CurrentCell = cell;
@@ -289,9 +322,25 @@ namespace Xceed.Grid
     protected override void OnMouseDoubleClick(MouseEventArgs e)
     {
       base.OnMouseDoubleClick(e);
-      var cell = HitTest(e.Location) as DataCell;
-      if (cell != null && !SingleClickEdit)
+      var cell = GetVisualGridElementAtPoint(e.Location) as DataCell;
+      if (cell == null)
+        return;
+      cell.OnDoubleClick();
+      if (!SingleClickEdit)
         cell.EnterEdit();
+    }
+
+    /// <summary>A header click: sorts on that column alone, or flips its direction if it is the sort column.</summary>
+    private void SortBy(Column column)
+    {
+      if (SortedColumns.Count == 1 && SortedColumns[0] == column)
+      {
+        column.SortDirection = column.SortDirection == SortDirection.Ascending ? SortDirection.Descending : SortDirection.Ascending;
+        DataRows.Sort();
+        return;
+      }
+      SortedColumns.Clear();
+      SortedColumns.Add(column);
     }
     #endregion painting and input
   }
@@ -321,6 +370,9 @@ namespace Xceed.Grid
 
     internal int GetImageIndex(Row row)
     {
+      var dataRow = row as DataRow;
+      if (dataRow != null && dataRow.ErrorDescription.Length > 0)
+        return ErrorImageIndex;
       if (m_grid.EditedCell != null && m_grid.EditedCell.ParentRow == row)
         return EditImageIndex;
       if (m_grid.CurrentRow == row)

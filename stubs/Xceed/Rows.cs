@@ -1,5 +1,9 @@
 // Stand-in for Xceed Grid for WinForms (rows and their collections), written from the project's calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
@@ -30,16 +34,15 @@ namespace Xceed.Grid
 
     public bool IsSelected
     {
-      get { return GridControl != null && GridControl.m_selectedRows.Contains(this); }
+      get { return GridControl != null && GridControl.SelectedRows.Contains(this); }
       set
       {
         if (GridControl == null || value == IsSelected)
           return;
         if (value)
-          GridControl.m_selectedRows.Add(this);
+          GridControl.SelectedRows.Add(this);
         else
-          GridControl.m_selectedRows.Remove(this);
-        GridControl.Invalidate();
+          GridControl.SelectedRows.Remove(this);
       }
     }
 
@@ -91,7 +94,7 @@ namespace Xceed.Grid
   }
 
   /// <summary>A row made of cells, one per column.</summary>
-  public class CellRow : Row
+  public class CellRow : Row, ISupportInitialize
   {
     public CellRow()
     {
@@ -99,6 +102,15 @@ namespace Xceed.Grid
     }
 
     public CellList Cells { get; private set; }
+
+    // Changes take effect at once, so there is nothing to batch.
+    public void BeginInit()
+    {
+    }
+
+    public void EndInit()
+    {
+    }
 
     public override GridControl GridControl
     {
@@ -115,6 +127,38 @@ namespace Xceed.Grid
   public class DataRow : CellRow
   {
     internal int m_index;
+    /// <summary>Added by AddNew and not yet ended: CancelEdit takes it out again.</summary>
+    internal bool m_isNew;
+    private string m_errorDescription = string.Empty;
+
+    /// <summary>Non-empty marks the row in error: the row selector shows the error image.</summary>
+    public string ErrorDescription
+    {
+      get { return m_errorDescription; }
+      set { m_errorDescription = value ?? string.Empty; GridControl?.Invalidate(); }
+    }
+
+    public void ResetErrorDescription()
+    {
+      ErrorDescription = string.Empty;
+    }
+
+    public void EndEdit()
+    {
+      m_isNew = false;
+      GridControl?.DataRows.Sort();
+    }
+
+    public void CancelEdit()
+    {
+      if (m_isNew)
+        Remove();
+    }
+
+    public void Remove()
+    {
+      GridControl?.DataRows.Remove(this);
+    }
 
     internal override VisualGridElementStyle Style
     {
@@ -126,6 +170,10 @@ namespace Xceed.Grid
         return styles[m_index % styles.Count];
       }
     }
+  }
+
+  public class GroupByRow : Row
+  {
   }
 
   /// <summary>The header row whose cells show the column titles.</summary>
@@ -164,14 +212,56 @@ namespace Xceed.Grid
       m_grid = grid;
     }
 
-    /// <summary>Adds a row with one empty cell per column.</summary>
+    /// <summary>Adds a row with one cell per column, copied from the template row's cell where it has one.</summary>
     public DataRow AddNew()
     {
-      var row = new DataRow();
+      var row = new DataRow { m_isNew = true };
+      var template = m_grid.DataRowTemplate;
       foreach (var column in m_grid.Columns)
-        row.Cells.Add(new DataCell { FieldName = column.FieldName });
+      {
+        var templateCell = template?.Cells[column.FieldName];
+        row.Cells.Add(templateCell != null ? templateCell.CopyForRow() : new DataCell { FieldName = column.FieldName });
+      }
       Add(row);
       return row;
+    }
+
+    /// <summary>Orders the rows by the grid's sorted columns (stable).</summary>
+    internal void Sort()
+    {
+      IOrderedEnumerable<DataRow> ordered = null;
+      foreach (var column in m_grid.SortedColumns)
+      {
+        Func<DataRow, object> key = r => r.Cells[column.FieldName]?.Value;
+        var descending = column.SortDirection == SortDirection.Descending;
+        if (ordered == null)
+          ordered = descending ? Items.OrderByDescending(key, ValueComparer.Instance) : Items.OrderBy(key, ValueComparer.Instance);
+        else
+          ordered = descending ? ordered.ThenByDescending(key, ValueComparer.Instance) : ordered.ThenBy(key, ValueComparer.Instance);
+      }
+      if (ordered == null)
+        return;
+      var rows = ordered.ToList();
+      Items.Clear();
+      rows.ForEach(Items.Add);
+      Reindex();
+    }
+
+    private class ValueComparer : IComparer<object>
+    {
+      public static readonly ValueComparer Instance = new ValueComparer();
+
+      public int Compare(object x, object y)
+      {
+        try
+        {
+          return Comparer.Default.Compare(x, y);
+        }
+        catch (ArgumentException)
+        {
+          return string.CompareOrdinal(Convert.ToString(x), Convert.ToString(y));
+        }
+      }
     }
 
     internal void Reindex()
@@ -198,6 +288,66 @@ namespace Xceed.Grid
       base.RemoveItem(index);
       row.GridControl = null;
       Reindex();
+    }
+  }
+
+  public class SelectedRowList : Collection<Row>
+  {
+    private readonly GridControl m_grid;
+
+    internal SelectedRowList(GridControl grid)
+    {
+      m_grid = grid;
+    }
+
+    protected override void InsertItem(int index, Row item)
+    {
+      base.InsertItem(index, item);
+      m_grid.Invalidate();
+    }
+
+    protected override void RemoveItem(int index)
+    {
+      base.RemoveItem(index);
+      m_grid.Invalidate();
+    }
+
+    protected override void ClearItems()
+    {
+      base.ClearItems();
+      m_grid.Invalidate();
+    }
+  }
+
+  /// <summary>The columns the data rows are sorted on, first to last; adding one sorts the rows.</summary>
+  public class SortedColumnList : Collection<Column>
+  {
+    private readonly GridControl m_grid;
+
+    internal SortedColumnList(GridControl grid)
+    {
+      m_grid = grid;
+    }
+
+    protected override void InsertItem(int index, Column item)
+    {
+      if (item.SortDirection == SortDirection.None)
+        item.SortDirection = SortDirection.Ascending;
+      base.InsertItem(index, item);
+      m_grid.DataRows.Sort();
+    }
+
+    protected override void RemoveItem(int index)
+    {
+      this[index].SortDirection = SortDirection.None;
+      base.RemoveItem(index);
+    }
+
+    protected override void ClearItems()
+    {
+      foreach (var column in this)
+        column.SortDirection = SortDirection.None;
+      base.ClearItems();
     }
   }
 

@@ -1,6 +1,7 @@
 // Stand-in for Xceed Grid for WinForms (Xceed.Grid.Viewers), written from the project's calls.
 using System;
 using System.Drawing;
+using System.Globalization;
 using Xceed.UI;
 
 namespace Xceed.Grid.Viewers
@@ -57,6 +58,9 @@ namespace Xceed.Grid.Viewers
 
     protected virtual string GetText(Cell cell)
     {
+      var formattable = cell.Value as IFormattable;
+      if (formattable != null && !string.IsNullOrEmpty(cell.FormatSpecifier))
+        return formattable.ToString(cell.FormatSpecifier, CultureInfo.CurrentCulture);
       return Convert.ToString(cell.Value);
     }
 
@@ -87,8 +91,9 @@ namespace Xceed.Grid.Viewers
         textArea = new Rectangle(textArea.X + areaWidth, textArea.Y, Math.Max(0, textArea.Width - areaWidth), textArea.Height);
       }
 
+      var alignment = cell.ParentColumn?.HorizontalAlignment == HorizontalAlignment.Right ? StringAlignment.Far : StringAlignment.Near;
       using (var brush = new SolidBrush(e.DisplayVisualStyle.ForeColor))
-      using (var format = new StringFormat(StringFormatFlags.NoWrap) { LineAlignment = StringAlignment.Center, Trimming = StringTrimming.EllipsisCharacter })
+      using (var format = new StringFormat(StringFormatFlags.NoWrap) { Alignment = alignment, LineAlignment = StringAlignment.Center, Trimming = StringTrimming.EllipsisCharacter })
         e.Graphics.DrawString(textArgs.Text ?? string.Empty, e.DisplayVisualStyle.Font, brush, textArea, format);
       handled = true;
     }

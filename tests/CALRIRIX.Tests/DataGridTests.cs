@@ -40,6 +40,12 @@ namespace CALRIRIX.Tests
       return grid;
     }
 
+    /// <summary>Left edge of the first column: after the row selector pane and the fixed column splitter.</summary>
+    private static int CellsLeft(GridControl grid)
+    {
+      return grid.RowSelectorPane.Width + (grid.FixedColumnSplitter.Visible ? grid.FixedColumnSplitter.Width : 0);
+    }
+
     private static void AssertColour(Color expected, Color actual)
     {
       Assert.Equal(expected.ToArgb(), actual.ToArgb());
@@ -85,7 +91,7 @@ namespace CALRIRIX.Tests
       grid.CurrentCell = rows[2].Cells["Side"];
 
       var header = grid.FixedHeaderRows[0];
-      var left = grid.RowSelectorPane.Width;
+      var left = CellsLeft(grid);
       Func<int, int> rowTop = i => header.Height + i * rows[0].Height;
       using (var bitmap = grid.Render())
       {
@@ -213,7 +219,7 @@ namespace CALRIRIX.Tests
       {
         Assert.Same(red, images[known]);
         Assert.Equal("Live", texts[known]);
-        AssertColour(Color.Red, bitmap.GetPixel(grid.RowSelectorPane.Width + 7, known.ParentRow.Height / 2));
+        AssertColour(Color.Red, bitmap.GetPixel(CellsLeft(grid) + 7, known.ParentRow.Height / 2));
         // out of range: the row error image of the part's resources
         Assert.NotNull(images[unknown]);
         Assert.NotSame(red, images[unknown]);
