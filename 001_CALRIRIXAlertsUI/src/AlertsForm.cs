@@ -281,7 +281,7 @@ namespace CALRIRIX.AlertsUI
             // are not subscribed twice.
             if (_alertToRowMap.ContainsKey(alert))
             {
-                Logger.Log(LogLevel.ERROR,
+                Logger.Log(LogLevel.Error,
                     "AlertsManager_AlertInstrumented - Attempted to add duplicate alert: " + alert.Symbol + " " +
                     alert.Comment);
                 return;
@@ -357,7 +357,7 @@ namespace CALRIRIX.AlertsUI
             }
             catch (Exception ex)
             {
-                Logger.Log(LogLevel.ERROR, "Error loading alert details into UI", ex);
+                Logger.Log(LogLevel.Error, "Error loading alert details into UI", ex);
                 // On failure the half-filled row is cancelled. The alert is not mapped or
                 // subscribed, so no later price or trigger event reaches it.
                 row?.CancelEdit();
