@@ -6,9 +6,9 @@ using System.IO;
 using System.IO.Compression;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Soap;
-using L2.GeneralFunctionLibrary;
-using L2.GeneralFunctionLibrary.Logger;
-using L2.GeneralFunctionLibrary.RemoteConfigSystem;
+using CALRIRIX.GeneralFunctionLibrary;
+using CALRIRIX.GeneralFunctionLibrary.Logger;
+using CALRIRIX.GeneralFunctionLibrary.RemoteConfigSystem;
 
 namespace CALRIRIX.MainUI
 {
@@ -108,10 +108,11 @@ namespace CALRIRIX.MainUI
 
                 LoadHistoryList(info, "L2History", ref m_L2HistoryList);
                 LoadHistoryList(info, "NewsHistory", ref m_NewsHistoryList);
+                LoadHistoryList(info, "ChartsHistory", ref m_ChartsHistoryList);
             }
             catch (Exception e)
             {
-                L2.GeneralFunctionLibrary.Logger.Logger.Log(LogLevel.MAJOR, "Error loading main window layout", e);
+                CALRIRIX.GeneralFunctionLibrary.Logger.Logger.Log(LogLevel.MAJOR, "Error loading main window layout", e);
             }
         }
 
@@ -143,7 +144,7 @@ namespace CALRIRIX.MainUI
             }
             catch (Exception e)
             {
-                L2.GeneralFunctionLibrary.Logger.Logger.Log(LogLevel.MAJOR, "Error loading history list with prefix '" + prefix + "'", e);
+                CALRIRIX.GeneralFunctionLibrary.Logger.Logger.Log(LogLevel.MAJOR, "Error loading history list with prefix '" + prefix + "'", e);
                 historyList = new HistoryList(15);
             }
         }
@@ -159,6 +160,7 @@ namespace CALRIRIX.MainUI
 
             SaveHistoryList(info, "L2History", m_L2HistoryList);
             SaveHistoryList(info, "NewsHistory", m_NewsHistoryList);
+            SaveHistoryList(info, "ChartsHistory", m_ChartsHistoryList);
         }
 
         private void SaveHistoryList(SerializationInfo info, string prefix, HistoryList historyList)
@@ -191,7 +193,7 @@ namespace CALRIRIX.MainUI
         private static string _filePath;
         static Layout()
         {
-            Layout.FilePath = @".\Config\" + L2.GeneralFunctionLibrary.RemoteConfigSystem.RemoteConfigService.Instance.GetUserAccount() + @"\" + "MainUILayout.cfg";
+            Layout.FilePath = @".\Config\" + CALRIRIX.GeneralFunctionLibrary.RemoteConfigSystem.RemoteConfigService.Instance.GetUserAccount() + @"\" + "MainUILayout.cfg";
         }
 
         public static string FilePath
@@ -221,11 +223,11 @@ namespace CALRIRIX.MainUI
                     formatter.Serialize(outStream, layout);
                     outStream.Flush();
                 }
-                L2.GeneralFunctionLibrary.RemoteConfigSystem.RemoteConfigService.Instance.SetMainUIConfig();
+                CALRIRIX.GeneralFunctionLibrary.RemoteConfigSystem.RemoteConfigService.Instance.SetMainUIConfig();
             }
             catch (Exception e)
             {
-                L2.GeneralFunctionLibrary.Logger.Logger.Log(LogLevel.MAJOR, "Error serializing layout", e);
+                CALRIRIX.GeneralFunctionLibrary.Logger.Logger.Log(LogLevel.MAJOR, "Error serializing layout", e);
             }
         }
 
@@ -252,7 +254,7 @@ namespace CALRIRIX.MainUI
             }
             catch (Exception e)
             {
-                L2.GeneralFunctionLibrary.Logger.Logger.Log(LogLevel.MAJOR, "Error deserializing layout", e);
+                CALRIRIX.GeneralFunctionLibrary.Logger.Logger.Log(LogLevel.MAJOR, "Error deserializing layout", e);
                 return null;
             }
         }
