@@ -1,32 +1,56 @@
 #!/bin/bash
-# Starts the MarketServer stand-in (for the broker's servers) in the background on the ports of
-# 010_CALRIRIXMainUI/Servers.xml, then the program; stops the server when the program exits.
+# Starts the program under mono: "bash start.sh" the MarketServer stand-in and the launcher (part 010);
+# "bash start.sh alerts" the MarketServer and the alerts program (part 001); "bash start.sh editposition" part 006.
+# Builds first when a program is missing or older than its sources.
 cd "$(dirname "$0")"
-SERVER=stubs/MarketServer/bin/Debug/MarketServer.exe
-[ -f "$SERVER" ] || dotnet build CALRIRIX.sln -nologo -v q -clp:ErrorsOnly || exit 1
-
-SETTINGS=010_CALRIRIXMainUI/Servers.xml
-port_of() { sed -n "s/.*name=\"$1\"[^>]*port=\"\([0-9]*\)\".*/\1/p" "$SETTINGS" | head -1; }
-FIX_PORT=$(port_of fix)
-HTTP_PORT=$(port_of http)
-
-# stdin from a fifo kept open, so that the server keeps reading commands ("drop", "quit")
-FIFO=$(mktemp -u) && mkfifo "$FIFO"
-mono "$SERVER" --port fix="$FIX_PORT" --port http="$HTTP_PORT" < "$FIFO" > marketserver.log 2>&1 &
-SERVER_PID=$!
-exec 3> "$FIFO"
-rm -f "$FIFO"
-stop_server() { echo quit >&3 2>/dev/null; exec 3>&-; sleep 1; kill "$SERVER_PID" 2>/dev/null; wait "$SERVER_PID" 2>/dev/null; }
-trap stop_server EXIT
-for _ in $(seq 50); do grep -q '^READY' marketserver.log 2>/dev/null && break; sleep 0.2; done
-grep '^LISTENING' marketserver.log
-
 export MONO_IOMAP=all
-# Placeholder until the launcher joins the build (the launcher's start.sh replaces this part).
-LAUNCHER=010_CALRIRIXMainUI/bin/Debug/CALRIRIX.MainUI.exe
-if [ -f "$LAUNCHER" ]; then
-  mono "$LAUNCHER" "$@"
-else
-  echo "launcher not built yet; MarketServer running, press Enter to stop"
-  read -r
-fi
+
+# build_if_needed <output file> <project>
+build_if_needed() {
+  local out="$1" proj="$2"
+  if [ ! -f "$out" ] || [ -n "$(find . -path ./tests -prune -o \( -name '*.cs' -o -name '*.csproj' -o -name '*.resx' -o -name '*.xml' \) -newer "$out" -print -quit)" ]; then
+    dotnet build "$proj" -nologo -v q -clp:ErrorsOnly || exit 1
+  fi
+}
+
+# Starts the MarketServer stand-in (for the broker's servers) in the background on the ports of
+# 010_CALRIRIXMainUI/Servers.xml; it is stopped when this script exits.
+start_server() {
+  local server=stubs/MarketServer/bin/Debug/MarketServer.exe settings=010_CALRIRIXMainUI/Servers.xml
+  build_if_needed "$server" stubs/MarketServer/MarketServer.csproj
+  port_of() { sed -n "s/.*name=\"$1\"[^>]*port=\"\([0-9]*\)\".*/\1/p" "$settings" | head -1; }
+  # stdin from a fifo kept open, so that the server keeps reading commands ("drop", "quit")
+  local fifo
+  fifo=$(mktemp -u) && mkfifo "$fifo"
+  mono "$server" --port fix="$(port_of fix)" --port http="$(port_of http)" < "$fifo" > marketserver.log 2>&1 &
+  SERVER_PID=$!
+  exec 3> "$fifo"
+  rm -f "$fifo"
+  trap stop_server EXIT
+  for _ in $(seq 50); do grep -q '^READY' marketserver.log 2>/dev/null && break; sleep 0.2; done
+  grep '^LISTENING' marketserver.log
+}
+stop_server() { echo quit >&3 2>/dev/null; exec 3>&-; sleep 1; kill "$SERVER_PID" 2>/dev/null; wait "$SERVER_PID" 2>/dev/null; }
+
+case "${1:-launcher}" in
+  launcher)
+    LAUNCHER=010_CALRIRIXMainUI/bin/Debug/CALRIRIX.MainUI.exe
+    build_if_needed "$LAUNCHER" 010_CALRIRIXMainUI/CALRIRIX.MainUI.csproj
+    start_server
+    mono "$LAUNCHER"
+    ;;
+  alerts)
+    ALERTS=001_CALRIRIXAlertsUI/bin/Debug/CALRIRIX.AlertsUI.exe
+    build_if_needed "$ALERTS" 001_CALRIRIXAlertsUI/CALRIRIX.AlertsUI.csproj
+    start_server
+    mono "$ALERTS"
+    ;;
+  editposition)
+    echo "editposition: not built yet (part 006 has not joined the build)"
+    exit 1
+    ;;
+  *)
+    echo "usage: bash start.sh [alerts|editposition]"
+    exit 2
+    ;;
+esac
