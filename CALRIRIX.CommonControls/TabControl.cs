@@ -85,7 +85,8 @@ namespace CALRIRIX.CommonControls
             }
         }
 
-        private const int HeaderHeight = 22;
+        private const int HeaderRowHeight = 22;
+        private int m_HeaderHeight = HeaderRowHeight;
         private readonly TabCollection m_Tabs;
         private readonly Panel m_Content;
         private readonly List<Rectangle> m_HeaderBounds = new List<Rectangle>();
@@ -97,7 +98,7 @@ namespace CALRIRIX.CommonControls
         {
             SetStyle(ControlStyles.UserPaint, true);
             m_Tabs = new TabCollection(this);
-            m_Content = new Panel { Location = new Point(0, HeaderHeight), Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right };
+            m_Content = new Panel { Location = new Point(0, HeaderRowHeight) };
             Controls.Add(m_Content);
             LayoutContent();
         }
@@ -139,20 +140,28 @@ namespace CALRIRIX.CommonControls
             get { return m_Selected == null ? null : m_Selected.Control; }
         }
 
-        /// <summary>Lays the tab headers out again after tabs were added.</summary>
+        /// <summary>Lays the tab headers out again after tabs were added: in rows that wrap at the
+        /// control's width.</summary>
         public void DoTabStuff()
         {
             m_HeaderBounds.Clear();
-            int x = 0;
+            int x = 0, y = 0;
             using (var g = CreateGraphics())
             {
                 for (int i = 0; i < m_Tabs.Count; i++)
                 {
                     int width = TextRenderer.MeasureText(g, m_Tabs[i].Name, Font).Width + 12;
-                    m_HeaderBounds.Add(new Rectangle(x, 0, width, HeaderHeight));
+                    if (x > 0 && x + width > ClientSize.Width)
+                    {
+                        x = 0;
+                        y += HeaderRowHeight;
+                    }
+                    m_HeaderBounds.Add(new Rectangle(x, y, width, HeaderRowHeight));
                     x += width;
                 }
             }
+            m_HeaderHeight = y + HeaderRowHeight;
+            LayoutContent();
             Invalidate();
         }
 
@@ -186,13 +195,14 @@ namespace CALRIRIX.CommonControls
         protected override void OnResize(EventArgs e)
         {
             base.OnResize(e);
-            LayoutContent();
+            if (IsHandleCreated) DoTabStuff();
+            else LayoutContent();
         }
 
         private void LayoutContent()
         {
             int t = (int)BorderThickness;
-            m_Content.Bounds = new Rectangle(t, HeaderHeight, Math.Max(ClientSize.Width - 2 * t, 0), Math.Max(ClientSize.Height - HeaderHeight - t, 0));
+            m_Content.Bounds = new Rectangle(t, m_HeaderHeight, Math.Max(ClientSize.Width - 2 * t, 0), Math.Max(ClientSize.Height - m_HeaderHeight - t, 0));
         }
 
         protected override void OnMouseDown(MouseEventArgs e)

@@ -1,0 +1,333 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using CALRIRIX.Business.Dictionary.DataModel;
+using CALRIRIX.DictionaryViewer.Grids;
+using CALRIRIX.DictionaryViewer.Views;
+using CALRIRIX.GeneralFunctionLibrary.Launcher;
+using Syncfusion.Windows.Forms.Grid.Grouping;
+using Xunit;
+
+namespace CALRIRIX.Tests
+{
+  /// <summary>The dictionary window as the launcher creates it, on the MarketServer stand-in.
+  /// Each test runs in a folder of its own, where the window keeps its layout (Config/account).</summary>
+  [Collection(MarketServerCollection.Name)]
+  public class DictionaryTests : IDisposable
+  {
+    private const string Component = "DictionaryViewer";
+    private readonly MarketServerFixture m_server;
+    private readonly string m_cwd = Environment.CurrentDirectory;
+    private readonly string m_dir = Path.Combine(Path.GetTempPath(), "CALRIRIX.Tests.Dictionary." + Guid.NewGuid().ToString("N"));
+
+    public DictionaryTests(MarketServerFixture server)
+    {
+      m_server = server;
+      Directory.CreateDirectory(m_dir);
+      Environment.CurrentDirectory = m_dir;
+    }
+
+    public void Dispose()
+    {
+      Environment.CurrentDirectory = m_cwd;
+      Directory.Delete(m_dir, true);
+    }
+
+    private static bool WaitFor(Func<bool> condition, int milliseconds = 10000)
+    {
+      var end = DateTime.UtcNow.AddMilliseconds(milliseconds);
+      while (DateTime.UtcNow < end)
+      {
+        Application.DoEvents();
+        if (condition())
+          return true;
+        Thread.Sleep(20);
+      }
+      return condition();
+    }
+
+    private static IEnumerable<Control> All(Control root)
+    {
+      foreach (Control child in root.Controls)
+      {
+        yield return child;
+        foreach (var grandChild in All(child))
+          yield return grandChild;
+      }
+    }
+
+    private static T Find<T>(Control root, string name = null) where T : Control
+    {
+      return All(root).OfType<T>().FirstOrDefault(c => name == null || c.Name == name);
+    }
+
+    private static DictionaryView Open()
+    {
+      var view = (DictionaryView)L2Application.CreateComponent(Component, "");
+      Assert.NotNull(view);
+      return view;
+    }
+
+    private static void Close(Form view)
+    {
+      view.Close();
+      WaitFor(() => view.IsDisposed || !view.Visible, 5000);
+    }
+
+    private static CommonControls.TabControl ExchangeTabs(Form view)
+    {
+      return Find<CommonControls.TabControl>(view, "tabControlTree");
+    }
+
+    private static List<string> TabNames(CommonControls.TabControl tabs)
+    {
+      return Enumerable.Range(0, tabs.Tabs.Count).Select(i => tabs.Tabs[i].Name).ToList();
+    }
+
+    /// <summary>The records the grid shows, in display order.</summary>
+    private static List<object> Rows(GridGroupingControl grid)
+    {
+      return grid.Table.DisplayElements.OfType<GridRecordRow>().Select(r => r.GetData()).ToList();
+    }
+
+    private static TreeView OpenRestTab(Form view)
+    {
+      var tabs = ExchangeTabs(view);
+      Assert.True(WaitFor(() => tabs.Tabs["ETDs"] != null), "no ETDs tab");
+      tabs.Tabs["ETDs"].Select();
+      var tree = (TreeView)tabs.Tabs["ETDs"].Control;
+      Assert.True(WaitFor(() => tree.Nodes.Count > 0), "the ETDs root level did not load");
+      return tree;
+    }
+
+    private static GridGroupingControl RestGrid(Form view)
+    {
+      return Find<GridGroupingControl>(All(view).OfType<RESTGridHostControl>().First(h => h.Visible && All(h).OfType<GridGroupingControl>().Any()));
+    }
+
+    private List<XElement> DataInstruments()
+    {
+      string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory);
+      var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+      for (; dir != null; dir = dir.Parent)
+      {
+        string file = Path.Combine(dir.FullName, "stubs", "MarketServer", "marketdata.xml");
+        if (File.Exists(file))
+          return XDocument.Load(file).Root.Element("Instruments").Elements("Instrument").ToList();
+      }
+      throw new FileNotFoundException("marketdata.xml");
+    }
+
+    [Fact]
+    public void ExchangeTabsListTheServersExchanges()
+    {
+      var expected = DataInstruments().Select(i => (string)i.Attribute("exchange")).Distinct()
+        .Where(e => e != "OTC").OrderBy(e => e, StringComparer.OrdinalIgnoreCase).ToList();
+      var view = Open();
+      try
+      {
+        var tabs = ExchangeTabs(view);
+        Assert.True(WaitFor(() => TabNames(tabs).Count(n => n != "ETDs") == expected.Count), string.Join(",", TabNames(tabs)));
+        Assert.Equal(expected, TabNames(tabs).Where(n => n != "ETDs").ToList());
+      }
+      finally
+      {
+        Close(view);
+      }
+    }
+
+    [Fact]
+    public void SelectingANodeListsItsInstrumentsWithMovingPrices()
+    {
+      var view = Open();
+      try
+      {
+        var tabs = ExchangeTabs(view);
+        Assert.True(WaitFor(() => tabs.Tabs["FX"] != null));
+        tabs.Tabs["FX"].Select();
+        var tree = (L2TreeControl)tabs.Tabs["FX"].Control;
+        tree.SelectedNode = tree.Nodes[0];
+
+        FXGrid fxGrid = null;
+        Assert.True(WaitFor(() => (fxGrid = All(view).OfType<FXGrid>().FirstOrDefault(g => g.Visible)) != null
+                                  && Rows(Find<GridGroupingControl>(fxGrid)).Count == 3));
+        var grid = Find<GridGroupingControl>(fxGrid);
+        var expected = DataInstruments().Where(i => (string)i.Attribute("exchange") == "FX").Select(i => (string)i.Attribute("symbol")).OrderBy(s => s);
+        Assert.Equal(expected, Rows(grid).Cast<FXRowObject>().Select(r => r.Symbol).OrderBy(s => s));
+
+        var row = Rows(grid).Cast<FXRowObject>().First(r => r.Symbol == "EURUSD");
+        Assert.True(WaitFor(() => !double.IsNaN(row.Bid)), "no price arrived");
+        double first = row.Bid;
+        Assert.True(WaitFor(() => row.Bid != first), "the price did not move");
+      }
+      finally
+      {
+        Close(view);
+      }
+    }
+
+    [Fact]
+    public void RestTabLoadsLevelsLazilyAndShowsTheBranchSortedByName()
+    {
+      var view = Open();
+      try
+      {
+        var tree = OpenRestTab(view);
+        var cme = tree.Nodes["CME"];
+        Assert.NotNull(cme);
+        Assert.Equal(new[] { "Loading..." }, cme.Nodes.Cast<TreeNode>().Select(n => n.Text));
+
+        cme.Expand();
+        Assert.True(WaitFor(() => cme.Nodes.Count > 0 && cme.FirstNode.Text != "Loading..."), "the level did not load");
+        Assert.Equal(new[] { "Future", "Spread" }, cme.Nodes.Cast<TreeNode>().Select(n => n.Text));
+
+        tree.SelectedNode = cme;
+        GridGroupingControl grid = null;
+        Assert.True(WaitFor(() => (grid = RestGrid(view)) != null && Rows(grid).Count == 3));
+        var names = Rows(grid).Cast<ETDsRowObject>().Select(r => r.Name).ToList();
+        Assert.Equal(names.OrderBy(n => n).ToList(), names);
+      }
+      finally
+      {
+        Close(view);
+      }
+    }
+
+    [Fact]
+    public void InstrumentOfAnUnpermissionedExchangeIsGreyed()
+    {
+      var view = Open();
+      try
+      {
+        var tree = OpenRestTab(view);
+        var colours = new Dictionary<string, System.Drawing.Color>();
+        GridGroupingControl grid = null;
+        Assert.True(WaitFor(() => (grid = RestGrid(view)) != null));
+        grid.QueryCellStyleInfo += (s, e) =>
+        {
+          if (e.TableCellIdentity.DisplayElement is GridRecordRow record && e.TableCellIdentity.Column?.Name == "Name")
+            colours[((ETDsRowObject)record.GetData()).Symbol] = e.Style.BackColor;
+        };
+
+        tree.SelectedNode = tree.Nodes["ICE"];
+        Assert.True(WaitFor(() => { grid.Refresh(); return colours.ContainsKey("ZM5"); }));
+        Assert.Equal(System.Drawing.Color.DarkGray, colours["ZM5"]);
+
+        tree.SelectedNode = tree.Nodes["EUREX"];
+        Assert.True(WaitFor(() => { grid.Refresh(); return colours.ContainsKey("FDAXM5"); }));
+        Assert.NotEqual(System.Drawing.Color.DarkGray, colours["FDAXM5"]);
+      }
+      finally
+      {
+        Close(view);
+      }
+    }
+
+    private class CommandRecorder : IL2ApplicationCommands
+    {
+      public readonly List<Tuple<string, object>> Actions = new List<Tuple<string, object>>();
+
+      public void Action(string command, object parameter)
+      {
+        Actions.Add(Tuple.Create(command, parameter));
+      }
+    }
+
+    [Fact]
+    public void DoubleClickRaisesTheL2ScreenCommandWithTheSymbol()
+    {
+      var recorder = new CommandRecorder();
+      var saved = L2Application.Commands;
+      L2Application.Commands = recorder;
+      var view = Open();
+      try
+      {
+        var tree = OpenRestTab(view);
+        tree.SelectedNode = tree.Nodes["EUREX"];
+        GridGroupingControl grid = null;
+        Assert.True(WaitFor(() => (grid = RestGrid(view)) != null && Rows(grid).Count > 0));
+        var first = (ETDsRowObject)Rows(grid)[0];
+
+        var body = grid.TableControl;
+        var bounds = body.GetRowBounds(2);
+        var at = new MouseEventArgs(MouseButtons.Left, 1, 30, bounds.Top + bounds.Height / 2, 0);
+        Invoke(body, "OnMouseDown", at);
+        Invoke(body, "OnMouseDoubleClick", new MouseEventArgs(MouseButtons.Left, 2, at.X, at.Y, 0));
+
+        Assert.Equal(new[] { Tuple.Create("L2Screen", (object)first.Symbol) }, recorder.Actions);
+      }
+      finally
+      {
+        L2Application.Commands = saved;
+        Close(view);
+      }
+    }
+
+    private static void Invoke(Control control, string method, MouseEventArgs e)
+    {
+      typeof(Control).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { e });
+    }
+
+    [Fact]
+    public void SearchFilteredToFuturesListsOnlyFutures()
+    {
+      var view = Open();
+      try
+      {
+        var outer = Find<CommonControls.TabControl>(view, "hostTabs");
+        outer.Tabs["Search"].Select();
+        var filter = Find<SearchFilterControl>(view);
+        var boxes = All(filter).OfType<CheckBox>().ToList();
+        var futures = boxes.First(b => (string)b.Tag == "FUTURES");
+        Assert.True(WaitFor(() => futures.Visible), "the filter was not set up");
+        foreach (var box in boxes.Where(b => b != futures && b.Visible))
+          box.Checked = false;
+
+        Find<SearchEntryControl>(view).SearchText = "o";
+        var results = Find<SearchResultsControl>(view);
+        List<object> listed = null;
+        Assert.True(WaitFor(() => (listed = All(results).OfType<SearchResultsGridControl>().Where(s => s.Visible)
+          .SelectMany(s => Rows(Find<GridGroupingControl>(s))).ToList()).Count > 0));
+
+        Assert.All(listed, row => Assert.IsType<FuturesRowObject>(row));
+        var symbols = listed.Cast<FuturesRowObject>().Select(r => r.Symbol).ToList();
+        var expected = DataInstruments().Where(i => ((string)i.Attribute("type") == "Future" || (string)i.Attribute("type") == "Spread")
+                                                    && (((string)i.Attribute("symbol")).IndexOf("o", StringComparison.OrdinalIgnoreCase) >= 0
+                                                        || ((string)i.Attribute("name")).IndexOf("o", StringComparison.OrdinalIgnoreCase) >= 0))
+          .Select(i => (string)i.Attribute("symbol"));
+        Assert.Equal(expected.OrderBy(s => s), symbols.OrderBy(s => s));
+      }
+      finally
+      {
+        Close(view);
+      }
+    }
+
+    [Fact]
+    public void LayoutSavedOnCloseComesBackOnTheNextOpen()
+    {
+      var view = Open();
+      var tabs = ExchangeTabs(view);
+      Assert.True(WaitFor(() => tabs.Tabs["FX"] != null && tabs.Tabs["LSE"] != null));
+      tabs.Tabs["FX"].Select();
+      Close(view);
+
+      view = Open();
+      try
+      {
+        tabs = ExchangeTabs(view);
+        Assert.True(WaitFor(() => tabs.Tabs["FX"] != null && tabs.Tabs["LSE"] != null));
+        Assert.Equal("FX", tabs.Tabs[tabs.SelectedTabIndex]?.Name);
+      }
+      finally
+      {
+        Close(view);
+      }
+    }
+  }
+}
