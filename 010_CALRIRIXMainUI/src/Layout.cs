@@ -99,7 +99,8 @@ namespace CALRIRIX.MainUI
         {
             try
             {
-                m_IconSet = (L2ToolStripButton.IconSets)info.GetValue("m_IconSet", typeof(L2ToolStripButton.IconSets));
+                // Kept by name: Mono's SoapFormatter reads every enum value back as its default.
+                m_IconSet = (L2ToolStripButton.IconSets)Enum.Parse(typeof(L2ToolStripButton.IconSets), info.GetString("m_IconSet"));
                 m_AutoHide = info.GetBoolean("m_AutoHide");
                 m_AlwaysOnTop = info.GetBoolean("m_AlwaysOnTop");
                 m_ShowToolText = info.GetBoolean("m_ShowToolText");
@@ -151,7 +152,7 @@ namespace CALRIRIX.MainUI
 
         public void GetObjectData(SerializationInfo info, StreamingContext context)
         {
-            info.AddValue("m_IconSet", m_IconSet);
+            info.AddValue("m_IconSet", m_IconSet.ToString());
             info.AddValue("m_AutoHide", m_AutoHide);
             info.AddValue("m_AlwaysOnTop", m_AlwaysOnTop);
             info.AddValue("m_ShowToolText", m_ShowToolText);

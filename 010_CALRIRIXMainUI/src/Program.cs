@@ -1,6 +1,9 @@
 using System;
+using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using CALRIRIX.GeneralFunctionLibrary.RemoteConfigSystem;
+
+[assembly: InternalsVisibleTo("CALRIRIX.Tests")]
 
 namespace CALRIRIX.MainUI
 {

@@ -63,9 +63,8 @@ namespace CALRIRIX.MainUI
 		public void DisplayScrollBars()
 		{
 			// Image must be non-null here; Control_Resize checks this and other callers must too.
-			// The horizontal bar shows once the image, less the vertical bar's width, is at least
-			// as wide as the control.
-			if (this.Width > (this.Image.Width - vScrollBar1.Width))
+			// Each bar shows once the image is larger than the control in its direction.
+			if (this.Width >= this.Image.Width)
 			{
 				this.hScrollBar1.Visible = false;
 			}
@@ -74,7 +73,7 @@ namespace CALRIRIX.MainUI
 				this.hScrollBar1.Visible = true;
 			}
 
-			if (this.Height > (this.Image.Height - this.hScrollBar1.Height))
+			if (this.Height >= this.Image.Height)
 			{
 				this.vScrollBar1.Visible = false;
 			}

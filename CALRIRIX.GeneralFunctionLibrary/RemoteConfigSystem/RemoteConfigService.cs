@@ -65,7 +65,7 @@ namespace CALRIRIX.GeneralFunctionLibrary.RemoteConfigSystem
     {
       try
       {
-        string local = Path.Combine(LocalDirectory, fileName);
+        string local = Path.Combine("Config", GetUserAccount(), fileName);
         if (!File.Exists(local))
           return;
         Directory.CreateDirectory(AccountStore);
