@@ -9,7 +9,6 @@ using CALRIRIX.CommonControls;
 using CALRIRIX.DictionaryViewer.Grids;
 using CALRIRIX.DictionaryViewer.Utils;
 using CALRIRIX.GeneralFunctionLibrary.Logger;
-using CALRIRIX.Messaging;
 using Syncfusion.Drawing;
 using Syncfusion.Windows.Forms.Grid;
 using Syncfusion.Windows.Forms.Grid.Grouping;
@@ -360,6 +359,11 @@ namespace CALRIRIX.DictionaryViewer.Views
                 if (components != null)
                 {
                     components.Dispose();
+                }
+                // The menu this control created goes with it, not to the finalizer.
+                if (ContextMenuStrip != null)
+                {
+                    ContextMenuStrip.Dispose();
                 }
             }
             base.Dispose(disposing);
