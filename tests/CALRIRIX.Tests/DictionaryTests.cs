@@ -308,6 +308,41 @@ namespace CALRIRIX.Tests
       }
     }
 
+    private void PostInstrumentUpdate(string query)
+    {
+      using (var client = new System.Net.WebClient())
+        client.UploadString("http://127.0.0.1:" + m_server.Port("http") + "/instrumentupdates?" + query, "");
+    }
+
+    [Fact]
+    public void RestTreeFollowsAnInstrumentAddedAndRemovedOnTheServer()
+    {
+      var view = Open();
+      try
+      {
+        var tree = OpenRestTab(view);
+        var eurex = tree.Nodes["EUREX"];
+        eurex.Expand();
+        Assert.True(WaitFor(() => eurex.Nodes["Future"] != null));
+        var futures = eurex.Nodes["Future"];
+        futures.Expand();
+        Assert.True(WaitFor(() => futures.Nodes.Count > 0 && futures.FirstNode.Text != "Loading..."));
+        int before = futures.Nodes.Count;
+
+        PostInstrumentUpdate("action=add&symbol=ZZTEST&name=Test%20Future&exchange=EUREX&type=Future&currency=EUR&expiry=2027-01-15");
+        Assert.True(WaitFor(() => futures.Nodes.Cast<TreeNode>().Any(n => (string)n.Tag == "ZZTEST")), "the added instrument is not shown");
+
+        PostInstrumentUpdate("action=remove&symbol=ZZTEST");
+        Assert.True(WaitFor(() => !futures.Nodes.Cast<TreeNode>().Any(n => (string)n.Tag == "ZZTEST")), "the removed instrument is still shown");
+        Assert.Same(futures, eurex.Nodes["Future"]);
+        Assert.Equal(before, futures.Nodes.Count);
+      }
+      finally
+      {
+        Close(view);
+      }
+    }
+
     [Fact]
     public void LayoutSavedOnCloseComesBackOnTheNextOpen()
     {

@@ -86,8 +86,7 @@ namespace CALRIRIX.DictionaryViewer.Views
 
 		/// <summary>
 		/// Walks the tree by node Name for every level except the last, which is matched by Tag
-		/// (the instrument symbol) first; returns null when the root part or a middle level is not
-		/// found.
+		/// (the instrument symbol) first; returns null when a part is not found.
 		/// </summary>
 		public static TreeNode GetNodeFromTreeWithPath(TreeView tree, string path)
 		{
@@ -102,35 +101,21 @@ namespace CALRIRIX.DictionaryViewer.Views
 					int partsIndex = 1;
 					while (partsIndex < parts.Count)
 					{
-						// The last part may be a symbol held in Tag rather than a Name, so the
-						// first child decides how it is matched.
+						// The last part may be a symbol held in Tag rather than a Name: the child whose
+						// Tag matches is taken, else the child of that Name (null when there is none).
 						if (partsIndex == parts.Count - 1)
 						{
+							TreeNode match = null;
 							foreach (System.Windows.Forms.TreeNode node in parentNode.Nodes)
 							{
-								string tag = node.Tag as string;
-								if (tag != null)
+								if (node.Tag as string == parts[partsIndex])
 								{
-									if (tag == parts[partsIndex])
-									{
-										parentNode = node;
-										partsIndex++;
-										break;
-									}
-									else
-									{
-										// A first child with a string Tag that differs still ends
-										// the walk at the parent, so the parent is returned.
-										partsIndex++;
-										break;
-									}
+									match = node;
+									break;
 								}
-								// Reached only when the first child has no string Tag; then the
-								// last part is looked up by Name and may yield null.
-								parentNode = parentNode.Nodes[parts[partsIndex]];
-								partsIndex++;
-								break;
 							}
+							parentNode = match ?? parentNode.Nodes[parts[partsIndex]];
+							partsIndex++;
 						}
 						else
 						{
