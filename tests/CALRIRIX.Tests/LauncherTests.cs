@@ -34,6 +34,7 @@ namespace CALRIRIX.Tests
   {
     private readonly string m_dir = Path.Combine(Path.GetTempPath(), "launcher-tests-" + Guid.NewGuid().ToString("N"));
     private readonly string m_logFile = Logger.LogFile;
+    private readonly string m_componentsFile = L2Application.ComponentsFile;
 
     public LauncherTests()
     {
@@ -50,6 +51,8 @@ namespace CALRIRIX.Tests
     {
       L2Application.ShutdownComponents();
       Logger.LogFile = m_logFile;
+      L2Application.ComponentsFile = m_componentsFile;
+      L2Application.ReloadComponents();
       Directory.Delete(m_dir, true);
     }
 
