@@ -43,7 +43,8 @@ case "${1:-launcher}" in
     ALERTS=001_CALRIRIXAlertsUI/bin/Debug/CALRIRIX.AlertsUI.exe
     build_if_needed "$ALERTS" 001_CALRIRIXAlertsUI/CALRIRIX.AlertsUI.csproj
     start_server
-    mono "$ALERTS"
+    # like the launcher, the program keeps its Config folder beside itself
+    (cd "$(dirname "$ALERTS")" && mono "$(basename "$ALERTS")")
     ;;
   editposition)
     echo "editposition: not built yet (part 006 has not joined the build)"
