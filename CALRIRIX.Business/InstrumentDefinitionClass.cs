@@ -43,9 +43,6 @@ namespace CALRIRIX.Business
     public bool IsCFD => Type == InstrumentDefinitionType.OTC || Type == InstrumentDefinitionType.CURRENCY;
     public bool IsPhysical => !IsCFD;
 
-    /// <summary>Decimal places of the tick size.</summary>
-    public int TickDecimals => CALRIRIX.Business.TickMatricies.Core.TickMatrix.DecimalsOf(TickSize);
-
     /// <summary>The .NET format for a price of this instrument: the tick's decimals, more when the
     /// price holds more (up to maxDecimals).</summary>
     public string PriceFormatSpecifier(double price, int maxDecimals = 10)

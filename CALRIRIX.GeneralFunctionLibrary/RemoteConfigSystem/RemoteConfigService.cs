@@ -12,7 +12,6 @@ namespace CALRIRIX.GeneralFunctionLibrary.RemoteConfigSystem
   public class RemoteConfigService
   {
     private static readonly RemoteConfigService s_instance = new RemoteConfigService();
-    private string m_userAccount;
 
     public static RemoteConfigService Instance
     {
@@ -28,15 +27,10 @@ namespace CALRIRIX.GeneralFunctionLibrary.RemoteConfigSystem
         "CALRIRIX", "ConfigStore");
     }
 
-    /// <summary>Set at login; until then the operating system's user name.</summary>
-    public void SetUserAccount(string account)
-    {
-      m_userAccount = account;
-    }
-
+    /// <summary>The operating system's user name.</summary>
     public string GetUserAccount()
     {
-      return string.IsNullOrEmpty(m_userAccount) ? Environment.UserName : m_userAccount;
+      return Environment.UserName;
     }
 
     /// <summary>The local folder of the account's settings (created when missing).</summary>
