@@ -1,6 +1,8 @@
 using System;
 using System.Globalization;
 using System.Net;
+using System.Threading.Tasks;
+using CALRIRIX.GeneralFunctionLibrary.Logger;
 using Google.Protobuf;
 
 namespace CALRIRIX.Business.Rest
@@ -22,6 +24,26 @@ namespace CALRIRIX.Business.Rest
         byte[] body = client.DownloadData(BaseUrl + resource);
         return parser.ParseFrom(body);
       }
+    }
+
+    /// <summary>GETs resource off the calling thread and hands the reply to callback; on a failure it logs
+    /// and hands on the empty reply that whenFailed makes.</summary>
+    public static void GetAsync<T>(string resource, MessageParser<T> parser, Func<T> whenFailed, Action<T> callback) where T : IMessage<T>
+    {
+      Task.Run(() =>
+      {
+        T response;
+        try
+        {
+          response = Get(resource, parser);
+        }
+        catch (Exception ex)
+        {
+          Logger.Log(LogLevel.Error, "REST request failed: " + resource, ex);
+          response = whenFailed();
+        }
+        callback?.Invoke(response);
+      });
     }
 
     public static string Escape(string value)

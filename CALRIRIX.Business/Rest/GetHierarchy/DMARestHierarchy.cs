@@ -1,8 +1,6 @@
 using System;
 using System.Globalization;
-using System.Threading.Tasks;
 using CALRIRIX.Business.Rest.GetHierarchy.Interface;
-using CALRIRIX.GeneralFunctionLibrary.Logger;
 using CALRIRIX.Protobuf.Models;
 
 namespace CALRIRIX.Business.Rest.GetHierarchy.Interface
@@ -38,22 +36,10 @@ namespace CALRIRIX.Business.Rest.GetHierarchy
     {
       public void GetHierarchy(string path, int depth, bool betUser, Action<HierarchyResponse> callback)
       {
-        Task.Run(() =>
-        {
-          HierarchyResponse response;
-          try
-          {
-            response = RestClient.Get("hierarchy?path=" + RestClient.Escape(path) + "&depth=" + depth.ToString(CultureInfo.InvariantCulture) +
-                                      "&betUser=" + (betUser ? "true" : "false"), HierarchyResponse.Parser);
-          }
-          catch (Exception ex)
-          {
-            // The caller gets the path without a tree, as for an empty reply.
-            Logger.Log(LogLevel.Error, "Hierarchy request failed for '" + path + "'", ex);
-            response = new HierarchyResponse { Path = path ?? string.Empty };
-          }
-          callback?.Invoke(response);
-        });
+        // On a failure the caller gets the path without a tree, as for an empty reply.
+        RestClient.GetAsync("hierarchy?path=" + RestClient.Escape(path) + "&depth=" + depth.ToString(CultureInfo.InvariantCulture) +
+                            "&betUser=" + (betUser ? "true" : "false"), HierarchyResponse.Parser,
+                            () => new HierarchyResponse { Path = path ?? string.Empty }, callback);
       }
     }
   }
