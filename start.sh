@@ -8,7 +8,7 @@ export MONO_IOMAP=all
 # build_if_needed <output file> <project>
 build_if_needed() {
   local out="$1" proj="$2"
-  if [ ! -f "$out" ] || [ -n "$(find . -path ./tests -prune -o \( -name '*.cs' -o -name '*.csproj' -o -name '*.resx' -o -name '*.xml' \) -newer "$out" -print -quit)" ]; then
+  if [ ! -f "$out" ] || [ -n "$(find . \( -path ./tests -o -name obj -o -name bin -o -name test-results.xml \) -prune -o \( -name '*.cs' -o -name '*.csproj' -o -name '*.resx' -o -name '*.xml' \) -newer "$out" -print -quit)" ]; then
     dotnet build "$proj" -nologo -v q -clp:ErrorsOnly || exit 1
   fi
 }

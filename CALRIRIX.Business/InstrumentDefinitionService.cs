@@ -134,7 +134,9 @@ namespace CALRIRIX.Business
           break;
         case "Future": instrument = new InstrumentDefinitionFuture(); kind = InstrumentDefinitionType.FUTURE; break;
         case "Spread": instrument = new InstrumentDefinitionRSP(); kind = InstrumentDefinitionType.SPREAD; break;
-        case "OTC": instrument = new InstrumentDefinitionOTC(); kind = InstrumentDefinitionType.OTC; break;
+        case "OTC":
+        case "Bet":
+        case "HS": instrument = new InstrumentDefinitionOTC(); kind = InstrumentDefinitionType.OTC; break;
         case "Currency": instrument = new InstrumentDefinitionOTC(); kind = InstrumentDefinitionType.CURRENCY; break;
         default: instrument = new InstrumentDefinitionClass(); kind = InstrumentDefinitionType.FX; break;
       }

@@ -199,6 +199,13 @@ namespace CALRIRIX.CommonControls
             else LayoutContent();
         }
 
+        /// <summary>The strip takes the width it is given and wraps its headers in it: its content,
+        /// laid out at that width, does not ask for more.</summary>
+        public override Size GetPreferredSize(Size proposedSize)
+        {
+            return MinimumSize;
+        }
+
         private void LayoutContent()
         {
             int t = (int)BorderThickness;

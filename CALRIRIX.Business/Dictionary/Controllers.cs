@@ -124,8 +124,9 @@ namespace CALRIRIX.Business.Dictionary
         var expired = leaves.Where(l => symbols.Contains(l.Instrument.Symbol)).ToList();
         if (expired.Count == 0)
           continue;
-        foreach (var type in root.Children)
-          type.Children?.RemoveAll(expired.Contains);
+        foreach (var exchange in root.Children)
+          foreach (var type in exchange.Children)
+            type.Children?.RemoveAll(expired.Contains);
         InstrumentsExpiredEvent?.Invoke(this, new SymbolEntryMassUpdateEventArgs(expired));
       }
     }

@@ -11,7 +11,7 @@ namespace CALRIRIX.Business.Instruments
     public string SymSfx { get; set; } = string.Empty;
     public string Name { get; set; }
     public string Exchange { get; set; }
-    /// <summary>The server's instrument type: Equity, Future, FX, OTC, Spread, Currency, IGMTF.</summary>
+    /// <summary>The server's instrument type: Equity, Future, FX, OTC, Spread, Currency, Bet, HS, IGMTF.</summary>
     public string InstrumentType { get; set; }
     public string CurrencyISOCode { get; set; }
     public string DisplayIsin { get; set; }
@@ -27,7 +27,7 @@ namespace CALRIRIX.Business.Instruments
     public bool IsShare => IsEquity;
     public bool IsFuture => InstrumentType == "Future" || InstrumentType == "Spread";
     public bool IsForex => InstrumentType == "FX";
-    public bool IsOTC => InstrumentType == "OTC" || InstrumentType == "Currency";
+    public bool IsOTC => InstrumentType == "OTC" || InstrumentType == "Currency" || InstrumentType == "Bet" || InstrumentType == "HS";
     public bool IsIGMTF => InstrumentType == "IGMTF";
 
     /// <summary>Orders by name, then symbol, without regard to case.</summary>

@@ -124,16 +124,15 @@ namespace CALRIRIX.Tests
     }
 
     [Fact]
-    public void ExchangeTabsListTheServersExchanges()
+    public void TabsAreTheAssetClassesOfTheServersInstruments()
     {
-      var expected = DataInstruments().Select(i => (string)i.Attribute("exchange")).Distinct()
-        .Where(e => e != "OTC").OrderBy(e => e, StringComparer.OrdinalIgnoreCase).ToList();
       var view = Open();
       try
       {
         var tabs = ExchangeTabs(view);
-        Assert.True(WaitFor(() => TabNames(tabs).Count(n => n != "ETDs") == expected.Count), string.Join(",", TabNames(tabs)));
-        Assert.Equal(expected, TabNames(tabs).Where(n => n != "ETDs").ToList());
+        var expected = new[] { "Bets", "Equities", "Futures", "FX", "HS", "OTC CFDs" };
+        Assert.True(WaitFor(() => TabNames(tabs).Count(n => n != "ETDs") == expected.Length), string.Join(",", TabNames(tabs)));
+        Assert.Equal(expected, TabNames(tabs).Where(n => n != "ETDs").ToArray());
       }
       finally
       {
@@ -142,28 +141,28 @@ namespace CALRIRIX.Tests
     }
 
     [Fact]
-    public void SelectingANodeListsItsInstrumentsWithMovingPrices()
+    public void FuturesClassListsItsFuturesWithMovingPrices()
     {
       var view = Open();
       try
       {
         var tabs = ExchangeTabs(view);
-        Assert.True(WaitFor(() => tabs.Tabs["FX"] != null));
-        tabs.Tabs["FX"].Select();
-        var tree = (L2TreeControl)tabs.Tabs["FX"].Control;
-        tree.SelectedNode = tree.Nodes[0];
+        Assert.True(WaitFor(() => tabs.Tabs["Futures"] != null));
+        tabs.Tabs["Futures"].Select();
+        var tree = (L2TreeControl)tabs.Tabs["Futures"].Control;
+        tree.SelectedNode = tree.Nodes["Futures#EUREX"];
 
-        FXGrid fxGrid = null;
-        Assert.True(WaitFor(() => (fxGrid = All(view).OfType<FXGrid>().FirstOrDefault(g => g.Visible)) != null
-                                  && Rows(Find<GridGroupingControl>(fxGrid)).Count == 3));
-        var grid = Find<GridGroupingControl>(fxGrid);
-        var expected = DataInstruments().Where(i => (string)i.Attribute("exchange") == "FX").Select(i => (string)i.Attribute("symbol")).OrderBy(s => s);
-        Assert.Equal(expected, Rows(grid).Cast<FXRowObject>().Select(r => r.Symbol).OrderBy(s => s));
+        InstrumentGrid futuresGrid = null;
+        var expected = DataInstruments().Where(i => (string)i.Attribute("exchange") == "EUREX").Select(i => (string)i.Attribute("symbol")).OrderBy(s => s);
+        Assert.True(WaitFor(() => (futuresGrid = All(view).OfType<InstrumentGrid>().FirstOrDefault(g => g.Visible && g.GetType().Name == "FuturesGrid")) != null
+                                  && Rows(Find<GridGroupingControl>(futuresGrid)).Count == expected.Count()));
+        var grid = Find<GridGroupingControl>(futuresGrid);
+        Assert.Equal(expected, Rows(grid).Cast<FuturesRowObject>().Select(r => r.Symbol).OrderBy(s => s));
 
-        var row = Rows(grid).Cast<FXRowObject>().First(r => r.Symbol == "EURUSD");
-        Assert.True(WaitFor(() => !double.IsNaN(row.Bid)), "no price arrived");
-        double first = row.Bid;
-        Assert.True(WaitFor(() => row.Bid != first), "the price did not move");
+        var row = Rows(grid).Cast<FuturesRowObject>().First(r => r.Symbol == "FDAXM5");
+        Assert.True(WaitFor(() => !double.IsNaN(row.Bid) && !double.IsNaN(row.Ask)), "no price arrived");
+        double bid = row.Bid, ask = row.Ask;
+        Assert.True(WaitFor(() => row.Bid != bid && row.Ask != ask), "the price did not move");
       }
       finally
       {
@@ -328,9 +327,18 @@ namespace CALRIRIX.Tests
         futures.Expand();
         Assert.True(WaitFor(() => futures.Nodes.Count > 0 && futures.FirstNode.Text != "Loading..."));
         int before = futures.Nodes.Count;
+        tree.SelectedNode = futures;
+        var tabs = ExchangeTabs(view);
+        var futuresTree = (L2TreeControl)tabs.Tabs["Futures"].Control;
+        futuresTree.SelectedNode = futuresTree.Nodes["Futures#EUREX"];
 
         PostInstrumentUpdate("action=add&symbol=ZZTEST&name=Test%20Future&exchange=EUREX&type=Future&currency=EUR&expiry=2027-01-15");
         Assert.True(WaitFor(() => futures.Nodes.Cast<TreeNode>().Any(n => (string)n.Tag == "ZZTEST")), "the added instrument is not shown");
+        Assert.True(WaitFor(() => futuresTree.Nodes.Find("Futures#EUREX#Future#ZZTEST", true).Length == 1), "the Futures class did not get it");
+        Application.DoEvents();
+        Assert.Equal("ETDs", tabs.Tabs[tabs.SelectedTabIndex].Name);
+        Assert.Same(futures, tree.SelectedNode);
+        Assert.Equal("Futures#EUREX", futuresTree.SelectedNode?.Name);
 
         PostInstrumentUpdate("action=remove&symbol=ZZTEST");
         Assert.True(WaitFor(() => !futures.Nodes.Cast<TreeNode>().Any(n => (string)n.Tag == "ZZTEST")), "the removed instrument is still shown");
@@ -348,7 +356,7 @@ namespace CALRIRIX.Tests
     {
       var view = Open();
       var tabs = ExchangeTabs(view);
-      Assert.True(WaitFor(() => tabs.Tabs["FX"] != null && tabs.Tabs["LSE"] != null));
+      Assert.True(WaitFor(() => tabs.Tabs["FX"] != null && tabs.Tabs["Equities"] != null));
       tabs.Tabs["FX"].Select();
       Close(view);
 
@@ -356,7 +364,7 @@ namespace CALRIRIX.Tests
       try
       {
         tabs = ExchangeTabs(view);
-        Assert.True(WaitFor(() => tabs.Tabs["FX"] != null && tabs.Tabs["LSE"] != null));
+        Assert.True(WaitFor(() => tabs.Tabs["FX"] != null && tabs.Tabs["Equities"] != null));
         Assert.Equal("FX", tabs.Tabs[tabs.SelectedTabIndex]?.Name);
       }
       finally

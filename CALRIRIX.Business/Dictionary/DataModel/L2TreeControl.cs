@@ -9,6 +9,7 @@ namespace CALRIRIX.Business.Dictionary.DataModel
   public class L2TreeControl : TreeView
   {
     private SymbolEntry m_root;
+    private bool m_rebuilding;
 
     public L2TreeControl(SymbolEntry root, string name, Control parent)
     {
@@ -28,6 +29,10 @@ namespace CALRIRIX.Business.Dictionary.DataModel
     {
       if (update == null)
         return;
+      // The rebuild selects nothing: the user's node is selected again by its path, and the
+      // selections that clearing the nodes raises are not handed on.
+      string selected = SelectedNode?.Name;
+      m_rebuilding = true;
       BeginUpdate();
       try
       {
@@ -51,8 +56,18 @@ namespace CALRIRIX.Business.Dictionary.DataModel
       }
       finally
       {
+        var found = selected == null ? new TreeNode[0] : Nodes.Find(selected, true);
+        if (found.Length > 0)
+          SelectedNode = found[0];
         EndUpdate();
+        m_rebuilding = false;
       }
+    }
+
+    protected override void OnAfterSelect(TreeViewEventArgs e)
+    {
+      if (!m_rebuilding)
+        base.OnAfterSelect(e);
     }
 
     public void DeleteNodes(List<SymbolEntry> entries)

@@ -4,8 +4,8 @@ using CALRIRIX.Business.Instruments;
 
 namespace CALRIRIX.Business.Dictionary.DataModel
 {
-  /// <summary>A node of an exchange's hierarchy: the exchange, an instrument type or an instrument.
-  /// Paths are '#'-separated from the exchange down.</summary>
+  /// <summary>A node of an asset class's hierarchy: the asset class, an exchange, an instrument type or an
+  /// instrument. Paths are '#'-separated from the asset class down.</summary>
   public class SymbolEntry
   {
     public SymbolEntry(string path, string displayName, string parentRoot, SymbolSearchResultElement instrument)
@@ -19,7 +19,7 @@ namespace CALRIRIX.Business.Dictionary.DataModel
 
     public string Path { get; }
     public string DisplayName { get; }
-    /// <summary>The exchange (tab) the entry is under; empty for the exchange itself.</summary>
+    /// <summary>The asset class (tab) the entry is under; empty for the asset class itself.</summary>
     public string ParentRoot { get; }
     public List<SymbolEntry> Children { get; }
     /// <summary>The instrument of a leaf; null for a branch.</summary>
@@ -70,7 +70,7 @@ namespace CALRIRIX.Business.Dictionary.DataModel
       }
     }
 
-    /// <summary>Builds one hierarchy per exchange: exchange, instrument type, instruments by name.</summary>
+    /// <summary>Builds one hierarchy per asset class: asset class, exchange, instrument type, instruments by name.</summary>
     public static List<SymbolEntry> Build(IEnumerable<SymbolSearchResultElement> instruments)
     {
       var roots = new SortedDictionary<string, SymbolEntry>(StringComparer.OrdinalIgnoreCase);
@@ -78,21 +78,40 @@ namespace CALRIRIX.Business.Dictionary.DataModel
       sorted.Sort(new SymbolSearchResultElement.SymbolSearchResultElementComparer());
       foreach (var instrument in sorted)
       {
-        string exchange = string.IsNullOrEmpty(instrument.Exchange) ? "Other" : instrument.Exchange;
+        string assetClass = AssetClassOf(instrument);
         SymbolEntry root;
-        if (!roots.TryGetValue(exchange, out root))
-          roots[exchange] = root = new SymbolEntry(exchange, exchange, string.Empty, null);
-        string typePath = exchange + "#" + instrument.InstrumentType;
-        var type = root.Children.Find(c => c.Path == typePath);
-        if (type == null)
-        {
-          type = new SymbolEntry(typePath, instrument.InstrumentType, exchange, null);
-          root.Children.Add(type);
-          root.Children.Sort((a, b) => string.Compare(a.DisplayName, b.DisplayName, StringComparison.OrdinalIgnoreCase));
-        }
-        type.Children.Add(new SymbolEntry(typePath + "#" + instrument.Symbol, instrument.Name, exchange, instrument));
+        if (!roots.TryGetValue(assetClass, out root))
+          roots[assetClass] = root = new SymbolEntry(assetClass, assetClass, string.Empty, null);
+        string exchange = string.IsNullOrEmpty(instrument.Exchange) ? "Other" : instrument.Exchange;
+        var type = Branch(Branch(root, exchange, assetClass), instrument.InstrumentType, assetClass);
+        type.Children.Add(new SymbolEntry(type.Path + "#" + instrument.Symbol, instrument.Name, assetClass, instrument));
       }
       return new List<SymbolEntry>(roots.Values);
+    }
+
+    /// <summary>The asset class (tab) of an instrument, by its type; the tab's name chooses its grid.</summary>
+    public static string AssetClassOf(SymbolSearchResultElement instrument)
+    {
+      if (instrument.IsFuture) return "Futures";
+      if (instrument.IsForex) return "FX";
+      if (instrument.InstrumentType == "Bet") return "Bets";
+      if (instrument.InstrumentType == "HS") return "HS";
+      if (instrument.IsOTC) return "OTC CFDs";
+      return "Equities";
+    }
+
+    /// <summary>The child branch of that name, added in name order when missing.</summary>
+    private static SymbolEntry Branch(SymbolEntry parent, string name, string assetClass)
+    {
+      string path = parent.Path + "#" + name;
+      var branch = parent.Children.Find(c => c.Path == path);
+      if (branch == null)
+      {
+        branch = new SymbolEntry(path, name, assetClass, null);
+        parent.Children.Add(branch);
+        parent.Children.Sort((a, b) => string.Compare(a.DisplayName, b.DisplayName, StringComparison.OrdinalIgnoreCase));
+      }
+      return branch;
     }
   }
 
