@@ -14,6 +14,11 @@ namespace CALRIRIX.CommonControls
         }
 
         public SectionControl.State NewState { get; private set; }
+
+        public bool Expanded
+        {
+            get { return NewState == SectionControl.State.Expanded; }
+        }
     }
 
     public delegate void SectionClickedDelegate(object sender, SectionClickedEventArgs e);
@@ -34,6 +39,7 @@ namespace CALRIRIX.CommonControls
         {
             None,
             NoImage,
+            Left,
             LeftOfText
         }
 

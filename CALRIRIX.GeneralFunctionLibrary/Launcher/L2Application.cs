@@ -137,6 +137,13 @@ namespace CALRIRIX.GeneralFunctionLibrary.Launcher
         Logger.Logger.Log(Logger.LogLevel.Error, "CreateComponent: unknown component '" + componentName + "'");
         return null;
       }
+      OpenComponent open = s_open.Find(o => o.Info == info && o.Plugin == null && o.Instance is IUpdateParams);
+      if (open != null)
+      {
+        ((IUpdateParams)open.Instance).UpdateParams = new PluginParameters(xmlArgs);
+        open.Window.Activate();
+        return open.Instance;
+      }
       return Launch(info, xmlArgs, null, null);
     }
 
@@ -201,7 +208,9 @@ namespace CALRIRIX.GeneralFunctionLibrary.Launcher
       try
       {
         Type type = System.Reflection.Assembly.Load(info.Assembly).GetType(info.Type, true);
-        instance = Activator.CreateInstance(type);
+        // A control made with the translator (its only constructor) gets the program's.
+        instance = type.GetConstructor(new[] { typeof(Translator.Translator) }) != null && type.GetConstructor(Type.EmptyTypes) == null
+          ? Activator.CreateInstance(type, Translator.Translator.Instance) : Activator.CreateInstance(type);
       }
       catch (Exception e)
       {
@@ -236,6 +245,8 @@ namespace CALRIRIX.GeneralFunctionLibrary.Launcher
         open.ClosedHandler = (sender, e) => open.Window.BeginInvoke((MethodInvoker)(() => Close(open)));
         plugin.PluginClosed += open.ClosedHandler;
       }
+      else if (open.Window != instance)
+        HandOnToControl(open);
       else if (instance is IUpdateParams)
         ((IUpdateParams)instance).UpdateParams = new PluginParameters(open.Parameters);
 
@@ -275,6 +286,18 @@ namespace CALRIRIX.GeneralFunctionLibrary.Launcher
       control.Dock = DockStyle.Fill;
       host.Controls.Add(control);
       return host;
+    }
+
+    /// <summary>A control shown in a window is given its parameters (PluginParam) before it loads, and its
+    /// Close event closes the window.</summary>
+    private static void HandOnToControl(OpenComponent open)
+    {
+      PropertyInfo param = open.Instance.GetType().GetProperty("PluginParam", typeof(PluginParameters));
+      if (param != null)
+        param.SetValue(open.Instance, new PluginParameters(open.Parameters));
+      EventInfo close = open.Instance.GetType().GetEvent("Close", BindingFlags.Instance | BindingFlags.Public);
+      if (close != null && close.EventHandlerType == typeof(EventHandler))
+        close.AddEventHandler(open.Instance, (EventHandler)((sender, e) => open.Window.BeginInvoke((MethodInvoker)(() => Close(open)))));
     }
 
     private static void Close(OpenComponent open)

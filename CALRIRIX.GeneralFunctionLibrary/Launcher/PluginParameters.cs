@@ -36,7 +36,7 @@ namespace CALRIRIX.GeneralFunctionLibrary.Launcher
     }
 
     /// <summary>The text of the first element of that name in the arguments, or null.</summary>
-    private string GetValue(string name)
+    public string GetValue(string name)
     {
       if (Parameters.IndexOf("<" + name, StringComparison.Ordinal) < 0)
         return null;

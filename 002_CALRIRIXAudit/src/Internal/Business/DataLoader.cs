@@ -108,7 +108,7 @@ namespace CALRIRIX.Audit.Internal.Business
             }
             catch
             {
-                fire_Error(_translator.GetWord("AUDIT_UNKNOWN_ERROR "));
+                fire_Error(_translator.GetWord("AUDIT_UNKNOWN_ERROR"));
             }
         }
         private void UpdateDataSet(FixMessage msg)
