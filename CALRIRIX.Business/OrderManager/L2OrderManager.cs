@@ -1,0 +1,106 @@
+using CALRIRIX.Business.OrderManager;
+using CALRIRIX.Business.TradeBook.DataModel;
+using CALRIRIX.GeneralFunctionLibrary.EnumTypes;
+
+namespace CALRIRIX.Business
+{
+  /// <summary>Makes the order tickets: a new order for an instrument, or an amend of a trade book order.</summary>
+  public class L2OrderManager
+  {
+    private static readonly L2OrderManager s_instance = new L2OrderManager();
+
+    public static L2OrderManager Instance => s_instance;
+
+    public static L2OrderManager GetInstance(bool unused)
+    {
+      return s_instance;
+    }
+
+    public object NewOrder(InstrumentDefinitionClass instrument)
+    {
+      return new L2Order_Fix { Instrument = instrument };
+    }
+
+    /// <summary>A ticket that amends the order (TryPlaceOrder sends the new size and prices).</summary>
+    public object NewOrder(BaseOrder order)
+    {
+      var type = (OrderType)OrderManager.OrderTypes.ClassFactory.CreateInstance(order.OrdType, null);
+      if (type is IOrderType_LimitPrice)
+        ((IOrderType_LimitPrice)type).LimitPrice = (double)order.Price;
+      if (type is IOrderType_StopPrice)
+        ((IOrderType_StopPrice)type).StopPrice = (double)order.StopPrice;
+      return new L2Order_Fix
+      {
+        IsAmend = true,
+        BaseOrder = order,
+        Symbol = order.Symbol,
+        AccountProfile = new AccountDefinition(order.Account),
+        Side = new OrderSide(order.Direction),
+        Type = type,
+        Quantity = (double)order.SizeTotal
+      };
+    }
+  }
+
+  public abstract class L2Order
+  {
+    private InstrumentDefinitionClass m_instrument;
+
+    public InstrumentDefinitionClass Instrument
+    {
+      get { return m_instrument; }
+      set
+      {
+        m_instrument = value;
+        Symbol = value?.Symbol;
+      }
+    }
+
+    public string Symbol { get; set; }
+    public bool IsAmend { get; internal set; }
+
+    /// <summary>The trade book order once placed (or the order amended); its status follows the server.</summary>
+    public object BaseOrder { get; internal set; }
+  }
+
+  /// <summary>An order ticket sent to the order server over FIX.</summary>
+  public class L2Order_Fix : L2Order
+  {
+    public AccountDefinition AccountProfile { get; set; }
+    public OrderSide Side { get; set; }
+    public OrderType Type { get; set; }
+    public double Quantity { get; set; }
+    public string Channel { get; set; }
+    public bool AutoTradeSOR { get; set; }
+
+    public bool IsValid => (Instrument != null || IsAmend) && AccountProfile != null && Side != null && Type != null && Quantity > 0
+      && (!(Type is IOrderType_LimitPrice) || ((IOrderType_LimitPrice)Type).LimitPrice > 0)
+      && (!(Type is IOrderType_StopPrice) || ((IOrderType_StopPrice)Type).StopPrice > 0);
+
+    /// <summary>Sends the order (or the amend); orderRef is the trade book's client order id. The
+    /// server's answer comes later as the status of BaseOrder.</summary>
+    public bool TryPlaceOrder(out string orderRef, out string msg)
+    {
+      orderRef = null;
+      if (!IsValid)
+      {
+        msg = "Invalid order";
+        return false;
+      }
+      var book = TradeBook.TradeBook.Instance.Repository;
+      if (IsAmend)
+      {
+        var order = (BaseOrder)BaseOrder;
+        book.Replace(order, (decimal)Quantity, (decimal)((Type as IOrderType_LimitPrice)?.LimitPrice ?? 0), (decimal)((Type as IOrderType_StopPrice)?.StopPrice ?? 0));
+        orderRef = order.ClientOrderId;
+      }
+      else
+      {
+        BaseOrder = book.Place(this);
+        orderRef = ((BaseOrder)BaseOrder).ClientOrderId;
+      }
+      msg = string.Empty;
+      return true;
+    }
+  }
+}

@@ -1,0 +1,9 @@
+namespace CALRIRIX.GeneralFunctionLibrary.EnumTypes
+{
+  /// <summary>The side of an order or trade.</summary>
+  public enum TradeDirection
+  {
+    Buy,
+    Sell
+  }
+}
