@@ -95,7 +95,7 @@ namespace CALRIRIX.Business.TradeBook
       InstrumentDefinitionClass instrument = ticket.Instrument;
       var order = new Order
       {
-        Symbol = instrument.Symbol,
+        Symbol = ticket.Symbol,
         SymbolSfx = instrument.SymbolSfx,
         Account = ticket.AccountProfile.Account,
         Direction = ticket.Side.Direction,
@@ -206,7 +206,8 @@ namespace CALRIRIX.Business.TradeBook
       {
         if (!m_orders.Contains(order))
           m_orders.Add(order);
-        m_byId[id] = order;
+        if (!string.IsNullOrEmpty(id))
+          m_byId[id] = order;
       }
     }
 
@@ -242,6 +243,7 @@ namespace CALRIRIX.Business.TradeBook
       order.Direction = msg.Get(FixTag.Side) == "1" ? TradeDirection.Buy : TradeDirection.Sell;
       order.OrdType = msg.Get(FixTag.OrdType);
       order.TimeInForce = msg.Get(FixTag.TimeInForce);
+      order.ExpireTime = Time(msg.Get(FixTag.ExpireTime));
       order.Price = Number(msg, FixTag.Price);
       order.StopPrice = Number(msg, FixTag.StopPx);
       order.SizeTotal = Number(msg, FixTag.OrderQty);
