@@ -1,6 +1,6 @@
 // Stand-in for the broker's servers: orders. Orders are checked, then worked against the moving prices
 // of Prices.cs: a market order fills at once at the touch, a limit order when the touch reaches its
-// price (an order of more than one lot in two halves), a stop order once the touch crosses its stop.
+// price (an order of more than one lot in two parts), a stop order once the touch crosses its stop.
 // Every execution report is kept with its order, so that the orders of a day can be listed again.
 //   D  NewOrderSingle (11, 1, 55, 54, 38, 40, 44, 99, 59, 126) -> 8 new (150=0), or rejected (150=8,
 //      103 and 58: unknown symbol, unknown account, size not positive, no limit price, market closed)
@@ -192,7 +192,7 @@ namespace MarketServer
         }
     }
 
-    /// <summary>Fills what the touch allows: all of a market order, half (at least one lot) of a limit order.</summary>
+    /// <summary>Fills what the touch allows: all of a market order; half of a limit order first, then the rest.</summary>
     private void Work(Order o)
     {
       double[] bidAsk = Prices.CurrentBidAsk?.Invoke(o.Symbol);
@@ -209,7 +209,7 @@ namespace MarketServer
       if (limit && (o.Buy ? touch > o.Price : touch < o.Price))
         return;
       double left = o.Qty - o.Cum;
-      double size = limit && left > 1 ? Math.Ceiling(left / 2) : left;
+      double size = limit && o.Cum == 0 && left > 1 ? Math.Ceiling(left / 2) : left;
       o.AvgPx = (o.AvgPx * o.Cum + touch * size) / (o.Cum + size);
       o.Cum += size;
       o.Status = o.Cum >= o.Qty ? "2" : "1";
