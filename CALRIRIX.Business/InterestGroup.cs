@@ -10,6 +10,9 @@ namespace CALRIRIX.Business
     /// <summary>The event audit trail of an order (MsgType "~").</summary>
     public static readonly InterestGroup EventAudit = new InterestGroup("event_audit", "~");
 
+    /// <summary>Execution reports (8) and cancel rejects (9) of the user's orders.</summary>
+    public static readonly InterestGroup Orders = new InterestGroup("orders", "8", "9");
+
     public InterestGroup(string name, params string[] msgTypes)
     {
       Name = name;

@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Globalization;
 using System.Linq;
 using System.Threading;
 using CALRIRIX.Business.OrderManager;
 using CALRIRIX.Business.Pricing.L1;
 using CALRIRIX.Business.TradeBook.DataModel;
-using CALRIRIX.GeneralFunctionLibrary;
 using CALRIRIX.GeneralFunctionLibrary.EnumTypes;
 using CALRIRIX.GeneralFunctionLibrary.Fix;
 using CALRIRIX.GeneralFunctionLibrary.Logger;
@@ -37,10 +37,9 @@ namespace CALRIRIX.Business.TradeBook
   public class TradeBookRepository
   {
     public const string ServerName = "OrderServer";
-    public static readonly InterestGroup Orders_Group = new InterestGroup("orders", "8", "9");
 
     private readonly TradeBook m_book;
-    private readonly InterestHandler m_handler = new InterestHandler(Orders_Group);
+    private readonly InterestHandler m_handler = new InterestHandler(InterestGroup.Orders);
     private readonly Dictionary<string, BaseOrder> m_byId = new Dictionary<string, BaseOrder>();
     private readonly Dictionary<BaseOrder, BaseOrder> m_parents = new Dictionary<BaseOrder, BaseOrder>();
     private readonly List<BaseOrder> m_orders = new List<BaseOrder>();
@@ -117,7 +116,7 @@ namespace CALRIRIX.Business.TradeBook
       return Place(order, null);
     }
 
-    /// <summary>Places a child order of parent for size (a wave), or the order itself when parent is null.</summary>
+    /// <summary>Places the order, or with a size a child order of it for that size (a wave).</summary>
     internal BaseOrder Place(BaseOrder order, decimal? size)
     {
       if (size != null)
@@ -130,8 +129,9 @@ namespace CALRIRIX.Business.TradeBook
       }
       order.ClientOrderId = "TB" + DateTime.UtcNow.ToString("yyyyMMddHHmmss", CultureInfo.InvariantCulture) + "-" + Interlocked.Increment(ref m_nextId);
       order.OrderId = null;
-      order.SizeFilled = 0;
+      order.SizeFilled = order.AveragePrice = 0;
       order.SizeLeft = order.SizeTotal;
+      order.RejectionReason = null;
       order.StatusCode = order.currentOrderStatus = "A";
       order.OrderDateTime = order.LastUpdate = DateTime.Now;
       var msg = Request("D", order);
@@ -223,7 +223,6 @@ namespace CALRIRIX.Business.TradeBook
         order = new Order { ClientOrderId = msg.Get(FixTag.ClOrdID), LastClOrdId = msg.Get(FixTag.ClOrdID), Channel = "DMA" };
         Register(order, order.ClientOrderId);
       }
-      Register(order, msg.Get(FixTag.OrderID));
       if (msg.Get(FixTag.MsgType) == "9")
         Dispatch(() => Update(order, o =>
         {
@@ -231,7 +230,10 @@ namespace CALRIRIX.Business.TradeBook
           o.RejectionReason = msg.Get(FixTag.Text);
         }));
       else
+      {
+        Register(order, msg.Get(FixTag.OrderID));
         Dispatch(() => Update(order, o => Apply(o, msg)));
+      }
     }
 
     /// <summary>Takes an execution report into the order; a fill adds its trade.</summary>
@@ -279,7 +281,7 @@ namespace CALRIRIX.Business.TradeBook
       bool child;
       lock (m_byId)
         child = m_parents.ContainsKey(order);
-      var table = child ? (System.Data.DataTable)m_book.DataSet.ChildTrades : m_book.DataSet.Trades;
+      var table = child ? (DataTable)m_book.DataSet.ChildTrades : m_book.DataSet.Trades;
       string execId = msg.Get(FixTag.ExecID);
       if (table.Rows.Find(execId) != null)
         return;
@@ -291,7 +293,7 @@ namespace CALRIRIX.Business.TradeBook
       row["v_Account_site_type"] = order.AccountType;
       row["t_Hedge_id"] = string.Empty;
       row["v_Buy_Sell"] = order.Direction == TradeDirection.Buy ? "BUY" : "SELL";
-      row["v_Price"] = Utils.FormatPrice(order.SymbolSfx, msg.Get(FixTag.LastPx), order);
+      row["v_Price"] = Utils.FormatPrice(order.SymbolSfx, Number(msg, FixTag.LastPx).ToString(), order);
       row["v_Size"] = Utils.SizeToString(Number(msg, FixTag.LastShares));
       row["t_Date"] = time;
       table.Rows.Add(row);
@@ -346,7 +348,7 @@ namespace CALRIRIX.Business.TradeBook
       BaseOrder parent;
       lock (m_byId)
         m_parents.TryGetValue(order, out parent);
-      var table = parent != null ? (System.Data.DataTable)data.ChildOrders : data.Orders;
+      var table = parent != null ? (DataTable)data.ChildOrders : data.Orders;
       var row = (TradeBookDataSet.OrderRowBase)table.Rows.Find(order.ClientOrderId);
       bool added = row == null;
       if (added)
@@ -371,13 +373,13 @@ namespace CALRIRIX.Business.TradeBook
       Set(row, "v_Order_ref", order.ClientOrderId, null);
       Set(row, "v_Order_id", order.OrderId, null);
       Set(row, "v_Buy_Sell", order.Direction == TradeDirection.Buy ? "BUY" : "SELL", null);
-      Set(row, "v_Price", order.Price == 0 ? string.Empty : Utils.FormatPrice(order.SymbolSfx, order.Price.ToString(CultureInfo.InvariantCulture), order), null);
+      Set(row, "v_Price", order.Price == 0 ? string.Empty : Utils.FormatPrice(order.SymbolSfx, order.Price.ToString(), order), null);
       Set(row, "v_Ticks_delta", order.TicksDeltaAsString, null);
       Set(row, "v_Size", Utils.SizeToString(order.SizeTotal), null);
       Set(row, "v_Size_filled", order.SizeFilledAsString, null);
       Set(row, "v_Size_left", order.SizeLeftAsString, null);
       Set(row, "v_Average_price", order.AveragePriceAsString, null);
-      Set(row, "v_Stop_price", order.StopPrice == 0 ? string.Empty : Utils.FormatPrice(order.SymbolSfx, order.StopPrice.ToString(CultureInfo.InvariantCulture), order), null);
+      Set(row, "v_Stop_price", order.StopPrice == 0 ? string.Empty : Utils.FormatPrice(order.SymbolSfx, order.StopPrice.ToString(), order), null);
       Set(row, "v_Status", status, null);
       Set(row, "v_Type", type, data.FilterType);
       Set(row, "v_Channel", order.Channel, data.FilterChannel);
@@ -408,7 +410,7 @@ namespace CALRIRIX.Business.TradeBook
         row.EndEdit();
     }
 
-    private static void Set(System.Data.DataRow row, string column, string value, System.Data.DataTable filter)
+    private static void Set(DataRow row, string column, string value, DataTable filter)
     {
       row[column] = value ?? string.Empty;
       if (filter != null)

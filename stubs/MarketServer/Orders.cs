@@ -287,6 +287,7 @@ namespace MarketServer
             Qty = 100 * m_random.Next(1, 10), Price = instrument.StartPrice, Date = DateTime.Today.AddDays(-day),
             Instrument = instrument, AccountData = account
           };
+          o.ClOrdIds.Add(o.ClOrdId);
           DateTime placed = o.Date.AddHours(9 + n).ToUniversalTime();
           o.Reports.Add(Report(o, "0", placed).Encode());
           if (n == 0)

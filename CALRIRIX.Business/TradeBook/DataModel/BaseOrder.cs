@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using CALRIRIX.Business.OrderManager;
 using CALRIRIX.GeneralFunctionLibrary.EnumTypes;
 
@@ -75,7 +74,7 @@ namespace CALRIRIX.Business.TradeBook.DataModel
       get
       {
         decimal? delta = TicksDelta;
-        return delta == null ? "-" : delta == 0 ? "T" : delta.Value.ToString("0.00", CultureInfo.InvariantCulture) + "%";
+        return delta == null ? "-" : delta == 0 ? "T" : delta.Value.ToString("0.00") + "%";
       }
     }
 
@@ -101,7 +100,7 @@ namespace CALRIRIX.Business.TradeBook.DataModel
 
     public string SizeFilledAsString => Utils.SizeToString(SizeFilled);
     public string SizeLeftAsString => Utils.SizeToString(SizeLeft);
-    public string AveragePriceAsString => SizeFilled == 0 ? string.Empty : Utils.FormatPrice(SymbolSfx, AveragePrice.ToString(CultureInfo.InvariantCulture), this);
+    public string AveragePriceAsString => SizeFilled == 0 ? string.Empty : Utils.FormatPrice(SymbolSfx, AveragePrice.ToString(), this);
 
     /// <summary>Raised (on the connection's thread) after each update of the order.</summary>
     public event OrderUpdateDelegate OrderUpdateEvent;

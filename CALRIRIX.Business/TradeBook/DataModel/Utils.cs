@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using CALRIRIX.GeneralFunctionLibrary.Translator;
 
 namespace CALRIRIX.Business.TradeBook.DataModel
@@ -11,15 +10,15 @@ namespace CALRIRIX.Business.TradeBook.DataModel
     public static string FormatPrice(string symbolSfx, string price, BaseOrder order = null)
     {
       decimal value;
-      if (!decimal.TryParse(price, NumberStyles.Number, CultureInfo.InvariantCulture, out value))
+      if (!decimal.TryParse(price, out value))
         return price;
       int decimals = order != null && order.TickSize > 0 ? Decimals(order.TickSize) : Math.Max(2, Decimals(value));
-      return value.ToString("F" + decimals, CultureInfo.InvariantCulture);
+      return value.ToString("F" + decimals);
     }
 
     public static string SizeToString(decimal size)
     {
-      return size.ToString("#,0.##########", CultureInfo.InvariantCulture);
+      return size.ToString("#,0.##########");
     }
 
     private static int Decimals(decimal value)
