@@ -20,9 +20,6 @@ namespace CALRIRIX.Business.OrderManager
     }
 
     public TradeDirection Direction { get; }
-
-    /// <summary>FIX Side (54).</summary>
-    public string FixCode => Direction == TradeDirection.Buy ? "1" : "2";
   }
 
   public interface IOrderType_LimitPrice

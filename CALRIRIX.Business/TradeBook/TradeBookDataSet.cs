@@ -39,7 +39,7 @@ namespace CALRIRIX.Business.TradeBook
       ChildOrders = AddOrders(new ChildOrdersDataTable("ChildOrders"));
       ChildOrders.Columns.Add("ParentClOrdID", typeof(string));
       Trades = AddTrades(new TradesDataTable("Trades"));
-      ChildTrades = AddTrades(new ChildTradesDataTable("ChildTrades"));
+      ChildTrades = AddTrades(new DataTable("ChildTrades"));
       Relations.Add("Orders_Trades", Orders.Columns["ClOrdID"], Trades.Columns["ClOrdID"], false);
       Relations.Add("Orders_ChildOrders", Orders.Columns["ClOrdID"], ChildOrders.Columns["ParentClOrdID"], false);
       Relations.Add("ChildOrders_ChildTrades", ChildOrders.Columns["ClOrdID"], ChildTrades.Columns["ClOrdID"], false);
@@ -59,7 +59,7 @@ namespace CALRIRIX.Business.TradeBook
     public OrdersDataTable Orders { get; }
     public ChildOrdersDataTable ChildOrders { get; }
     public TradesDataTable Trades { get; }
-    public ChildTradesDataTable ChildTrades { get; }
+    public DataTable ChildTrades { get; }
     public DataTable FilterClient { get; }
     public DataTable FilterAccount { get; }
     public DataTable FilterSymbol { get; }
@@ -121,8 +121,6 @@ namespace CALRIRIX.Business.TradeBook
         m_create = create;
       }
 
-      public TRow this[int index] => (TRow)Rows[index];
-
       public TRow FindByClOrdID(string clOrdId)
       {
         return (TRow)Rows.Find(clOrdId);
@@ -154,19 +152,12 @@ namespace CALRIRIX.Business.TradeBook
       internal TradesDataTable(string name) : base(name, b => new TradesRow(b)) { }
     }
 
-    public class ChildTradesDataTable : TypedTable<ChildTradesRow>
-    {
-      internal ChildTradesDataTable(string name) : base(name, b => new ChildTradesRow(b)) { }
-    }
-
     /// <summary>A row of Orders or ChildOrders, holding the order it shows.</summary>
     public abstract class OrderRowBase : DataRow
     {
       protected OrderRowBase(DataRowBuilder builder) : base(builder) { }
 
       public BaseOrder Order { get; internal set; }
-
-      public string ClOrdID => (string)this["ClOrdID"];
 
       public string v_Size_filled
       {
@@ -190,8 +181,6 @@ namespace CALRIRIX.Business.TradeBook
     public class ChildOrdersRow : OrderRowBase
     {
       internal ChildOrdersRow(DataRowBuilder builder) : base(builder) { }
-
-      public OrdersRow OrdersRow => (OrdersRow)GetParentRow("Orders_ChildOrders");
     }
 
     public class TradesRow : DataRow
@@ -201,15 +190,6 @@ namespace CALRIRIX.Business.TradeBook
       public string v_Size => this["v_Size"] as string;
 
       public OrdersRow OrdersRow => (OrdersRow)GetParentRow("Orders_Trades");
-    }
-
-    public class ChildTradesRow : DataRow
-    {
-      internal ChildTradesRow(DataRowBuilder builder) : base(builder) { }
-
-      public string v_Size => this["v_Size"] as string;
-
-      public ChildOrdersRow ChildOrdersRow => (ChildOrdersRow)GetParentRow("ChildOrders_ChildTrades");
     }
   }
 }

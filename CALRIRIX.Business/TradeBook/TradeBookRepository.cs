@@ -13,17 +13,15 @@ using CALRIRIX.GeneralFunctionLibrary.Logger;
 
 namespace CALRIRIX.Business.TradeBook
 {
-  /// <summary>An order after an update, and a copy of it as it was before (null for a new order).</summary>
+  /// <summary>An order after an update.</summary>
   public class OrderUpdate
   {
-    public OrderUpdate(BaseOrder order, BaseOrder previous)
+    public OrderUpdate(BaseOrder order)
     {
       Order = order;
-      Previous = previous;
     }
 
     public BaseOrder Order { get; }
-    public BaseOrder Previous { get; }
   }
 
   public delegate void OrderUpdateEventHandler(OrderUpdate orderUpdate);
@@ -339,7 +337,7 @@ namespace CALRIRIX.Business.TradeBook
       change?.Invoke(order);
       WriteRow(order, ticks != order.TicksDelta);
       order.RaiseUpdate(previous);
-      OrderUpdateEvent?.Invoke(new OrderUpdate(order, change == null ? null : previous));
+      OrderUpdateEvent?.Invoke(new OrderUpdate(order));
     }
 
     private void WriteRow(BaseOrder order, bool ticksChanged)

@@ -116,11 +116,6 @@ namespace CALRIRIX.Business.TradeBook.DataModel
       copy.OrderUpdateEvent = null;
       return copy;
     }
-
-    public override string ToString()
-    {
-      return ClientOrderId + " " + Direction + " " + SizeTotal + " " + Symbol + " " + StatusName;
-    }
   }
 
   public class Order : BaseOrder
