@@ -292,7 +292,8 @@ namespace CALRIRIX.Audit
                     // gets no padding.
                     while (true)
                     {
-                        int len = TextRenderer.MeasureText(label,
+                        // The dot makes the trailing spaces count: Mono measures none.
+                        int len = TextRenderer.MeasureText(label + ".",
                             _txtDetails.Font).Width;
 
                         if (len > 80)

@@ -72,6 +72,7 @@ namespace MarketServer
         ExpireTime = Time(msg.Get(FixTag.ExpireTime))
       };
       o.ClOrdIds.Add(o.ClOrdId);
+      Audit.Record(o.OrderId, o.ClOrdIds, msg);
       o.Instrument = m_server.Data.Find(o.Symbol);
       o.AccountData = m_server.Data.Accounts.FirstOrDefault(a => string.Equals(a.Id, o.Account, StringComparison.OrdinalIgnoreCase));
       string reject = o.Instrument == null ? "1Unknown symbol " + o.Symbol
@@ -160,6 +161,7 @@ namespace MarketServer
     /// <summary>A cancel or replace request becomes the order's latest request.</summary>
     private static void NewRequest(Order o, FixMessage msg)
     {
+      Audit.Record(o.OrderId, o.ClOrdIds, msg);
       o.OrigClOrdId = o.ClOrdId;
       o.ClOrdId = msg.Get(FixTag.ClOrdID);
       o.ClOrdIds.Add(o.ClOrdId);
@@ -267,6 +269,7 @@ namespace MarketServer
     private void Send(Order o, FixMessage report)
     {
       o.Reports.Add(report.Encode());
+      Audit.Record(o.OrderId, o.ClOrdIds, report);
       foreach (var session in m_server.Sessions.Where(s => s.UserName == o.User))
         session.Send(FixMessage.Parse(report.Encode()));
     }
