@@ -17,6 +17,13 @@ namespace CALRIRIX.CommonControls
         public int NewIndex { get; private set; }
     }
 
+    /// <summary>Raised when the blank tab is clicked: the handler names the new tab and gives its control.</summary>
+    public class TabAddingEventArgs : EventArgs
+    {
+        public string Name { get; set; }
+        public Control Control { get; set; }
+    }
+
     /// <summary>
     /// A row of named tabs over a content area that shows the selected tab's control.
     /// </summary>
@@ -34,7 +41,7 @@ namespace CALRIRIX.CommonControls
                 Control = control;
             }
 
-            public string Name { get; private set; }
+            public string Name { get; internal set; }
             public Control Control { get; private set; }
 
             public void Select()
@@ -74,6 +81,16 @@ namespace CALRIRIX.CommonControls
                 return m_Tabs.IndexOf(tab);
             }
 
+            public Tab Add(string name, Control control)
+            {
+                return Add(name, control, false, -1);
+            }
+
+            internal void Remove(Tab tab)
+            {
+                m_Tabs.Remove(tab);
+            }
+
             /// <summary>Adds a tab at index (-1 or past the end appends) and selects it if asked.</summary>
             public Tab Add(string name, Control control, bool select, int index)
             {
@@ -93,6 +110,7 @@ namespace CALRIRIX.CommonControls
         private Tab m_Selected;
 
         public event EventHandler<SelectionChangedEventArgs> SelectionChanged;
+        public event EventHandler<TabAddingEventArgs> TabAdding;
 
         public TabControl()
         {
@@ -120,6 +138,19 @@ namespace CALRIRIX.CommonControls
         public bool EnableTabRenaming { get; set; }
         public int MaxTabs { get; set; }
         public bool ReadOnly { get; set; }
+        public bool InstitutionalMode { get; set; }
+
+        public Tab SelectedTab
+        {
+            get { return m_Selected; }
+        }
+
+        /// <summary>Takes the tabs' controls out of the control; the tabs themselves stay listed.</summary>
+        public void Destroy()
+        {
+            m_Selected = null;
+            m_Content.Controls.Clear();
+        }
 
         public bool PanelVisible
         {
@@ -148,9 +179,11 @@ namespace CALRIRIX.CommonControls
             int x = 0, y = 0;
             using (var g = CreateGraphics())
             {
-                for (int i = 0; i < m_Tabs.Count; i++)
+                for (int i = 0; i <= m_Tabs.Count; i++)
                 {
-                    int width = TextRenderer.MeasureText(g, m_Tabs[i].Name, Font).Width + 12;
+                    if (i == m_Tabs.Count && !ShowsBlankTab)
+                        break;
+                    int width = TextRenderer.MeasureText(g, HeaderText(i), Font).Width + 12;
                     if (x > 0 && x + width > ClientSize.Width)
                     {
                         x = 0;
@@ -205,11 +238,74 @@ namespace CALRIRIX.CommonControls
             m_Content.Bounds = new Rectangle(t, m_HeaderHeight, Math.Max(ClientSize.Width - 2 * t, 0), Math.Max(ClientSize.Height - m_HeaderHeight - t, 0));
         }
 
+        private bool ShowsBlankTab
+        {
+            get { return EnableBlankTabItem && (MaxTabs <= 0 || m_Tabs.Count < MaxTabs); }
+        }
+
+        /// <summary>The header text of tab index; the index past the last tab is the blank tab.</summary>
+        private string HeaderText(int index)
+        {
+            return index < m_Tabs.Count ? m_Tabs[index].Name : (BlankTabName ?? string.Empty).Replace("&", string.Empty);
+        }
+
+        /// <summary>
+        /// A click on the blank tab adds the tab TabAdding describes and selects it; a right click on
+        /// a tab offers to rename or remove it.
+        /// </summary>
         protected override void OnMouseDown(MouseEventArgs e)
         {
             base.OnMouseDown(e);
             int index = m_HeaderBounds.FindIndex(r => r.Contains(e.Location));
-            if (index >= 0) SelectTab(m_Tabs[index]);
+            if (index < 0) return;
+            if (index == m_Tabs.Count)
+            {
+                var args = new TabAddingEventArgs();
+                TabAdding?.Invoke(this, args);
+                if (args.Control != null) m_Tabs.Add(args.Name, args.Control, true, -1);
+                return;
+            }
+            SelectTab(m_Tabs[index]);
+            if (e.Button == MouseButtons.Right && EnableContextMenu)
+            {
+                var menu = new ContextMenuStrip();
+                Tab tab = m_Tabs[index];
+                if (EnableTabRenaming) menu.Items.Add("Rename", null, (s, a) => BeginRename(tab, m_HeaderBounds[index]));
+                if (EnableTabRemoval && m_Tabs.Count > 1) menu.Items.Add("Remove", null, (s, a) => RemoveTab(tab));
+                if (menu.Items.Count > 0) menu.Show(this, e.Location);
+            }
+        }
+
+        private void BeginRename(Tab tab, Rectangle bounds)
+        {
+            var box = new TextBox { Text = tab.Name, Bounds = bounds };
+            Controls.Add(box);
+            box.BringToFront();
+            box.Focus();
+            box.Leave += (s, a) => EndRename(tab, box);
+            box.KeyDown += (s, a) => { if (a.KeyCode == Keys.Enter || a.KeyCode == Keys.Escape) { if (a.KeyCode == Keys.Escape) box.Text = tab.Name; Focus(); EndRename(tab, box); } };
+        }
+
+        private void EndRename(Tab tab, TextBox box)
+        {
+            if (box.IsDisposed) return;
+            if (box.Text.Trim().Length > 0) tab.Name = box.Text.Trim();
+            box.Dispose();
+            DoTabStuff();
+        }
+
+        private void RemoveTab(Tab tab)
+        {
+            int index = m_Tabs.IndexOf(tab);
+            m_Tabs.Remove(tab);
+            m_Content.Controls.Remove(tab.Control);
+            tab.Control.Dispose();
+            if (m_Selected == tab)
+            {
+                m_Selected = null;
+                SelectTab(m_Tabs[Math.Min(index, m_Tabs.Count - 1)]);
+            }
+            DoTabStuff();
         }
 
         protected override void OnPaint(PaintEventArgs e)
@@ -220,15 +316,15 @@ namespace CALRIRIX.CommonControls
             {
                 TextRenderer.DrawText(g, BackgroundLabelText, Font, ClientRectangle, ForeColor, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
             }
-            for (int i = 0; i < m_HeaderBounds.Count && i < m_Tabs.Count; i++)
+            for (int i = 0; i < m_HeaderBounds.Count && i <= m_Tabs.Count; i++)
             {
                 var bounds = m_HeaderBounds[i];
-                bool selected = m_Tabs[i] == m_Selected;
+                bool selected = i < m_Tabs.Count && m_Tabs[i] == m_Selected;
                 using (var brush = new SolidBrush(selected ? Color.FromArgb(78, 78, 78) : Color.FromArgb(34, 34, 34)))
                     g.FillRectangle(brush, bounds);
                 using (var pen = new Pen(BorderColor))
                     g.DrawRectangle(pen, bounds.X, bounds.Y, bounds.Width - 1, bounds.Height - 1);
-                TextRenderer.DrawText(g, m_Tabs[i].Name, Font, bounds, ForeColor, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
+                TextRenderer.DrawText(g, HeaderText(i), Font, bounds, ForeColor, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
             }
             PaintBorders(g);
         }

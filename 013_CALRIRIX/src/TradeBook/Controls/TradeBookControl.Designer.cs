@@ -515,9 +515,9 @@ namespace CALRIRIX.TradeBook.Controls
             // 
             this.workingOrdersSectionControl.BackColor = System.Drawing.Color.Black;
             this.workingOrdersSectionControl.BorderColor = System.Drawing.Color.Gray;
-            this.workingOrdersSectionControl.BordersToPaint = ((CALRIRIX.CommonControls.BaseControl.EBorders)(((CALRIRIX.CommonControls.BaseControl.EBorders.TopBorder | CALRIRIX.CommonControls.BaseControl.EBorders.RightBorder) 
-            | CALRIRIX.CommonControls.BaseControl.EBorders.BottomBorder) 
-            | CALRIRIX.CommonControls.BaseControl.EBorders.LeftBorder));
+            this.workingOrdersSectionControl.BordersToPaint = ((CALRIRIX.CommonControls.BaseControl.EBorders)(((CALRIRIX.CommonControls.BaseControl.EBorders.Top | CALRIRIX.CommonControls.BaseControl.EBorders.Right) 
+            | CALRIRIX.CommonControls.BaseControl.EBorders.Bottom) 
+            | CALRIRIX.CommonControls.BaseControl.EBorders.Left));
             this.workingOrdersSectionControl.BorderThickness = ((uint)(0u));
             this.workingOrdersSectionControl.ColourOfBottomHalf = System.Drawing.Color.FromArgb(((int)(((byte)(48)))), ((int)(((byte)(48)))), ((int)(((byte)(54)))));
             this.workingOrdersSectionControl.ColourOfTopHalfBottomGradient = System.Drawing.Color.FromArgb(((int)(((byte)(48)))), ((int)(((byte)(48)))), ((int)(((byte)(54)))));
@@ -535,9 +535,9 @@ namespace CALRIRIX.TradeBook.Controls
             this.workingOrdersSectionControl.ResetButtonVisible = false;
             this.workingOrdersSectionControl.ShowArrow = false;
             this.workingOrdersSectionControl.Size = new System.Drawing.Size(712, 20);
-            this.workingOrdersSectionControl.SpecificBordersToPaint = ((CALRIRIX.CommonControls.BaseControl.EBordersSpecific)((((CALRIRIX.CommonControls.BaseControl.EBordersSpecific.TopLeftCorner | CALRIRIX.CommonControls.BaseControl.EBordersSpecific.TopRightCorner) 
-            | CALRIRIX.CommonControls.BaseControl.EBordersSpecific.BottomRightCorner) 
-            | CALRIRIX.CommonControls.BaseControl.EBordersSpecific.BottomLeftCorner)));
+            this.workingOrdersSectionControl.SpecificBordersToPaint = ((CALRIRIX.CommonControls.BaseControl.EBordersSpecific)((((CALRIRIX.CommonControls.BaseControl.EBordersSpecific.TopLeft | CALRIRIX.CommonControls.BaseControl.EBordersSpecific.TopRight) 
+            | CALRIRIX.CommonControls.BaseControl.EBordersSpecific.BottomRight) 
+            | CALRIRIX.CommonControls.BaseControl.EBordersSpecific.BottomLeft)));
             this.workingOrdersSectionControl.TabIndex = 1;
             this.workingOrdersSectionControl.Title = "Live";
             this.workingOrdersSectionControl.TitleCenter = "";
@@ -591,9 +591,9 @@ namespace CALRIRIX.TradeBook.Controls
             // 
             this.historyOrdersSectionControl.BackColor = System.Drawing.Color.Black;
             this.historyOrdersSectionControl.BorderColor = System.Drawing.Color.Gray;
-            this.historyOrdersSectionControl.BordersToPaint = ((CALRIRIX.CommonControls.BaseControl.EBorders)(((CALRIRIX.CommonControls.BaseControl.EBorders.TopBorder | CALRIRIX.CommonControls.BaseControl.EBorders.RightBorder) 
-            | CALRIRIX.CommonControls.BaseControl.EBorders.BottomBorder) 
-            | CALRIRIX.CommonControls.BaseControl.EBorders.LeftBorder));
+            this.historyOrdersSectionControl.BordersToPaint = ((CALRIRIX.CommonControls.BaseControl.EBorders)(((CALRIRIX.CommonControls.BaseControl.EBorders.Top | CALRIRIX.CommonControls.BaseControl.EBorders.Right) 
+            | CALRIRIX.CommonControls.BaseControl.EBorders.Bottom) 
+            | CALRIRIX.CommonControls.BaseControl.EBorders.Left));
             this.historyOrdersSectionControl.BorderThickness = ((uint)(0u));
             this.historyOrdersSectionControl.ColourOfBottomHalf = System.Drawing.Color.FromArgb(((int)(((byte)(48)))), ((int)(((byte)(48)))), ((int)(((byte)(54)))));
             this.historyOrdersSectionControl.ColourOfTopHalfBottomGradient = System.Drawing.Color.FromArgb(((int)(((byte)(48)))), ((int)(((byte)(48)))), ((int)(((byte)(54)))));
@@ -611,9 +611,9 @@ namespace CALRIRIX.TradeBook.Controls
             this.historyOrdersSectionControl.ResetButtonVisible = false;
             this.historyOrdersSectionControl.ShowArrow = false;
             this.historyOrdersSectionControl.Size = new System.Drawing.Size(712, 20);
-            this.historyOrdersSectionControl.SpecificBordersToPaint = ((CALRIRIX.CommonControls.BaseControl.EBordersSpecific)((((CALRIRIX.CommonControls.BaseControl.EBordersSpecific.TopLeftCorner | CALRIRIX.CommonControls.BaseControl.EBordersSpecific.TopRightCorner) 
-            | CALRIRIX.CommonControls.BaseControl.EBordersSpecific.BottomRightCorner) 
-            | CALRIRIX.CommonControls.BaseControl.EBordersSpecific.BottomLeftCorner)));
+            this.historyOrdersSectionControl.SpecificBordersToPaint = ((CALRIRIX.CommonControls.BaseControl.EBordersSpecific)((((CALRIRIX.CommonControls.BaseControl.EBordersSpecific.TopLeft | CALRIRIX.CommonControls.BaseControl.EBordersSpecific.TopRight) 
+            | CALRIRIX.CommonControls.BaseControl.EBordersSpecific.BottomRight) 
+            | CALRIRIX.CommonControls.BaseControl.EBordersSpecific.BottomLeft)));
             this.historyOrdersSectionControl.TabIndex = 2;
             this.historyOrdersSectionControl.Title = "Completed";
             this.historyOrdersSectionControl.TitleCenter = "";
@@ -1072,7 +1072,7 @@ namespace CALRIRIX.TradeBook.Controls
             this.summaryViewsPanel.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
             this.summaryViewsPanel.BackColor = System.Drawing.Color.Black;
             this.summaryViewsPanel.BorderColor = System.Drawing.Color.Gray;
-            this.summaryViewsPanel.BordersToPaint = ((CALRIRIX.CommonControls.PanelWithBorder.EBorders)((CALRIRIX.CommonControls.PanelWithBorder.EBorders.RightBorder | CALRIRIX.CommonControls.PanelWithBorder.EBorders.LeftBorder)));
+            this.summaryViewsPanel.BordersToPaint = ((CALRIRIX.CommonControls.PanelWithBorder.EBorders)((CALRIRIX.CommonControls.PanelWithBorder.EBorders.Right | CALRIRIX.CommonControls.PanelWithBorder.EBorders.Left)));
             this.summaryViewsPanel.BorderThickness = ((uint)(1u));
             this.summaryViewsPanel.Controls.Add(this.summaryViewsSectionControl);
             this.summaryViewsPanel.Controls.Add(this.summaryViewsClientPanel);
@@ -1089,9 +1089,9 @@ namespace CALRIRIX.TradeBook.Controls
             | System.Windows.Forms.AnchorStyles.Right)));
             this.summaryViewsSectionControl.BackColor = System.Drawing.Color.Black;
             this.summaryViewsSectionControl.BorderColor = System.Drawing.Color.FromArgb(((int)(((byte)(104)))), ((int)(((byte)(104)))), ((int)(((byte)(120)))));
-            this.summaryViewsSectionControl.BordersToPaint = ((CALRIRIX.CommonControls.BaseControl.EBorders)(((((CALRIRIX.CommonControls.BaseControl.EBorders.TopBorder | CALRIRIX.CommonControls.BaseControl.EBorders.RightBorder) 
-            | CALRIRIX.CommonControls.BaseControl.EBorders.BottomBorder) 
-            | CALRIRIX.CommonControls.BaseControl.EBorders.LeftBorder))));
+            this.summaryViewsSectionControl.BordersToPaint = ((CALRIRIX.CommonControls.BaseControl.EBorders)(((((CALRIRIX.CommonControls.BaseControl.EBorders.Top | CALRIRIX.CommonControls.BaseControl.EBorders.Right) 
+            | CALRIRIX.CommonControls.BaseControl.EBorders.Bottom) 
+            | CALRIRIX.CommonControls.BaseControl.EBorders.Left))));
             this.summaryViewsSectionControl.BorderThickness = ((uint)(0u));
             this.summaryViewsSectionControl.ColourOfBottomHalf = System.Drawing.Color.Black;
             this.summaryViewsSectionControl.ColourOfTopHalfBottomGradient = System.Drawing.Color.Black;
@@ -1108,9 +1108,9 @@ namespace CALRIRIX.TradeBook.Controls
             this.summaryViewsSectionControl.ResetButtonVisible = false;
             this.summaryViewsSectionControl.ShowArrow = false;
             this.summaryViewsSectionControl.Size = new System.Drawing.Size(110, 19);
-            this.summaryViewsSectionControl.SpecificBordersToPaint = ((CALRIRIX.CommonControls.BaseControl.EBordersSpecific)((((CALRIRIX.CommonControls.BaseControl.EBordersSpecific.TopLeftCorner | CALRIRIX.CommonControls.BaseControl.EBordersSpecific.TopRightCorner) 
-            | CALRIRIX.CommonControls.BaseControl.EBordersSpecific.BottomRightCorner) 
-            | CALRIRIX.CommonControls.BaseControl.EBordersSpecific.BottomLeftCorner)));
+            this.summaryViewsSectionControl.SpecificBordersToPaint = ((CALRIRIX.CommonControls.BaseControl.EBordersSpecific)((((CALRIRIX.CommonControls.BaseControl.EBordersSpecific.TopLeft | CALRIRIX.CommonControls.BaseControl.EBordersSpecific.TopRight) 
+            | CALRIRIX.CommonControls.BaseControl.EBordersSpecific.BottomRight) 
+            | CALRIRIX.CommonControls.BaseControl.EBordersSpecific.BottomLeft)));
             this.summaryViewsSectionControl.TabIndex = 11;
             this.summaryViewsSectionControl.Title = "Summary Views";
             this.summaryViewsSectionControl.TitleCenter = "";
@@ -1127,7 +1127,7 @@ namespace CALRIRIX.TradeBook.Controls
             | System.Windows.Forms.AnchorStyles.Right)));
             this.summaryViewsClientPanel.BackColor = System.Drawing.Color.Black;
             this.summaryViewsClientPanel.BorderColor = System.Drawing.Color.Gray;
-            this.summaryViewsClientPanel.BordersToPaint = ((CALRIRIX.CommonControls.PanelWithBorder.EBorders)((CALRIRIX.CommonControls.PanelWithBorder.EBorders.RightBorder | CALRIRIX.CommonControls.PanelWithBorder.EBorders.LeftBorder)));
+            this.summaryViewsClientPanel.BordersToPaint = ((CALRIRIX.CommonControls.PanelWithBorder.EBorders)((CALRIRIX.CommonControls.PanelWithBorder.EBorders.Right | CALRIRIX.CommonControls.PanelWithBorder.EBorders.Left)));
             this.summaryViewsClientPanel.BorderThickness = ((uint)(1u));
             this.summaryViewsClientPanel.Controls.Add(this.historyOrdersSummaryViewCheckBox);
             this.summaryViewsClientPanel.Controls.Add(this.workingOrdersSummaryViewCheckBox);
@@ -1172,7 +1172,7 @@ namespace CALRIRIX.TradeBook.Controls
             | System.Windows.Forms.AnchorStyles.Right)));
             this.orderSummaryPanel.BackColor = System.Drawing.Color.Black;
             this.orderSummaryPanel.BorderColor = System.Drawing.Color.FromArgb(((int)(((byte)(104)))), ((int)(((byte)(104)))), ((int)(((byte)(120)))));
-            this.orderSummaryPanel.BordersToPaint = ((CALRIRIX.CommonControls.PanelWithBorder.EBorders)((CALRIRIX.CommonControls.PanelWithBorder.EBorders.RightBorder | CALRIRIX.CommonControls.PanelWithBorder.EBorders.LeftBorder)));
+            this.orderSummaryPanel.BordersToPaint = ((CALRIRIX.CommonControls.PanelWithBorder.EBorders)((CALRIRIX.CommonControls.PanelWithBorder.EBorders.Right | CALRIRIX.CommonControls.PanelWithBorder.EBorders.Left)));
             this.orderSummaryPanel.BorderThickness = ((uint)(1u));
             this.orderSummaryPanel.Controls.Add(this.orderSummarySectionControl);
             this.orderSummaryPanel.Controls.Add(this.orderStatusPanel);
@@ -1190,9 +1190,9 @@ namespace CALRIRIX.TradeBook.Controls
             | System.Windows.Forms.AnchorStyles.Right)));
             this.orderSummarySectionControl.BackColor = System.Drawing.Color.Black;
             this.orderSummarySectionControl.BorderColor = System.Drawing.Color.Gray;
-            this.orderSummarySectionControl.BordersToPaint = ((CALRIRIX.CommonControls.BaseControl.EBorders)(((((CALRIRIX.CommonControls.BaseControl.EBorders.TopBorder | CALRIRIX.CommonControls.BaseControl.EBorders.RightBorder) 
-            | CALRIRIX.CommonControls.BaseControl.EBorders.BottomBorder) 
-            | CALRIRIX.CommonControls.BaseControl.EBorders.LeftBorder))));
+            this.orderSummarySectionControl.BordersToPaint = ((CALRIRIX.CommonControls.BaseControl.EBorders)(((((CALRIRIX.CommonControls.BaseControl.EBorders.Top | CALRIRIX.CommonControls.BaseControl.EBorders.Right) 
+            | CALRIRIX.CommonControls.BaseControl.EBorders.Bottom) 
+            | CALRIRIX.CommonControls.BaseControl.EBorders.Left))));
             this.orderSummarySectionControl.BorderThickness = ((uint)(0u));
             this.orderSummarySectionControl.ColourOfBottomHalf = System.Drawing.Color.Black;
             this.orderSummarySectionControl.ColourOfTopHalfBottomGradient = System.Drawing.Color.Black;
@@ -1209,9 +1209,9 @@ namespace CALRIRIX.TradeBook.Controls
             this.orderSummarySectionControl.ResetButtonVisible = false;
             this.orderSummarySectionControl.ShowArrow = false;
             this.orderSummarySectionControl.Size = new System.Drawing.Size(309, 19);
-            this.orderSummarySectionControl.SpecificBordersToPaint = ((CALRIRIX.CommonControls.BaseControl.EBordersSpecific)((((CALRIRIX.CommonControls.BaseControl.EBordersSpecific.TopLeftCorner | CALRIRIX.CommonControls.BaseControl.EBordersSpecific.TopRightCorner) 
-            | CALRIRIX.CommonControls.BaseControl.EBordersSpecific.BottomRightCorner) 
-            | CALRIRIX.CommonControls.BaseControl.EBordersSpecific.BottomLeftCorner)));
+            this.orderSummarySectionControl.SpecificBordersToPaint = ((CALRIRIX.CommonControls.BaseControl.EBordersSpecific)((((CALRIRIX.CommonControls.BaseControl.EBordersSpecific.TopLeft | CALRIRIX.CommonControls.BaseControl.EBordersSpecific.TopRight) 
+            | CALRIRIX.CommonControls.BaseControl.EBordersSpecific.BottomRight) 
+            | CALRIRIX.CommonControls.BaseControl.EBordersSpecific.BottomLeft)));
             this.orderSummarySectionControl.TabIndex = 11;
             this.orderSummarySectionControl.Title = "Order Summary";
             this.orderSummarySectionControl.TitleCenter = "";
@@ -1228,7 +1228,7 @@ namespace CALRIRIX.TradeBook.Controls
             | System.Windows.Forms.AnchorStyles.Right)));
             this.orderStatusPanel.BackColor = System.Drawing.Color.Black;
             this.orderStatusPanel.BorderColor = System.Drawing.Color.Gray;
-            this.orderStatusPanel.BordersToPaint = ((CALRIRIX.CommonControls.PanelWithBorder.EBorders)((CALRIRIX.CommonControls.PanelWithBorder.EBorders.RightBorder | CALRIRIX.CommonControls.PanelWithBorder.EBorders.LeftBorder)));
+            this.orderStatusPanel.BordersToPaint = ((CALRIRIX.CommonControls.PanelWithBorder.EBorders)((CALRIRIX.CommonControls.PanelWithBorder.EBorders.Right | CALRIRIX.CommonControls.PanelWithBorder.EBorders.Left)));
             this.orderStatusPanel.BorderThickness = ((uint)(1u));
             this.orderStatusPanel.Controls.Add(this.submitButton1);
             this.orderStatusPanel.Controls.Add(this.dealTicketTest);
@@ -1308,7 +1308,7 @@ namespace CALRIRIX.TradeBook.Controls
             | System.Windows.Forms.AnchorStyles.Right)));
             this.orderSummaryGridPanel.BackColor = System.Drawing.Color.Black;
             this.orderSummaryGridPanel.BorderColor = System.Drawing.Color.Gray;
-            this.orderSummaryGridPanel.BordersToPaint = ((CALRIRIX.CommonControls.PanelWithBorder.EBorders)((CALRIRIX.CommonControls.PanelWithBorder.EBorders.RightBorder | CALRIRIX.CommonControls.PanelWithBorder.EBorders.LeftBorder)));
+            this.orderSummaryGridPanel.BordersToPaint = ((CALRIRIX.CommonControls.PanelWithBorder.EBorders)((CALRIRIX.CommonControls.PanelWithBorder.EBorders.Right | CALRIRIX.CommonControls.PanelWithBorder.EBorders.Left)));
             this.orderSummaryGridPanel.BorderThickness = ((uint)(1u));
             this.orderSummaryGridPanel.Controls.Add(this.summaryGridGroupingControl);
             this.orderSummaryGridPanel.GradientBackground = true;
