@@ -1,4 +1,4 @@
-using L2.Business.TradeBook;
+using CALRIRIX.Business.TradeBook;
 
 namespace CALRIRIX.TradeBook.Communication
 {
@@ -8,9 +8,9 @@ namespace CALRIRIX.TradeBook.Communication
     /// </summary>
     public sealed class BusinessLayer
     {
-        private readonly L2.Business.TradeBook.TradeBook _tradeBook = L2.Business.TradeBook.TradeBook.Instance;
+        private readonly CALRIRIX.Business.TradeBook.TradeBook _tradeBook = CALRIRIX.Business.TradeBook.TradeBook.Instance;
 
-        public L2.Business.TradeBook.TradeBook TradeBook
+        public CALRIRIX.Business.TradeBook.TradeBook TradeBook
         {
             get { return _tradeBook; }
         }
@@ -20,7 +20,7 @@ namespace CALRIRIX.TradeBook.Communication
             _tradeBook.LaunchL2Audit( clientOrderId );
         }
 
-        public void AmendOrder( L2.Business.TradeBook.DataModel.BaseOrder order )
+        public void AmendOrder( CALRIRIX.Business.TradeBook.DataModel.BaseOrder order )
         {
             _tradeBook.AmendOrder( order );
         }
@@ -29,7 +29,7 @@ namespace CALRIRIX.TradeBook.Communication
         /// Only the client order id goes to the back end, so order must not be null and its
         /// ClientOrderId must identify the order.
         /// </summary>
-        public void DeleteOrder( L2.Business.TradeBook.DataModel.BaseOrder order )
+        public void DeleteOrder( CALRIRIX.Business.TradeBook.DataModel.BaseOrder order )
         {
             _tradeBook.DeleteOrder( order.ClientOrderId );
         }
@@ -57,7 +57,7 @@ namespace CALRIRIX.TradeBook.Communication
             return _tradeBook.IsInstrumentAccessAllowedL2( symbol );
         }
 
-        public void SendWaveOrder( L2.Business.TradeBook.DataModel.BaseOrder order )
+        public void SendWaveOrder( CALRIRIX.Business.TradeBook.DataModel.BaseOrder order )
         {
             _tradeBook.SendWaveOrder( order );
         }

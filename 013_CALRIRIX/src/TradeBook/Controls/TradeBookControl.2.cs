@@ -2,10 +2,7 @@
   using System.ComponentModel;
   using System.Drawing;
   using System.Windows.Forms;
-  using CALRIRIX.Business.Book;
-  using CALRIRIX.Business.Trade;
   using CALRIRIX.Business.TradeBook;
-  using CALRIRIX.CommonControls.Controls;
   using Syncfusion.Collections;
   using Syncfusion.Grouping;
   using Syncfusion.GridExcelConverter;

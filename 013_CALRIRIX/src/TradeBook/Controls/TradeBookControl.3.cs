@@ -1,7 +1,6 @@
 using CALRIRIX.Business.TradeBook;
 using CALRIRIX.Business.TradeBook.DataModel;
 using CALRIRIX.TradeBook.Controls.Filters;
-using CALRIRIX.TradeBook.Controls.InstitutionalFilters;
 using Syncfusion.Collections;
 using Syncfusion.Grouping;
 using Syncfusion.Windows.Forms.Grid.Grouping;

@@ -10,20 +10,13 @@ using CALRIRIX.Business.TradeBook;
 using CALRIRIX.GeneralFunctionLibrary;
 using CALRIRIX.GeneralFunctionLibrary.EnumTypes;
 using CALRIRIX.TradeBook.Utils;
-using CALRIRIX.GeneralFunctionLibrary.Common;
 using Syncfusion.Grouping;
 using CALRIRIX.Business.TradeBook.DataModel;
 using System.Data.Common;
 using Syncfusion.Windows.Forms.Grid.Grouping.DragDropViews;
 using System.Collections.Generic;
-using CALRIRIX.Business.TradeBook.Services.Queries;
 using System.Globalization;
-using CALRIRIX.TradeBook.Dialogs;
 using CALRIRIX.GeneralFunctionLibrary.Translator;
-using CALRIRIX.Business.TradeBook.Services.Commands;
-using CALRIRIX.Business.TradeBook.Services.Responses;
-using CALRIRIX.Business.TradeBook.UserPersistenceData;
-using CALRIRIX.Business.TradeBook.Services.Commands.Add;
 
 namespace CALRIRIX.TradeBook.Controls
 {

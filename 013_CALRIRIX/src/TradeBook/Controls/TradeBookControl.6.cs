@@ -5,38 +5,20 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Text;
 using System.Windows.Forms;
-using BusinessLibrary;
-using CALRIRIX.Business.Clock;
-using CALRIRIX.Business.Lib;
-using CALRIRIX.Business.Support;
 using CALRIRIX.Business.TradeBook;
-using CALRIRIX.Business.TradeBook.Constants;
 using CALRIRIX.Business.TradeBook.DataModel;
-using CALRIRIX.Business.TradeBook.Extentions;
-using CALRIRIX.Business.TradeBook.ParallelCalculations;
 using CALRIRIX.CommonControls;
-using CALRIRIX.TradeBook.Controls.DealTicket;
-using CALRIRIX.TradeBook.Forms;
-using CALRIRIX.TradeBook.Lib;
-using CALRIRIX.TradeBook.ListViewItems;
-using CALRIRIX.TradeBook.Models.BusinessLogic;
-using CALRIRIX.TradeBook.Preferences;
-using CALRIRIX.TradeBook.Preferences.TradeBook.SoundNotifications;
 using CALRIRIX.TradeBook.Properties;
 using CALRIRIX.TradeBook.Utils;
-using CALRIRIX.TradeBook.Utils.DataModelExtensions;
 using Syncfusion.Data;
 using Syncfusion.Grouping;
 using Syncfusion.Styles;
 using Syncfusion.Windows.Forms.Grid;
 using Syncfusion.Windows.Forms.Grid.Grouping;
 using Syncfusion.Windows.Forms.Grid.Grouping.FilterStrip;
-using Environment = CALRIRIX.TradeBook.Utils.Environment;
 using QueryCellInfoEventArgs = Syncfusion.Windows.Forms.Grid.Grouping.QueryCellInfoEventArgs;
-using TrackingResult = CALRIRIX.TradeBook.DataModel.TrackingResult;
 using Point = System.Drawing.Point;
 using System.Runtime.CompilerServices;
-using CALRIRIX.TradeBook.Models.CodeUtils;
 
 namespace CALRIRIX.TradeBook.Controls
 {

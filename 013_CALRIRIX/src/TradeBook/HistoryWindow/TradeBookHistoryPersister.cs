@@ -2,8 +2,8 @@ using System;
 using System.IO;
 using System.Threading;
 using DevExpress.XtraGrid.Views.Grid;
-using L2.GeneralFunctionLibrary.RemoteConfigSystem;
-using L2.GeneralFunctionLibrary.Logger;
+using CALRIRIX.GeneralFunctionLibrary.RemoteConfigSystem;
+using CALRIRIX.GeneralFunctionLibrary.Logger;
 
 
 namespace CALRIRIX.TradeBook.HistoryWindow
