@@ -11,6 +11,7 @@ namespace CALRIRIX.TradeBook.Controls.Filters
     public class FilterForm : Form
     {
         private readonly IFilterControl _filterControl;
+        private bool _hiding;
 
         public FilterForm(IFilterControl filterControl)
         {
@@ -45,10 +46,13 @@ namespace CALRIRIX.TradeBook.Controls.Filters
 
         private void HideFilter(bool acceptChanges)
         {
-            if (!Visible)
+            // Hiding deactivates the form, which must not hide it a second time.
+            if (!Visible || _hiding)
                 return;
+            _hiding = true;
             _filterControl.FilterFormHiding(acceptChanges);
             Hide();
+            _hiding = false;
         }
 
         protected override void OnDeactivate(EventArgs e)
