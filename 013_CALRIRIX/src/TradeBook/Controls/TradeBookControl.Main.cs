@@ -36,10 +36,10 @@ namespace CALRIRIX.TradeBook.Controls
         private const string COLUMN_SYMBOL = "v_Symbol";
         private const string COLUMN_SECURITY_DESC = "v_Security_desc";
         private const string COLUMN_ACCOUNT = "v_Account";
-        private const string COLUMN_ACCOUNT_SITETYPE = "v_Account_sitetype";
+        private const string COLUMN_ACCOUNT_SITETYPE = "v_Account_site_type";
         private const string COLUMN_ORDER_ID = "v_Order_id";
-        private const string COLUMN_EXPIRY_DATE_TIME = "v_Expiry";
-        private const string COLUMN_INSTRUMENT_EXPIRE_DATE = "v_Instrument_expiry";
+        private const string COLUMN_EXPIRY_DATE_TIME = "v_Expiry_date_time";
+        private const string COLUMN_INSTRUMENT_EXPIRE_DATE = "v_Instrument_expire_date";
         private const string COLUMN_TYPE = "v_Type";
         private const string COLUMN_CHANNEL = "v_Channel";
         private const string COLUMN_STATUS = "v_Status";
@@ -54,10 +54,10 @@ namespace CALRIRIX.TradeBook.Controls
         private const string COLUMN_TRADE_REPORT = "v_Trade_report";
         private const string COLUMN_REJECTION_REASON = "v_Rejection_reason";
 
-        private const string TRADE_COLUMN_DATE = "v_Trade_date";
-        private const string TRADE_COLUMN_HEDGE_ID = "v_Hedge_id";
-        private const string TRADE_COLUMN_ACCOUNT = "v_Account";
-        private const string TRADE_COLUMN_EXECUTION_ID = "ExecID";
+        private const string TRADE_COLUMN_DATE = "t_Date";
+        private const string TRADE_COLUMN_HEDGE_ID = "t_Hedge_id";
+        private const string TRADE_COLUMN_ACCOUNT = "t_Account";
+        private const string TRADE_COLUMN_EXECUTION_ID = "t_Execution_id";
 
         private const string INV_SYMBOL_COLUMN = "inv_Symbol";
         private const string INV_SYMBOL_SFX_COLUMN = "inv_Symbol_sfx";
@@ -83,7 +83,7 @@ namespace CALRIRIX.TradeBook.Controls
         private const string DATE_FORMAT = "dd/MM/yyyy HH:mm:ss";
         private const string FONT_FAMILY_NAME = "Tahoma";
         private const float NORMAL_FONT_SIZE = 8.25F;
-        private const string DIRECTION_BUY = "B";
+        private const string DIRECTION_BUY = "BUY";
 
         private const int CHILD_ORDERS_TABLE_INDENT = 18;
         private const int CHILD_ORDERS_COLUMN_WIDTH_CLIENT = 37;
@@ -96,15 +96,15 @@ namespace CALRIRIX.TradeBook.Controls
         private static readonly Color STATUS_COLOR_REJECTED = Theme.STATUS_COLOR_REJECTED;
         private static readonly Color STATUS_COLOR_DONE_FOR_DAY = Theme.STATUS_COLOR_DONE_FOR_DAY;
 
-        private static readonly string TRANSLATED_DIRECTION_BUY = Translator.Instance.GetWord(DIRECTION_BUY);
-        private static readonly string TRANSLATED_DIRECTION_SELL = Translator.Instance.GetWord("S");
+        private static readonly string TRANSLATED_DIRECTION_BUY = Translator.Instance.GetSafeWord(DIRECTION_BUY);
+        private static readonly string TRANSLATED_DIRECTION_SELL = Translator.Instance.GetSafeWord("SELL");
         #endregion
 
         #region Fields
         private readonly TradeBookTheme _theme = new TradeBookTheme();
         private readonly BusinessLayer _businessLayer = new BusinessLayer();
         private readonly TradeBookForm _parentForm;
-        private readonly TradeBookConfiguration _configuration;
+        private TradeBookConfiguration _configuration;
 
         private readonly Dictionary<FilterName, ORCondition> _filters = new Dictionary<FilterName, ORCondition>();
         private readonly Dictionary<string, FilterName> _filterByColumnName = new Dictionary<string, FilterName>();
@@ -117,7 +117,7 @@ namespace CALRIRIX.TradeBook.Controls
         private readonly FilterForm _textBoxLessFilterControlFilterForm;
         private readonly FilterForm _regexFilterForm;
         private FilterForm _lastFilterForm;
-        private readonly FilterResetControl _filterResetControl = new FilterResetControl();
+        private readonly ResetFilterControl _filterResetControl = new ResetFilterControl();
         private bool _filterDialogIsVisible;
 
         private OrderDateCondition _conditionOrderDate;
@@ -311,6 +311,8 @@ namespace CALRIRIX.TradeBook.Controls
                 return;
             }
             IsLoaded = true;
+            // Order updates reach the data set on the window's thread, where the grids read it.
+            _businessLayer.TradeBook.SynchronizingObject = _parentForm;
             TradeBookDataSet dataSet = _businessLayer.TradeBook.DataSet;
             _workingOrdersDataView = new DataView(dataSet.Orders);
             _historyOrdersDataView = new DataView(dataSet.Orders);
@@ -335,7 +337,7 @@ namespace CALRIRIX.TradeBook.Controls
         public TradeBookConfiguration GetConfiguration()
         {
             if (_isDestroyed || !IsLoaded)
-                return _isDestroyed ? null : _configuration;
+                return _configuration;
             var filters = new List<GridFilterConfiguration>();
             foreach (KeyValuePair<FilterName, ORCondition> filter in _filters)
                 FilterUtils.SaveFilterIfChanged(filters, filter.Key, filter.Value);
@@ -345,18 +347,31 @@ namespace CALRIRIX.TradeBook.Controls
                 Filters = filters.ToArray(),
                 WorkingColumns = GetVisibleColumns(workingOrdersGridGroupingControl),
                 HistoryColumns = GetVisibleColumns(historyOrdersGridGroupingControl),
+                WorkingSortedColumns = GetSortedColumns(workingOrdersGridGroupingControl),
+                HistorySortedColumns = GetSortedColumns(historyOrdersGridGroupingControl),
                 WorkingSummaryView = workingOrdersSummaryViewCheckBox.Checked,
                 HistorySummaryView = historyOrdersSummaryViewCheckBox.Checked,
-                SplitterPercent = horizontalSplitContainer.SplitterDistance * 100 / Math.Max(1, horizontalSplitContainer.Height),
+                SplitterDistance = horizontalSplitContainer.SplitterDistance,
                 FontSize = workingOrdersGridGroupingControl.Appearance.AnyCell.Font.Size
             };
         }
 
-        private static string[] GetVisibleColumns(GridGroupingControl grid)
+        private static ColumnConfiguration[] GetVisibleColumns(GridGroupingControl grid)
         {
-            var columns = new List<string>();
+            var columns = new List<ColumnConfiguration>();
             for (int i = 0; i < grid.TableDescriptor.VisibleColumns.Count; i++)
-                columns.Add(grid.TableDescriptor.VisibleColumns[i].Name);
+            {
+                string name = grid.TableDescriptor.VisibleColumns[i].Name;
+                columns.Add(new ColumnConfiguration { Name = name, Width = grid.TableDescriptor.Columns[name].Width });
+            }
+            return columns.ToArray();
+        }
+
+        private static SortedColumnConfiguration[] GetSortedColumns(GridGroupingControl grid)
+        {
+            var columns = new List<SortedColumnConfiguration>();
+            foreach (SortColumnDescriptor sorted in grid.TableDescriptor.SortedColumns)
+                columns.Add(new SortedColumnConfiguration { Name = sorted.Name, Direction = sorted.SortDirection });
             return columns.ToArray();
         }
 
@@ -369,25 +384,35 @@ namespace CALRIRIX.TradeBook.Controls
                     if (Enum.TryParse(filter.Name, out filterName))
                         _filters[filterName].Conditions.AddRange(FilterUtils.LoadListState(filter).Conditions);
                 }
-            SetVisibleColumns(workingOrdersGridGroupingControl, configuration.WorkingColumns);
-            SetVisibleColumns(historyOrdersGridGroupingControl, configuration.HistoryColumns);
+            SetVisibleColumns(workingOrdersGridGroupingControl, configuration.WorkingColumns, configuration.WorkingSortedColumns);
+            SetVisibleColumns(historyOrdersGridGroupingControl, configuration.HistoryColumns, configuration.HistorySortedColumns);
             workingOrdersSummaryViewCheckBox.Checked = configuration.WorkingSummaryView;
             historyOrdersSummaryViewCheckBox.Checked = configuration.HistorySummaryView;
-            if (configuration.SplitterPercent > 0)
-                SetSplitter(configuration.SplitterPercent);
+            if (configuration.SplitterDistance > 0)
+                horizontalSplitContainer.SplitterDistance = configuration.SplitterDistance;
             if (configuration.FontSize > 0)
                 SetFontSize(configuration.FontSize);
             ApplyFilters();
         }
 
-        private void SetVisibleColumns(GridGroupingControl grid, string[] columns)
+        private void SetVisibleColumns(GridGroupingControl grid, ColumnConfiguration[] columns, SortedColumnConfiguration[] sortedColumns)
         {
-            if (columns == null || columns.Length == 0)
-                return;
-            grid.TableDescriptor.VisibleColumns.Clear();
-            foreach (string column in columns)
-                if (grid.TableDescriptor.Columns[column] != null)
-                    grid.TableDescriptor.VisibleColumns.Add(column);
+            if (columns != null && columns.Length > 0)
+            {
+                grid.TableDescriptor.VisibleColumns.Clear();
+                foreach (ColumnConfiguration column in columns)
+                    if (grid.TableDescriptor.Columns[column.Name] != null)
+                    {
+                        grid.TableDescriptor.VisibleColumns.Add(column.Name);
+                        grid.TableDescriptor.Columns[column.Name].Width = column.Width;
+                    }
+            }
+            if (sortedColumns != null && sortedColumns.Length > 0)
+            {
+                grid.TableDescriptor.SortedColumns.Clear();
+                foreach (SortedColumnConfiguration sorted in sortedColumns)
+                    grid.TableDescriptor.SortedColumns.Add(new SortColumnDescriptor(sorted.Name, sorted.Direction));
+            }
         }
 
         /// <summary>Puts the view back to its defaults: no filters, default columns, sorting, font and splitter.</summary>
@@ -408,9 +433,13 @@ namespace CALRIRIX.TradeBook.Controls
             ApplyFilters();
         }
 
+        /// <summary>Keeps the view's configuration for a later save, then lets go of the data.</summary>
         public void Destroy()
         {
+            _configuration = GetConfiguration();
             _isDestroyed = true;
+            if (_businessLayer.TradeBook.SynchronizingObject == _parentForm)
+                _businessLayer.TradeBook.SynchronizingObject = null;
             startupTimer.Stop();
             selectionTimer.Stop();
             dateTimer.Stop();
@@ -597,6 +626,16 @@ namespace CALRIRIX.TradeBook.Controls
         #endregion
 
         #region Filters and cell values
+        /// <summary>Shows the orders of the day picked; an earlier day's orders are asked of the server.</summary>
+        private void SetHistoryData(DateTime date)
+        {
+            if (date != DateTime.Today)
+                _businessLayer.TradeBook.RequestOrders(date);
+            SetDateFilter(date);
+            ApplyFilters();
+            UpdateDatePicker();
+        }
+
         /// <summary>Makes the filter of the captured column the captured cell value alone.</summary>
         private void UpdateColumnFilterControl()
         {
@@ -720,8 +759,7 @@ namespace CALRIRIX.TradeBook.Controls
 
         private void PlayFillSound(Record record)
         {
-            object tradeReport = ((DataRowView)record.GetData()).Row[COLUMN_TRADE_REPORT];
-            bool isTradeReport = tradeReport is bool && (bool)tradeReport;
+            bool isTradeReport = !string.IsNullOrEmpty(((DataRowView)record.GetData()).Row[COLUMN_TRADE_REPORT] as string);
             bool useCustom = isTradeReport ? TradeBookOptions.UseCustomOCSoundFile : TradeBookOptions.UseCustomSoundFile;
             string file = isTradeReport ? TradeBookOptions.CustomOCSoundFile : TradeBookOptions.CustomSoundFile;
             try
@@ -1132,12 +1170,12 @@ namespace CALRIRIX.TradeBook.Controls
             SetSplitter(70);
         }
 
-        private void workingOrdersSectionControl_ExpansionChanged(object sender, SectionClickedEventArgs e)
+        private void workingOrdersSectionControl_ExpansionChanged(object sender, CALRIRIX.CommonControls.SectionClickedEventArgs e)
         {
             SetSplitter(e.NewState == CALRIRIX.CommonControls.SectionControl.State.Collapsed ? 0 : 50);
         }
 
-        private void historyOrdersSectionControl_ExpansionChanged(object sender, SectionClickedEventArgs e)
+        private void historyOrdersSectionControl_ExpansionChanged(object sender, CALRIRIX.CommonControls.SectionClickedEventArgs e)
         {
             SetSplitter(e.NewState == CALRIRIX.CommonControls.SectionControl.State.Collapsed ? 100 : 50);
         }
