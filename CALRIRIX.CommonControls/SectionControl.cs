@@ -34,7 +34,8 @@ namespace CALRIRIX.CommonControls
         {
             None,
             NoImage,
-            LeftOfText
+            LeftOfText,
+            Left
         }
 
         private string m_Title = string.Empty;
@@ -127,7 +128,7 @@ namespace CALRIRIX.CommonControls
                 using (var brush = new SolidBrush(TitleColour)) g.FillPolygon(brush, arrow);
                 x += 12;
             }
-            if (TitleImage != null && TitleImagePlacement == ETitleImagePlacement.LeftOfText)
+            if (TitleImage != null && (TitleImagePlacement == ETitleImagePlacement.LeftOfText || TitleImagePlacement == ETitleImagePlacement.Left))
             {
                 g.DrawImage(TitleImage, x, (h - TitleImage.Height) / 2);
                 x += TitleImage.Width + 2;

@@ -24,32 +24,32 @@ namespace CALRIRIX.CommonControls
         public Control Control { get; set; }
     }
 
+    /// <summary>One tab: its name, shown on the header, and the control it shows.</summary>
+    public class Tab
+    {
+        private readonly TabControl m_Owner;
+
+        internal Tab(TabControl owner, string name, Control control)
+        {
+            m_Owner = owner;
+            Name = name;
+            Control = control;
+        }
+
+        public string Name { get; internal set; }
+        public Control Control { get; private set; }
+
+        public void Select()
+        {
+            m_Owner.SelectTab(this);
+        }
+    }
+
     /// <summary>
     /// A row of named tabs over a content area that shows the selected tab's control.
     /// </summary>
     public class TabControl : BaseControl
     {
-        /// <summary>One tab: its name, shown on the header, and the control it shows.</summary>
-        public class Tab
-        {
-            private readonly TabControl m_Owner;
-
-            internal Tab(TabControl owner, string name, Control control)
-            {
-                m_Owner = owner;
-                Name = name;
-                Control = control;
-            }
-
-            public string Name { get; internal set; }
-            public Control Control { get; private set; }
-
-            public void Select()
-            {
-                m_Owner.SelectTab(this);
-            }
-        }
-
         public class TabCollection
         {
             private readonly TabControl m_Owner;

@@ -254,6 +254,11 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
         public GridTableModel TableModel => Table.TableModel;
         public GridTableControl TableControl { get; }
         public Panel GroupDropPanel { get; } = new Panel { Height = 30 };
+        public bool ShowGroupDropArea
+        {
+            get { return Controls.Contains(GroupDropPanel); }
+            set { GroupDropPanel.Dock = DockStyle.Top; if (value) Controls.Add(GroupDropPanel); else Controls.Remove(GroupDropPanel); }
+        }
         public GridRecordNavigationBar RecordNavigationBar { get; } = new GridRecordNavigationBar();
         public bool AllowRowResize { get; set; }
         public bool AutoPopulateRelations { get; set; }
@@ -692,6 +697,8 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
         private readonly VScrollBar _scroll = new VScrollBar { Dock = DockStyle.Right, Visible = false };
         private readonly Dictionary<string, GridCellRendererBase> _renderers = new Dictionary<string, GridCellRendererBase>();
         private int _hoverRow = -1, _hoverCol = -1;
+
+        public GridGroupingControl GroupingControl => _grid;
 
         public GridTableControl(GridModel model)
         {

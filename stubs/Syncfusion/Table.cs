@@ -301,7 +301,10 @@ namespace Syncfusion.Grouping
         public Record Record { get; }
     }
 
-    public class SelectedRecordsCollection : List<SelectedRecord> { }
+    public class SelectedRecordsCollection : List<SelectedRecord>
+    {
+        public void Add(Record record) { Add(new SelectedRecord(record)); }
+    }
 
     public class RecordEventArgs : CancelEventArgs
     {

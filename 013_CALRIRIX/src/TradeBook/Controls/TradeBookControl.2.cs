@@ -5,10 +5,8 @@
   using CALRIRIX.Business.TradeBook;
   using Syncfusion.Collections;
   using Syncfusion.Grouping;
-  using Syncfusion.GridExcelConverter;
   using Syncfusion.Windows.Forms.Grid;
   using Syncfusion.Windows.Forms.Grid.Grouping;
-  using Syncfusion.XlsIO;
 
   namespace CALRIRIX.TradeBook.Controls
   {

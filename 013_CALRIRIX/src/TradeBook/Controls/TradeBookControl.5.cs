@@ -13,7 +13,6 @@ using CALRIRIX.TradeBook.Utils;
 using Syncfusion.Grouping;
 using CALRIRIX.Business.TradeBook.DataModel;
 using System.Data.Common;
-using Syncfusion.Windows.Forms.Grid.Grouping.DragDropViews;
 using System.Collections.Generic;
 using System.Globalization;
 using CALRIRIX.GeneralFunctionLibrary.Translator;

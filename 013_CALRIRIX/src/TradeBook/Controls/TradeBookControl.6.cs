@@ -9,14 +9,11 @@ using CALRIRIX.Business.TradeBook;
 using CALRIRIX.Business.TradeBook.DataModel;
 using CALRIRIX.CommonControls;
 using CALRIRIX.TradeBook.Properties;
+using CALRIRIX.TradeBook.Controls.Filters;
 using CALRIRIX.TradeBook.Utils;
-using Syncfusion.Data;
 using Syncfusion.Grouping;
-using Syncfusion.Styles;
 using Syncfusion.Windows.Forms.Grid;
 using Syncfusion.Windows.Forms.Grid.Grouping;
-using Syncfusion.Windows.Forms.Grid.Grouping.FilterStrip;
-using QueryCellInfoEventArgs = Syncfusion.Windows.Forms.Grid.Grouping.QueryCellInfoEventArgs;
 using Point = System.Drawing.Point;
 using System.Runtime.CompilerServices;
 

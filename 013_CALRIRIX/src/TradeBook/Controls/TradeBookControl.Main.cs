@@ -403,7 +403,7 @@ namespace CALRIRIX.TradeBook.Controls
                 foreach (ColumnConfiguration column in columns)
                     if (grid.TableDescriptor.Columns[column.Name] != null)
                     {
-                        grid.TableDescriptor.VisibleColumns.Add(column.Name);
+                        grid.TableDescriptor.VisibleColumns.Add(new GridVisibleColumnDescriptor(column.Name));
                         grid.TableDescriptor.Columns[column.Name].Width = column.Width;
                     }
             }
@@ -618,7 +618,7 @@ namespace CALRIRIX.TradeBook.Controls
             GridTableDescriptor descriptor = summaryGridGroupingControl.TableDescriptor;
             descriptor.VisibleColumns.Clear();
             foreach (string column in new[] { COLUMN_SYMBOL, "v_Buy_Sell", "v_Size", COLUMN_SIZE_FILLED, "v_Price", COLUMN_STATUS })
-                descriptor.VisibleColumns.Add(column);
+                descriptor.VisibleColumns.Add(new GridVisibleColumnDescriptor(column));
             summaryGridGroupingControl.TableOptions.ShowRowHeader = false;
             summaryGridGroupingControl.ShowNavigationBar = false;
             TranslateGrid(descriptor);
@@ -695,7 +695,7 @@ namespace CALRIRIX.TradeBook.Controls
         {
             GridTableCellStyleInfo style = e.TableControl.GetTableViewStyleInfo(e.Inner.RowIndex, e.Inner.ColIndex);
             GridTableCellStyleInfoIdentity identity = style.TableCellIdentity;
-            if (identity.Column == null || e.Inner.MouseEventArgs.Button != MouseButtons.Left)
+            if (identity.Column == null)
                 return;
             if (identity.TableCellType == GridTableCellType.ColumnHeaderCell)
             {
@@ -908,7 +908,7 @@ namespace CALRIRIX.TradeBook.Controls
                 if (visible && !wanted)
                     grid.TableDescriptor.VisibleColumns.Remove(item.Column.Name);
                 else if (wanted && !visible)
-                    grid.TableDescriptor.VisibleColumns.Add(item.Column.Name);
+                    grid.TableDescriptor.VisibleColumns.Add(new GridVisibleColumnDescriptor(item.Column.Name));
             }
         }
 
@@ -1035,28 +1035,28 @@ namespace CALRIRIX.TradeBook.Controls
         }
 
         /// <summary>Tab-separated text of the records under the grid's visible column headers.</summary>
-        private string GetRecordsText(GridGroupingControl grid, IEnumerable<Record> records)
+        private string GetRecordsText(GridGroupingControl grid, IEnumerable<DataRowView> rows)
         {
             GridVisibleColumnDescriptorCollection columns = grid.TableDescriptor.VisibleColumns;
             var text = new StringBuilder();
             for (int i = 0; i < columns.Count; i++)
                 text.Append(i == 0 ? string.Empty : "\t").Append(grid.TableDescriptor.Columns[columns[i].Name].HeaderText);
-            foreach (Record record in records)
+            foreach (DataRowView row in rows)
             {
                 text.AppendLine();
                 for (int i = 0; i < columns.Count; i++)
-                    text.Append(i == 0 ? string.Empty : "\t").Append(Convert.ToString(record.GetValue(columns[i].Name)));
+                    text.Append(i == 0 ? string.Empty : "\t").Append(Convert.ToString(row[columns[i].Name]));
             }
             return text.ToString();
         }
 
         private void CopyRecords(GridGroupingControl grid)
         {
-            var records = new List<Record>();
+            var rows = new List<DataRowView>();
             foreach (SelectedRecord selected in grid.Table.SelectedRecords)
-                records.Add(selected.Record);
-            if (records.Count > 0)
-                Clipboard.SetText(GetRecordsText(grid, records));
+                rows.Add((DataRowView)selected.Record.GetData());
+            if (rows.Count > 0)
+                Clipboard.SetText(GetRecordsText(grid, rows));
         }
 
         private void copyToolStripMenuItem_Click(object sender, EventArgs e)
@@ -1067,8 +1067,10 @@ namespace CALRIRIX.TradeBook.Controls
         private void selectAllToolStripMenuItem_Click(object sender, EventArgs e)
         {
             GridGroupingControl grid = _gridToBeSorted ?? workingOrdersGridGroupingControl;
-            foreach (Record record in grid.Table.FilteredRecords)
-                grid.Table.SelectedRecords.Add(record);
+            foreach (Record record in grid.Table.DisplayElements.OfType<Record>())
+                if (!record.IsSelected())
+                    grid.Table.SelectedRecords.Add(record);
+            grid.Refresh();
         }
 
         private void exportToExcelToolStripMenuItem_Click(object sender, EventArgs e)
@@ -1078,10 +1080,7 @@ namespace CALRIRIX.TradeBook.Controls
             {
                 if (dialog.ShowDialog(ParentForm) != DialogResult.OK)
                     return;
-                var records = new List<Record>();
-                foreach (Record record in grid.Table.FilteredRecords)
-                    records.Add(record);
-                File.WriteAllText(dialog.FileName, GetRecordsText(grid, records), Encoding.UTF8);
+                File.WriteAllText(dialog.FileName, GetRecordsText(grid, ((DataView)grid.DataSource).Cast<DataRowView>()), Encoding.UTF8);
             }
         }
 
@@ -1221,7 +1220,7 @@ namespace CALRIRIX.TradeBook.Controls
         private void blinkSubmitButton_Click(object sender, EventArgs e)
         {
             var engine = (TradeBookGridEngine)workingOrdersGridGroupingControl.Engine;
-            foreach (Record record in workingOrdersGridGroupingControl.Table.Records)
+            foreach (Record record in workingOrdersGridGroupingControl.Table.DisplayElements.OfType<Record>())
             {
                 BaseOrder order = GetModelOrder(record);
                 if (order != null && order.SymbolSfx.StartsWith("VOD", StringComparison.OrdinalIgnoreCase))
