@@ -8,6 +8,8 @@ using Xunit;
 
 namespace CALRIRIX.Tests
 {
+  using TradeBook = CALRIRIX.Business.TradeBook.TradeBook;
+
   [Collection(MarketServerCollection.Name)]
   public class OrdersTests
   {
