@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using CALRIRIX.Business;
@@ -12,6 +13,7 @@ using CALRIRIX.Business.TradeBook.DataModel;
 using CALRIRIX.GeneralFunctionLibrary.EnumTypes;
 using CALRIRIX.GeneralFunctionLibrary.Launcher;
 using CALRIRIX.TradeBook;
+using CALRIRIX.TradeBook.Controls.Filters;
 using Syncfusion.Windows.Forms.Grid.Grouping;
 using Xunit;
 
@@ -74,24 +76,36 @@ namespace CALRIRIX.Tests
         .Select(r => (r.GetData() as DataRowView)?.Row["ClOrdID"] as string).ToList();
     }
 
-    private static string Diag(Form form)
-    {
-      var g = All(form).OfType<GridGroupingControl>().First(c => c.Name == "workingOrdersGridGroupingControl");
-      var v = g.DataSource as DataView;
-      return "orders=" + TradeBook.Instance.DataSet.Orders.Rows.Count + " view=" + (v == null ? "null" : v.Count + " filter=" + v.RowFilter) + " elements=" + g.Table.DisplayElements.Count + " types=" + string.Join(",", g.Table.DisplayElements.Select(e => e.GetType().Name)) + " visible=" + g.Visible + " statuses=" + string.Join(",", TradeBook.Instance.DataSet.Orders.Rows.Cast<DataRow>().Select(r => r["v_Status"]));
-    }
-
-    private static string PlaceLimitBuy(double price)
+    private static string PlaceLimit(TradeDirection side, double price)
     {
       var order = (L2Order_Fix)L2OrderManager.GetInstance(false).NewOrder(InstrumentDefinitionService.Instance.GetInstrument("VOD.L"));
       order.AccountProfile = new AccountDefinition("ACC001");
-      order.Side = new OrderSide(TradeDirection.Buy);
+      order.Side = new OrderSide(side);
       order.Type = (OrderType)Business.OrderManager.OrderTypes.ClassFactory.CreateInstance("2", order.Instrument);
       ((IOrderType_LimitPrice)order.Type).LimitPrice = price;
       order.Quantity = 1;
       string orderRef, msg;
       Assert.True(order.TryPlaceOrder(out orderRef, out msg), msg);
       return orderRef;
+    }
+
+    private static void Invoke(Control control, string method, object e)
+    {
+      control.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { e.GetType() }, null).Invoke(control, new[] { e });
+    }
+
+    /// <summary>Mouse event args at the middle of the column's header cell in the grid.</summary>
+    private static MouseEventArgs AtHeader(GridGroupingControl grid, string column)
+    {
+      var body = grid.TableControl;
+      for (int col = 0; ; col++)
+      {
+        var style = body.GetTableViewStyleInfo(1, col);
+        if (style.TableCellIdentity.Column?.Name != column)
+          continue;
+        var cell = body.GetCellRenderer(1, col).GetCellClientRectangle(1, col, style, false);
+        return new MouseEventArgs(MouseButtons.Left, 1, cell.Left + cell.Width / 2, cell.Top + cell.Height / 2, 0);
+      }
     }
 
     private static TradeBookForm Open()
@@ -113,8 +127,8 @@ namespace CALRIRIX.Tests
       var form = Open();
       try
       {
-        string orderRef = PlaceLimitBuy(1);
-        Assert.True(WaitFor(() => Shown(form, "workingOrdersGridGroupingControl").Contains(orderRef)), Diag(form));
+        string orderRef = PlaceLimit(TradeDirection.Buy, 1);
+        Assert.True(WaitFor(() => Shown(form, "workingOrdersGridGroupingControl").Contains(orderRef)), "not in Live");
         Assert.DoesNotContain(orderRef, Shown(form, "historyOrdersGridGroupingControl"));
 
         var amend = (L2Order_Fix)L2OrderManager.GetInstance(false).NewOrder(TradeBook.Instance.Repository.GetOrder(orderRef));
@@ -124,6 +138,64 @@ namespace CALRIRIX.Tests
 
         Assert.True(WaitFor(() => Shown(form, "historyOrdersGridGroupingControl").Contains(orderRef)), "not in Completed");
         Assert.True(WaitFor(() => !Shown(form, "workingOrdersGridGroupingControl").Contains(orderRef)), "still in Live");
+      }
+      finally
+      {
+        Close(form);
+      }
+    }
+  
+
+    [Fact]
+    public void DirectionFilterNarrowsTheLiveOrdersAndItsResetButtonRestoresThem()
+    {
+      var form = Open();
+      try
+      {
+        string buy = PlaceLimit(TradeDirection.Buy, 1), sell = PlaceLimit(TradeDirection.Sell, 100000);
+        Assert.True(WaitFor(() => Shown(form, "workingOrdersGridGroupingControl").Contains(buy) && Shown(form, "workingOrdersGridGroupingControl").Contains(sell)));
+        var grid = Find<GridGroupingControl>(form, "workingOrdersGridGroupingControl");
+
+        Invoke(grid.TableControl, "OnMouseClick", AtHeader(grid, "v_Buy_Sell"));
+        var filterForm = Application.OpenForms.OfType<FilterForm>().Single(f => f.Visible);
+        All(filterForm).OfType<ListView>().Single().Items.Cast<ListViewItem>().Single(i => i.Text == "BUY").Checked = true;
+        Invoke(filterForm, "ProcessDialogKey", Keys.Enter);
+
+        Assert.True(WaitFor(() => !Shown(form, "workingOrdersGridGroupingControl").Contains(sell)), "not filtered");
+        Assert.Contains(buy, Shown(form, "workingOrdersGridGroupingControl"));
+
+        Invoke(grid.TableControl, "OnMouseMove", AtHeader(grid, "v_Buy_Sell"));
+        Invoke(All(form).OfType<ResetFilterControl>().Single(c => c.Visible), "OnClick", EventArgs.Empty);
+        Assert.True(WaitFor(() => Shown(form, "workingOrdersGridGroupingControl").Contains(sell)), "filter not cleared");
+      }
+      finally
+      {
+        Close(form);
+      }
+    }
+
+    [Fact]
+    public void ViewsAndCommentsComeBackAfterCloseAndReopen()
+    {
+      string orderRef = PlaceLimit(TradeDirection.Buy, 1);
+      var form = Open();
+      var tabs = Find<CommonControls.TabControl>(form, "tabControl");
+      Find<CheckBox>(form, "workingOrdersSummaryViewCheckBox").Checked = true;
+      int blankTab = TextRenderer.MeasureText(tabs.Tabs[0].Name, tabs.Font).Width + 20;
+      Invoke(tabs, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, blankTab, 5, 0));
+      Assert.Equal(2, tabs.Tabs.Count);
+      Invoke(tabs, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+      TradeBook.Instance.SetOrderComment(orderRef, "call the client");
+      Close(form);
+      TradeBook.Instance.SetOrderComment(orderRef, null);
+
+      form = Open();
+      try
+      {
+        tabs = Find<CommonControls.TabControl>(form, "tabControl");
+        Assert.Equal(new[] { "Default Trade Book", "Trade Book 2" }, new[] { tabs.Tabs[0].Name, tabs.Tabs[1].Name });
+        Assert.True(Find<CheckBox>(form, "workingOrdersSummaryViewCheckBox").Checked);
+        Assert.Equal("call the client", TradeBook.Instance.GetOrderComment(orderRef));
       }
       finally
       {
