@@ -216,7 +216,7 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
         {
             Engine = GridEngineFactory.Factory.CreateEngine();
             Engine.GroupingControl = this;
-            TableDescriptor = new GridTableDescriptor { Engine = Engine };
+            TableDescriptor = new GridTableDescriptor { Engine = Engine, Name = string.Empty };
             Table = AddTable(TableDescriptor, null);
             TableControl = Engine.CreateTableControl(TableModel);
             TableControl.Dock = DockStyle.Fill;
@@ -351,17 +351,32 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
                 }
                 if (_watched.Add(relation.ChildTable))
                 {
-                    relation.ChildTable.RowChanged += (s, e) => RebuildOnUiThread();
-                    relation.ChildTable.RowDeleted += (s, e) => RebuildOnUiThread();
+                    relation.ChildTable.RowChanged += OnChildRowChanged;
+                    relation.ChildTable.RowDeleted += OnChildRowChanged;
                 }
                 Describe(_tables[td.Relations[relation.RelationName].ChildTableDescriptor], relation.ChildTable);
             }
         }
 
-        private void RebuildOnUiThread()
+        /// <summary>A nested table's row changed: rebuild, on the control's thread.</summary>
+        private void OnChildRowChanged(object sender, EventArgs e)
         {
             if (InvokeRequired) BeginInvoke(new Action(Rebuild));
             else Rebuild();
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                if (_list != null) _list.ListChanged -= OnListChanged;
+                foreach (var table in _watched)
+                {
+                    table.RowChanged -= OnChildRowChanged;
+                    table.RowDeleted -= OnChildRowChanged;
+                }
+            }
+            base.Dispose(disposing);
         }
 
         private void OnListChanged(object sender, ListChangedEventArgs e)
@@ -380,12 +395,13 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
         /// <summary>Rebuilds the groups and records from the bound list and lays out the display rows.</summary>
         internal void Rebuild()
         {
-            if (_updateCount > 0 || TableControl == null) return;
+            if (_updateCount > 0 || TableControl == null || IsDisposed) return;
             var previous = _used;
             _used = new HashSet<Element>();
             if (Table.TopLevelGroup != null) Table.TopLevelGroup.IsDisposed = true;
             var top = Engine.CreateGroup(null);
             top.ParentTable = Table;
+            top.Expand();
             Table.TopLevelGroup = top;
             Fill(top, Records(Table, _list?.Cast<object>() ?? Enumerable.Empty<object>()), 0, string.Empty);
 

@@ -232,6 +232,9 @@ namespace Syncfusion.Grouping
             set { if (_expanded == value) return; _expanded = value; ParentTable?.GroupingControl?.Rebuild(); }
         }
 
+        /// <summary>Expands without rebuilding, as a new top-level group starts.</summary>
+        internal void Expand() => _expanded = true;
+
         internal DetailsSection Details => Sections.OfType<DetailsSection>().FirstOrDefault();
         internal IEnumerable<Record> Records => Details == null ? Enumerable.Empty<Record>()
             : Details.Children.SelectMany(c => c is Group g ? g.Records : new[] { (Record)c });
