@@ -75,12 +75,10 @@ namespace Syncfusion.Windows.Forms.Grid
     {
         public GridDrawCellDisplayTextEventArgs(Graphics graphics, string displayText, Rectangle textRectangle, GridStyleInfo style)
         {
-            Graphics = graphics; DisplayText = displayText; TextRectangle = textRectangle; Style = style;
+            DisplayText = displayText; TextRectangle = textRectangle;
         }
-        public Graphics Graphics { get; }
         public string DisplayText { get; set; }
         public Rectangle TextRectangle { get; set; }
-        public GridStyleInfo Style { get; }
         public bool Cancel { get; set; }
     }
 

@@ -115,11 +115,10 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
     {
         public GridSummaryRowDescriptor(string name, string title, GridSummaryColumnDescriptor[] columns)
         {
-            Name = name; Title = title; SummaryColumns = columns;
+            Name = name; SummaryColumns = columns;
             foreach (var c in columns) c.Row = this;
         }
         public string Name { get; }
-        public string Title { get; }
         public GridSummaryColumnDescriptor[] SummaryColumns { get; }
     }
 

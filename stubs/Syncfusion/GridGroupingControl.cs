@@ -47,6 +47,8 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
         internal GridCellEventInfo(int row, int col) { RowIndex = row; ColIndex = col; }
         public int RowIndex { get; }
         public int ColIndex { get; }
+        /// <summary>Set by a TableControlCellClick handler to keep a header click from sorting.</summary>
+        public bool Cancel { get; set; }
     }
 
     public class GridTableControlEventArgs : EventArgs
@@ -80,14 +82,9 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
 
     public class GridDrawCellEventArgs : EventArgs
     {
-        internal GridDrawCellEventArgs(Graphics graphics, Rectangle bounds, int row, int col, GridStyleInfo style)
-        {
-            Graphics = graphics; Bounds = bounds; RowIndex = row; ColIndex = col; Style = style;
-        }
+        internal GridDrawCellEventArgs(Graphics graphics, Rectangle bounds, GridStyleInfo style) { Graphics = graphics; Bounds = bounds; Style = style; }
         public Graphics Graphics { get; }
         public Rectangle Bounds { get; }
-        public int RowIndex { get; }
-        public int ColIndex { get; }
         public GridStyleInfo Style { get; }
         public bool Cancel { get; set; }
     }
@@ -138,8 +135,6 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
 
     public class GridPrepareViewStyleInfoEventArgs : EventArgs
     {
-        public int RowIndex { get; set; }
-        public int ColIndex { get; set; }
         public GridStyleInfo Style { get; set; }
     }
 
@@ -172,7 +167,6 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
     public class GridCurrentCell
     {
         public int RowIndex { get; internal set; } = -1;
-        public int ColIndex { get; internal set; } = -1;
     }
 
     /// <summary>The model of one table descriptor's cells.</summary>
@@ -638,7 +632,12 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
         }
 
         internal void RaiseQueryCustomSummary(SummaryDescriptor sd) => QueryCustomSummary?.Invoke(this, new GridQueryCustomSummaryEventArgs(sd));
-        internal void RaiseCellClick(int row, int col) => TableControlCellClick?.Invoke(this, new GridTableControlCellClickEventArgs(TableControl, new GridCellEventInfo(row, col)));
+        internal bool RaiseCellClick(int row, int col)
+        {
+            var e = new GridTableControlCellClickEventArgs(TableControl, new GridCellEventInfo(row, col));
+            TableControlCellClick?.Invoke(this, e);
+            return !e.Inner.Cancel;
+        }
         internal void RaiseDoubleClick(int row, int col) => TableControlCellDoubleClick?.Invoke(this, new GridTableControlCellClickEventArgs(TableControl, new GridCellEventInfo(row, col)));
         internal void RaiseHoverEnter(int row, int col) => TableControlCellMouseHoverEnter?.Invoke(this, new GridTableControlCellMouseEventArgs(TableControl, new GridCellEventInfo(row, col)));
         internal void RaiseHover(int row, int col) => TableControlCellMouseHover?.Invoke(this, new GridTableControlCellMouseEventArgs(TableControl, new GridCellEventInfo(row, col)));
@@ -653,13 +652,12 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
         }
 
         /// <summary>Makes a cell current; false when a TableControlCurrentCellDeactivating handler cancels.</summary>
-        internal bool SetCurrentCell(int row, int col)
+        internal bool SetCurrentCell(int row)
         {
             var deactivating = new GridTableControlCancelEventArgs(TableControl);
             TableControlCurrentCellDeactivating?.Invoke(this, deactivating);
             if (deactivating.Inner.Cancel) return false;
             TableControl.CurrentCell.RowIndex = row;
-            TableControl.CurrentCell.ColIndex = col;
             TableControlCurrentCellActivated?.Invoke(this, new GridTableControlEventArgs(TableControl));
             return true;
         }
@@ -843,7 +841,7 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
                         Renderer(style.CellType).Draw(g, Rectangle.Inflate(bounds, -2, 0), row.Row, cell.Col, style);
                         g.DrawRectangle(pen, bounds.X, bounds.Y, bounds.Width - 1, bounds.Height - 1);
                         DrawBorders(g, bounds, style.Borders);
-                        _grid.RaiseCellDrawn(new GridDrawCellEventArgs(g, bounds, row.Row, cell.Col, style));
+                        _grid.RaiseCellDrawn(new GridDrawCellEventArgs(g, bounds, style));
                     }
                 }
             }
@@ -862,7 +860,7 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
             Line(borders.Right, r.Right - 1, r.Top, r.Right - 1, r.Bottom - 1);
         }
 
-        /// <summary>A click on a header sorts, on an expander expands or collapses, on a record selects it.</summary>
+        /// <summary>A click on an expander expands or collapses, on a record selects it.</summary>
         protected override void OnMouseDown(MouseEventArgs e)
         {
             base.OnMouseDown(e);
@@ -872,10 +870,9 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
             if (row < 0 || col < 0) return;
             var element = _grid.Table.Elements[row];
             var cell = _grid.GetCells(row)[col];
-            if (cell.Type == GridTableCellType.ColumnHeaderCell && e.Button == MouseButtons.Left) { SortBy(element.ParentTableDescriptor, cell.Column); return; }
             if (cell.Type == GridTableCellType.RecordPlusMinusCell) { _grid.ToggleRecord(element.GetRecord()); return; }
             if (cell.Type == GridTableCellType.GroupCaptionPlusMinusCell) { element.ParentGroup.IsExpanded = !element.ParentGroup.IsExpanded; return; }
-            if (!_grid.SetCurrentCell(row, col)) return;
+            if (!_grid.SetCurrentCell(row)) return;
             if (element is GridRecordRow && _grid.TableOptions.ListBoxSelectionMode != SelectionMode.None)
                 _grid.Select(element.GetRecord(), (ModifierKeys & Keys.Control) != 0 && _grid.TableOptions.ListBoxSelectionMode == SelectionMode.MultiExtended);
             Invalidate();
@@ -897,7 +894,9 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
         {
             base.OnMouseClick(e);
             HitTest(e.Location, out int row, out int col);
-            if (row >= 0 && col >= 0) _grid.RaiseCellClick(row, col);
+            if (row < 0 || col < 0 || !_grid.RaiseCellClick(row, col)) return;
+            var cell = _grid.GetCells(row)[col];
+            if (cell.Type == GridTableCellType.ColumnHeaderCell && e.Button == MouseButtons.Left) SortBy(_grid.Table.Elements[row].ParentTableDescriptor, cell.Column);
         }
 
         protected override void OnMouseDoubleClick(MouseEventArgs e)
