@@ -44,9 +44,8 @@ namespace Syncfusion.Windows.Forms.Grid
 
     public class GridCellModelBase
     {
-        protected GridCellModelBase(GridModel grid) { Grid = grid; }
+        protected GridCellModelBase(GridModel grid) { }
         protected GridCellModelBase(SerializationInfo info, StreamingContext context) { }
-        public GridModel Grid { get; }
         public bool AllowFloating { get; set; }
         public virtual GridCellRendererBase CreateRenderer(GridControlBase control) => new GridStaticCellRenderer(control, this);
         public string GetFormattedOrActiveTextAt(int rowIndex, int colIndex, GridStyleInfo style) => style.Text;

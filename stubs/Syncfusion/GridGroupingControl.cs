@@ -237,7 +237,7 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
         public event SelectedRecordsChangedEventHandler SelectedRecordsChanging;
         public event SelectedRecordsChangedEventHandler SelectedRecordsChanged;
 
-        public GridEngine Engine { get; }
+        internal GridEngine Engine { get; }
         public GridAppearance Appearance { get; } = new GridAppearance();
         public GridTableDescriptor TableDescriptor { get; }
         public GridTableOptions TableOptions => TableDescriptor.TableOptions;
@@ -565,7 +565,7 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
             return GridRangeInfo.Cells(rowIndex, cell.Col, rowIndex, end.Width > 0 || end.Col > 0 ? end.Col - 1 : cells.Count - 1);
         }
 
-        public GridTableCellStyleInfo GetCellStyle(int rowIndex, int colIndex)
+        internal GridTableCellStyleInfo GetCellStyle(int rowIndex, int colIndex)
         {
             var cells = GetCells(rowIndex);
             return GetCellStyle(rowIndex, colIndex < cells.Count && colIndex >= 0 ? cells[colIndex] : new Cell { Col = colIndex });
