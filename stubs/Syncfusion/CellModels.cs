@@ -44,9 +44,8 @@ namespace Syncfusion.Windows.Forms.Grid
 
     public class GridCellModelBase
     {
-        protected GridCellModelBase(GridModel grid) { Grid = grid; }
+        protected GridCellModelBase(GridModel grid) { }
         protected GridCellModelBase(SerializationInfo info, StreamingContext context) { }
-        public GridModel Grid { get; }
         public bool AllowFloating { get; set; }
         public virtual GridCellRendererBase CreateRenderer(GridControlBase control) => new GridStaticCellRenderer(control, this);
         public string GetFormattedOrActiveTextAt(int rowIndex, int colIndex, GridStyleInfo style) => style.Text;
@@ -75,12 +74,10 @@ namespace Syncfusion.Windows.Forms.Grid
     {
         public GridDrawCellDisplayTextEventArgs(Graphics graphics, string displayText, Rectangle textRectangle, GridStyleInfo style)
         {
-            Graphics = graphics; DisplayText = displayText; TextRectangle = textRectangle; Style = style;
+            DisplayText = displayText; TextRectangle = textRectangle;
         }
-        public Graphics Graphics { get; }
         public string DisplayText { get; set; }
         public Rectangle TextRectangle { get; set; }
-        public GridStyleInfo Style { get; }
         public bool Cancel { get; set; }
     }
 

@@ -47,6 +47,8 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
         internal GridCellEventInfo(int row, int col) { RowIndex = row; ColIndex = col; }
         public int RowIndex { get; }
         public int ColIndex { get; }
+        /// <summary>Set by a TableControlCellClick handler to keep a header click from sorting.</summary>
+        public bool Cancel { get; set; }
     }
 
     public class GridTableControlEventArgs : EventArgs
@@ -80,14 +82,9 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
 
     public class GridDrawCellEventArgs : EventArgs
     {
-        internal GridDrawCellEventArgs(Graphics graphics, Rectangle bounds, int row, int col, GridStyleInfo style)
-        {
-            Graphics = graphics; Bounds = bounds; RowIndex = row; ColIndex = col; Style = style;
-        }
+        internal GridDrawCellEventArgs(Graphics graphics, Rectangle bounds, GridStyleInfo style) { Graphics = graphics; Bounds = bounds; Style = style; }
         public Graphics Graphics { get; }
         public Rectangle Bounds { get; }
-        public int RowIndex { get; }
-        public int ColIndex { get; }
         public GridStyleInfo Style { get; }
         public bool Cancel { get; set; }
     }
@@ -138,8 +135,6 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
 
     public class GridPrepareViewStyleInfoEventArgs : EventArgs
     {
-        public int RowIndex { get; set; }
-        public int ColIndex { get; set; }
         public GridStyleInfo Style { get; set; }
     }
 
@@ -172,7 +167,6 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
     public class GridCurrentCell
     {
         public int RowIndex { get; internal set; } = -1;
-        public int ColIndex { get; internal set; } = -1;
     }
 
     /// <summary>The model of one table descriptor's cells.</summary>
@@ -216,7 +210,7 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
         {
             Engine = GridEngineFactory.Factory.CreateEngine();
             Engine.GroupingControl = this;
-            TableDescriptor = new GridTableDescriptor { Engine = Engine };
+            TableDescriptor = new GridTableDescriptor { Engine = Engine, Name = string.Empty };
             Table = AddTable(TableDescriptor, null);
             TableControl = Engine.CreateTableControl(TableModel);
             TableControl.Dock = DockStyle.Fill;
@@ -243,7 +237,7 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
         public event SelectedRecordsChangedEventHandler SelectedRecordsChanging;
         public event SelectedRecordsChangedEventHandler SelectedRecordsChanged;
 
-        public GridEngine Engine { get; }
+        internal GridEngine Engine { get; }
         public GridAppearance Appearance { get; } = new GridAppearance();
         public GridTableDescriptor TableDescriptor { get; }
         public GridTableOptions TableOptions => TableDescriptor.TableOptions;
@@ -356,17 +350,32 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
                 }
                 if (_watched.Add(relation.ChildTable))
                 {
-                    relation.ChildTable.RowChanged += (s, e) => RebuildOnUiThread();
-                    relation.ChildTable.RowDeleted += (s, e) => RebuildOnUiThread();
+                    relation.ChildTable.RowChanged += OnChildRowChanged;
+                    relation.ChildTable.RowDeleted += OnChildRowChanged;
                 }
                 Describe(_tables[td.Relations[relation.RelationName].ChildTableDescriptor], relation.ChildTable);
             }
         }
 
-        private void RebuildOnUiThread()
+        /// <summary>A nested table's row changed: rebuild, on the control's thread.</summary>
+        private void OnChildRowChanged(object sender, EventArgs e)
         {
             if (InvokeRequired) BeginInvoke(new Action(Rebuild));
             else Rebuild();
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                if (_list != null) _list.ListChanged -= OnListChanged;
+                foreach (var table in _watched)
+                {
+                    table.RowChanged -= OnChildRowChanged;
+                    table.RowDeleted -= OnChildRowChanged;
+                }
+            }
+            base.Dispose(disposing);
         }
 
         private void OnListChanged(object sender, ListChangedEventArgs e)
@@ -385,12 +394,13 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
         /// <summary>Rebuilds the groups and records from the bound list and lays out the display rows.</summary>
         internal void Rebuild()
         {
-            if (_updateCount > 0 || TableControl == null) return;
+            if (_updateCount > 0 || TableControl == null || IsDisposed) return;
             var previous = _used;
             _used = new HashSet<Element>();
             if (Table.TopLevelGroup != null) Table.TopLevelGroup.IsDisposed = true;
             var top = Engine.CreateGroup(null);
             top.ParentTable = Table;
+            top.Expand();
             Table.TopLevelGroup = top;
             Fill(top, Records(Table, _list?.Cast<object>() ?? Enumerable.Empty<object>()), 0, string.Empty);
 
@@ -560,7 +570,7 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
             return GridRangeInfo.Cells(rowIndex, cell.Col, rowIndex, end.Width > 0 || end.Col > 0 ? end.Col - 1 : cells.Count - 1);
         }
 
-        public GridTableCellStyleInfo GetCellStyle(int rowIndex, int colIndex)
+        internal GridTableCellStyleInfo GetCellStyle(int rowIndex, int colIndex)
         {
             var cells = GetCells(rowIndex);
             return GetCellStyle(rowIndex, colIndex < cells.Count && colIndex >= 0 ? cells[colIndex] : new Cell { Col = colIndex });
@@ -627,7 +637,12 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
         }
 
         internal void RaiseQueryCustomSummary(SummaryDescriptor sd) => QueryCustomSummary?.Invoke(this, new GridQueryCustomSummaryEventArgs(sd));
-        internal void RaiseCellClick(int row, int col) => TableControlCellClick?.Invoke(this, new GridTableControlCellClickEventArgs(TableControl, new GridCellEventInfo(row, col)));
+        internal bool RaiseCellClick(int row, int col)
+        {
+            var e = new GridTableControlCellClickEventArgs(TableControl, new GridCellEventInfo(row, col));
+            TableControlCellClick?.Invoke(this, e);
+            return !e.Inner.Cancel;
+        }
         internal void RaiseDoubleClick(int row, int col) => TableControlCellDoubleClick?.Invoke(this, new GridTableControlCellClickEventArgs(TableControl, new GridCellEventInfo(row, col)));
         internal void RaiseHoverEnter(int row, int col) => TableControlCellMouseHoverEnter?.Invoke(this, new GridTableControlCellMouseEventArgs(TableControl, new GridCellEventInfo(row, col)));
         internal void RaiseHover(int row, int col) => TableControlCellMouseHover?.Invoke(this, new GridTableControlCellMouseEventArgs(TableControl, new GridCellEventInfo(row, col)));
@@ -642,13 +657,12 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
         }
 
         /// <summary>Makes a cell current; false when a TableControlCurrentCellDeactivating handler cancels.</summary>
-        internal bool SetCurrentCell(int row, int col)
+        internal bool SetCurrentCell(int row)
         {
             var deactivating = new GridTableControlCancelEventArgs(TableControl);
             TableControlCurrentCellDeactivating?.Invoke(this, deactivating);
             if (deactivating.Inner.Cancel) return false;
             TableControl.CurrentCell.RowIndex = row;
-            TableControl.CurrentCell.ColIndex = col;
             TableControlCurrentCellActivated?.Invoke(this, new GridTableControlEventArgs(TableControl));
             return true;
         }
@@ -834,7 +848,7 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
                         Renderer(style.CellType).Draw(g, Rectangle.Inflate(bounds, -2, 0), row.Row, cell.Col, style);
                         g.DrawRectangle(pen, bounds.X, bounds.Y, bounds.Width - 1, bounds.Height - 1);
                         DrawBorders(g, bounds, style.Borders);
-                        _grid.RaiseCellDrawn(new GridDrawCellEventArgs(g, bounds, row.Row, cell.Col, style));
+                        _grid.RaiseCellDrawn(new GridDrawCellEventArgs(g, bounds, style));
                     }
                 }
             }
@@ -853,7 +867,7 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
             Line(borders.Right, r.Right - 1, r.Top, r.Right - 1, r.Bottom - 1);
         }
 
-        /// <summary>A click on a header sorts, on an expander expands or collapses, on a record selects it.</summary>
+        /// <summary>A click on an expander expands or collapses, on a record selects it.</summary>
         protected override void OnMouseDown(MouseEventArgs e)
         {
             base.OnMouseDown(e);
@@ -863,10 +877,9 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
             if (row < 0 || col < 0) return;
             var element = _grid.Table.Elements[row];
             var cell = _grid.GetCells(row)[col];
-            if (cell.Type == GridTableCellType.ColumnHeaderCell && e.Button == MouseButtons.Left) { SortBy(element.ParentTableDescriptor, cell.Column); return; }
             if (cell.Type == GridTableCellType.RecordPlusMinusCell) { _grid.ToggleRecord(element.GetRecord()); return; }
             if (cell.Type == GridTableCellType.GroupCaptionPlusMinusCell) { element.ParentGroup.IsExpanded = !element.ParentGroup.IsExpanded; return; }
-            if (!_grid.SetCurrentCell(row, col)) return;
+            if (!_grid.SetCurrentCell(row)) return;
             if (element is GridRecordRow && _grid.TableOptions.ListBoxSelectionMode != SelectionMode.None)
                 _grid.Select(element.GetRecord(), (ModifierKeys & Keys.Control) != 0 && _grid.TableOptions.ListBoxSelectionMode == SelectionMode.MultiExtended);
             Invalidate();
@@ -888,7 +901,9 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
         {
             base.OnMouseClick(e);
             HitTest(e.Location, out int row, out int col);
-            if (row >= 0 && col >= 0) _grid.RaiseCellClick(row, col);
+            if (row < 0 || col < 0 || !_grid.RaiseCellClick(row, col)) return;
+            var cell = _grid.GetCells(row)[col];
+            if (cell.Type == GridTableCellType.ColumnHeaderCell && e.Button == MouseButtons.Left) SortBy(_grid.Table.Elements[row].ParentTableDescriptor, cell.Column);
         }
 
         protected override void OnMouseDoubleClick(MouseEventArgs e)
