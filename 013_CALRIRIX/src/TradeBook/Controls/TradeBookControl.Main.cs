@@ -537,6 +537,11 @@ namespace CALRIRIX.TradeBook.Controls
             return orders;
         }
 
+        private static IEnumerable<Record> ShownRecords(GridGroupingControl grid)
+        {
+            return grid.Table.DisplayElements.OfType<GridRecordRow>().Select(row => row.GetRecord());
+        }
+
         private int GetSelectedOrdersCount(GridGroupingControl grid)
         {
             return GetSelectedOrders(grid).Count;
@@ -699,8 +704,12 @@ namespace CALRIRIX.TradeBook.Controls
                 return;
             if (identity.TableCellType == GridTableCellType.ColumnHeaderCell)
             {
+                // A filterable header opens its filter instead of sorting; sorting is on the header menu.
                 if (((SourceListDescriptor)identity.Table.TableDescriptor).Name == string.Empty && _filterByColumnName.ContainsKey(identity.Column.Name))
+                {
+                    e.Inner.Cancel = true;
                     ShowFilter(identity.Column.Name, e, identity);
+                }
             }
             else if (identity.Column.Name == COLUMN_SYMBOL && style.CellType == "ParentSymbolCell")
             {
@@ -1067,7 +1076,7 @@ namespace CALRIRIX.TradeBook.Controls
         private void selectAllToolStripMenuItem_Click(object sender, EventArgs e)
         {
             GridGroupingControl grid = _gridToBeSorted ?? workingOrdersGridGroupingControl;
-            foreach (Record record in grid.Table.DisplayElements.OfType<Record>())
+            foreach (Record record in ShownRecords(grid))
                 if (!record.IsSelected())
                     grid.Table.SelectedRecords.Add(record);
             grid.Refresh();
@@ -1219,12 +1228,11 @@ namespace CALRIRIX.TradeBook.Controls
 
         private void blinkSubmitButton_Click(object sender, EventArgs e)
         {
-            var engine = (TradeBookGridEngine)workingOrdersGridGroupingControl.Engine;
-            foreach (Record record in workingOrdersGridGroupingControl.Table.DisplayElements.OfType<Record>())
+            foreach (Record record in ShownRecords(workingOrdersGridGroupingControl))
             {
                 BaseOrder order = GetModelOrder(record);
                 if (order != null && order.SymbolSfx.StartsWith("VOD", StringComparison.OrdinalIgnoreCase))
-                    engine.BlinkElement(record);
+                    ((TradeBookGridEngine)record.Engine).BlinkElement(record);
             }
         }
 
