@@ -425,7 +425,7 @@ private void commonGridGroupingControl_VisibleColumns_Changed(object sender, Lis
         int newIndex = e.Index - 1; // extra column is for the record expander
         // Move is only made when the target lies inside this table's visible columns, so an index
         // past the end leaves the column where it was.
-        if ((newIndex >= 0) && (newIndex < descriptor.VisibleColumns.Count))
+        if ((oldIndex >= 0) && (newIndex >= 0) && (newIndex < descriptor.VisibleColumns.Count))
           descriptor.VisibleColumns.Move(oldIndex, newIndex);
         }
 
@@ -448,7 +448,7 @@ private void commonGridGroupingControl_VisibleColumns_Changed(object sender, Lis
         {
         int oldIndex = descriptor.VisibleColumns.IndexOf(columnDescriptor.Name);
         int newIndex = e.Index - 1; // extra column is for the record expander
-        if ((newIndex >= 0) && (newIndex < descriptor.VisibleColumns.Count))
+        if ((oldIndex >= 0) && (newIndex >= 0) && (newIndex < descriptor.VisibleColumns.Count))
           descriptor.VisibleColumns.Move(oldIndex, newIndex);
         }
 
@@ -462,7 +462,7 @@ private void commonGridGroupingControl_VisibleColumns_Changed(object sender, Lis
         {
         int oldIndex = descriptor.VisibleColumns.IndexOf(columnDescriptor.Name);
         int newIndex = e.Index; 
-        if ((newIndex >= 0) && (newIndex < descriptor.VisibleColumns.Count))
+        if ((oldIndex >= 0) && (newIndex >= 0) && (newIndex < descriptor.VisibleColumns.Count))
           descriptor.VisibleColumns.Move(oldIndex, newIndex);
         }
        }
