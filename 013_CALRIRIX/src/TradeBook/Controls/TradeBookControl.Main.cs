@@ -251,7 +251,7 @@ namespace CALRIRIX.TradeBook.Controls
 
         /// <summary>
         /// A lazy view loads its data when its tab is first selected; any other loads it when it is
-        /// first shown, at once when loadOnDemand is set, else a second later.
+        /// first shown, at once when forceLoadOnDemand is set, else a second later.
         /// </summary>
         public TradeBookControl(TradeBookForm parent, string name, TradeBookConfiguration configuration, bool useLazyLoading, bool forceLoadOnDemand, IL2LocalConfigRepositoryPluginHandle options)
         {
@@ -443,8 +443,7 @@ namespace CALRIRIX.TradeBook.Controls
             startupTimer.Stop();
             selectionTimer.Stop();
             dateTimer.Stop();
-            foreach (FilterForm form in new[] { _textBoxFilterControlFilterForm, _textBoxLessFilterControlFilterForm, _regexFilterForm })
-                form.Dispose();
+            DisposeFilterForms();
             workingOrdersGridGroupingControl.DataSource = null;
             historyOrdersGridGroupingControl.DataSource = null;
             summaryGridGroupingControl.DataSource = null;
@@ -457,8 +456,16 @@ namespace CALRIRIX.TradeBook.Controls
                 if (components != null)
                     components.Dispose();
                 _redArrowPen.Dispose();
+                DisposeFilterForms();
             }
             base.Dispose(disposing);
+        }
+
+        /// <summary>The filter pop-ups are forms of their own, not children of the view.</summary>
+        private void DisposeFilterForms()
+        {
+            foreach (FilterForm form in new[] { _textBoxFilterControlFilterForm, _textBoxLessFilterControlFilterForm, _regexFilterForm })
+                form.Dispose();
         }
 
         #region Options pushed by the form
