@@ -133,7 +133,7 @@ namespace CALRIRIX.CommonControls
                 using (var brush = new SolidBrush(TitleColour)) g.FillPolygon(brush, arrow);
                 x += 12;
             }
-            if (TitleImage != null && TitleImagePlacement == ETitleImagePlacement.LeftOfText)
+            if (TitleImage != null && (TitleImagePlacement == ETitleImagePlacement.LeftOfText || TitleImagePlacement == ETitleImagePlacement.Left))
             {
                 g.DrawImage(TitleImage, x, (h - TitleImage.Height) / 2);
                 x += TitleImage.Width + 2;

@@ -13,6 +13,8 @@ using Xunit;
 
 namespace CALRIRIX.Tests
 {
+  using TradeBook = CALRIRIX.Business.TradeBook.TradeBook;
+
   /// <summary>The audit viewer as the launcher hosts it (component EventAuditViewer), on the MarketServer stand-in.</summary>
   [Collection(MarketServerCollection.Name)]
   public class AuditTests

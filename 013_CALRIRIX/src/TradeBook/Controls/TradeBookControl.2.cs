@@ -2,16 +2,11 @@
   using System.ComponentModel;
   using System.Drawing;
   using System.Windows.Forms;
-  using CALRIRIX.Business.Book;
-  using CALRIRIX.Business.Trade;
   using CALRIRIX.Business.TradeBook;
-  using CALRIRIX.CommonControls.Controls;
   using Syncfusion.Collections;
   using Syncfusion.Grouping;
-  using Syncfusion.GridExcelConverter;
   using Syncfusion.Windows.Forms.Grid;
   using Syncfusion.Windows.Forms.Grid.Grouping;
-  using Syncfusion.XlsIO;
 
   namespace CALRIRIX.TradeBook.Controls
   {
@@ -430,7 +425,7 @@ private void commonGridGroupingControl_VisibleColumns_Changed(object sender, Lis
         int newIndex = e.Index - 1; // extra column is for the record expander
         // Move is only made when the target lies inside this table's visible columns, so an index
         // past the end leaves the column where it was.
-        if ((newIndex >= 0) && (newIndex < descriptor.VisibleColumns.Count))
+        if ((oldIndex >= 0) && (newIndex >= 0) && (newIndex < descriptor.VisibleColumns.Count))
           descriptor.VisibleColumns.Move(oldIndex, newIndex);
         }
 
@@ -453,7 +448,7 @@ private void commonGridGroupingControl_VisibleColumns_Changed(object sender, Lis
         {
         int oldIndex = descriptor.VisibleColumns.IndexOf(columnDescriptor.Name);
         int newIndex = e.Index - 1; // extra column is for the record expander
-        if ((newIndex >= 0) && (newIndex < descriptor.VisibleColumns.Count))
+        if ((oldIndex >= 0) && (newIndex >= 0) && (newIndex < descriptor.VisibleColumns.Count))
           descriptor.VisibleColumns.Move(oldIndex, newIndex);
         }
 
@@ -467,7 +462,7 @@ private void commonGridGroupingControl_VisibleColumns_Changed(object sender, Lis
         {
         int oldIndex = descriptor.VisibleColumns.IndexOf(columnDescriptor.Name);
         int newIndex = e.Index; 
-        if ((newIndex >= 0) && (newIndex < descriptor.VisibleColumns.Count))
+        if ((oldIndex >= 0) && (newIndex >= 0) && (newIndex < descriptor.VisibleColumns.Count))
           descriptor.VisibleColumns.Move(oldIndex, newIndex);
         }
        }

@@ -1,0 +1,206 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using CALRIRIX.Business;
+using CALRIRIX.Business.OrderManager;
+using CALRIRIX.Business.TradeBook;
+using CALRIRIX.Business.TradeBook.DataModel;
+using CALRIRIX.GeneralFunctionLibrary.EnumTypes;
+using CALRIRIX.GeneralFunctionLibrary.Launcher;
+using CALRIRIX.TradeBook;
+using CALRIRIX.TradeBook.Controls.Filters;
+using Syncfusion.Windows.Forms.Grid.Grouping;
+using Xunit;
+
+namespace CALRIRIX.Tests
+{
+  using TradeBook = CALRIRIX.Business.TradeBook.TradeBook;
+
+  /// <summary>The trade book window as the launcher creates it, on the MarketServer stand-in; each test
+  /// keeps its Config folder (layout, comments) in a folder of its own.</summary>
+  [Collection(MarketServerCollection.Name)]
+  public class TradeBookTests : IDisposable
+  {
+    private readonly string m_cwd = Environment.CurrentDirectory;
+    private readonly string m_dir = Path.Combine(Path.GetTempPath(), "CALRIRIX.Tests.TradeBook." + Guid.NewGuid().ToString("N"));
+
+    public TradeBookTests(MarketServerFixture server)
+    {
+      Directory.CreateDirectory(m_dir);
+      Environment.CurrentDirectory = m_dir;
+    }
+
+    public void Dispose()
+    {
+      Environment.CurrentDirectory = m_cwd;
+      Directory.Delete(m_dir, true);
+    }
+
+    private static bool WaitFor(Func<bool> condition, int milliseconds = 10000)
+    {
+      var end = DateTime.UtcNow.AddMilliseconds(milliseconds);
+      while (DateTime.UtcNow < end)
+      {
+        Application.DoEvents();
+        if (condition())
+          return true;
+        Thread.Sleep(20);
+      }
+      return condition();
+    }
+
+    private static IEnumerable<Control> All(Control root)
+    {
+      foreach (Control child in root.Controls)
+      {
+        yield return child;
+        foreach (var grandChild in All(child))
+          yield return grandChild;
+      }
+    }
+
+    private static T Find<T>(Control root, string name) where T : Control
+    {
+      return All(root).OfType<T>().First(c => c.Name == name && c.Visible);
+    }
+
+    /// <summary>The order ids of the records a grid shows.</summary>
+    private static List<string> Shown(Form form, string grid)
+    {
+      return Find<GridGroupingControl>(form, grid).Table.DisplayElements.OfType<GridRecordRow>()
+        .Select(r => (r.GetData() as DataRowView)?.Row["ClOrdID"] as string).ToList();
+    }
+
+    private static string PlaceLimit(TradeDirection side, double price)
+    {
+      var order = (L2Order_Fix)L2OrderManager.GetInstance(false).NewOrder(InstrumentDefinitionService.Instance.GetInstrument("VOD.L"));
+      order.AccountProfile = new AccountDefinition("ACC001");
+      order.Side = new OrderSide(side);
+      order.Type = (OrderType)Business.OrderManager.OrderTypes.ClassFactory.CreateInstance("2", order.Instrument);
+      ((IOrderType_LimitPrice)order.Type).LimitPrice = price;
+      order.Quantity = 1;
+      string orderRef, msg;
+      Assert.True(order.TryPlaceOrder(out orderRef, out msg), msg);
+      return orderRef;
+    }
+
+    private static void Invoke(Control control, string method, object e)
+    {
+      control.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { e.GetType() }, null).Invoke(control, new[] { e });
+    }
+
+    /// <summary>Mouse event args at the middle of the column's header cell in the grid.</summary>
+    private static MouseEventArgs AtHeader(GridGroupingControl grid, string column)
+    {
+      var body = grid.TableControl;
+      for (int col = 0; ; col++)
+      {
+        var style = body.GetTableViewStyleInfo(1, col);
+        if (style.TableCellIdentity.Column?.Name != column)
+          continue;
+        var cell = body.GetCellRenderer(1, col).GetCellClientRectangle(1, col, style, false);
+        return new MouseEventArgs(MouseButtons.Left, 1, cell.Left + cell.Width / 2, cell.Top + cell.Height / 2, 0);
+      }
+    }
+
+    private static TradeBookForm Open()
+    {
+      var form = (TradeBookForm)L2Application.CreateComponent("TRADEBOOK", "");
+      Assert.NotNull(form);
+      return form;
+    }
+
+    private static void Close(Form form)
+    {
+      form.Close();
+      WaitFor(() => form.IsDisposed || !form.Visible, 5000);
+    }
+
+    [Fact]
+    public void OrderAppearsInLiveThenFillsAndMovesToCompleted()
+    {
+      var form = Open();
+      try
+      {
+        string orderRef = PlaceLimit(TradeDirection.Buy, 1);
+        Assert.True(WaitFor(() => Shown(form, "workingOrdersGridGroupingControl").Contains(orderRef)), "not in Live");
+        Assert.DoesNotContain(orderRef, Shown(form, "historyOrdersGridGroupingControl"));
+
+        var amend = (L2Order_Fix)L2OrderManager.GetInstance(false).NewOrder(TradeBook.Instance.Repository.GetOrder(orderRef));
+        ((IOrderType_LimitPrice)amend.Type).LimitPrice = 1000;
+        string ignored, msg;
+        Assert.True(amend.TryPlaceOrder(out ignored, out msg), msg);
+
+        Assert.True(WaitFor(() => Shown(form, "historyOrdersGridGroupingControl").Contains(orderRef)), "not in Completed");
+        Assert.True(WaitFor(() => !Shown(form, "workingOrdersGridGroupingControl").Contains(orderRef)), "still in Live");
+      }
+      finally
+      {
+        Close(form);
+      }
+    }
+  
+
+    [Fact]
+    public void DirectionFilterNarrowsTheLiveOrdersAndItsResetButtonRestoresThem()
+    {
+      var form = Open();
+      try
+      {
+        string buy = PlaceLimit(TradeDirection.Buy, 1), sell = PlaceLimit(TradeDirection.Sell, 100000);
+        Assert.True(WaitFor(() => Shown(form, "workingOrdersGridGroupingControl").Contains(buy) && Shown(form, "workingOrdersGridGroupingControl").Contains(sell)));
+        var grid = Find<GridGroupingControl>(form, "workingOrdersGridGroupingControl");
+
+        Invoke(grid.TableControl, "OnMouseClick", AtHeader(grid, "v_Buy_Sell"));
+        var filterForm = Application.OpenForms.OfType<FilterForm>().Single(f => f.Visible);
+        All(filterForm).OfType<ListView>().Single().Items.Cast<ListViewItem>().Single(i => i.Text == "BUY").Checked = true;
+        Invoke(filterForm, "ProcessDialogKey", Keys.Enter);
+
+        Assert.True(WaitFor(() => !Shown(form, "workingOrdersGridGroupingControl").Contains(sell)), "not filtered");
+        Assert.Contains(buy, Shown(form, "workingOrdersGridGroupingControl"));
+
+        Invoke(grid.TableControl, "OnMouseMove", AtHeader(grid, "v_Buy_Sell"));
+        Invoke(All(form).OfType<ResetFilterControl>().Single(c => c.Visible), "OnClick", EventArgs.Empty);
+        Assert.True(WaitFor(() => Shown(form, "workingOrdersGridGroupingControl").Contains(sell)), "filter not cleared");
+      }
+      finally
+      {
+        Close(form);
+      }
+    }
+
+    [Fact]
+    public void ViewsAndCommentsComeBackAfterCloseAndReopen()
+    {
+      string orderRef = PlaceLimit(TradeDirection.Buy, 1);
+      var form = Open();
+      var tabs = Find<CommonControls.TabControl>(form, "tabControl");
+      Find<CheckBox>(form, "workingOrdersSummaryViewCheckBox").Checked = true;
+      int blankTab = TextRenderer.MeasureText(tabs.Tabs[0].Name, tabs.Font).Width + 20;
+      Invoke(tabs, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, blankTab, 5, 0));
+      Assert.Equal(2, tabs.Tabs.Count);
+      Invoke(tabs, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+      TradeBook.Instance.SetOrderComment(orderRef, "call the client");
+      Close(form);
+      TradeBook.Instance.SetOrderComment(orderRef, null);
+
+      form = Open();
+      try
+      {
+        tabs = Find<CommonControls.TabControl>(form, "tabControl");
+        Assert.Equal(new[] { "Default Trade Book", "Trade Book 2" }, new[] { tabs.Tabs[0].Name, tabs.Tabs[1].Name });
+        Assert.True(Find<CheckBox>(form, "workingOrdersSummaryViewCheckBox").Checked);
+        Assert.Equal("call the client", TradeBook.Instance.GetOrderComment(orderRef));
+      }
+      finally
+      {
+        Close(form);
+      }
+    }
+  }
+}
