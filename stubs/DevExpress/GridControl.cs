@@ -73,8 +73,7 @@ namespace DevExpress.XtraGrid
 
         private void OnListChanged(object sender, ListChangedEventArgs e)
         {
-            if (InvokeRequired && IsHandleCreated) BeginInvoke(new MethodInvoker(() => View?.RefreshData()));
-            else View?.RefreshData();
+            View?.RefreshData();
         }
 
         protected virtual BaseView CreateDefaultView() => CreateView("GridView");
@@ -217,7 +216,14 @@ namespace DevExpress.XtraGrid.Views.Base
         internal virtual void OnGridControlChanged() { }
         public void BeginInit() { }
         public void EndInit() { }
-        public void Invalidate() => GridControl?.Invalidate();
+        /// <summary>Repaints the grid control, from any thread.</summary>
+        public void Invalidate()
+        {
+            var grid = GridControl;
+            if (grid == null || !grid.IsHandleCreated) return;
+            if (grid.InvokeRequired) grid.BeginInvoke(new MethodInvoker(grid.Invalidate));
+            else grid.Invalidate();
+        }
     }
 }
 

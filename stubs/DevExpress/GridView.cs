@@ -103,6 +103,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         private PropertyDescriptorCollection _itemProps;
         private List<int> _rows = new List<int>();
         private readonly Dictionary<int, int> _handleOfIndex = new Dictionary<int, int>();
+        private readonly Dictionary<int, Group> _parentOf = new Dictionary<int, Group>();
         private List<Group> _groups = new List<Group>();
         private List<Group> _topGroups = new List<Group>();
         private readonly List<int> _visible = new List<int>();
@@ -307,6 +308,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             _handleOfIndex.Clear();
             for (int h = 0; h < rows.Count; h++) _handleOfIndex[rows[h]] = h;
             _groups = new List<Group>();
+            _parentOf.Clear();
             var grouped = GroupedColumns;
             _topGroups = BuildGroups(null, Enumerable.Range(0, rows.Count).ToList(), grouped, values);
             foreach (var g in _groups) foreach (var item in GroupSummary) g.Summary[item] = Summarize(g, item);
@@ -318,7 +320,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         {
             var result = new List<Group>();
             int level = parent == null ? 0 : parent.Level + 1;
-            if (level >= grouped.Count) { parent?.Rows.AddRange(handles); return result; }
+            if (level >= grouped.Count) { foreach (int h in handles) _parentOf[h] = parent; return result; }
             Group g = null;
             foreach (int h in handles)
             {
@@ -335,8 +337,8 @@ namespace DevExpress.XtraGrid.Views.Grid
             }
             foreach (var child in result)
             {
-                var childRows = new List<int>(child.Rows);
-                if (level + 1 < grouped.Count) { child.Rows.Clear(); child.Children.AddRange(BuildGroups(child, childRows, grouped, values)); child.Rows.AddRange(childRows); }
+                if (level + 1 < grouped.Count) child.Children.AddRange(BuildGroups(child, child.Rows, grouped, values));
+                else foreach (int h in child.Rows) _parentOf[h] = child;
             }
             return result;
         }
@@ -346,7 +348,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             _visible.Clear();
             if (_topGroups.Count == 0 && GroupCount == 0) _visible.AddRange(Enumerable.Range(0, _rows.Count));
             else AddVisible(_topGroups);
-            TopRowIndex = _topRowIndex;
+            _topRowIndex = Math.Max(0, Math.Min(_topRowIndex, _visible.Count - 1));
         }
 
         private void AddVisible(List<Group> groups)
@@ -509,8 +511,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             EnsureData();
             var g = GroupAt(rowHandle);
             if (g != null) return g.Parent?.Handle ?? GridControl.InvalidRowHandle;
-            var owner = _groups.FirstOrDefault(x => x.Children.Count == 0 && x.Rows.Contains(rowHandle));
-            return owner?.Handle ?? GridControl.InvalidRowHandle;
+            return _parentOf.TryGetValue(rowHandle, out var owner) && owner != null ? owner.Handle : GridControl.InvalidRowHandle;
         }
 
         public int GetChildRowCount(int rowHandle) { var g = GroupOf(rowHandle); return g == null ? 0 : g.Children.Count > 0 ? g.Children.Count : g.Rows.Count; }
