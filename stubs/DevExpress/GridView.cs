@@ -227,10 +227,19 @@ namespace DevExpress.XtraGrid.Views.Grid
         internal void DataSourceChanged()
         {
             _list = GridControl?.List;
-            _itemProps = _list != null ? ListBindingHelper.GetListItemProperties(_list) : null;
-            _props.Clear();
-            if (Columns.Count == 0 && _itemProps != null) PopulateColumns();
+            _itemProps = null;
+            ReadProperties();
             RefreshData();
+        }
+
+        /// <summary>The row objects' properties, once the list can tell them (its item type, or its first row); then the default columns.</summary>
+        private void ReadProperties()
+        {
+            var props = _list != null ? ListBindingHelper.GetListItemProperties(_list) : null;
+            if (props == null || props.Count == 0) return;
+            _itemProps = props;
+            _props.Clear();
+            if (Columns.Count == 0) PopulateColumns();
         }
 
         /// <summary>One visible column per property of the row objects.</summary>
@@ -290,7 +299,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             if (!_dirty) return;
             _dirty = false;
             int count = _list?.Count ?? 0;
-            if (_list != null && _itemProps == null && count > 0) { _itemProps = ListBindingHelper.GetListItemProperties(_list); if (Columns.Count == 0) PopulateColumns(); }
+            if (_itemProps == null) ReadProperties();
             var keys = GroupedColumns.Select(c => (c, c.SortOrder == ColumnSortOrder.Descending ? -1 : 1))
                 .Concat(SortedColumns.Where(c => c._groupIndex < 0).Select(c => (c, c.SortOrder == ColumnSortOrder.Descending ? -1 : 1))).ToList();
             var rows = Enumerable.Range(0, count).Where(Passes).ToList();
@@ -311,8 +320,8 @@ namespace DevExpress.XtraGrid.Views.Grid
             _parentOf.Clear();
             var grouped = GroupedColumns;
             _topGroups = BuildGroups(null, Enumerable.Range(0, rows.Count).ToList(), grouped, values);
-            foreach (var g in _groups) foreach (var item in GroupSummary) g.Summary[item] = Summarize(g, item);
             BuildVisible();
+            foreach (var g in _groups) foreach (var item in GroupSummary) g.Summary[item] = Summarize(g, item);
             if (_sortRaised) { _sortRaised = false; EndSorting?.Invoke(this, EventArgs.Empty); }
         }
 
