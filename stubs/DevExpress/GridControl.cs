@@ -141,7 +141,7 @@ namespace DevExpress.XtraGrid
 
     public class BaseViewCollection : List<BaseView>
     {
-        public void AddRange(BaseView[] views) => base.AddRange(views);
+        public void AddRange(BaseView[] views) => base.AddRange(views.Where(v => !Contains(v)));
     }
 
     /// <summary>A summary of each group's data rows for one field, shown in the group row under Column.</summary>
