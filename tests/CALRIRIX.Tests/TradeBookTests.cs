@@ -76,9 +76,9 @@ namespace CALRIRIX.Tests
         .Select(r => (r.GetData() as DataRowView)?.Row["ClOrdID"] as string).ToList();
     }
 
-    private static string PlaceLimit(TradeDirection side, double price)
+    private static string PlaceLimit(TradeDirection side, double price, string symbol = "VOD.L")
     {
-      var order = (L2Order_Fix)L2OrderManager.GetInstance(false).NewOrder(InstrumentDefinitionService.Instance.GetInstrument("VOD.L"));
+      var order = (L2Order_Fix)L2OrderManager.GetInstance(false).NewOrder(InstrumentDefinitionService.Instance.GetInstrument(symbol));
       order.AccountProfile = new AccountDefinition("ACC001");
       order.Side = new OrderSide(side);
       order.Type = (OrderType)Business.OrderManager.OrderTypes.ClassFactory.CreateInstance("2", order.Instrument);
@@ -167,6 +167,33 @@ namespace CALRIRIX.Tests
         Invoke(grid.TableControl, "OnMouseMove", AtHeader(grid, "v_Buy_Sell"));
         Invoke(All(form).OfType<ResetFilterControl>().Single(c => c.Visible), "OnClick", EventArgs.Empty);
         Assert.True(WaitFor(() => Shown(form, "workingOrdersGridGroupingControl").Contains(sell)), "filter not cleared");
+      }
+      finally
+      {
+        Close(form);
+      }
+    }
+
+    [Fact]
+    public void ExchangeFilterNarrowsTheRowsAndAMiddleClickClearsIt()
+    {
+      var form = Open();
+      try
+      {
+        string lse = PlaceLimit(TradeDirection.Buy, 1), nasdaq = PlaceLimit(TradeDirection.Buy, 1, "AAPL.O");
+        Assert.True(WaitFor(() => Shown(form, "workingOrdersGridGroupingControl").Contains(lse) && Shown(form, "workingOrdersGridGroupingControl").Contains(nasdaq)));
+        var button = Find<Control>(form, "exchangeFilterGraphicsButton");
+
+        Invoke(button, "OnClick", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+        var filterForm = Application.OpenForms.OfType<FilterForm>().Single(f => f.Visible);
+        All(filterForm).OfType<ListView>().Single().Items.Cast<ListViewItem>().Single(i => i.Text == "LSE").Checked = true;
+        Invoke(filterForm, "ProcessDialogKey", Keys.Enter);
+
+        Assert.True(WaitFor(() => !Shown(form, "workingOrdersGridGroupingControl").Contains(nasdaq)), "not filtered");
+        Assert.Contains(lse, Shown(form, "workingOrdersGridGroupingControl"));
+
+        Invoke(button, "OnClick", new MouseEventArgs(MouseButtons.Middle, 1, 5, 5, 0));
+        Assert.True(WaitFor(() => Shown(form, "workingOrdersGridGroupingControl").Contains(nasdaq)), "filter not cleared");
       }
       finally
       {
