@@ -9,6 +9,7 @@
 //   H  OrderStatusRequest: with 11 (or 37) the reports of that order; without, those of all the user's
 //      orders of the day 75 (yyyyMMdd, today when absent), each sent again with 20=3 (status)
 //   fills: 8 with 150=1 partial fill / 2 fill, 32 LastShares, 31 LastPx, 14 CumQty, 151 LeavesQty, 6 AvgPx
+//   every fill goes to Positions.Fill
 //   expiry: a GTD order (59=6) past its 126 ExpireTime gets 8 with 150=C, 39=C
 using System;
 using System.Collections.Generic;
@@ -217,6 +218,7 @@ namespace MarketServer
       report.Set(FixTag.LastShares, size);
       report.Set(FixTag.LastPx, touch);
       Send(o, report);
+      Positions.Fill(o.AccountData, o.Instrument, o.Buy, size, touch, DateTime.Now);
     }
 
     /// <summary>An execution report of the order as it is now.</summary>
@@ -299,6 +301,7 @@ namespace MarketServer
             fill.Set(FixTag.LastShares, o.Qty);
             fill.Set(FixTag.LastPx, o.Price);
             o.Reports.Add(fill.Encode());
+            Positions.Fill(account, instrument, o.Buy, o.Qty, o.Price, o.Date);
           }
           else
           {

@@ -1,0 +1,186 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using CALRIRIX.Business.Positions.Model;
+using CALRIRIX.Business.Positions.XMLBinding;
+using CALRIRIX.Business.TradeBook.DataModel;
+using CALRIRIX.GeneralFunctionLibrary.EnumTypes;
+
+namespace CALRIRIX.Business.Positions.XMLBinding
+{
+  /// <summary>An entry of the position keeper (a position, a working order or a holding) of one account.</summary>
+  public class PosKeeperEntry : INotifyPropertyChanged
+  {
+    public string DealID { get; internal set; }
+    public string Account { get; internal set; }
+    public string Symbol { get; internal set; }
+    public string MarketName { get; internal set; }
+    public decimal OpenSizeDecimal { get; internal set; }
+
+    public event PropertyChangedEventHandler PropertyChanged;
+
+    /// <summary>Tells the listeners (the row of the entry) that a property changed.</summary>
+    public void TouchProperty(string name)
+    {
+      PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
+    }
+  }
+}
+
+namespace CALRIRIX.Business.Positions.Model
+{
+  public class GoodTillCancelled
+  {
+    public static string Value => "GTC";
+  }
+
+  public class GoodTillDate
+  {
+    public GoodTillDate(DateTime dateTime)
+    {
+      DateTime = dateTime;
+    }
+
+    public DateTime DateTime { get; }
+  }
+}
+
+namespace CALRIRIX.Business
+{
+  /// <summary>A currency by its ISO code, with the signs prices are shown with; GBX is pence.</summary>
+  public class Currency
+  {
+    private static readonly Dictionary<string, Currency> s_currencies = new Dictionary<string, Currency>(StringComparer.OrdinalIgnoreCase);
+
+    private Currency(string isoCode, string prefix, string postfix)
+    {
+      IsoCode = isoCode;
+      Prefix = prefix;
+      Postfix = postfix;
+    }
+
+    public string IsoCode { get; }
+    public string Prefix { get; }
+    public string Postfix { get; }
+    public string DisplayName => IsoCode;
+
+    public static Currency Get(string isoCode)
+    {
+      isoCode = string.IsNullOrEmpty(isoCode) ? "GBP" : isoCode.ToUpperInvariant();
+      lock (s_currencies)
+      {
+        Currency currency;
+        if (!s_currencies.TryGetValue(isoCode, out currency))
+          s_currencies[isoCode] = currency = isoCode == "GBP" ? new Currency(isoCode, "£", "") : isoCode == "USD" ? new Currency(isoCode, "$", "")
+            : isoCode == "EUR" ? new Currency(isoCode, "€", "") : isoCode == "GBX" ? new Currency(isoCode, "", "p") : new Currency(isoCode, "", " " + isoCode);
+        return currency;
+      }
+    }
+
+    /// <summary>The amount in another currency at the latest FX prices; null while a rate is missing.</summary>
+    public decimal? ConvertTo(decimal amount, Currency target)
+    {
+      decimal? rate = Positions.FxRates.Rate(IsoCode, target.IsoCode);
+      return rate * amount;
+    }
+
+    public override string ToString()
+    {
+      return IsoCode;
+    }
+  }
+
+  /// <summary>A position, working order or holding of an account, as the positions controller keeps it.</summary>
+  public class PositionDefinition : PosKeeperEntry
+  {
+    private InstrumentDefinitionClass m_instrument;
+
+    public string AccountName { get; internal set; }
+    /// <summary>"+" bought, "-" sold.</summary>
+    public string Direction { get; internal set; }
+    public decimal OpenPrice { get; internal set; }
+    public decimal StopLevel { get; internal set; }
+    public decimal LimitLevel { get; internal set; }
+    public DateTime? Date { get; internal set; }
+    public string Period { get; internal set; }
+    public string AssetType { get; internal set; }
+    public string Channel { get; internal set; }
+    public Currency Currency { get; internal set; }
+    public string StopType => StopLevel != 0 ? "Normal" : string.Empty;
+    public string StopLimitStatus => string.Empty;
+    public string IGUSParentID => string.Empty;
+    public string IGUSPartOfOTOOrOCO => string.Empty;
+    public string WorkingIndicator => string.Empty;
+    public string TrailingStopDistance => "0";
+    public bool IsPositionLocked => false;
+    public bool DisableCloseEditForIGFX => false;
+    public bool IsDMA { get; internal set; }
+    /// <summary>True when the account currency differs and an FX rate to it is known.</summary>
+    public bool IsBaseCurrencyConversionValid => BaseCurrency != null && Currency.ConvertTo(1, BaseCurrency) != null;
+    public Currency BaseCurrency { get; internal set; }
+
+    /// <summary>The instrument's definition; null until the server has given it.</summary>
+    public InstrumentDefinitionClass Instrument
+    {
+      get
+      {
+        bool notFound;
+        return m_instrument ?? (m_instrument = InstrumentDefinitionService.Instance.BeginGetInstrument(Symbol, out notFound));
+      }
+    }
+  }
+
+  public class OpenPositionDefinition : PositionDefinition
+  {
+  }
+
+  /// <summary>A holding of a share account.</summary>
+  public class PortfolioDefinition : PositionDefinition
+  {
+    public string Name => MarketName;
+    public decimal Quantity => OpenSizeDecimal;
+    public string BookCost => (OpenPrice * OpenSizeDecimal).ToString("0.00");
+  }
+
+  /// <summary>A working order of the orders layer (trade book), as a position keeper entry.</summary>
+  public class WorkingOrderDefinition : PositionDefinition
+  {
+    internal WorkingOrderDefinition(BaseOrder order)
+    {
+      Order = order;
+      DealID = order.ClientOrderId;
+      IsDMA = true;
+      Update();
+    }
+
+    public BaseOrder Order { get; }
+    public TimeSpan? OrderTime { get; private set; }
+    public object GoodUntil { get; private set; }
+    public string DisplayOrderType { get; private set; }
+    public decimal QuanityDecimal => OpenSizeDecimal;
+
+    public event EventHandler Amended;
+
+    internal void Update()
+    {
+      bool amended = OpenSizeDecimal != 0 && (OpenSizeDecimal != Order.SizeLeft || OpenPrice != Level);
+      Account = Order.Account;
+      Symbol = Order.Symbol;
+      MarketName = Order.SecurityDesc;
+      OpenSizeDecimal = Order.SizeLeft;
+      Direction = Order.Direction == TradeDirection.Buy ? "+" : "-";
+      OpenPrice = Level;
+      Date = Order.OrderDateTime.ToUniversalTime().Date;
+      OrderTime = Order.OrderDateTime.ToUniversalTime().TimeOfDay;
+      Currency = Currency.Get(Order.Currency);
+      Channel = Order.Channel;
+      AssetType = Order.InstrumentType;
+      GoodUntil = Order.TimeInForce == "1" ? new GoodTillCancelled() : Order.ExpireTime.HasValue ? new GoodTillDate(Order.ExpireTime.Value) : null;
+      DisplayOrderType = Order.OrdType == "1" ? "Market" : Order.OrdType == "2" ? "Limit" : Order.OrdType == "3" ? "Stop" : "Stop limit";
+      if (amended)
+        Amended?.Invoke(this, EventArgs.Empty);
+    }
+
+    private decimal Level => Order.OrdType == "3" ? Order.StopPrice : Order.Price;
+  }
+}

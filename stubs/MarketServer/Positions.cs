@@ -1,0 +1,185 @@
+// Stand-in for the broker's servers: positions, kept from the fills of orders (Orders.cs calls Fill).
+// On a Physical (share) account a fill changes the holding of the symbol (quantity, average price);
+// on any other account it closes positions of the other direction, oldest first, and opens a
+// position (a deal) with what is left. Each Physical account starts with two share holdings.
+//   AN  RequestForPositions (1 account, 263: 1 subscribe, 2 unsubscribe) -> one AP per position, then
+//       an AP with 5007=Y; later changes of the account are pushed as AP (38=0: position closed)
+//   AP  PositionReport: 5001 deal id, 1, 55, 54, 38 size, 44 opening price, 5004 stop level,
+//       5003 limit level, 75 trade date, 15, 107, 5027, 5006, 5031 account type, 5030 account name
+//   AM  PositionMaintenanceRequest (5001 deal id, 5004 stop level, 5003 limit level; absent or 0 = none)
+//       -> AP of the position, or j for an unknown deal
+//   UC  account details request (1) -> UD (1, 5030, 15, 5031, 5032), or UD with 58 for an unknown account
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using CALRIRIX.GeneralFunctionLibrary.Fix;
+
+namespace MarketServer
+{
+  public class Positions : IServerPart
+  {
+    private class Position
+    {
+      public string DealId;
+      public AccountData Account;
+      public InstrumentData Instrument;
+      public bool Buy;
+      public double Size, OpenPrice, Stop, Limit;
+      public DateTime Date;
+    }
+
+    private static readonly List<Position> s_positions = new List<Position>();
+    private static readonly Dictionary<ClientSession, HashSet<string>> s_subscribers = new Dictionary<ClientSession, HashSet<string>>();
+    private static Server s_server;
+    private static int s_nextId;
+
+    public void Start(Server server)
+    {
+      s_server = server;
+      server.RegisterHandler("AN", OnRequest);
+      server.RegisterHandler("AM", OnMaintenance);
+      server.RegisterHandler("UC", OnAccountDetails);
+      server.SessionClosed += session => { lock (s_positions) s_subscribers.Remove(session); };
+      var shares = server.Instruments.Where(i => i.Type == "Equity").Take(2).ToList();
+      foreach (var account in server.Data.Accounts.Where(a => a.Type == "Physical"))
+        foreach (var instrument in shares)
+          Fill(account, instrument, true, 100, instrument.StartPrice, DateTime.Today.AddDays(-7));
+    }
+
+    /// <summary>A fill of an order: changes the account's positions and tells its subscribers.</summary>
+    public static void Fill(AccountData account, InstrumentData instrument, bool buy, double size, double price, DateTime date)
+    {
+      lock (s_positions)
+      {
+        var changed = new List<Position>();
+        if (account.Type == "Physical")
+        {
+          var holding = s_positions.FirstOrDefault(p => p.Account == account && p.Instrument == instrument);
+          if (holding == null)
+            s_positions.Add(holding = new Position { DealId = "H" + ++s_nextId, Account = account, Instrument = instrument, Buy = true, Date = date });
+          double quantity = holding.Size + (buy ? size : -size);
+          if (buy)
+            holding.OpenPrice = (holding.OpenPrice * holding.Size + price * size) / quantity;
+          holding.Size = Math.Max(0, quantity);
+          holding.Date = date;
+          changed.Add(holding);
+        }
+        else
+        {
+          foreach (var p in s_positions.Where(p => p.Account == account && p.Instrument == instrument && p.Buy != buy).ToList())
+          {
+            double closed = Math.Min(size, p.Size);
+            p.Size -= closed;
+            size -= closed;
+            changed.Add(p);
+            if (size <= 0)
+              break;
+          }
+          if (size > 0)
+          {
+            var p = new Position { DealId = "D" + ++s_nextId, Account = account, Instrument = instrument, Buy = buy, Size = size, OpenPrice = price, Date = date };
+            s_positions.Add(p);
+            changed.Add(p);
+          }
+        }
+        s_positions.RemoveAll(p => p.Size <= 0);
+        foreach (var p in changed)
+          Push(p);
+      }
+    }
+
+    private static void Push(Position p)
+    {
+      foreach (var pair in s_subscribers.Where(s => s.Value.Contains(p.Account.Id)))
+        pair.Key.Send(Report(p));
+    }
+
+    private void OnRequest(ClientSession session, FixMessage msg)
+    {
+      string account = msg.Get(FixTag.Account);
+      lock (s_positions)
+      {
+        HashSet<string> accounts;
+        if (!s_subscribers.TryGetValue(session, out accounts))
+          s_subscribers[session] = accounts = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+        if (msg.Get(FixTag.SubscriptionRequestType) == "2")
+        {
+          accounts.Remove(account);
+          return;
+        }
+        accounts.Add(account);
+        foreach (var p in s_positions.Where(p => string.Equals(p.Account.Id, account, StringComparison.OrdinalIgnoreCase)))
+          session.Send(Report(p));
+      }
+      var end = new FixMessage("AP");
+      end.Set(FixTag.Account, account);
+      end.Set(FixTag.LastPositionInStatus, "Y");
+      session.Send(end);
+    }
+
+    private void OnMaintenance(ClientSession session, FixMessage msg)
+    {
+      lock (s_positions)
+      {
+        var p = s_positions.FirstOrDefault(x => x.DealId == msg.Get(FixTag.Ref));
+        if (p == null)
+        {
+          Server.Reject(session, msg, "Unknown deal " + msg.Get(FixTag.Ref), 0);
+          return;
+        }
+        p.Stop = Level(msg, FixTag.StopLevel);
+        p.Limit = Level(msg, FixTag.LimitLevel);
+        Push(p);
+      }
+    }
+
+    private void OnAccountDetails(ClientSession session, FixMessage msg)
+    {
+      string id = msg.Get(FixTag.Account);
+      var account = s_server.Data.Accounts.FirstOrDefault(a => string.Equals(a.Id, id, StringComparison.OrdinalIgnoreCase));
+      var reply = new FixMessage("UD");
+      reply.Set(FixTag.Account, id);
+      if (account == null)
+        reply.Set(FixTag.Text, "Unknown account " + id);
+      else
+      {
+        reply.Set(FixTag.AccountName, account.Name);
+        reply.Set(FixTag.Currency, account.Currency);
+        reply.Set(FixTag.AccountType, account.Type);
+        reply.Set(FixTag.Permissions, account.Permissions);
+      }
+      session.Send(reply);
+    }
+
+    private static FixMessage Report(Position p)
+    {
+      var msg = new FixMessage("AP");
+      msg.Set(FixTag.Ref, p.DealId);
+      msg.Set(FixTag.Account, p.Account.Id);
+      msg.Set(FixTag.AccountName, p.Account.Name);
+      msg.Set(FixTag.AccountType, p.Account.Type);
+      msg.Set(FixTag.Symbol, p.Instrument.Symbol);
+      msg.Set(FixTag.Side, p.Buy ? "1" : "2");
+      msg.Set(FixTag.OrderQty, p.Size);
+      msg.Set(FixTag.Price, p.OpenPrice);
+      if (p.Stop != 0)
+        msg.Set(FixTag.StopLevel, p.Stop);
+      if (p.Limit != 0)
+        msg.Set(FixTag.LimitLevel, p.Limit);
+      msg.Set(FixTag.TradeDate, p.Date.ToString("yyyyMMdd", CultureInfo.InvariantCulture));
+      msg.Set(FixTag.Currency, p.Instrument.Currency);
+      msg.Set(FixTag.SecurityDesc, p.Instrument.Name);
+      msg.Set(FixTag.InstrumentType, p.Instrument.Type);
+      if (p.Instrument.Period != "")
+        msg.Set(FixTag.Period, p.Instrument.Period);
+      return msg;
+    }
+
+    private static double Level(FixMessage msg, FixTag tag)
+    {
+      double value = msg.GetDouble(tag);
+      return double.IsNaN(value) ? 0 : value;
+    }
+  }
+}
