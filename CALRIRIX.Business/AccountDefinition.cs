@@ -23,6 +23,8 @@ namespace CALRIRIX.Business
 
     public string[] Permissions { get; internal set; } = new string[0];
 
+    public bool IsPhysicalAccount => AccountType == "Physical";
+
     public bool HasPermission(string permission)
     {
       return Array.IndexOf(Permissions, permission) >= 0;

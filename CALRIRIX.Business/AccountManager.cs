@@ -57,7 +57,12 @@ namespace CALRIRIX.Business
     /// <summary>A user whose master account holds sub-accounts.</summary>
     public bool IGUser => MasterAccount != null && SubAccounts.Any();
 
-    public bool BetInputUser => Accounts.Any(a => a.HasPermission("BETINPUT"));
+    public bool BetInputUser => HasPermission("BETINPUT");
+
+    public bool HasPermission(string permission)
+    {
+      return Accounts.Any(a => a.HasPermission(permission));
+    }
 
     public bool HasAccount(string account)
     {

@@ -7,6 +7,9 @@ namespace CALRIRIX.Business
   public interface IUserManager
   {
     bool IsBetInputUser { get; }
+    bool IGUser { get; }
+    bool HasFeature(string feature);
+    bool HasFeatureFlag(string flag);
   }
 
   public class UserManager : IDisposable, IUserManager
@@ -29,6 +32,17 @@ namespace CALRIRIX.Business
     public string UserName => ServerSettings.UserName;
 
     public bool IGUser => IsIGUser;
+
+    /// <summary>A feature of the user: a permission of one of the user's accounts (BetInput, SingleAccountMode, ...).</summary>
+    public bool HasFeature(string feature)
+    {
+      return AccountManager.Instance.HasPermission(feature.ToUpperInvariant());
+    }
+
+    public bool HasFeatureFlag(string flag)
+    {
+      return HasFeature(flag);
+    }
 
     public void Dispose()
     {

@@ -21,6 +21,12 @@ namespace CALRIRIX.Business
       return new L2Order_Fix { Instrument = instrument };
     }
 
+    /// <summary>A ticket on a position or working order of the position keeper.</summary>
+    public object NewOrder(PositionDefinition position)
+    {
+      return new OrderManager.Orders.L2Order_OTC(position);
+    }
+
     /// <summary>A ticket that amends the order (TryPlaceOrder sends the new size and prices).</summary>
     public object NewOrder(BaseOrder order)
     {
@@ -72,6 +78,13 @@ namespace CALRIRIX.Business
     public double Quantity { get; set; }
     public string Channel { get; set; }
     public bool AutoTradeSOR { get; set; }
+    public Pricing.L1.PriceUpdateL1 MarketPrices { get; set; }
+
+    /// <summary>Cancels the order of an amend ticket.</summary>
+    public void DeleteOrder()
+    {
+      TradeBook.TradeBook.Instance.Repository.CancelOrder(((BaseOrder)BaseOrder).ClientOrderId);
+    }
 
     public bool IsValid => (Instrument != null || IsAmend) && AccountProfile != null && Side != null && Type != null && Quantity > 0
       && (!(Type is IOrderType_LimitPrice) || ((IOrderType_LimitPrice)Type).LimitPrice > 0)
@@ -102,5 +115,31 @@ namespace CALRIRIX.Business
       msg = string.Empty;
       return true;
     }
+  }
+}
+
+namespace CALRIRIX.Business.OrderManager.Orders
+{
+  /// <summary>A ticket on a position or working order of the position keeper (opened by the edit tickets).</summary>
+  public class L2Order_OTC : L2Order
+  {
+    public L2Order_OTC(PositionDefinition position)
+    {
+      Position = position;
+      Symbol = position.Symbol;
+    }
+
+    public PositionDefinition Position { get; }
+  }
+
+  /// <summary>Several tickets edited together.</summary>
+  public class MultipleOrder
+  {
+    public MultipleOrder(System.Collections.Generic.List<L2Order_OTC> orders, IUserManager userManager)
+    {
+      Orders = orders;
+    }
+
+    public System.Collections.Generic.List<L2Order_OTC> Orders { get; }
   }
 }

@@ -159,11 +159,11 @@ namespace CALRIRIX.Business
     public string DisplayOrderType { get; private set; }
     public decimal QuanityDecimal => OpenSizeDecimal;
 
-    public event EventHandler Amended;
+    /// <summary>For tickets that replace the order by a new one; the orders layer amends in place, so it is not raised.</summary>
+    public event EventHandler Amended { add { } remove { } }
 
     internal void Update()
     {
-      bool amended = OpenSizeDecimal != 0 && (OpenSizeDecimal != Order.SizeLeft || OpenPrice != Level);
       Account = Order.Account;
       Symbol = Order.Symbol;
       MarketName = Order.SecurityDesc;
@@ -177,8 +177,6 @@ namespace CALRIRIX.Business
       AssetType = Order.InstrumentType;
       GoodUntil = Order.TimeInForce == "1" ? new GoodTillCancelled() : Order.ExpireTime.HasValue ? new GoodTillDate(Order.ExpireTime.Value) : null;
       DisplayOrderType = Order.OrdType == "1" ? "Market" : Order.OrdType == "2" ? "Limit" : Order.OrdType == "3" ? "Stop" : "Stop limit";
-      if (amended)
-        Amended?.Invoke(this, EventArgs.Empty);
     }
 
     private decimal Level => Order.OrdType == "3" ? Order.StopPrice : Order.Price;

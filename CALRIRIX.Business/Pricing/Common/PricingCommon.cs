@@ -22,7 +22,8 @@ namespace CALRIRIX.Business.Pricing.Common
     public string StatusMessage { get; }
   }
 
-  /// <summary>The trading state of an instrument's market, as the price feed gives it.</summary>
+  /// <summary>The trading state of an instrument's market, as the price feed gives it; the STATUS_
+  /// members and PRESENDING are the states of a working order.</summary>
   public enum MarketStatus
   {
     Unknown,
@@ -37,6 +38,15 @@ namespace CALRIRIX.Business.Pricing.Common
     OpenForPhoneDealing,
     HaltedDelayed,
     Postponed,
-    SessionsSuspended
+    SessionsSuspended,
+    AtCange,
+    STATUS_O,
+    STATUS_AMENDSEND,
+    STATUS_PEND_OPEN,
+    STATUS_PEND_AMENDSEND,
+    STATUS_PEND_CLOSE,
+    STATUS_F,
+    STATUS_C,
+    PRESENDING
   }
 }

@@ -1,8 +1,8 @@
 using System;
 
-using L2.Business;
-using L2.Business.Positions.Repository;
-using L2.Business.Positions.XMLBinding;
+using CALRIRIX.Business;
+using CALRIRIX.Business.Positions.Repository;
+using CALRIRIX.Business.Positions.XMLBinding;
 
 namespace CALRIRIX.Positions
 {

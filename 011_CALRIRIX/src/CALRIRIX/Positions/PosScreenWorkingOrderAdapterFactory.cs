@@ -1,7 +1,7 @@
 using System;
-using L2.Business.Positions.Repository;
-using L2.Business.Positions.XMLBinding;
-using L2.Business;
+using CALRIRIX.Business.Positions.Repository;
+using CALRIRIX.Business.Positions.XMLBinding;
+using CALRIRIX.Business;
 
 namespace CALRIRIX.Positions
 {

@@ -1,6 +1,6 @@
 using System;
-using L2.Business;
-using L2.Business.Positions.Model;
+using CALRIRIX.Business;
+using CALRIRIX.Business.Positions.Model;
 using Positions.Adapters;
 
 namespace CALRIRIX.Positions

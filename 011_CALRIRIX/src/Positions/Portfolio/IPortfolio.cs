@@ -1,6 +1,6 @@
 using Positions.Adapters;
-using L2.Business;
-using L2.Business.AccountManagement;
+using CALRIRIX.Business;
+using CALRIRIX.Business.AccountManagement;
 
 namespace Positions.Portfolio
 {
