@@ -40,6 +40,21 @@ namespace CALRIRIX.Business
     public string MarketStatus { get; internal set; }
 
     public bool IsBetting => false;
+    /// <summary>The user may view the instrument (its exchange is entitled or public).</summary>
+    public bool CanView => Exchange == null || Exchange.PermissionLevel1;
+    public bool IsKnockout => false;
+
+    /// <summary>An option's symbol suffix starts with "O".</summary>
+    public static bool IsOption(string symbolSfx)
+    {
+      return !string.IsNullOrEmpty(symbolSfx) && symbolSfx.StartsWith("O", StringComparison.OrdinalIgnoreCase);
+    }
+
+    /// <summary>Test instruments are named "TEST..." (no real market).</summary>
+    public static bool IsTest(InstrumentDefinitionClass instrument)
+    {
+      return instrument != null && instrument.Symbol.StartsWith("TEST", StringComparison.OrdinalIgnoreCase);
+    }
     public bool IsCFD => Type == InstrumentDefinitionType.OTC || Type == InstrumentDefinitionType.CURRENCY;
     public bool IsPhysical => !IsCFD;
 

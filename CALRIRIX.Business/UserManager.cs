@@ -44,6 +44,12 @@ namespace CALRIRIX.Business
       return HasFeature(flag);
     }
 
+    /// <summary>Callers reach the user through the account manager's instance: there is one user.</summary>
+    public static explicit operator UserManager(AccountManager accountManager)
+    {
+      return Instance;
+    }
+
     public void Dispose()
     {
     }

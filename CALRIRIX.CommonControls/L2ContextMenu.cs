@@ -108,6 +108,7 @@ namespace CALRIRIX.CommonControls
 
     /// <summary>How many of the symbols an item opens a screen for.</summary>
     public int SymbolLimit { get; set; }
+    public bool InstitutionalMode { get; set; }
 
     /// <summary>The shared items now in the menu, by ID.</summary>
     public IDictionary<L2ContextMenuItemIDs, ToolStripItem> L2ContextMenuItems

@@ -34,7 +34,8 @@ namespace CALRIRIX.CommonControls
         {
             None,
             NoImage,
-            LeftOfText
+            LeftOfText,
+            FarLeft
         }
 
         private string m_Title = string.Empty;
@@ -57,6 +58,7 @@ namespace CALRIRIX.CommonControls
         public bool HighlightEnabled { get; set; }
         public bool ResetButtonVisible { get; set; }
         public bool ShowArrow { get; set; }
+        public bool InstitutionalMode { get; set; }
         public Color TitleCenterColor { get; set; } = Color.White;
         public Color TitleColour { get; set; } = Color.White;
         public Font TitleFont { get; set; }
@@ -118,6 +120,11 @@ namespace CALRIRIX.CommonControls
                     g.FillRectangle(light, 0, 0, w, h);
 
             int x = 4;
+            if (TitleImage != null && TitleImagePlacement == ETitleImagePlacement.FarLeft)
+            {
+                g.DrawImage(TitleImage, x, (h - TitleImage.Height) / 2);
+                x += TitleImage.Width + 2;
+            }
             if (ShowArrow)
             {
                 int cy = h / 2;

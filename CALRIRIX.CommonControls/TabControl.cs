@@ -36,6 +36,7 @@ namespace CALRIRIX.CommonControls
 
             public string Name { get; private set; }
             public Control Control { get; private set; }
+            internal bool Hidden { get; set; }
 
             public void Select()
             {
@@ -91,8 +92,12 @@ namespace CALRIRIX.CommonControls
         private readonly Panel m_Content;
         private readonly List<Rectangle> m_HeaderBounds = new List<Rectangle>();
         private Tab m_Selected;
+        private bool m_ShowReset;
 
         public event EventHandler<SelectionChangedEventArgs> SelectionChanged;
+
+        /// <summary>Raised by a click on the reset button at the end of the header row.</summary>
+        public event EventHandler ResetClicked;
 
         public TabControl()
         {
@@ -120,6 +125,34 @@ namespace CALRIRIX.CommonControls
         public bool EnableTabRenaming { get; set; }
         public int MaxTabs { get; set; }
         public bool ReadOnly { get; set; }
+        public bool InstitutionalMode { get; set; }
+
+        public bool ShowResetButton
+        {
+            get { return m_ShowReset; }
+            set { m_ShowReset = value; Invalidate(); }
+        }
+
+        /// <summary>Removes the picture (text) shown while there are no tabs.</summary>
+        public void HidePicture()
+        {
+            BackgroundLabelText = null;
+            Invalidate();
+        }
+
+        /// <summary>Shows or hides a tab's header.</summary>
+        public void ShowTab(string name, bool show)
+        {
+            var tab = m_Tabs[name];
+            if (tab == null) return;
+            tab.Hidden = !show;
+            if (IsHandleCreated) DoTabStuff();
+        }
+
+        private Rectangle ResetBounds
+        {
+            get { return new Rectangle(ClientSize.Width - HeaderRowHeight, 0, HeaderRowHeight, HeaderRowHeight); }
+        }
 
         public bool PanelVisible
         {
@@ -150,6 +183,11 @@ namespace CALRIRIX.CommonControls
             {
                 for (int i = 0; i < m_Tabs.Count; i++)
                 {
+                    if (m_Tabs[i].Hidden)
+                    {
+                        m_HeaderBounds.Add(Rectangle.Empty);
+                        continue;
+                    }
                     int width = TextRenderer.MeasureText(g, m_Tabs[i].Name, Font).Width + 12;
                     if (x > 0 && x + width > ClientSize.Width)
                     {
@@ -208,6 +246,11 @@ namespace CALRIRIX.CommonControls
         protected override void OnMouseDown(MouseEventArgs e)
         {
             base.OnMouseDown(e);
+            if (m_ShowReset && ResetBounds.Contains(e.Location))
+            {
+                ResetClicked?.Invoke(this, EventArgs.Empty);
+                return;
+            }
             int index = m_HeaderBounds.FindIndex(r => r.Contains(e.Location));
             if (index >= 0) SelectTab(m_Tabs[index]);
         }
@@ -223,6 +266,7 @@ namespace CALRIRIX.CommonControls
             for (int i = 0; i < m_HeaderBounds.Count && i < m_Tabs.Count; i++)
             {
                 var bounds = m_HeaderBounds[i];
+                if (bounds.IsEmpty) continue;
                 bool selected = m_Tabs[i] == m_Selected;
                 using (var brush = new SolidBrush(selected ? Color.FromArgb(78, 78, 78) : Color.FromArgb(34, 34, 34)))
                     g.FillRectangle(brush, bounds);
@@ -230,6 +274,8 @@ namespace CALRIRIX.CommonControls
                     g.DrawRectangle(pen, bounds.X, bounds.Y, bounds.Width - 1, bounds.Height - 1);
                 TextRenderer.DrawText(g, m_Tabs[i].Name, Font, bounds, ForeColor, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
             }
+            if (m_ShowReset)
+                TextRenderer.DrawText(g, "x", Font, ResetBounds, ForeColor, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
             PaintBorders(g);
         }
     }

@@ -115,6 +115,7 @@ namespace CALRIRIX.Business
     public bool IsPositionLocked => false;
     public bool DisableCloseEditForIGFX => false;
     public bool IsDMA { get; internal set; }
+    public bool AutoRoll { get; internal set; }
     /// <summary>True when the account currency differs and an FX rate to it is known.</summary>
     public bool IsBaseCurrencyConversionValid => BaseCurrency != null && Currency.ConvertTo(1, BaseCurrency) != null;
     public Currency BaseCurrency { get; internal set; }
@@ -170,7 +171,7 @@ namespace CALRIRIX.Business
       OpenSizeDecimal = Order.SizeLeft;
       Direction = Order.Direction == TradeDirection.Buy ? "+" : "-";
       OpenPrice = Level;
-      Date = Order.OrderDateTime.ToUniversalTime().Date;
+      Date = Order.OrderDateTime.ToUniversalTime();
       OrderTime = Order.OrderDateTime.ToUniversalTime().TimeOfDay;
       Currency = Currency.Get(Order.Currency);
       Channel = Order.Channel;

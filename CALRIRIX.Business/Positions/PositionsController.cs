@@ -163,6 +163,9 @@ namespace CALRIRIX.Business.Positions
 
     public static PositionsController Instance => s_instance.Value;
 
+    /// <summary>Raised after ResetAllSessions has dropped every entry.</summary>
+    public event EventHandler SessionsReset;
+
     public PositionControllerStatus Status
     {
       get { lock (s_lock) return m_positions.Values.All(s => s.Loaded) ? PositionControllerStatus.Ready : PositionControllerStatus.Loading; }
@@ -226,6 +229,31 @@ namespace CALRIRIX.Business.Positions
         foreach (var pair in m_orders)
           LoadOrders(pair.Key, pair.Value);
       }
+      SessionsReset?.Invoke(this, EventArgs.Empty);
+    }
+
+    /// <summary>Asks the server to split the size off the position as a new position.</summary>
+    public void SplitPosition(PositionDefinition position, decimal size)
+    {
+      var msg = Maintenance(position);
+      msg.Set(FixTag.OrderQty, (double)size);
+      ServerConnection.For(ServerName).Send(msg);
+    }
+
+    /// <summary>Asks the server to roll the position over at its expiry (or not).</summary>
+    public void SetAutoRoll(PositionDefinition position, bool autoRoll)
+    {
+      var msg = Maintenance(position);
+      msg.Set(FixTag.AutoRoll, autoRoll ? "Y" : "N");
+      ServerConnection.For(ServerName).Send(msg);
+    }
+
+    private static FixMessage Maintenance(PositionDefinition position)
+    {
+      var msg = new FixMessage("AM");
+      msg.Set(FixTag.Ref, position.DealID);
+      msg.Set(FixTag.Account, position.Account);
+      return msg;
     }
 
     private void Bind<T>(AdaptedPositionList<T> list, Dictionary<string, Session> sessions, string account, Func<PositionDefinition, bool> wanted)
@@ -328,6 +356,7 @@ namespace CALRIRIX.Business.Positions
         entry.Currency = Currency.Get(msg.Get(FixTag.Currency));
         entry.BaseCurrency = Currency.Get(AccountManager.Instance.GetAccount(entry.Account)?.Currency);
         entry.Channel = "DMA";
+        entry.AutoRoll = msg.Get(FixTag.AutoRoll) == "Y";
         DateTime date;
         entry.Date = DateTime.TryParseExact(msg.Get(FixTag.TradeDate), "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out date) ? date : (DateTime?)null;
         if (size == 0)

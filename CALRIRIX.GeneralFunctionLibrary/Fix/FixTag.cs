@@ -79,6 +79,7 @@ namespace CALRIRIX.GeneralFunctionLibrary.Fix
     OrderReference = 5005,
     Period = 5006,
     LastPositionInStatus = 5007,
+    AutoRoll = 5008,
     EventAuditRef = 5010,
     EventAuditLogMsg = 5011,
     EventAuditAction = 5012,

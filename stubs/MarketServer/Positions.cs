@@ -6,8 +6,9 @@
 //       an AP with 5007=Y; later changes of the account are pushed as AP (38=0: position closed)
 //   AP  PositionReport: 5001 deal id, 1, 55, 54, 38 size, 44 opening price, 5004 stop level,
 //       5003 limit level, 75 trade date, 15, 107, 5027, 5006, 5031 account type, 5030 account name
-//   AM  PositionMaintenanceRequest (5001 deal id, 5004 stop level, 5003 limit level; absent or 0 = none)
-//       -> AP of the position, or j for an unknown deal
+//   AM  PositionMaintenanceRequest (5001 deal id) with 38: splits that size off as a new position; with
+//       5008 Y/N: rolls the position over at expiry or not; otherwise sets 5004 stop level and 5003 limit
+//       level (absent or 0 = none) -> AP of the position(s), or j for an unknown deal
 //   UC  account details request (1) -> UD (1, 5030, 15, 5031, 5032), or UD with 58 for an unknown account
 using System;
 using System.Collections.Generic;
@@ -24,7 +25,7 @@ namespace MarketServer
       public string DealId;
       public AccountData Account;
       public InstrumentData Instrument;
-      public bool Buy;
+      public bool Buy, AutoRoll;
       public double Size, OpenPrice, Stop, Limit;
       public DateTime Date;
     }
@@ -128,8 +129,21 @@ namespace MarketServer
           Server.Reject(session, msg, "Unknown deal " + msg.Get(FixTag.Ref), 0);
           return;
         }
-        p.Stop = Level(msg, FixTag.StopLevel);
-        p.Limit = Level(msg, FixTag.LimitLevel);
+        double split = Level(msg, FixTag.OrderQty);
+        if (split > 0 && split < p.Size)
+        {
+          var part = new Position { DealId = "D" + ++s_nextId, Account = p.Account, Instrument = p.Instrument, Buy = p.Buy, Size = split, OpenPrice = p.OpenPrice, Stop = p.Stop, Limit = p.Limit, AutoRoll = p.AutoRoll, Date = p.Date };
+          p.Size -= split;
+          s_positions.Add(part);
+          Push(part);
+        }
+        else if (msg.Exists(FixTag.AutoRoll))
+          p.AutoRoll = msg.Get(FixTag.AutoRoll) == "Y";
+        else if (!msg.Exists(FixTag.OrderQty))
+        {
+          p.Stop = Level(msg, FixTag.StopLevel);
+          p.Limit = Level(msg, FixTag.LimitLevel);
+        }
         Push(p);
       }
     }
@@ -167,6 +181,7 @@ namespace MarketServer
         msg.Set(FixTag.StopLevel, p.Stop);
       if (p.Limit != 0)
         msg.Set(FixTag.LimitLevel, p.Limit);
+      msg.Set(FixTag.AutoRoll, p.AutoRoll ? "Y" : "N");
       msg.Set(FixTag.TradeDate, p.Date.ToString("yyyyMMdd", CultureInfo.InvariantCulture));
       msg.Set(FixTag.Currency, p.Instrument.Currency);
       msg.Set(FixTag.SecurityDesc, p.Instrument.Name);

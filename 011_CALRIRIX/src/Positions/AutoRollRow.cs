@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using CALRIRIX.Business;
 using CALRIRIX.Business.Positions.XMLBinding;
+using CALRIRIX.Business.InstrumentDefinition.InstrumentTypes;
 
 namespace Positions
 {

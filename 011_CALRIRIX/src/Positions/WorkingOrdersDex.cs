@@ -329,7 +329,7 @@ namespace Positions
                 // WorkingOrderRowObject, workingOrderRowObject is null on the next lines.
                 var rowhandle = gridView1.GetChildRowHandle(e.RowHandle, 0);
                 var workingOrderRowObject = gridView1.GetRow(rowhandle) as WorkingOrderRowObject;
-                var currency = (GetDisplayCurrency() == DisplayCurrency.OrderCurrency) ? workingOrderRowObject.OrderCurrency : workingOrderRowObject.BaseCurrency;
+                var currency = (GetDisplayCurrency() == Positions.Adapters.DisplayCurrencyModes.Default) ? workingOrderRowObject.OrderCurrency : workingOrderRowObject.BaseCurrency;
                 // Example: prefix "£" with an empty postfix gives "£#,0.00", so 1234.5 shows as
                 // £1,234.50.
                 var currencyFormat = currency.Prefix + padding + currency.Postfix;
@@ -572,7 +572,7 @@ namespace Positions
 
             if (e.Column.FieldName == COL_TradeDate)
             {
-                var rowData = row as WorkingOrderRowObject;
+                var rowData = row;
                 if (!rowData.Date.HasValue)
                 {
                     e.DisplayText = string.Empty;
@@ -1418,7 +1418,7 @@ namespace Positions
         /// DMA orders are rebuilt from the trade book by deal id; other orders are built from the
         /// position itself.
         /// </summary>
-        private void DeleteWorkingOrder(PositionDefinition pos, L2.Business.Pricing.L1.PriceUpdateL1 latestPrices)
+        private void DeleteWorkingOrder(PositionDefinition pos, CALRIRIX.Business.Pricing.L1.PriceUpdateL1 latestPrices)
         {
             if (pos != null)
             {

@@ -49,7 +49,7 @@ namespace CALRIRIX.Positions
         public string AssetType => Position.AssetType;
         public string Channel => Position.Channel;
         public string Isin => Instrument?.Isin ?? string.Empty;
-        public string AutoRoll => string.Empty;
+        public string AutoRoll => CanShowAutoRoll(Position) ? (Position.AutoRoll ? "Yes" : "No") : string.Empty;
         public string ContractExpiryDate => Instrument?.ExpiryDate?.ToString("dd MMM yy") ?? string.Empty;
         public string DisplayKnockoutLevel => string.Empty;
         public string DisplayStrikeLevel => string.Empty;

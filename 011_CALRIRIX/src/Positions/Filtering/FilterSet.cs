@@ -122,6 +122,14 @@ namespace Positions.Filtering
             return s_owners.TryGetValue(owner, out forms) ? forms.FirstOrDefault(f => f.ColumnName == columnName) : null;
         }
 
+        /// <summary>Cancels every filter of a grid.</summary>
+        public static void CancelAll(Control owner)
+        {
+            List<FilterForm> forms;
+            if (s_owners.TryGetValue(owner, out forms))
+                forms.ForEach(f => f.CancelFilter());
+        }
+
         public bool Accepts(PositionRowObject row)
         {
             return _hidden.Count == 0 || !_hidden.Contains(ValueOf(row));

@@ -888,7 +888,7 @@ namespace Positions.Portfolio
             var selectedPositions = GetSelectedRows(out _, out _);
             if (selectedPositions != null && selectedPositions.Count == 1)
             {
-                var portfolio = selectedPositions[0].Position as L2.Business.PortfolioDefinition;
+                var portfolio = selectedPositions[0].Position as CALRIRIX.Business.PortfolioDefinition;
                 if (portfolio != null)
                 {
                     string bookCost = portfolio.BookCost;
@@ -1192,7 +1192,7 @@ namespace Positions.Portfolio
                 {
                     OpenPositionsMenu.EnableOrDisableL2Items(true);                    
                 }
-                if (pdRow != null && pdRow.DisableCloseEditForBRAVERIO)
+                if (pdRow != null && pdRow.DisableCloseEditForIGFX)
                 {
                     OpenPositionsMenu.EnableOrDisableL2Items(true);
                 }
