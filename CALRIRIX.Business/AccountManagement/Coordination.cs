@@ -14,6 +14,18 @@ namespace CALRIRIX.Business.AccountManagement.Coordination
     T Details { get; }
   }
 
+  /// <summary>An account the screens share, with its details.</summary>
+  public class AccountIdentifier : IAbstractIdentifier<IAccountDetails>
+  {
+    public AccountIdentifier(IAccountDetails details)
+    {
+      Details = details;
+    }
+
+    public bool IsLoaded => Details != null;
+    public IAccountDetails Details { get; }
+  }
+
   public class AccountIdentifierChangedEventArgs : EventArgs
   {
     public AccountIdentifierChangedEventArgs(IAbstractIdentifier<IAccountDetails> identifier)

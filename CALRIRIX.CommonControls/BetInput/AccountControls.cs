@@ -78,6 +78,10 @@ namespace CALRIRIX.CommonControls
 
 namespace CALRIRIX.CommonControls.BetInput.AccountManagement.Panels.AccountInfo
 {
+  using CALRIRIX.Business.AccountManagement.Accounts;
+  using CALRIRIX.Business.AccountManagement.Coordination;
+  using CALRIRIX.CommonControls.BetInput.Controls;
+
   /// <summary>The account and its balance details, as text.</summary>
   public class AccountAndBalanceDetailsPanel : UserControl
   {
@@ -99,30 +103,65 @@ namespace CALRIRIX.CommonControls.BetInput.AccountManagement.Panels.AccountInfo
     }
   }
 
-  /// <summary>The client of the account the bet-input screens share.</summary>
+  /// <summary>The account the bet-input screens share: typing one of the user's accounts looks its details
+  /// up and makes it the shared account (through the identity coordinator).</summary>
   public class NewAccountInfoPanel : UserControl
   {
-    private readonly Label _text = new Label { Dock = DockStyle.Fill, ForeColor = Color.White };
+    private readonly AccountComboBox _account = new AccountComboBox { Dock = DockStyle.Left, Width = 160, ShowAccounts = true, OnlySelectSubAccounts = true };
+    private readonly Label _text = new Label { Dock = DockStyle.Fill, ForeColor = Color.White, TextAlign = ContentAlignment.MiddleLeft };
 
     public NewAccountInfoPanel()
     {
-      Height = 20;
+      Height = 24;
       Controls.Add(_text);
-      Business.AccountManagement.Coordination.BetInputIdentityCoordinator.Instance.AccountIdentifierChanged += OnAccountIdentifierChanged;
+      Controls.Add(_account);
+      _account.ValidationChanged += OnValidationChanged;
+      BetInputIdentityCoordinator.Instance.AccountIdentifierChanged += OnAccountIdentifierChanged;
     }
 
     public bool PositionsMode { get; set; }
 
-    private void OnAccountIdentifierChanged(object sender, Business.AccountManagement.Coordination.AccountIdentifierChangedEventArgs e)
+    private void OnValidationChanged(IValidatable validatable, bool isValid)
     {
-      string text = e.Identifier != null && e.Identifier.IsLoaded ? e.Identifier.Details.Account : string.Empty;
+      if (!isValid)
+        return;
+      var service = new AccountDetailsService();
+      service.BeginAccountLookup(_account.SelectedAllocator.Account, ar =>
+      {
+        IAccountDetails details;
+        try
+        {
+          details = service.EndAccountLookup(ar);
+        }
+        catch (IdentifierNotFoundException)
+        {
+          return;
+        }
+        var coordinator = BetInputIdentityCoordinator.Instance;
+        coordinator.BeginAcquireIdentityCoordinationToken(30000, tokenResult =>
+        {
+          try
+          {
+            using (var token = coordinator.EndAcquireIdentityCoordinationToken(tokenResult))
+              token.Coordinator.Factory.CreateAccountIdentifierService().UpdateIdentifier(new AccountIdentifier(details));
+          }
+          catch (TokenAcquisitionException)
+          {
+          }
+        }, null);
+      }, null);
+    }
+
+    private void OnAccountIdentifierChanged(object sender, AccountIdentifierChangedEventArgs e)
+    {
+      string text = e.Identifier != null && e.Identifier.IsLoaded ? e.Identifier.Details.Account + "  " + e.Identifier.Details.Currency : string.Empty;
       if (IsHandleCreated)
         BeginInvoke((MethodInvoker)(() => _text.Text = text));
     }
 
     protected override void Dispose(bool disposing)
     {
-      Business.AccountManagement.Coordination.BetInputIdentityCoordinator.Instance.AccountIdentifierChanged -= OnAccountIdentifierChanged;
+      BetInputIdentityCoordinator.Instance.AccountIdentifierChanged -= OnAccountIdentifierChanged;
       base.Dispose(disposing);
     }
   }

@@ -63,7 +63,8 @@ namespace CALRIRIX.Tests
       var form = (PositionsFormDex)L2Application.CreateComponent("POSITIONS", "");
       Assert.NotNull(form);
       WaitFor(() => false, 300);
-      All(form).OfType<CommonControls.AccountComboBox>().Single().Text = account;
+      var panel = All(form).OfType<CommonControls.BetInput.AccountManagement.Panels.AccountInfo.NewAccountInfoPanel>().Single();
+      All(panel).OfType<CommonControls.AccountComboBox>().Single().Text = account;
       return form;
     }
 
@@ -99,6 +100,16 @@ namespace CALRIRIX.Tests
       return orderRef;
     }
 
+    private static string Diag(PositionsFormDex form)
+    {
+      var op = All(form).OfType<OpenPositionsDex>().Single();
+      var combo = All(form).OfType<CommonControls.AccountComboBox>().Last();
+      var v = (GridView)op.Grid.MainView;
+      Func<string, object> f = n => form.GetType().GetField(n, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(form);
+      var am = AccountManager.Instance;
+      return $"ig={am.IGUser} cfd={am.HasCFDSubAccounts} phys={am.HasPhysicalSubAccounts} master={am.MasterAccount?.Account} tab={All(form).OfType<CommonControls.TabControl>().Count()} bet={f("_isBetInput")} disposed={form.IsDisposed} loaded={f("_isLoaded")} svc={f("_accountService")} canRefresh={f("_canRefresh")} combo={combo.Text} valid={combo.IsValid} bound={op.BoundList.Count} rows={v.RowCount} data={v.DataRowCount} filter={v.ActiveFilterString} vis={string.Join(",", op.BoundList.Cast<PositionRowObject>().Select(r => r.Symbol + ":" + r.Visible + ":" + r.Size))}";
+    }
+
     [Fact]
     public void FilledOrderAppearsAsOpenPositionWhoseProfitFollowsThePrice()
     {
@@ -108,7 +119,7 @@ namespace CALRIRIX.Tests
         Place("ACC002", "BARC.L", "1", 0);
         var view = View<OpenPositionsDex>(form);
         OpenPositionRowObject row = null;
-        Assert.True(WaitFor(() => (row = Rows<OpenPositionRowObject>(view).FirstOrDefault(r => r.Symbol == "BARC.L" && r.Size == 3)) != null), "no BARC.L position");
+        Assert.True(WaitFor(() => (row = Rows<OpenPositionRowObject>(view).FirstOrDefault(r => r.Symbol == "BARC.L" && r.Size == 3)) != null), "no BARC.L position " + Diag(form));
         decimal first = 0;
         Assert.True(WaitFor(() => (first = row.CurrentPrice) != PositionRowObject.NoPrice));
         Assert.True(WaitFor(() => row.CurrentPrice != first), "the price did not move");
