@@ -9,6 +9,7 @@ using CALRIRIX.Business.OrderManager;
 using CALRIRIX.GeneralFunctionLibrary.EnumTypes;
 using CALRIRIX.GeneralFunctionLibrary.Launcher;
 using CALRIRIX.Positions;
+using Positions;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Grid;
 using Xunit;
@@ -85,6 +86,13 @@ namespace CALRIRIX.Tests
       return Enumerable.Range(0, view.RowCount).Select(i => view.GetVisibleRowHandle(i)).Where(view.IsDataRow).Select(h => view.GetRow(h)).OfType<T>().ToList();
     }
 
+    private static T Open<T>(PositionsFormDex form, string symbol) where T : PositionRowObject
+    {
+      T row = null;
+      Assert.True(WaitFor(() => (row = Rows<T>(View<OpenPositionsDex>(form)).FirstOrDefault(r => r.Symbol == symbol) as T) != null), "no " + symbol + " row");
+      return row;
+    }
+
     private static string Place(string account, string symbol, string ordType, double limit)
     {
       var instrument = InstrumentDefinitionService.Instance.GetInstrument(symbol);
@@ -94,20 +102,10 @@ namespace CALRIRIX.Tests
       order.Type = (OrderType)Business.OrderManager.OrderTypes.ClassFactory.CreateInstance(ordType, instrument);
       if (order.Type is IOrderType_LimitPrice)
         ((IOrderType_LimitPrice)order.Type).LimitPrice = limit;
-      order.Quantity = 3;
+      order.Quantity = ordType == "1" ? 3 : 1;
       string orderRef, msg;
       Assert.True(order.TryPlaceOrder(out orderRef, out msg), msg);
       return orderRef;
-    }
-
-    private static string Diag(PositionsFormDex form)
-    {
-      var op = All(form).OfType<OpenPositionsDex>().Single();
-      var combo = All(form).OfType<CommonControls.AccountComboBox>().Last();
-      var v = (GridView)op.Grid.MainView;
-      Func<string, object> f = n => form.GetType().GetField(n, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(form);
-      var am = AccountManager.Instance;
-      return $"ig={am.IGUser} cfd={am.HasCFDSubAccounts} phys={am.HasPhysicalSubAccounts} master={am.MasterAccount?.Account} tab={All(form).OfType<CommonControls.TabControl>().Count()} bet={f("_isBetInput")} disposed={form.IsDisposed} loaded={f("_isLoaded")} svc={f("_accountService")} canRefresh={f("_canRefresh")} combo={combo.Text} valid={combo.IsValid} bound={op.BoundList.Count} rows={v.RowCount} data={v.DataRowCount} filter={v.ActiveFilterString} vis={string.Join(",", op.BoundList.Cast<PositionRowObject>().Select(r => r.Symbol + ":" + r.Visible + ":" + r.Size))}";
     }
 
     [Fact]
@@ -119,7 +117,7 @@ namespace CALRIRIX.Tests
         Place("ACC002", "BARC.L", "1", 0);
         var view = View<OpenPositionsDex>(form);
         OpenPositionRowObject row = null;
-        Assert.True(WaitFor(() => (row = Rows<OpenPositionRowObject>(view).FirstOrDefault(r => r.Symbol == "BARC.L" && r.Size == 3)) != null), "no BARC.L position " + Diag(form));
+        Assert.True(WaitFor(() => (row = Rows<OpenPositionRowObject>(view).FirstOrDefault(r => r.Symbol == "BARC.L" && r.Size == 3)) != null), "no BARC.L position");
         decimal first = 0;
         Assert.True(WaitFor(() => (first = row.CurrentPrice) != PositionRowObject.NoPrice));
         Assert.True(WaitFor(() => row.CurrentPrice != first), "the price did not move");
@@ -131,6 +129,167 @@ namespace CALRIRIX.Tests
       {
         Close(form);
       }
+    }
+    [Fact]
+    public void TotalProfitShowsADashWhenAPriceIsMissing()
+    {
+      var form = Open("ACC002");
+      try
+      {
+        Place("ACC002", "NESN.S", "1", 0);
+        var row = Open<OpenPositionRowObject>(form, "NESN.S");
+        var total = All(form).OfType<Label>().Single(l => l.Name == "TotalPL");
+        Assert.True(WaitFor(() => row.ProfitLoss != PositionRowObject.NoPrice), "no price for the position");
+        Assert.Equal(PositionRowObject.NoPrice, row.BaseCurrencyProfitLoss);
+        Assert.True(WaitFor(() => total.Text == "-"), total.Text);
+      }
+      finally
+      {
+        Close(form);
+      }
+    }
+
+    [Fact]
+    public void WorkingOrderAppearsUnderWorkingOrdersUntilCancelled()
+    {
+      var form = Open("ACC002");
+      try
+      {
+        string orderRef = Place("ACC002", "VOD.L", "2", 1);
+        var view = View<WorkingOrdersDex>(form);
+        WorkingOrderRowObject row = null;
+        Assert.True(WaitFor(() => (row = Rows<WorkingOrderRowObject>(view).FirstOrDefault(r => r.DealID == orderRef)) != null), "no working order");
+        Assert.Equal("Limit", row.OrderType);
+        Assert.Equal(1m, row.Size);
+        Business.TradeBook.TradeBook.Instance.DeleteOrder(orderRef);
+        Assert.True(WaitFor(() => Rows<WorkingOrderRowObject>(view).All(r => r.DealID != orderRef)), "the cancelled order stayed");
+      }
+      finally
+      {
+        Close(form);
+      }
+    }
+
+    [Fact]
+    public void MarketFilterNarrowsTheRows()
+    {
+      var form = Open("ACC002");
+      try
+      {
+        Place("ACC002", "HSBA.L", "1", 0);
+        Place("ACC002", "BP.L", "1", 0);
+        Open<OpenPositionRowObject>(form, "HSBA.L");
+        Open<OpenPositionRowObject>(form, "BP.L");
+        var view = View<OpenPositionsDex>(form);
+        var grid = All(form).OfType<OpenPositionsDex>().Single().Grid;
+        var header = new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0);
+        Invoke(grid, "OnMouseDown", header);
+        Invoke(grid, "OnMouseUp", header);
+        var find = All(grid).OfType<TextBox>().Single();
+        Assert.True(find.Visible, "the find panel did not open");
+        find.Text = "HSBC";
+        Assert.True(WaitFor(() => Rows<OpenPositionRowObject>(view).Count > 0 && Rows<OpenPositionRowObject>(view).All(r => r.Symbol == "HSBA.L")));
+      }
+      finally
+      {
+        Close(form);
+      }
+    }
+
+    [Fact]
+    public void SummaryViewGroupsByMarket()
+    {
+      var form = Open("ACC002");
+      try
+      {
+        Place("ACC002", "VOD.L", "1", 0);
+        Open<OpenPositionRowObject>(form, "VOD.L");
+        All(form).OfType<CheckBox>().Single(c => c.Name == "checkBoxSummary").Checked = true;
+        var view = View<OpenPositionsDex>(form);
+        Assert.Equal("DisplayName", view.GroupedColumns[0].FieldName);
+        var markets = Enumerable.Range(0, view.RowCount).Select(view.GetVisibleRowHandle).Where(view.IsGroupRow).Select(h => view.GetGroupRowValue(h)).ToList();
+        Assert.Contains("Vodafone Group", markets);
+        Assert.Equal(markets.Distinct().Count(), markets.Count);
+      }
+      finally
+      {
+        Close(form);
+      }
+    }
+
+    private class CommandRecorder : IL2ApplicationCommands
+    {
+      public readonly List<Tuple<string, object>> Actions = new List<Tuple<string, object>>();
+
+      public void Action(string command, object parameter)
+      {
+        Actions.Add(Tuple.Create(command, parameter));
+      }
+    }
+
+    [Fact]
+    public void ClosePositionRaisesCloseorderWithTheSelectedPositions()
+    {
+      var recorder = new CommandRecorder();
+      var saved = L2Application.Commands;
+      L2Application.Commands = recorder;
+      var form = Open("ACC002");
+      try
+      {
+        Place("ACC002", "BP.L", "1", 0);
+        var row = Open<OpenPositionRowObject>(form, "BP.L");
+        var view = View<OpenPositionsDex>(form);
+        view.ClearSelection();
+        view.SelectRow(view.FindRow(row));
+        var menu = All(form).OfType<OpenPositionsDex>().Single().Grid.ContextMenuStrip;
+        menu.Items.OfType<ToolStripMenuItem>().Single(i => i.Name == "CloseOrderItem").PerformClick();
+
+        Assert.Equal("closeorder", recorder.Actions.Single().Item1);
+        Assert.Equal(new[] { row.Position }, ((IEnumerable<PositionDefinition>)recorder.Actions.Single().Item2).ToArray());
+      }
+      finally
+      {
+        L2Application.Commands = saved;
+        Close(form);
+      }
+    }
+
+    [Fact]
+    public void LayoutComesBackAfterReopening()
+    {
+      var form = Open("ACC002");
+      var menu = All(form).OfType<OpenPositionsDex>().Single().Grid.ContextMenuStrip;
+      Find(menu.Items, "largeToolStripMenuItem").PerformClick();
+      View<OpenPositionsDex>(form).Columns["Account"].Width = 123;
+      Close(form);
+
+      form = Open("ACC002");
+      try
+      {
+        var view = View<OpenPositionsDex>(form);
+        Assert.Equal(14f, All(form).OfType<OpenPositionsDex>().Single().GetFontSize());
+        Assert.Equal(123, view.Columns["Account"].Width);
+      }
+      finally
+      {
+        Close(form);
+      }
+    }
+
+    private static ToolStripMenuItem Find(ToolStripItemCollection items, string name)
+    {
+      foreach (var item in items.OfType<ToolStripMenuItem>())
+      {
+        var found = item.Name == name ? item : Find(item.DropDownItems, name);
+        if (found != null)
+          return found;
+      }
+      return null;
+    }
+
+    private static void Invoke(Control control, string method, MouseEventArgs e)
+    {
+      control.GetType().GetMethod(method, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(control, new object[] { e });
     }
   }
 }

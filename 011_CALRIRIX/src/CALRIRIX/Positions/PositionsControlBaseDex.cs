@@ -110,6 +110,7 @@ namespace CALRIRIX.Positions
         private string[] _groupedColumns;
         private FontRowSizeTypes _fontSize = FontRowSizeTypes.Normal;
         private float _defaultFontSize;
+        private bool _columnsReady;
 
         public event FilterStatsChanged OnFilterStatsChanged;
         public event MethodInvoker PositionUpdateEvent;
@@ -402,6 +403,7 @@ namespace CALRIRIX.Positions
 
         public void Deserialize(XmlNode node)
         {
+            EnsureColumns();
             foreach (XmlNode child in node.ChildNodes)
             {
                 FontRowSizeTypes size;
@@ -443,6 +445,21 @@ namespace CALRIRIX.Positions
 
         protected virtual void InitColumns(GridView view)
         {
+        }
+
+        /// <summary>The columns get their default places once, before a saved layout is applied.</summary>
+        private void EnsureColumns()
+        {
+            if (_columnsReady || View == null)
+                return;
+            _columnsReady = true;
+            InitColumns(View);
+        }
+
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            EnsureColumns();
         }
 
         protected virtual void OnSortingCleared()
