@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CALRIRIX.Business;
+using CALRIRIX.Business.InstrumentDefinition.InstrumentTypes;
 using CALRIRIX.Business.Pricing.Common;
 using CALRIRIX.Business.Pricing.L1;
 
@@ -30,7 +31,7 @@ namespace CALRIRIX.Positions
 
         public static bool CanShowAutoRoll(PositionDefinition position)
         {
-            return position.Instrument != null && position.Instrument.ExpiryDate.HasValue;
+            return position.Instrument is InstrumentDefinitionOTC && position.Instrument.ExpiryDate.HasValue;
         }
 
         public PositionDefinition Position { get; }
