@@ -95,7 +95,6 @@ namespace CALRIRIX.Business.AccountManagement
 
     public IAccountDetails AccountDetails { get; }
     public List<PositionDefinition> Positions { get; }
-    public PositionDefinition Position => Positions.FirstOrDefault();
     public List<string> DealIds { get; }
   }
 }

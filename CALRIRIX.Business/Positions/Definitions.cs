@@ -64,9 +64,12 @@ namespace CALRIRIX.Business
     public string Postfix { get; }
     public string DisplayName => IsoCode;
 
+    /// <summary>The currency of an ISO code; null for none.</summary>
     public static Currency Get(string isoCode)
     {
-      isoCode = string.IsNullOrEmpty(isoCode) ? "GBP" : isoCode.ToUpperInvariant();
+      if (string.IsNullOrEmpty(isoCode))
+        return null;
+      isoCode = isoCode.ToUpperInvariant();
       lock (s_currencies)
       {
         Currency currency;
@@ -118,7 +121,8 @@ namespace CALRIRIX.Business
     public bool AutoRoll { get; internal set; }
     /// <summary>True when the account currency differs and an FX rate to it is known.</summary>
     public bool IsBaseCurrencyConversionValid => BaseCurrency != null && Currency.ConvertTo(1, BaseCurrency) != null;
-    public Currency BaseCurrency { get; internal set; }
+    /// <summary>The account's currency.</summary>
+    public Currency BaseCurrency => Currency.Get(AccountManager.Instance.GetAccount(Account)?.Currency);
 
     /// <summary>The instrument's definition; null until the server has given it.</summary>
     public InstrumentDefinitionClass Instrument

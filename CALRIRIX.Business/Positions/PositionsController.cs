@@ -51,7 +51,7 @@ namespace CALRIRIX.Business.Positions.Binding
     private readonly IPositionAdapterFactory<T> m_factory;
     private readonly ListChangedTypeMask m_mask;
     private readonly Dictionary<PosKeeperEntry, T> m_rows = new Dictionary<PosKeeperEntry, T>();
-    private readonly List<KeyValuePair<PosKeeperEntry, bool>> m_pending = new List<KeyValuePair<PosKeeperEntry, bool>>();
+    private readonly List<KeyValuePair<PosKeeperEntry, bool?>> m_pending = new List<KeyValuePair<PosKeeperEntry, bool?>>();
 
     public AdaptedPositionList(IPositionAdapterFactory<T> factory, ListChangedTypeMask mask) : this(factory, mask, null)
     {
@@ -63,16 +63,16 @@ namespace CALRIRIX.Business.Positions.Binding
       m_mask = mask;
     }
 
-    /// <summary>Queues an entry to be added (true) or removed (false).</summary>
-    internal void Queue(PosKeeperEntry entry, bool add)
+    /// <summary>Queues an entry to be added or updated (true), removed (false) or shown again (null).</summary>
+    internal void Queue(PosKeeperEntry entry, bool? add)
     {
       lock (m_pending)
-        m_pending.Add(new KeyValuePair<PosKeeperEntry, bool>(entry, add));
+        m_pending.Add(new KeyValuePair<PosKeeperEntry, bool?>(entry, add));
     }
 
     internal void Apply()
     {
-      KeyValuePair<PosKeeperEntry, bool>[] pending;
+      KeyValuePair<PosKeeperEntry, bool?>[] pending;
       lock (m_pending)
       {
         pending = m_pending.ToArray();
@@ -82,28 +82,39 @@ namespace CALRIRIX.Business.Positions.Binding
       {
         T row;
         bool known = m_rows.TryGetValue(change.Key, out row);
-        if (change.Value && !known)
+        if (change.Value == true && !known)
         {
           m_rows[change.Key] = row = m_factory.GetAdapter(change.Key);
+          change.Key.PropertyChanged += OnEntryChanged;
           Add(row);
         }
-        else if (change.Value)
+        else if (change.Value != false && known)
           ResetItem(IndexOf(row));
-        else if (known)
+        else if (change.Value == false && known)
         {
           m_rows.Remove(change.Key);
+          change.Key.PropertyChanged -= OnEntryChanged;
           Remove(row);
           (row as IDisposable)?.Dispose();
         }
       }
     }
 
+    /// <summary>A touched entry's row is shown again (ItemChanged) at the next dispatch.</summary>
+    private void OnEntryChanged(object sender, PropertyChangedEventArgs e)
+    {
+      Queue((PosKeeperEntry)sender, null);
+    }
+
     internal void Reset()
     {
       lock (m_pending)
         m_pending.Clear();
-      foreach (T row in m_rows.Values)
-        (row as IDisposable)?.Dispose();
+      foreach (var pair in m_rows)
+      {
+        pair.Key.PropertyChanged -= OnEntryChanged;
+        (pair.Value as IDisposable)?.Dispose();
+      }
       m_rows.Clear();
       Clear();
     }
@@ -354,7 +365,6 @@ namespace CALRIRIX.Business.Positions
         entry.StopLevel = Number(msg, FixTag.StopLevel);
         entry.LimitLevel = Number(msg, FixTag.LimitLevel);
         entry.Currency = Currency.Get(msg.Get(FixTag.Currency));
-        entry.BaseCurrency = Currency.Get(AccountManager.Instance.GetAccount(entry.Account)?.Currency);
         entry.Channel = "DMA";
         entry.AutoRoll = msg.Get(FixTag.AutoRoll) == "Y";
         DateTime date;

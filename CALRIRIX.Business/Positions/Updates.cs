@@ -1,7 +1,3 @@
-using System.Collections.Generic;
-using System.Linq;
-using CALRIRIX.Business.TradeBook;
-
 namespace CALRIRIX.Business.Positions.Updates
 {
   /// <summary>A new book cost for a holding, handed to the amend ticket.</summary>

@@ -59,14 +59,11 @@ namespace CALRIRIX.Positions
         public bool IsMargined => false;
         public bool Flash { get; set; }
         public int Visible { get; set; }
-        public int Age { get; set; }
         public decimal OpenPrice => Position.OpenPrice;
         public decimal StopPrice => Position.StopLevel;
         public decimal LimitPrice => Position.LimitLevel;
         public decimal StopDistance => StopPrice == 0 ? 0 : Math.Abs(OpenPrice - StopPrice);
         public decimal LimitDistance => LimitPrice == 0 ? 0 : Math.Abs(LimitPrice - OpenPrice);
-        public double TrailingStopDistance => double.Parse(Position.TrailingStopDistance);
-        public double TrailingStopIncrement => 0;
         public decimal Deposit => 0;
         public decimal BaseCurrencyDeposit => 0;
         public Currency OrderCurrency => Position.Currency;
@@ -75,10 +72,15 @@ namespace CALRIRIX.Positions
         /// <summary>Signed: bought positive, sold negative.</summary>
         public virtual decimal Size => bDirection ? Position.OpenSizeDecimal : -Position.OpenSizeDecimal;
 
+        /// <summary>The market's state; for a working order, the order's (pending new, cancel or amend, or open).</summary>
         public MarketStatus MarketStatus
         {
             get
             {
+                var order = (Position as WorkingOrderDefinition)?.Order;
+                if (order != null)
+                    return order.currentOrderStatus == "A" ? MarketStatus.STATUS_PEND_OPEN : order.currentOrderStatus == "6" ? MarketStatus.STATUS_PEND_CLOSE
+                        : order.currentOrderStatus == "E" ? MarketStatus.STATUS_AMENDSEND : MarketStatus.STATUS_O;
                 var status = _prices?.MarketStatus ?? MarketStatus.Unknown;
                 return status == MarketStatus.Open ? MarketStatus.Tradeable : status;
             }
@@ -111,13 +113,6 @@ namespace CALRIRIX.Positions
             if (amount == NoPrice)
                 return NoPrice;
             return OrderCurrency.ConvertTo(amount, BaseCurrency) ?? NoPrice;
-        }
-
-        /// <summary>Subscribes again to the instrument's prices.</summary>
-        public void Regenerate()
-        {
-            Watch(this, false);
-            Watch(this, true);
         }
 
         public void Dispose()

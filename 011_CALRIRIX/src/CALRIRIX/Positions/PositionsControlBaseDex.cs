@@ -117,10 +117,6 @@ namespace CALRIRIX.Positions
         public event FontSizeUpdateDelegate FontSizeUpdate;
         public event StringDelegate FontSizeUpdateMenuItems;
 
-        protected PositionsControlBaseDex()
-        {
-        }
-
         protected PositionsControlBaseDex(IContainer container, IUserManager userManager)
         {
             container?.Add(this);

@@ -14,13 +14,10 @@ namespace Positions.Portfolio
         }
 
         public string StockCode => Symbol;
-        public string PrimaryKey => DealID;
         public decimal BookCost => Consideration;
         public decimal MarketValue => CurrentPrice == NoPrice ? NoPrice : CurrentPrice * Size;
         public decimal MarketValueBaseCurrency => ToBase(MarketValue);
         public decimal BaseCurrencyDailyProfitLoss => ToBase(DailyProfitLoss);
-        public decimal BaseExchangeRate => OrderCurrency.ConvertTo(1, BaseCurrency) ?? NoPrice;
-        public decimal VWAPPrice => OpenPrice;
         public DateTime? LastModifiedDate => Date;
         public string InstrumentExpireDate => ContractExpiryDate;
     }
