@@ -42,7 +42,7 @@ namespace CALRIRIX.Business
     public bool IsBetting => false;
     /// <summary>The user may view the instrument (its exchange is entitled or public).</summary>
     public bool CanView => Exchange == null || Exchange.PermissionLevel1;
-    public bool IsKnockout => false;
+    public bool IsKnockout => InstrumentType == "Knockout";
 
     /// <summary>An option's symbol suffix starts with "O".</summary>
     public static bool IsOption(string symbolSfx)

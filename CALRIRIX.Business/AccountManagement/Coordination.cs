@@ -134,12 +134,6 @@ namespace CALRIRIX.Business.AccountManagement.Coordination
       return new IdentityCoordinationToken<AbstractIdentityCoordinator<IBetInputCoordinator>>(this, m_token);
     }
 
-    /// <summary>Tells the screens to reload (a refresh of the shared identity).</summary>
-    public void Refresh()
-    {
-      RefreshStarted?.Invoke(this, EventArgs.Empty);
-    }
-
     public AbstractIdentityCoordinationService<IAbstractIdentifier> CreateIdentifierService()
     {
       return new AbstractIdentityCoordinationService<IAbstractIdentifier>(id => Identifier = id);
