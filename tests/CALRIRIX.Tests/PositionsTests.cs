@@ -121,9 +121,8 @@ namespace CALRIRIX.Tests
         decimal first = 0;
         Assert.True(WaitFor(() => (first = row.CurrentPrice) != PositionRowObject.NoPrice));
         Assert.True(WaitFor(() => row.CurrentPrice != first), "the price did not move");
-        decimal price = row.CurrentPrice, profit = row.ProfitLoss;
-        Assert.Equal((price - row.OpenPrice) * 3, profit);
-        Assert.Equal(profit.ToString("#,0.00") + "p", view.GetRowCellDisplayText(view.FindRow(row), view.Columns["ProfitLoss"]));
+        Assert.True(WaitFor(() => row.ProfitLoss == (row.CurrentPrice - row.OpenPrice) * 3), "the P/L is not the move times the size");
+        Assert.True(WaitFor(() => view.GetRowCellDisplayText(view.FindRow(row), view.Columns["ProfitLoss"]) == row.ProfitLoss.ToString("#,0.00") + "p"), "the P/L cell");
       }
       finally
       {
