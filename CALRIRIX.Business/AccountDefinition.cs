@@ -3,7 +3,7 @@ using System;
 namespace CALRIRIX.Business
 {
   /// <summary>A trading account of the user, as the server describes it.</summary>
-  public class AccountDefinition
+  public class AccountDefinition : AccountManagement.IAllocationIdentifier
   {
     public AccountDefinition(string account)
     {
@@ -22,6 +22,8 @@ namespace CALRIRIX.Business
     public string AccountType { get; internal set; }
 
     public string[] Permissions { get; internal set; } = new string[0];
+
+    public bool IsPhysicalAccount => AccountType == "Physical";
 
     public bool HasPermission(string permission)
     {

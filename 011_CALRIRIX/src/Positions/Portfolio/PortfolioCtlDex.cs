@@ -14,17 +14,17 @@ using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
-using L2.Business;
-using L2.Business.AccountManagement;
-using L2.Business.Positions;
-using L2.Business.Positions.Binding;
-using L2.Business.Positions.Repository;
-using L2.Business.Positions.Updates;
-using L2.Business.Positions.XMLBinding;
+using CALRIRIX.Business;
+using CALRIRIX.Business.AccountManagement;
+using CALRIRIX.Business.Positions;
+using CALRIRIX.Business.Positions.Binding;
+using CALRIRIX.Business.Positions.Repository;
+using CALRIRIX.Business.Positions.Updates;
+using CALRIRIX.Business.Positions.XMLBinding;
 using CALRIRIX.CommonControls;
-using L2.GeneralFunctionLibrary.Delegates;
-using L2.GeneralFunctionLibrary.Logger;
-using L2.GeneralFunctionLibrary.Translator;
+using CALRIRIX.GeneralFunctionLibrary.Delegates;
+using CALRIRIX.GeneralFunctionLibrary.Logger;
+using CALRIRIX.GeneralFunctionLibrary.Translator;
 using CALRIRIX.Positions;
 using Positions.Filtering;
 
@@ -888,7 +888,7 @@ namespace Positions.Portfolio
             var selectedPositions = GetSelectedRows(out _, out _);
             if (selectedPositions != null && selectedPositions.Count == 1)
             {
-                var portfolio = selectedPositions[0].Position as L2.Business.PortfolioDefinition;
+                var portfolio = selectedPositions[0].Position as CALRIRIX.Business.PortfolioDefinition;
                 if (portfolio != null)
                 {
                     string bookCost = portfolio.BookCost;
@@ -1192,7 +1192,7 @@ namespace Positions.Portfolio
                 {
                     OpenPositionsMenu.EnableOrDisableL2Items(true);                    
                 }
-                if (pdRow != null && pdRow.DisableCloseEditForBRAVERIO)
+                if (pdRow != null && pdRow.DisableCloseEditForIGFX)
                 {
                     OpenPositionsMenu.EnableOrDisableL2Items(true);
                 }
