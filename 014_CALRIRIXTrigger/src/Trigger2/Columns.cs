@@ -1,4 +1,4 @@
-using L2CommonControls;
+using CALRIRIX.CommonControls;
 
 namespace CALRIRIX.Trigger.Trigger2
 {

@@ -14,6 +14,7 @@ namespace CALRIRIX.Trigger.Trigger2
     using CALRIRIX.Business.Pricing.L1;
     using CALRIRIX.GeneralFunctionLibrary;
     using CALRIRIX.GeneralFunctionLibrary.Fid;
+    using CALRIRIX.GeneralFunctionLibrary.Launcher;
     using CALRIRIX.GeneralFunctionLibrary.Logger;
 
     public class TriggerControl : Panel
@@ -57,6 +58,25 @@ namespace CALRIRIX.Trigger.Trigger2
         private IContainer components;
 
         public event Action<bool, bool> NotifiedNeedChangeVisibilityConPanel;
+
+        public TriggerControl()
+        {
+            PricingThreadSleepTimeMs = 250;
+            FieldsToSubscribeTo     = new[] { FidTag.BestBid, FidTag.BestAsk, FidTag.LastTradePrice, FidTag.NetChange, FidTag.PercentageNetChange };
+            _priceLocker            = new object(); _sortLock = new object();
+            _fontSize               = 8.25f;
+            _columns                = new List<Column>();
+            _symbols                = new List<string>(); _symbolsCache = new List<string>();
+            // The server answers with its own spelling of a symbol.
+            _rowDict                = new Dictionary<string, RowData>(StringComparer.OrdinalIgnoreCase); _rowData = new List<RowData>();
+            _queueOfPrices          = new Dictionary<string, PriceUpdateL1>();
+            _sortFunction           = RowData.CompareOnSymbol;
+            components              = new Container();
+            _paintTimer             = new System.Windows.Forms.Timer(components);
+            DoubleBuffered          = true;
+            BackColor               = Color.Black;
+            InitializeComponent();
+        }
      
         protected override void OnHandleCreated(EventArgs e)
         {
@@ -176,17 +196,17 @@ namespace CALRIRIX.Trigger.Trigger2
                 {
                     // Rows whose instrument never resolved were never subscribed, so they are left
                     // alone here too.
-                    if (rowData.Instrument != null && rowData.Instrument.Name != null)
+                    if (rowData.Instrument != null && rowData.Instrument.Symbol != null)
                     {
                         if (suspend)
                         {
-                            _priceHandlerL1.RemoveInterest(rowData.Instrument.Name);
+                            _priceHandlerL1.RemoveInterest(rowData.Instrument.Symbol);
                         }
                         else
                         {
                             // FieldsToSubscribeTo is not passed when resubscribing, unlike the
                             // first subscription in ProcessInstrument.
-                            _priceHandlerL1.AddInterest(rowData.Instrument.Name, rowData.Instrument.SymbolSfx);
+                            _priceHandlerL1.AddInterest(rowData.Instrument.Symbol, rowData.Instrument.SymbolSfx);
                         }
                     }
                 }
