@@ -61,6 +61,7 @@ namespace CALRIRIX.Trigger
             // 
             // SectionLogoControl
             // 
+            this.Size = new System.Drawing.Size(230, 20);
             this.Controls.Add(this.labelOTC);
             this.Controls.Add(this.pictureOTC);
             this.Name = "SectionLogoControl";

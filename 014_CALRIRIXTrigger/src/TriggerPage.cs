@@ -3,12 +3,15 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Globalization;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using CALRIRIX.CommonControls;
 using CALRIRIX.GeneralFunctionLibrary.Launcher;
 using CALRIRIX.GeneralFunctionLibrary.LocalConfig;
 using CALRIRIX.GeneralFunctionLibrary.Translator;
 using CALRIRIX.Trigger.Trigger2;
+
+[assembly: InternalsVisibleTo("CALRIRIX.Tests")]
 
 namespace CALRIRIX.Trigger
 {

@@ -67,8 +67,7 @@ namespace CALRIRIX.Trigger.Trigger2
             _fontSize               = 8.25f;
             _columns                = new List<Column>();
             _symbols                = new List<string>(); _symbolsCache = new List<string>();
-            // The server answers with its own spelling of a symbol.
-            _rowDict                = new Dictionary<string, RowData>(StringComparer.OrdinalIgnoreCase); _rowData = new List<RowData>();
+            _rowDict                = new Dictionary<string, RowData>(); _rowData = new List<RowData>();
             _queueOfPrices          = new Dictionary<string, PriceUpdateL1>();
             _sortFunction           = RowData.CompareOnSymbol;
             components              = new Container();
