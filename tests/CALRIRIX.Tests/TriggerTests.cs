@@ -100,6 +100,23 @@ namespace CALRIRIX.Tests
       Assert.True(WaitFor(() => sorted(direction == RowData.EDirection.ASC ? -1 : 1)), "not sorted " + m_board.Direction);
     }
 
+    [Fact]
+    public void HidingThePageDropsItsPricesAndShowingItTakesThemAgain()
+    {
+      var queue = (Dictionary<string, CALRIRIX.Business.Pricing.L1.PriceUpdateL1>)typeof(TriggerControl)
+        .GetField("_queueOfPrices", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(m_board);
+      m_page.Hide();
+      WaitFor(() => false, 300);
+      lock (queue)
+        queue.Clear();
+      WaitFor(() => false, 1000);
+      Assert.Empty(queue);
+
+      m_page.Show();
+      var shown = Rows().ToDictionary(r => r.Symbol, Last);
+      Assert.True(WaitFor(() => Rows().All(r => Last(r) != shown[r.Symbol])), "Last does not move again");
+    }
+
     private class CommandRecorder : IL2ApplicationCommands
     {
       public readonly List<Tuple<string, object>> Actions = new List<Tuple<string, object>>();
