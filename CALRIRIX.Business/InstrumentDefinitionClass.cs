@@ -38,6 +38,8 @@ namespace CALRIRIX.Business
     public DateTime? ExpiryDate { get; internal set; }
     public string PeriodPrompt { get; internal set; }
     public string MarketStatus { get; internal set; }
+    /// <summary>The instrument that stands for this one on charts, when the server names one.</summary>
+    public InstrumentDefinitionClass AltInstrument { get; internal set; }
 
     public bool IsBetting => false;
     public bool IsCFD => Type == InstrumentDefinitionType.OTC || Type == InstrumentDefinitionType.CURRENCY;

@@ -46,12 +46,15 @@ namespace CALRIRIX.CommonControls
       public readonly L2ContextMenuItemIDs ID;
       public readonly string Text;
       public readonly string ComponentName;
+      /// <summary>For the web pages: the CommonCommands.ShowWebPageFor command that opens it.</summary>
+      public readonly string Command;
 
-      public L2Item(L2ContextMenuItemIDs id, string text, string componentName)
+      public L2Item(L2ContextMenuItemIDs id, string text, string componentName, string command = null)
       {
         ID = id;
         Text = text;
         ComponentName = componentName;
+        Command = command;
       }
     }
 
@@ -64,11 +67,11 @@ namespace CALRIRIX.CommonControls
       new L2Item(L2ContextMenuItemIDs.AllPrices, "All Prices", "ALL_PRICES"),
       new L2Item(L2ContextMenuItemIDs.LiquidityHeatmap, "Liquidity Heatmap", "LIQUIDITY_HEATMAP"),
       new L2Item(L2ContextMenuItemIDs.BarChart, "Bar Chart", "BAR_CHART"),
-      new L2Item(L2ContextMenuItemIDs.LaunchTickCharts, "Tick Chart", "TICK_CHART"),
+      new L2Item(L2ContextMenuItemIDs.LaunchTickCharts, "Tick Chart", CommonCommands.WebPageComponent, "ChartScreen"),
       new L2Item(L2ContextMenuItemIDs.OpenClassicChart, "Classic Chart", "CLASSIC_CHART"),
       new L2Item(L2ContextMenuItemIDs.OpenCPView, "CP View", "CP_VIEW"),
-      new L2Item(L2ContextMenuItemIDs.OpenNews, "News", "NEWS"),
-      new L2Item(L2ContextMenuItemIDs.OpenReutersNews, "Reuters News", "REUTERS_NEWS"),
+      new L2Item(L2ContextMenuItemIDs.OpenNews, "News", CommonCommands.WebPageComponent, "NewsScreen"),
+      new L2Item(L2ContextMenuItemIDs.OpenReutersNews, "Reuters News", CommonCommands.WebPageComponent, "NewsScreen"),
       new L2Item(L2ContextMenuItemIDs.OpenTriggers, "Triggers", "TRIGGER"),
       new L2Item(L2ContextMenuItemIDs.SymbolFutures, "Futures", "FUTURES_NEW"),
       new L2Item(L2ContextMenuItemIDs.SymbolActiveDQ, "Active DQ", "ACTIVE_DQ"),
@@ -179,7 +182,10 @@ namespace CALRIRIX.CommonControls
       for (int i = 0; i < symbols.Count && i < SymbolLimit; i++)
       {
         Logger.LogInfo("Opening " + l2Item.ComponentName + " for " + symbols[i]);
-        L2Application.CreateComponent(l2Item.ComponentName, "<Symbol>" + symbols[i] + "</Symbol>");
+        if (l2Item.Command != null)
+          CommonCommands.ShowWebPageFor(l2Item.Command, symbols[i]);
+        else
+          L2Application.CreateComponent(l2Item.ComponentName, "<Symbol>" + symbols[i] + "</Symbol>");
       }
     }
   }

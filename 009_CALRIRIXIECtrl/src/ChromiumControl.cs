@@ -5,18 +5,20 @@ using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
 using System.Xml;
-using L2.Business.Rest.Session;
-using L2.GeneralFunctionLibrary;
-using L2.GeneralFunctionLibrary.Interfaces;
-using L2.GeneralFunctionLibrary.Launcher;
-using L2.GeneralFunctionLibrary.Logger;
-using L2.GeneralFunctionLibrary.Translator;
+using CALRIRIX.Business.Rest.Session;
+using CALRIRIX.GeneralFunctionLibrary;
+using CALRIRIX.GeneralFunctionLibrary.Interfaces;
+using CALRIRIX.GeneralFunctionLibrary.Launcher;
+using CALRIRIX.GeneralFunctionLibrary.Logger;
+using CALRIRIX.GeneralFunctionLibrary.Translator;
 using CALRIRIX.CommonControls;
-using L2.Business;
-using L2.GeneralFunctionLibrary.InstrumentDatabase;
+using CALRIRIX.Business;
+using CALRIRIX.Business.InstrumentDefinition.InstrumentTypes;
+using CALRIRIX.GeneralFunctionLibrary.InstrumentDatabase;
 using CefSharp;
 using CefSharp.WinForms;
 using CALRIRIX.IECtrl.Properties;
+using InstrumentDefinition = CALRIRIX.Business.InstrumentDefinitionClass;
 
 namespace CALRIRIX.IECtrl
 {
@@ -708,7 +710,7 @@ namespace CALRIRIX.IECtrl
 
         private void InstrumentUpdateEventHandler(IUpdate update)
         {
-            InstrumentDefinition instrument = update as InstrumentDefinition;
+            InstrumentDefinition instrument = (update as InstrumentDefinitionUpdate)?.Instrument;
             if (instrument != null)
             {
                 DisplayInstrumentName(instrument);
@@ -1012,7 +1014,7 @@ namespace CALRIRIX.IECtrl
 
             if (_acc != null)
             {
-                ((Business.UserManager)_acc).Dispose();
+                _acc.Dispose();
                 _acc = null;
             }
 

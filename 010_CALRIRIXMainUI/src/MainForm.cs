@@ -4,6 +4,7 @@ using System.Drawing;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
+using CALRIRIX.CommonControls;
 using CALRIRIX.GeneralFunctionLibrary.Launcher;
 using CALRIRIX.GeneralFunctionLibrary.Logger;
 using CALRIRIX.GeneralFunctionLibrary.Translator;
@@ -204,8 +205,8 @@ namespace CALRIRIX.MainUI
 
         /// <summary>
         /// "L2History"/"NewsHistory"/"ChartsHistory" add the object to that history; "L2Screen",
-        /// "NewsScreen" and "ChartScreen" add it too and open the screen; any other command opens the
-        /// component registered for it (Components.xml, Action).
+        /// "NewsScreen" and "ChartScreen" add it too and open the screen (NewsScreen and ChartScreen: the
+        /// web page window); any other command opens the component registered for it (Components.xml, Action).
         /// </summary>
         public void Action(string command, object parameter)
         {
@@ -222,7 +223,9 @@ namespace CALRIRIX.MainUI
                 history.Add(ToHistoryItem(parameter));
             if (history != null && historyName == command)
                 return;
-            if (!L2Application.LaunchForAction(command, parameter))
+            if (command == "ChartScreen" || command == "NewsScreen")
+                CommonCommands.ShowWebPage(command, parameter);
+            else if (!L2Application.LaunchForAction(command, parameter))
                 Logger.Log(LogLevel.WARNING, "No component is registered for the command '" + command + "'");
         }
 

@@ -128,8 +128,9 @@ namespace CALRIRIX.GeneralFunctionLibrary.Launcher
     /// <summary>
     /// Creates the component registered under the name, hands it its parameters and shows it.
     /// Returns the plug-in, or null (logged) when the name is unknown or its type cannot be created.
+    /// A plug-in made for an object (IL2DotNetLauncherPlugin2) is given obj (CreatePluginParams).
     /// </summary>
-    public static object CreateComponent(string componentName, string xmlArgs)
+    public static object CreateComponent(string componentName, string xmlArgs, object obj = null)
     {
       ComponentInfo info = FindComponent(componentName);
       if (info == null)
@@ -144,7 +145,7 @@ namespace CALRIRIX.GeneralFunctionLibrary.Launcher
         open.Window.Activate();
         return open.Instance;
       }
-      return Launch(info, xmlArgs, null, null);
+      return Launch(info, xmlArgs, obj, null);
     }
 
     /// <summary>

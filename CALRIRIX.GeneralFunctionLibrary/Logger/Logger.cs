@@ -47,6 +47,7 @@ namespace CALRIRIX.GeneralFunctionLibrary.Logger
     public void Debug(string format, params object[] args) { Write(LogLevel.DEBUG, m_name, Format(format, args), null); }
     public void Info(string format, params object[] args) { Write(LogLevel.INFO, m_name, Format(format, args), null); }
     public void Warn(string message, Exception ex = null) { Write(LogLevel.WARNING, m_name, message, ex); }
+    public void Warn(string format, params object[] args) { Write(LogLevel.WARNING, m_name, Format(format, args), null); }
     public void Error(string format, params object[] args) { Write(LogLevel.Error, m_name, Format(format, args), null); }
     public void Error(Exception ex) { Write(LogLevel.Error, m_name, ex.Message, ex); }
     public static bool IsDebugEnabled() { return Level <= LogLevel.DEBUG; }

@@ -19,10 +19,19 @@ namespace MarketServer
   {
     public const string EtdRoot = "ETDs";
 
+    private static readonly Dictionary<string, Action<HttpListenerContext>> s_paths =
+      new Dictionary<string, Action<HttpListenerContext>>(StringComparer.OrdinalIgnoreCase);
     private readonly List<InstrumentUpdate> m_updates = new List<InstrumentUpdate>();
     private Server m_server;
     private HttpListener m_listener;
     private long m_sequence;
+
+    /// <summary>Another part serves the paths that start with name ("web" for web/..., see WebPages).</summary>
+    public static void RegisterPath(string name, Action<HttpListenerContext> serve)
+    {
+      lock (s_paths)
+        s_paths[name] = serve;
+    }
 
     public void Start(Server server)
     {
@@ -86,6 +95,14 @@ namespace MarketServer
             reply = context.Request.HttpMethod == "POST" ? Apply(query) : WaitForUpdates(long.Parse(query["after"] ?? "-1", CultureInfo.InvariantCulture));
             break;
           default:
+            Action<HttpListenerContext> serve;
+            lock (s_paths)
+              s_paths.TryGetValue(context.Request.Url.AbsolutePath.Trim('/').Split('/')[0], out serve);
+            if (serve != null)
+            {
+              serve(context);
+              return;
+            }
             context.Response.StatusCode = 404;
             context.Response.Close();
             return;

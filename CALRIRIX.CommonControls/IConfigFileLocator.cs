@@ -1,0 +1,7 @@
+namespace CALRIRIX.CommonControls
+{
+  public interface IConfigFileLocator
+  {
+    string GetIEControlConfigPath(string environment);
+  }
+}
