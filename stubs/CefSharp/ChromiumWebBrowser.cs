@@ -203,7 +203,7 @@ namespace CefSharp.WinForms
       string text = Address + "\n" + m_status + "\n\n" + m_title + "\n\n" + m_text;
       foreach (string script in Scripts)
         text += "\n> " + script;
-      TextRenderer.DrawText(e.Graphics, text, Font, ClientRectangle, ForeColor, TextFormatFlags.WordBreak);
+      TextRenderer.DrawText(e.Graphics, text, Font, ClientRectangle, ForeColor, TextFormatFlags.WordBreak | TextFormatFlags.NoPrefix);
     }
   }
 }
