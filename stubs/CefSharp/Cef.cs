@@ -1,4 +1,6 @@
-// Stand-in for CefSharp: the engine start and stop. There is no engine; the settings are only kept.
+// Stand-in for CefSharp: the engine start and stop (at process exit with ShutdownOnExit). There is no
+// engine; the settings are only kept.
+using System;
 using System.Collections.Generic;
 using CefSharp.WinForms;
 
@@ -19,6 +21,8 @@ namespace CefSharp
     {
       Settings = settings;
       IsInitialized = true;
+      if (CefSharpSettings.ShutdownOnExit)
+        AppDomain.CurrentDomain.ProcessExit += (sender, e) => Shutdown();
       return true;
     }
 

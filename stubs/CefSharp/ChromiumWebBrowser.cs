@@ -181,12 +181,14 @@ namespace CefSharp.WinForms
       });
     }
 
-    /// <summary>Runs the action on the control's thread once it has a window, else at once.</summary>
+    /// <summary>Runs the action on the control's thread once it has a window, else at once (not once disposed).</summary>
     private void Show(Action action)
     {
+      if (IsDisposed || Disposing)
+        return;
       if (!IsHandleCreated)
         action();
-      else if (!IsDisposed && !Disposing)
+      else
         try
         {
           BeginInvoke(action);
