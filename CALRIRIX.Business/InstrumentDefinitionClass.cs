@@ -38,6 +38,8 @@ namespace CALRIRIX.Business
     public DateTime? ExpiryDate { get; internal set; }
     public string PeriodPrompt { get; internal set; }
     public string MarketStatus { get; internal set; }
+    /// <summary>The instrument that stands for this one on charts, when the server names one.</summary>
+    public InstrumentDefinitionClass AltInstrument { get; internal set; }
 
     public bool IsBetting => false;
     /// <summary>The user may view the instrument (its exchange is entitled or public).</summary>

@@ -21,15 +21,3 @@ namespace CALRIRIX.Business.Positions.Updates
     public string DealId { get; }
   }
 }
-
-namespace CALRIRIX.Business.Rest.Session
-{
-  /// <summary>The REST session of the user.</summary>
-  public class MainSessionView
-  {
-    public static MainSessionView Instance { get; } = new MainSessionView();
-
-    /// <summary>The loopback servers keep the MiFID II order records, so every session is compliant.</summary>
-    public bool IsMifid2Compliant => true;
-  }
-}

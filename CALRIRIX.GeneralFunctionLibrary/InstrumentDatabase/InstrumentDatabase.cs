@@ -1,10 +1,11 @@
 namespace CALRIRIX.GeneralFunctionLibrary.InstrumentDatabase
 {
-  /// <summary>The environment the program's servers belong to (all on loopback here).</summary>
+  /// <summary>Where the program's instruments come from: the broker's environment it works in (null for
+  /// the default one), which picks the environment's settings files (ConfigFileLocator).</summary>
   public class InstrumentDatabase
   {
-    public static InstrumentDatabase Instance { get; } = new InstrumentDatabase();
+    public static readonly InstrumentDatabase Instance = new InstrumentDatabase();
 
-    public string Environment => "Local";
+    public string Environment { get; set; }
   }
 }
