@@ -22,13 +22,18 @@ namespace CALRIRIX.Tests
   {
     private readonly string m_cwd = Environment.CurrentDirectory;
     private readonly string m_dir = Path.Combine(Path.GetTempPath(), "CALRIRIX.Tests.Trigger." + Guid.NewGuid().ToString("N"));
-    private readonly TriggerPage m_page;
-    private readonly TriggerControl m_board;
+    private TriggerPage m_page;
+    private TriggerControl m_board;
 
     public TriggerTests(MarketServerFixture server)
     {
       Directory.CreateDirectory(m_dir);
       Environment.CurrentDirectory = m_dir;
+      Open();
+    }
+
+    private void Open()
+    {
       new UniversalLauncher().LaunchTriggerPage(new[] { "VOD.L", "BARC.L", " ", "VOD.L", "BP.L" }, "Tab 1");
       m_page = L2Application.OpenComponents.OfType<TriggerPage>().Last();
       m_board = m_page.Controls.OfType<TriggerControl>().Single();
@@ -115,6 +120,23 @@ namespace CALRIRIX.Tests
       m_page.Show();
       var shown = Rows().ToDictionary(r => r.Symbol, Last);
       Assert.True(WaitFor(() => Rows().All(r => Last(r) != shown[r.Symbol])), "Last does not move again");
+    }
+
+    [Fact]
+    public void LayoutComesBackWhenThePageOpensAgain()
+    {
+      var menu = m_board.ContextMenuStrip;
+      ((ToolStripMenuItem)menu.Items[0]).DropDownItems["Bid"].PerformClick();
+      ((ToolStripMenuItem)menu.Items[1]).DropDownItems[3].PerformClick();
+      var chg = m_board.GetVisibleColumns().Single(c => c.Name == "Chg");
+      Mouse("OnMouseClick", new Point(chg.Offset + chg.Width / 2, RowData.HeaderRowHeight / 2), 1);
+      m_page.Close();
+      WaitFor(() => m_page.IsDisposed, 3000);
+
+      Open();
+      Assert.Equal(14f, m_board.FontSize);
+      Assert.Equal(new[] { "Symbol", "Bid", "Last", "Chg", "Spacer" }, m_board.GetVisibleColumns().Select(c => c.Name));
+      Assert.Equal(RowData.ESortMode.Chg, m_board.SortMode);
     }
 
     private class CommandRecorder : IL2ApplicationCommands
