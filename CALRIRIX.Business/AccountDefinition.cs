@@ -3,7 +3,7 @@ using System;
 namespace CALRIRIX.Business
 {
   /// <summary>A trading account of the user, as the server describes it.</summary>
-  public class AccountDefinition
+  public class AccountDefinition : AccountManagement.IAllocationIdentifier
   {
     public AccountDefinition(string account)
     {

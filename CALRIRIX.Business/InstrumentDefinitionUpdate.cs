@@ -1,10 +1,14 @@
+using System.Collections;
+using System.Collections.Generic;
 using CALRIRIX.GeneralFunctionLibrary;
+using CALRIRIX.GeneralFunctionLibrary.Fix;
 
 namespace CALRIRIX.Business
 {
   /// <summary>An instrument's definition has arrived (Instrument), or the server does not know the
-  /// symbol (Deleted, Instrument null, Text the server's reason).</summary>
-  public class InstrumentDefinitionUpdate : IUpdate
+  /// symbol (Deleted, Instrument null, Text the server's reason). It enumerates the fields it brings:
+  /// Symbol for a definition.</summary>
+  public class InstrumentDefinitionUpdate : IUpdate, IEnumerable<FixTag>
   {
     public InstrumentDefinitionUpdate(string symbol, InstrumentDefinitionClass instrument, string text)
     {
@@ -32,6 +36,17 @@ namespace CALRIRIX.Business
       Instrument = other.Instrument;
       Text = other.Text;
       return true;
+    }
+
+    public IEnumerator<FixTag> GetEnumerator()
+    {
+      if (Instrument != null)
+        yield return FixTag.Symbol;
+    }
+
+    IEnumerator IEnumerable.GetEnumerator()
+    {
+      return GetEnumerator();
     }
   }
 }

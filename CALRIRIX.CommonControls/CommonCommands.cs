@@ -1,3 +1,4 @@
+using CALRIRIX.Business;
 using CALRIRIX.GeneralFunctionLibrary.Launcher;
 
 namespace CALRIRIX.CommonControls
@@ -11,6 +12,14 @@ namespace CALRIRIX.CommonControls
       IL2ApplicationCommands commands = L2Application.Commands;
       if (commands != null && !string.IsNullOrEmpty(symbol))
         commands.Action("L2Screen", symbol);
+    }
+
+    /// <summary>Adds the instrument to a tick chart (the screen of the ChartScreen command).</summary>
+    public static void ShowTickChart(InstrumentDefinitionClass instrument)
+    {
+      IL2ApplicationCommands commands = L2Application.Commands;
+      if (commands != null && instrument != null)
+        commands.Action("ChartScreen", instrument);
     }
   }
 }

@@ -32,7 +32,8 @@ namespace CALRIRIX.CommonControls
         public enum State
         {
             Expanded,
-            Collapsed
+            Collapsed,
+            Contracted = Collapsed
         }
 
         public enum ETitleImagePlacement

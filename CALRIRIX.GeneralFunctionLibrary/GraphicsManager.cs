@@ -30,5 +30,11 @@ namespace CALRIRIX.GeneralFunctionLibrary
         return pen;
       }
     }
+
+    /// <summary>A one pixel frame of the given colour round the rectangle (the L2 screens' border).</summary>
+    public void DrawL2Border(Graphics g, int x, int y, int width, int height, Color colour)
+    {
+      g.DrawRectangle(CreatePen(colour, 1), x, y, width, height);
+    }
   }
 }

@@ -1,7 +1,6 @@
 using System;
 using CALRIRIX.Business.Pricing.Level2;
 using CALRIRIX.Business.TradeBook.DataModel;
-using CALRIRIX.GeneralFunctionLibrary.Extensions;
 
 namespace CALRIRIX.FenmeVan
 {

@@ -3,13 +3,12 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using CALRIRIX.GeneralFunctionLibrary;
-using CALRIRIX.GeneralFunctionLibrary.Logging;
+using CALRIRIX.GeneralFunctionLibrary.Launcher;
 using CALRIRIX.Business;
 using CALRIRIX.Business.Pricing;
 using CALRIRIX.Business.Pricing.Level2;
 using CALRIRIX.Business.Pricing.L1;
 using CALRIRIX.Business.OrderManager;
-using CALRIRIX.Business.FESL.RoutingServices;
 using CALRIRIX.GeneralFunctionLibrary.Fix;
 using CALRIRIX.Business.TradeBook.DataModel;
 using CALRIRIX.CommonControls;
@@ -24,7 +23,7 @@ namespace CALRIRIX.FenmeVan
         private PriceHandlerL1 _PricingL1 = null;
         private AccountManager _AccountMan = AccountManager.Instance;
 		private PluginParameters _parameters = null;
-        private CALRIRIX.Business.InstrumentDefinition _Definition = null;
+        private CALRIRIX.Business.InstrumentDefinitionClass _Definition = null;
         private PriceUpdateL1 _latestUpdate;
 		private bool disposed = false;
 
@@ -44,6 +43,7 @@ namespace CALRIRIX.FenmeVan
 		{        
 			InitializeComponent();
 
+            _handler.InstrumentUpdateEvent += _handler_InstrumentUpdateEvent;
             this.marketDepthGrid.DoubleClickDepth_Event += new CALRIRIX.GeneralFunctionLibrary.Delegates.TwoParamsDelegate<List<PriceDepthItem>, string>(marketDepthGrid_DoubleClickDepth_Event);
 
             _AccountMan.UpdateEvent += new CALRIRIX.GeneralFunctionLibrary.Delegates.SingleParamDelegate<CALRIRIX.GeneralFunctionLibrary.IUpdate>(_AccountMan_UpdateEvent);
@@ -122,7 +122,12 @@ namespace CALRIRIX.FenmeVan
                 {
                     this.sectionDealTicket.ExpandState = CALRIRIX.CommonControls.SectionControl.State.Expanded;
                 }
-
+                ILimitPrice ticket = this.DealTicket as ILimitPrice;
+                if (ticket != null)
+                {
+                    ticket.LimitPrice = _Definition.FormatPriceAsString(price);
+                    ((DealTickets.DealTicket)ticket).Quantity = qty;
+                }
 
             }
         }
@@ -391,6 +396,8 @@ namespace CALRIRIX.FenmeVan
                             GetInstrumentDefinitionSnapshot();
                             this.bidAskStrip1.Instrument = _Definition;
                             pricepanel.Instrument = _Definition;
+                            marketDepthGrid.Instrument = _Definition;
+                            if (this.ParentForm != null) this.ParentForm.Text = InstrumentName;
                             break;
                         default:
                             break;
@@ -737,7 +744,7 @@ namespace CALRIRIX.FenmeVan
 			IDealTicket dealTicket = this.DealTicket;
 			if (dealTicket != null)
 			{
-				Order order = dealTicket.Order;
+				L2Order_Fix order = dealTicket.Order;
 				if (order != null)
 				{
 					BaseOrder baseOrder = order.BaseOrder as BaseOrder;

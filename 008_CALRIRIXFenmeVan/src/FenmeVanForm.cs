@@ -78,7 +78,7 @@ namespace CALRIRIX.FenmeVan
                 PluginParam = new EditFenmeVanPluginParameters(order, additionalParameters);
                 return PluginParam;
             }
-            InstrumentDefinition fut = obj as InstrumentDefinition;
+            InstrumentDefinitionClass fut = obj as InstrumentDefinitionClass;
             if (fut != null)
             {
                 PluginParam = new FenmeVanPluginParameters(fut.Symbol, additionalParameters);
@@ -159,7 +159,7 @@ namespace CALRIRIX.FenmeVan
             }
             else
             {
-                InstrumentDefinition fut = obj as InstrumentDefinition;
+                InstrumentDefinitionClass fut = obj as InstrumentDefinitionClass;
                 if (fut != null)
                 {
                     PluginParam = new FenmeVanPluginParameters(fut.Symbol, PluginParam.Parameters);

@@ -17,7 +17,7 @@ namespace CALRIRIX.FenmeVan
             set;
         }
 
-        InstrumentDefinition Instrument
+        InstrumentDefinitionClass Instrument
         {
             get;
         }

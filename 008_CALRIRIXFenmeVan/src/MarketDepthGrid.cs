@@ -8,12 +8,11 @@ using Syncfusion.Windows.Forms.Grid;
 using Syncfusion.Windows.Forms.Grid.Grouping;
 using Syncfusion.Grouping;
 using CALRIRIX.Business;
-using CALRIRIX.Business.DBUtilities;
+using Pricing = CALRIRIX.Business.Pricing;
 using CALRIRIX.Business.Pricing.Level2;
 using CALRIRIX.GeneralFunctionLibrary;
 using CALRIRIX.GeneralFunctionLibrary.Delegates;
 using CALRIRIX.FenmeVan.DataSource;
-using AggregateDepthItem = CALRIRIX.Business.Pricing.Level2.AggregateDepthItem;
 using PriceDepthItem = CALRIRIX.Business.Pricing.Level2.PriceDepthItem;
 
 namespace CALRIRIX.FenmeVan {
@@ -59,7 +58,7 @@ namespace CALRIRIX.FenmeVan {
 
 
         [Browsable(false)]
-        public Business.InstrumentDefinition Instrument {
+        public Business.InstrumentDefinitionClass Instrument {
             get {
                 // Instrument is held by the manager, not by this control.
                 return _manager.Definition;

@@ -19,7 +19,7 @@ namespace CALRIRIX.FenmeVan
     {
         private PriceHandlerL1 _PricingL1 = null;
         private PriceUpdateL1 _latestUpdate;
-        private InstrumentDefinition _instrument;
+        private InstrumentDefinitionClass _instrument;
 
         private CALRIRIX.CommonControls.PriceLabel CurrentPrice;
         private CALRIRIX.CommonControls.PriceLabel NetChange;
@@ -137,7 +137,7 @@ namespace CALRIRIX.FenmeVan
 
         #region Property Set Accessor Methods
 
-        public InstrumentDefinition Instrument
+        public InstrumentDefinitionClass Instrument
         {
             set
             {

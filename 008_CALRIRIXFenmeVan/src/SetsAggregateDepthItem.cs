@@ -5,6 +5,7 @@ using CALRIRIX.Business.TradeBook;
 using CALRIRIX.Business.Pricing.Level2;
 using CALRIRIX.FenmeVan.DataSource;
 using CALRIRIX.GeneralFunctionLibrary;
+using DataModel = CALRIRIX.Business.TradeBook.DataModel;
 
 namespace CALRIRIX.FenmeVan {
 	/// <summary>

@@ -69,7 +69,7 @@ namespace CALRIRIX.FenmeVan
             lock (_list)
             {
                 int index = start;
-                if (index > 0)
+                if (index >= 0)
                 {
                     while (index < count && index < _list.Count)
                     {

@@ -235,6 +235,9 @@ namespace CALRIRIX.GeneralFunctionLibrary.Launcher
         object launchObject = obj;
         if (launchObject == null && details != null && !string.IsNullOrEmpty(details.PersistantObjectData))
           launchObject = details.PersistantObjectData;
+        // a screen opened by name for a symbol (<Symbol> in the arguments) is given that symbol
+        if (launchObject == null)
+          launchObject = new PluginParameters(open.Parameters).GetValue("Symbol");
         if (plugin2 != null && launchObject != null)
         {
           plugin.PluginParam = plugin2.CreatePluginParams(launchObject, open.Parameters);

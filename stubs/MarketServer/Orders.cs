@@ -37,6 +37,9 @@ namespace MarketServer
     }
 
     private readonly List<Order> m_orders = new List<Order>();
+
+    /// <summary>The working priced orders of a symbol as {0 buy / 1 sell, price, size left}, for other parts (depth).</summary>
+    public static Func<string, List<double[]>> WorkingLimits;
     private readonly Random m_random = new Random();
     private Server m_server;
     private Timer m_timer;
@@ -50,6 +53,12 @@ namespace MarketServer
       server.RegisterHandler("G", OnReplace);
       server.RegisterHandler("H", OnStatusRequest);
       AddEarlierDays();
+      WorkingLimits = symbol =>
+      {
+        lock (m_orders)
+          return m_orders.Where(o => o.Working && o.Price != 0 && string.Equals(o.Symbol, symbol, StringComparison.OrdinalIgnoreCase))
+            .Select(o => new[] { o.Buy ? 0 : 1, o.Price, o.Qty - o.Cum }).ToList();
+      };
       m_timer = new Timer(Tick, null, server.TickMilliseconds, server.TickMilliseconds);
     }
 

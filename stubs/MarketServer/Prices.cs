@@ -2,7 +2,8 @@
 // start price on a timer; bid, ask, last, volumes, high, low, open, close, net change and the market
 // status are derived from it and pushed to the clients subscribed to the symbol.
 //   V  MarketDataRequest (262=id, 263=1 subscribe / 2 unsubscribe, 55=symbol) -> W snapshot, then W on
-//      every move; an unknown symbol gets Y MarketDataRequestReject with a Text.
+//      every move; an unknown symbol gets Y MarketDataRequestReject with a Text. With 264=0 (the book)
+//      the request goes to Depth.cs.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -29,6 +30,9 @@ namespace MarketServer
 
     /// <summary>The current bid and ask of a symbol (null when unknown), for other parts (orders).</summary>
     public static Func<string, double[]> CurrentBidAsk;
+
+    /// <summary>Takes the requests for a symbol's book (264=0), for the part that keeps the books (depth).</summary>
+    public static Action<ClientSession, FixMessage> DepthRequest;
 
     public void Start(Server server)
     {
@@ -61,6 +65,11 @@ namespace MarketServer
 
     private void OnMarketDataRequest(ClientSession session, FixMessage msg)
     {
+      if (msg.Get(FixTag.MarketDepth) == "0" && DepthRequest != null)
+      {
+        DepthRequest(session, msg);
+        return;
+      }
       string symbol = msg.Get(FixTag.Symbol);
       Quote q;
       FixMessage snapshot = null;

@@ -11,12 +11,11 @@ using Syncfusion.Windows.Forms.Grid;
 
 namespace Syncfusion.Windows.Forms.Grid.Grouping
 {
-    public enum GridListBoxSelectionColorOptions { None, OnlyWhenGridNotFocused, ShowBackgroundColor }
-    public enum GridListBoxSelectionCurrentCellOptions { None, HideCurrentCell }
+    public enum GridListBoxSelectionColorOptions { None, OnlyWhenGridNotFocused, ShowBackgroundColor, Disabled }
+    public enum GridListBoxSelectionCurrentCellOptions { None, HideCurrentCell, Disabled }
     public enum GridColumnsMaxLengthStrategy { DefaultStringLength, MaxValueLength }
     public enum GridListChangedInsertRemoveBehavior { Invalidate, InvalidateAll, ScrollWithImmediateUpdate }
     public enum EngineCounters { All, FilteredRecords }
-    public enum EngineOptimizations { None, All }
 
     public enum GridTableCellType
     {
@@ -54,6 +53,10 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
         public GridTableDescriptor TableDescriptor { get; internal set; }
         /// <summary>The name of the parent table's column whose width this column takes.</summary>
         public string TrackWidthOfParentColumn { get; set; }
+        public bool AllowBlink { get; set; }
+        public bool AllowGroupByColumn { get; set; }
+        public bool AllowSort { get; set; } = true;
+        public bool ReadOnly { get; set; }
 
         public int Width
         {
@@ -126,6 +129,8 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
     {
         public bool ShowCaption { get; set; } = true;
         public bool ShowSummaries { get; set; }
+        public bool ShowColumnHeaders { get; set; } = true;
+        public bool ShowStackedHeaders { get; set; }
     }
 
     public class GridChildGroupOptions
@@ -135,6 +140,7 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
         public string CaptionSummaryRow { get; set; }
         public string CaptionText { get; set; }
         public bool ShowSummaries { get; set; }
+        public bool ShowCaption { get; set; } = true;
     }
 
     public class GridNestedTableGroupOptions
@@ -157,6 +163,13 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
         public bool ShowTableIndent { get; set; }
         public bool ShowTreeLines { get; set; }
         public bool AllowDragColumns { get; set; }
+        public bool AllowDropDownCell { get; set; }
+        public bool AllowMultiColumnSort { get; set; } = true;
+        /// <summary>False: a header click does not sort.</summary>
+        public bool AllowSortColumns { get; set; } = true;
+        public int DefaultColumnWidth { get; set; }
+        public bool DrawTextWithGdiInterop { get; set; }
+        public bool ShowRecordPlusMinus { get; set; } = true;
         public GridColumnsMaxLengthStrategy ColumnsMaxLengthStrategy { get; set; }
         public GridListBoxSelectionColorOptions ListBoxSelectionColorOptions { get; set; }
         public GridListBoxSelectionCurrentCellOptions ListBoxSelectionCurrentCellOptions { get; set; }
@@ -198,6 +211,10 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
         public GridAppearance Appearance { get; } = new GridAppearance();
         public GridTopLevelGroupOptions TopLevelGroupOptions { get; } = new GridTopLevelGroupOptions();
         public GridTableOptions TableOptions { get; } = new GridTableOptions();
+        public GridChildGroupOptions ChildGroupOptions { get; } = new GridChildGroupOptions();
+
+        /// <summary>The index among the visible columns of the table control's column (after the row header and the indents).</summary>
+        public int ColIndexToField(int colIndex) => colIndex - 1 - GroupedColumns.Count - (Relations.Count > 0 ? 1 : 0);
 
         /// <summary>Makes every column visible, in the order of Columns.</summary>
         public void ResetVisibleColumns()

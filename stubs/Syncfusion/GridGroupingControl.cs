@@ -258,6 +258,8 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
         public bool AutoPopulateRelations { get; set; }
         public bool BindToCurrencyManager { get; set; }
         public bool ShowNestedPropertiesFields { get; set; }
+        public ShowRelationFields ShowRelationFields { get; set; }
+        public bool CacheRecordValues { get; set; }
         public bool ShowNavigationBar { get; set; }
         public bool ShowNavigationBarToolTips { get; set; }
         public bool ThemesEnabled { get; set; }
@@ -713,6 +715,8 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
         private int _hoverRow = -1, _hoverCol = -1;
 
         public GridGroupingControl GroupingControl => _grid;
+        public GridTableDescriptor TableDescriptor => _grid.TableDescriptor;
+        public GridScrollbarMode VScrollBehavior { get; set; }
 
         public GridTableControl(GridModel model)
         {
@@ -903,7 +907,7 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
             HitTest(e.Location, out int row, out int col);
             if (row < 0 || col < 0 || !_grid.RaiseCellClick(row, col)) return;
             var cell = _grid.GetCells(row)[col];
-            if (cell.Type == GridTableCellType.ColumnHeaderCell && e.Button == MouseButtons.Left) SortBy(_grid.Table.Elements[row].ParentTableDescriptor, cell.Column);
+            if (cell.Type == GridTableCellType.ColumnHeaderCell && e.Button == MouseButtons.Left && _grid.TableOptions.AllowSortColumns) SortBy(_grid.Table.Elements[row].ParentTableDescriptor, cell.Column);
         }
 
         protected override void OnMouseDoubleClick(MouseEventArgs e)
@@ -939,6 +943,22 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
         {
             base.OnKeyDown(e);
             if (e.Control && e.KeyCode == Keys.C) Model.RaiseClipboardCopy();
+        }
+    }
+}
+
+namespace Syncfusion.Windows.Forms.Grid.Grouping
+{
+    /// <summary>A window listing the grid's table schema: each column's name, mapping name and header text.</summary>
+    public class GridGroupingControlSchemaBrowser : Form
+    {
+        public GridGroupingControlSchemaBrowser(GridGroupingControl grid)
+        {
+            Text = "Schema: " + grid.Name;
+            var list = new ListBox { Dock = DockStyle.Fill };
+            foreach (var column in grid.TableDescriptor.Columns)
+                list.Items.Add(column.Name + " (" + column.MappingName + ") " + column.HeaderText);
+            Controls.Add(list);
         }
     }
 }

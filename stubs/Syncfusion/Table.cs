@@ -31,6 +31,10 @@ namespace Syncfusion.Grouping
     using Syncfusion.Collections;
     using Syncfusion.Collections.BinaryTree;
 
+    [Flags]
+    public enum EngineOptimizations { None = 0, SortedInsertion = 1, Sorting = 2, VirtualizationCopyOnWrite = 4, All = 7 }
+    public enum ShowRelationFields { None }
+
     internal interface INamedDescriptor { string Name { get; } }
 
     /// <summary>A list of named descriptors raising Changing (Add/Remove) and Changed (Before/After) around each change.</summary>

@@ -16,6 +16,6 @@ namespace CALRIRIX.FenmeVan.DataSource
         List<PriceDepthItem> GetAskRows(Int32 start, Int32 count);
         List<PriceDepthItem> GetBidRows(Int32 start, Int32 count);
 
-        InstrumentDefinition Definition { get; set; }
+        InstrumentDefinitionClass Definition { get; set; }
     }
 }

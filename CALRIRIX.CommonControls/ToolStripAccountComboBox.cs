@@ -1,0 +1,47 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using CALRIRIX.Business;
+using CALRIRIX.Business.AccountManagement;
+
+namespace CALRIRIX.CommonControls
+{
+  /// <summary>A tool strip combo box of the user's accounts (loaded when first asked for).</summary>
+  public class ToolStripAccountComboBox : ToolStripComboBox
+  {
+    public bool OnlySelectSubAccounts { get; set; }
+    public bool ShowAccounts { get; set; } = true;
+    public bool ShowProfiles { get; set; }
+
+    public int Count
+    {
+      get { Fill(); return Items.Count; }
+    }
+
+    /// <summary>The chosen account, else the first one; null without accounts.</summary>
+    public IAllocationIdentifier SelectedAllocator
+    {
+      get
+      {
+        Fill();
+        return AccountManager.Instance.GetAccount((SelectedItem ?? (Items.Count > 0 ? Items[0] : null)) as string);
+      }
+    }
+
+    protected override void OnDropDown(EventArgs e)
+    {
+      Fill();
+      base.OnDropDown(e);
+    }
+
+    private void Fill()
+    {
+      if (Items.Count > 0 || !ShowAccounts)
+        return;
+      var manager = AccountManager.Instance;
+      var accounts = OnlySelectSubAccounts ? manager.SubAccounts : manager.SubAccounts.Concat(new AccountDefinition[] { manager.MasterAccount }.Where(a => a != null));
+      foreach (var account in accounts)
+        Items.Add(account.Account);
+    }
+  }
+}
