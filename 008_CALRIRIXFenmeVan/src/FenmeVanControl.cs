@@ -43,6 +43,9 @@ namespace CALRIRIX.FenmeVan
 		{        
 			InitializeComponent();
 
+            // The handle is made here, so that definitions arriving before the window shows are
+            // marshalled onto this thread.
+            this.CreateHandle();
             _handler.InstrumentUpdateEvent += _handler_InstrumentUpdateEvent;
             this.marketDepthGrid.DoubleClickDepth_Event += new CALRIRIX.GeneralFunctionLibrary.Delegates.TwoParamsDelegate<List<PriceDepthItem>, string>(marketDepthGrid_DoubleClickDepth_Event);
 
