@@ -152,8 +152,10 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
     {
         public GridSelectionFlags AllowSelection { get; set; } = GridSelectionFlags.Row;
         public int RecordRowHeight { get; set; } = 17;
-        public int CaptionRowHeight { get; set; } = 17;
-        public int ColumnHeaderRowHeight { get; set; } = 17;
+        private int _captionRowHeight = 17, _columnHeaderRowHeight = 17;
+        /// <summary>A negative height (-1) means the default one.</summary>
+        public int CaptionRowHeight { get => _captionRowHeight < 0 ? 17 : _captionRowHeight; set => _captionRowHeight = value; }
+        public int ColumnHeaderRowHeight { get => _columnHeaderRowHeight < 0 ? 17 : _columnHeaderRowHeight; set => _columnHeaderRowHeight = value; }
         public int RowHeaderWidth { get; set; } = 20;
         public int IndentWidth { get; set; } = 16;
         public Color SelectionBackColor { get; set; }
