@@ -25,7 +25,8 @@ namespace CALRIRIX.CommonControls
 
     /// <summary>
     /// A section title bar: a two-tone gradient with a title, an optional centre title and an
-    /// arrow; clicking it expands or collapses the section when that is allowed.
+    /// arrow; clicking it expands or collapses the section when that is allowed. ExpansionChanged
+    /// follows every change of ExpandState, by a click or by code.
     /// </summary>
     public class SectionControl : BaseControl
     {
@@ -85,7 +86,13 @@ namespace CALRIRIX.CommonControls
         public State ExpandState
         {
             get { return m_ExpandState; }
-            set { m_ExpandState = value; Invalidate(); }
+            set
+            {
+                if (m_ExpandState == value) return;
+                m_ExpandState = value;
+                Invalidate();
+                ExpansionChanged?.Invoke(this, new SectionClickedEventArgs(value));
+            }
         }
 
         protected override void OnClick(EventArgs e)
@@ -93,7 +100,6 @@ namespace CALRIRIX.CommonControls
             base.OnClick(e);
             if (!ExpansionAllowed) return;
             ExpandState = m_ExpandState == State.Expanded ? State.Collapsed : State.Expanded;
-            ExpansionChanged?.Invoke(this, new SectionClickedEventArgs(m_ExpandState));
         }
 
         protected override void OnMouseEnter(EventArgs e)

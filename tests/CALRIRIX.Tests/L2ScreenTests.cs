@@ -156,6 +156,34 @@ namespace CALRIRIX.Tests
     }
 
     [Fact]
+    public void OrderOpenedFromTheTradeBookIsAmendedInTheTicket()
+    {
+      var order = (Business.L2Order_Fix)Business.L2OrderManager.Instance.NewOrder(Business.InstrumentDefinitionService.Instance.GetInstrument("AAPL.O"));
+      order.AccountProfile = new Business.AccountDefinition("ACC001");
+      order.Side = new Business.OrderManager.OrderSide(GeneralFunctionLibrary.EnumTypes.TradeDirection.Buy);
+      order.Type = new Business.OrderManager.OrderType_Limit { LimitPrice = 100 };
+      order.Quantity = 3;
+      string orderRef, msg;
+      Assert.True(order.TryPlaceOrder(out orderRef, out msg), msg);
+      var placed = (Business.TradeBook.DataModel.BaseOrder)order.BaseOrder;
+      try
+      {
+        Assert.True(WaitFor(() => placed.StatusCode == "0"), "not working");
+        TradeBook.Instance.AmendOrder(placed);
+        m_form = L2Application.OpenComponents.OfType<FenmeVanForm>().Last();
+        Assert.True(WaitFor(() => Ticket != null && Ticket.Visible), "no amend ticket shown");
+        Assert.True(Ticket.Order.IsAmend);
+        Field<TextBox>(Ticket, "_size").Text = "5";
+        Field<Button>(Ticket, "_send").PerformClick();
+        Assert.True(WaitFor(() => placed.SizeTotal == 5), "not amended");
+      }
+      finally
+      {
+        TradeBook.Instance.Repository.CancelOrder(orderRef);
+      }
+    }
+
+    [Fact]
     public void TicketWithoutASizeRefusesToSend()
     {
       Open("BP.L", true);
