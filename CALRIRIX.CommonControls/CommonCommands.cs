@@ -14,12 +14,12 @@ namespace CALRIRIX.CommonControls
         commands.Action("L2Screen", symbol);
     }
 
-    /// <summary>Adds the instrument to a tick chart (the screen of the ChartScreen command).</summary>
+    /// <summary>Opens a tick chart of the instrument (the screen registered for the ChartScreen command).</summary>
     public static void ShowTickChart(InstrumentDefinitionClass instrument)
     {
       IL2ApplicationCommands commands = L2Application.Commands;
       if (commands != null && instrument != null)
-        commands.Action("ChartScreen", instrument);
+        commands.Action("ChartScreen", instrument.Symbol);
     }
   }
 }

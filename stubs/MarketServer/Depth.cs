@@ -24,7 +24,7 @@ namespace MarketServer
       public int Decimals;
       public Dictionary<string, double[]> Entries = new Dictionary<string, double[]>(); // id -> {side, price, size}
       public readonly Dictionary<double, long> Volumes = new Dictionary<double, long>();
-      public readonly Dictionary<ClientSession, string> Subscribers = new Dictionary<ClientSession, string>();
+      public readonly HashSet<Tuple<ClientSession, string>> Subscribers = new HashSet<Tuple<ClientSession, string>>(); // session, MDReqID
     }
 
     private readonly Dictionary<string, Book> m_books = new Dictionary<string, Book>(StringComparer.OrdinalIgnoreCase);
@@ -40,7 +40,7 @@ namespace MarketServer
       {
         lock (m_books)
           foreach (var book in m_books.Values)
-            book.Subscribers.Remove(session);
+            book.Subscribers.RemoveWhere(s => s.Item1 == session);
       };
       m_timer = new Timer(Tick, null, server.TickMilliseconds, server.TickMilliseconds);
     }
@@ -70,10 +70,10 @@ namespace MarketServer
         }
         if (msg.Get(FixTag.SubscriptionRequestType) == "2")
         {
-          book.Subscribers.Remove(session);
+          book.Subscribers.Remove(Tuple.Create(session, id));
           return;
         }
-        book.Subscribers[session] = id;
+        book.Subscribers.Add(Tuple.Create(session, id));
         foreach (var entry in book.Entries)
           session.Send(Entry(book, id, "0", entry.Key, entry.Value));
       }
@@ -101,8 +101,8 @@ namespace MarketServer
             foreach (var change in changes)
             {
               var msg = FixMessage.Parse(change.Value.Encode());
-              msg.Set(FixTag.MDReqID, subscriber.Value);
-              subscriber.Key.Send(msg);
+              msg.Set(FixTag.MDReqID, subscriber.Item2);
+              subscriber.Item1.Send(msg);
             }
         }
     }
