@@ -125,6 +125,7 @@ namespace CALRIRIX.FenmeVan
                 {
                     this.sectionDealTicket.ExpandState = CALRIRIX.CommonControls.SectionControl.State.Expanded;
                 }
+                // The ticket takes the level's price and the quantity worked out above.
                 ILimitPrice ticket = this.DealTicket as ILimitPrice;
                 if (ticket != null)
                 {

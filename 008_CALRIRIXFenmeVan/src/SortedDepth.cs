@@ -61,7 +61,7 @@ namespace CALRIRIX.FenmeVan
 
         /// <summary>
         /// Positions start through count-1 are returned, with count used as an end position and not
-        /// a length. A start of 0 returns nothing.
+        /// a length.
         /// </summary>
         public List<PriceDepthItem> GetList(int start, int count)
         {
