@@ -196,6 +196,21 @@ namespace CALRIRIX.Tests
     }
 
     [Fact]
+    public void ContextMenuLevel2ItemOpensTheScreenForTheSymbol()
+    {
+      using (var menu = new L2ContextMenu())
+      {
+        menu.Symbols.Add("BP.L");
+        menu.AddL2Items();
+        Assert.True(menu.L2ContextMenuItems[L2ContextMenuItemIDs.Level2].Enabled);
+        menu.L2ContextMenuItems[L2ContextMenuItemIDs.Level2].PerformClick();
+      }
+      m_form = L2Application.OpenComponents.OfType<FenmeVanForm>().Last();
+      Assert.True(WaitFor(() => m_form.Text == "BP"), m_form.Text);
+      Assert.Equal("NadexL2BP.L", ((IL2DotNetLauncherPlugin)m_form).DataID);
+    }
+
+    [Fact]
     public void UnknownSymbolLeavesTheScreenEmpty()
     {
       Open("NOSUCH.X");
