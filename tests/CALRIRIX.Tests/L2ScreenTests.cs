@@ -26,10 +26,12 @@ namespace CALRIRIX.Tests
   {
     private readonly string m_cwd = Environment.CurrentDirectory;
     private readonly string m_dir = Path.Combine(Path.GetTempPath(), "CALRIRIX.Tests.L2Screen." + Guid.NewGuid().ToString("N"));
+    private readonly MarketServerFixture m_server;
     private FenmeVanForm m_form;
 
     public L2ScreenTests(MarketServerFixture server)
     {
+      m_server = server;
       Directory.CreateDirectory(m_dir);
       Environment.CurrentDirectory = m_dir;
     }
@@ -114,6 +116,21 @@ namespace CALRIRIX.Tests
       Assert.Equal(asks.OrderBy(p => p), asks);
       Assert.True(bids[0] < asks[0]);
       Assert.True(WaitFor(() => Rows()[0].Bid_Price != bids[0] || Rows()[0].Ask_Price != asks[0]), "the book does not move");
+    }
+
+    [Fact]
+    public void DepthIsTakenAgainAfterTheLinkDrops()
+    {
+      Open("VOD.L");
+      Assert.True(WaitFor(() => Rows().Count >= 10), "no depth");
+      int levels = Rows().Count(r => !double.IsNaN(r.Bid_Price));
+      m_server.DropConnections();
+      Thread.Sleep(300);
+      var before = Rows().Select(r => r.Bid_Price).ToList();
+      Assert.True(WaitFor(() => !Rows().Select(r => r.Bid_Price).SequenceEqual(before)), "the book stays still");
+      var bids = Rows().Select(r => r.Bid_Price).Where(p => !double.IsNaN(p)).ToList();
+      Assert.Equal(bids.OrderByDescending(p => p), bids);
+      Assert.Equal(levels, bids.Count);
     }
 
     [Fact]
