@@ -38,6 +38,21 @@ namespace CALRIRIX.Business
     public DateTime? ExpiryDate { get; internal set; }
     public string PeriodPrompt { get; internal set; }
     public string MarketStatus { get; internal set; }
+    /// <summary>The smart order routing key its venues share (empty when it has none).</summary>
+    public string SOR_Value { get; internal set; } = string.Empty;
+    public string SiteType => InstrumentType;
+    public InstrumentDefinitionClass AltInstrument { get; internal set; }
+
+    public static string GetDisplaySymbolFromInstrument(InstrumentDefinitionClass instrument)
+    {
+      return instrument?.DisplaySymbol;
+    }
+
+    /// <summary>An instrument of the TEST exchange.</summary>
+    public static bool IsTest(InstrumentDefinitionClass instrument)
+    {
+      return instrument?.Exchange?.ExchangeID == "TEST";
+    }
 
     public bool IsBetting => false;
     public bool IsCFD => Type == InstrumentDefinitionType.OTC || Type == InstrumentDefinitionType.CURRENCY;

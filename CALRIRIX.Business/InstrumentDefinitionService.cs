@@ -151,6 +151,7 @@ namespace CALRIRIX.Business
       instrument.ScaleFactorFromFeed = double.IsNaN(scale) ? 1 : scale;
       instrument.PeriodPrompt = msg.Get(FixTag.Period);
       instrument.MarketStatus = msg.Get(FixTag.MarketStatus);
+      instrument.SOR_Value = msg.Get(FixTag.SORValue);
       string expiry = msg.Get(FixTag.ExpireDate);
       if (expiry.Length == 8)
         instrument.ExpiryDate = DateTime.ParseExact(expiry, "yyyyMMdd", CultureInfo.InvariantCulture);

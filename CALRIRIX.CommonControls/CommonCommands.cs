@@ -1,3 +1,4 @@
+using CALRIRIX.Business;
 using CALRIRIX.GeneralFunctionLibrary.Launcher;
 
 namespace CALRIRIX.CommonControls
@@ -11,6 +12,13 @@ namespace CALRIRIX.CommonControls
       IL2ApplicationCommands commands = L2Application.Commands;
       if (commands != null && !string.IsNullOrEmpty(symbol))
         commands.Action("L2Screen", symbol);
+    }
+
+    /// <summary>Opens the Reuters news (REUTERS_NEWS) of the instrument.</summary>
+    public static void ShowReutersNews(InstrumentDefinitionClass instrument)
+    {
+      if (instrument != null)
+        L2Application.CreateComponent("REUTERS_NEWS", "<Symbol>" + instrument.Symbol + "</Symbol>");
     }
   }
 }

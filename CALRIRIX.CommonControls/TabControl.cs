@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
+using CALRIRIX.CommonControls.EventArguments;
 
 namespace CALRIRIX.CommonControls
 {
@@ -20,6 +22,8 @@ namespace CALRIRIX.CommonControls
     /// <summary>Raised when the blank tab is clicked: the handler names the new tab and gives its control.</summary>
     public class TabAddingEventArgs : EventArgs
     {
+        /// <summary>"blank", or the Key of the new-tab option chosen.</summary>
+        public object Key { get; internal set; }
         public string Name { get; set; }
         public Control Control { get; set; }
     }
@@ -38,6 +42,11 @@ namespace CALRIRIX.CommonControls
 
         public string Name { get; internal set; }
         public Control Control { get; private set; }
+
+        public int Index
+        {
+            get { return m_Owner.Tabs.IndexOf(this); }
+        }
 
         public void Select()
         {
@@ -76,14 +85,29 @@ namespace CALRIRIX.CommonControls
                 get { return index >= 0 && index < m_Tabs.Count ? m_Tabs[index] : null; }
             }
 
-            internal int IndexOf(Tab tab)
+            public int IndexOf(Tab tab)
             {
                 return m_Tabs.IndexOf(tab);
             }
 
             public Tab Add(string name, Control control)
             {
-                return Add(name, control, false, -1);
+                return m_Tabs[Add(name, control, false, -1)];
+            }
+
+            /// <summary>Adds a tab at the end (append) or the start.</summary>
+            public int Add(string name, Control control, bool select, bool append)
+            {
+                return Add(name, control, select, append ? -1 : 0);
+            }
+
+            /// <summary>The name, or the name with the lowest number from 1 that no tab has.</summary>
+            public string GenerateUniqueName(string name)
+            {
+                if (this[name] == null) return name;
+                int i = 1;
+                while (this[name + " " + i] != null) i++;
+                return name + " " + i;
             }
 
             internal void Remove(Tab tab)
@@ -91,14 +115,14 @@ namespace CALRIRIX.CommonControls
                 m_Tabs.Remove(tab);
             }
 
-            /// <summary>Adds a tab at index (-1 or past the end appends) and selects it if asked.</summary>
-            public Tab Add(string name, Control control, bool select, int index)
+            /// <summary>Adds a tab at index (-1 or past the end appends) and selects it if asked; returns its index.</summary>
+            public int Add(string name, Control control, bool select, int index)
             {
                 var tab = new Tab(m_Owner, name, control);
                 if (index < 0 || index > m_Tabs.Count) m_Tabs.Add(tab);
                 else m_Tabs.Insert(index, tab);
                 m_Owner.OnTabAdded(tab, select);
-                return tab;
+                return m_Tabs.IndexOf(tab);
             }
         }
 
@@ -111,6 +135,14 @@ namespace CALRIRIX.CommonControls
 
         public event EventHandler<SelectionChangedEventArgs> SelectionChanged;
         public event EventHandler<TabAddingEventArgs> TabAdding;
+        public event EventHandler<TabRemovingEventArgs> TabRemoving;
+        public event EventHandler<TabRenamingEventArgs> TabRenaming;
+
+        /// <summary>The kinds of new tab the blank tab offers besides a blank one.</summary>
+        public List<NewTabOption> NewTabOptions { get; } = new List<NewTabOption>();
+
+        /// <summary>Items added to a tab's context menu.</summary>
+        public List<ToolStripMenuItem> CustomMenuOptions { get; } = new List<ToolStripMenuItem>();
 
         public TabControl()
         {
@@ -267,9 +299,20 @@ namespace CALRIRIX.CommonControls
             if (index < 0) return;
             if (index == m_Tabs.Count)
             {
-                var args = new TabAddingEventArgs();
-                TabAdding?.Invoke(this, args);
-                if (args.Control != null) m_Tabs.Add(args.Name, args.Control, true, -1);
+                if (NewTabOptions.Count == 0)
+                {
+                    AddNewTab("blank", DefaultTabName);
+                    return;
+                }
+                var options = new ContextMenuStrip();
+                options.Items.Add(BlankTabName ?? "Blank", null, (s, a) => AddNewTab("blank", DefaultTabName));
+                foreach (var group in NewTabOptions.GroupBy(o => o.Group))
+                {
+                    options.Items.Add(new ToolStripSeparator());
+                    foreach (NewTabOption option in group)
+                        options.Items.Add(option.Title, option.Image, (s, a) => AddNewTab(option.Key, option.Title));
+                }
+                options.Show(this, e.Location);
                 return;
             }
             SelectTab(m_Tabs[index]);
@@ -279,8 +322,16 @@ namespace CALRIRIX.CommonControls
                 Tab tab = m_Tabs[index];
                 if (EnableTabRenaming) menu.Items.Add("Rename", null, (s, a) => BeginRename(tab, m_HeaderBounds[index]));
                 if (EnableTabRemoval && m_Tabs.Count > 1) menu.Items.Add("Remove", null, (s, a) => RemoveTab(tab));
+                menu.Items.AddRange(CustomMenuOptions.ToArray());
                 if (menu.Items.Count > 0) menu.Show(this, e.Location);
             }
+        }
+
+        private void AddNewTab(object key, string name)
+        {
+            var args = new TabAddingEventArgs { Key = key, Name = name };
+            TabAdding?.Invoke(this, args);
+            if (args.Control != null) m_Tabs.Add(args.Name, args.Control, true, -1);
         }
 
         private void BeginRename(Tab tab, Rectangle bounds)
@@ -296,7 +347,11 @@ namespace CALRIRIX.CommonControls
         private void EndRename(Tab tab, TextBox box)
         {
             if (box.IsDisposed) return;
-            if (box.Text.Trim().Length > 0) tab.Name = box.Text.Trim();
+            if (box.Text.Trim().Length > 0 && box.Text.Trim() != tab.Name)
+            {
+                TabRenaming?.Invoke(this, new TabRenamingEventArgs(tab.Index, box.Text.Trim()));
+                tab.Name = box.Text.Trim();
+            }
             box.Dispose();
             DoTabStuff();
         }
@@ -304,6 +359,7 @@ namespace CALRIRIX.CommonControls
         private void RemoveTab(Tab tab)
         {
             int index = m_Tabs.IndexOf(tab);
+            TabRemoving?.Invoke(this, new TabRemovingEventArgs(index));
             m_Tabs.Remove(tab);
             m_Content.Controls.Remove(tab.Control);
             tab.Control.Dispose();

@@ -12,19 +12,15 @@ using CALRIRIX.Business;
 using CALRIRIX.Business.ScaleFactor;
 using CALRIRIX.Business.SORLookupService;
 using CALRIRIX.Business.OrderManager;
-using CALRIRIX.Business.MarketTickTable;
-using CALRIRIX.Business.PriceFindingTable;
 using CALRIRIX.Business.Pricing;
+using Pricing = CALRIRIX.Business.Pricing.Common;
 using CALRIRIX.Business.Pricing.L1;
 using CALRIRIX.Business.Rest.Session;
 using CALRIRIX.CommonControls;
-using CALRIRIX.CommonControls.Utils;
 using CALRIRIX.DataGrid;
 using CALRIRIX.GeneralFunctionLibrary;
 using CALRIRIX.GeneralFunctionLibrary.Delegates;
 using CALRIRIX.GeneralFunctionLibrary.Logger;
-using CALRIRIX.GeneralFunctionLibrary.Stopwatch;
-using CALRIRIX.GeneralFunctionLibrary.StringConversions;
 using CALRIRIX.GeneralFunctionLibrary.Translator;
 using CALRIRIX.VisualStyle;
 using CALRIRIX.VisualStyle.PreDefinedColours;
@@ -33,10 +29,8 @@ using CALRIRIX.WatchlistPro.Properties;
 using CALRIRIX.WatchlistPro.Types;
 using Xceed.Editors;
 using Xceed.Grid;
-using Xceed.Grid.Collections;
 using Xceed.Grid.Editors;
 using Xceed.Grid.Viewers;
-using Xceed.Utils.Collections;
 using DataRow = Xceed.Grid.DataRow;
 using HorizontalAlignment = Xceed.Grid.HorizontalAlignment;
 using Timer = System.Windows.Forms.Timer;
@@ -284,7 +278,7 @@ namespace CALRIRIX.WatchlistPro
             m_activated = true;
         }
 
-        public void OnInstrumentChanged(InstrumentDefinition newInstrument, InstrumentDefinition oldInstrument, StockElement element, bool subscribe)
+        public void OnInstrumentChanged(InstrumentDefinitionClass newInstrument, InstrumentDefinitionClass oldInstrument, StockElement element, bool subscribe)
         {
             if (subscribe)
             {
@@ -300,7 +294,7 @@ namespace CALRIRIX.WatchlistPro
             }
         }
 
-        private void AddHybridElement(InstrumentDefinition instrument, StockElement element)
+        private void AddHybridElement(InstrumentDefinitionClass instrument, StockElement element)
         {
             if (instrument != null)
             {
@@ -339,7 +333,7 @@ namespace CALRIRIX.WatchlistPro
             }
         }
 
-        private void RemoveHybridElement(InstrumentDefinition instrument, StockElement element)
+        private void RemoveHybridElement(InstrumentDefinitionClass instrument, StockElement element)
         {
             if (instrument != null)
             {
@@ -1117,7 +1111,7 @@ namespace CALRIRIX.WatchlistPro
                 foreach (var row in rows)
                 {
                     var element = row as StockElement;
-                    if (element != null && element.L2OrderFix != null && !InstrumentDefinition.IsTest(element.Instrument))
+                    if (element != null && element.L2OrderFix != null && !InstrumentDefinitionClass.IsTest(element.Instrument))
                     {
                         // The row counts as OTC unless it has an order and its instrument is not a
                         // test instrument by IsTest.
@@ -2245,13 +2239,13 @@ namespace CALRIRIX.WatchlistPro
             // per-row lookups can be served from what was already fetched.
             InstrumentDefinitionService.Instance.PreGetInstrumentsWithALT(new List<string>(lines));
 
-            var SORlookup = new Dictionary<string, InstrumentDefinition>();
+            var SORlookup = new Dictionary<string, InstrumentDefinitionClass>();
 
             var nodeSymbols = new List<string>();
 
             foreach (string symbol in lines)
             {
-                InstrumentDefinition instrumentDefinition;
+                InstrumentDefinitionClass instrumentDefinition;
                 InstrumentDefinitionService.Instance.GetInstrument(symbol, out instrumentDefinition);
                 if (instrumentDefinition != null)
                 {
@@ -2363,7 +2357,7 @@ namespace CALRIRIX.WatchlistPro
                     row.Cells["PriceLevel"].Value = (Double.TryParse(cellValues[2], out priceLevel) ? priceLevel : 0);
                     break;
                 case 3:
-                    InstrumentDefinition instrument;
+                    InstrumentDefinitionClass instrument;
                     if (InstrumentDefinitionService.Instance.GetInstrument(symbol, out instrument))
                     {
                         DisplayList orderTypes = instrument.Exchange.GetOrderTypes();
@@ -2679,7 +2673,7 @@ namespace CALRIRIX.WatchlistPro
                 var stockElement = parentRow as StockElement;
                 if (stockElement != null && stockElement.Instrument != null)
                 {
-                    _launcher.LaunchL2Screen(InstrumentDefinition.GetDisplaySymbolFromInstrument(stockElement.Instrument));
+                    _launcher.LaunchL2Screen(InstrumentDefinitionClass.GetDisplaySymbolFromInstrument(stockElement.Instrument));
                 }
             }
         }

@@ -15,8 +15,6 @@ using CALRIRIX.GeneralFunctionLibrary.RemoteConfigSystem;
 using CALRIRIX.GeneralFunctionLibrary.Translator;
 using CALRIRIX.WatchlistPro.Properties;
 using Xceed.Grid;
-using Xceed.Grid.Collections;
-using Xceed.Utils.Collections;
 using ToolTip = System.Windows.Forms.ToolTip;
 
 namespace CALRIRIX.WatchlistPro

@@ -48,7 +48,7 @@ namespace CALRIRIX.WatchlistPro
         {
             m_order = order;
 
-            Cells["columnSymbol"].Value = InstrumentDefinition.GetDisplaySymbolFromInstrument(order.Instrument);
+            Cells["columnSymbol"].Value = InstrumentDefinitionClass.GetDisplaySymbolFromInstrument(order.Instrument);
             
             // Without a short name, the venue cell keeps whatever it held before.
             if(order.Instrument.Exchange.GetProperty("ShortName") != null)
@@ -85,7 +85,7 @@ namespace CALRIRIX.WatchlistPro
             Cells["columnType"].Value = order.Type.ToString();
             Cells["columnSide"].Value = order.Side.Direction.ToString().ToUpper();
 
-            Cells["columnSide"].BackColor = (order.Side.Direction == Direction.Buy ? L2TradeColours.Buy : L2TradeColours.Sell);
+            Cells["columnSide"].BackColor = (order.Side.Direction == CALRIRIX.GeneralFunctionLibrary.EnumTypes.TradeDirection.Buy ? L2TradeColours.Buy : L2TradeColours.Sell);
         }
 
         /// <summary>

@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
 using CALRIRIX.Business;
-using CALRIRIX.Business.AccountManagement;
 using CALRIRIX.Business.OrderManager;
 using CALRIRIX.Business.OrderManager.OrderTypes;
 using CALRIRIX.Business.Pricing;
@@ -40,9 +39,9 @@ namespace CALRIRIX.WatchlistPro
         private double _lastNetChange = double.NaN;
         private double _lastMidChange = double.NaN;
 
-        private Dictionary<string, InstrumentDefinition> _instrumentLookup;
+        private Dictionary<string, InstrumentDefinitionClass> _instrumentLookup;
         private Timer _timer;
-        private InstrumentDefinition _instrument;
+        private InstrumentDefinitionClass _instrument;
         private PriceUpdateL1 _priceUpdate;
         private bool _dirty = false;
         private readonly InstrumentDefinition_Handler _instrumentHandler;
@@ -219,7 +218,7 @@ namespace CALRIRIX.WatchlistPro
         /// and TIF tables, then subscribes and refreshes the row. Assigning null or the same
         /// instance does nothing.
         /// </summary>
-        public InstrumentDefinition Instrument
+        public InstrumentDefinitionClass Instrument
         {
             get { return _instrument; }
             set
@@ -292,7 +291,7 @@ namespace CALRIRIX.WatchlistPro
             foreach (string venue in nodeList)
             {
                 string display = venue;
-                InstrumentDefinition vidInst;
+                InstrumentDefinitionClass vidInst;
                 if (InstrumentDefinitionService.Instance.GetInstrument(venue, out vidInst))
                 {
                     display = vidInst.Exchange.GetProperty("ShortName") ?? venue;
@@ -430,7 +429,7 @@ namespace CALRIRIX.WatchlistPro
                 foreach (string ven in symbols)
                 {
                     string display = ven;
-                    InstrumentDefinition vidInst;
+                    InstrumentDefinitionClass vidInst;
                     if (InstrumentDefinitionService.Instance.GetInstrument(ven, out vidInst))
                     {
                         display = vidInst.Exchange.GetProperty("ShortName") ?? ven;
@@ -572,7 +571,7 @@ namespace CALRIRIX.WatchlistPro
             {
                 Symbol = _stock;
 
-                InstrumentDefinition instr = null;
+                InstrumentDefinitionClass instr = null;
                 if (InstrumentLookup != null)
                 {
                     InstrumentLookup.TryGetValue(symbol, out instr);
@@ -609,7 +608,7 @@ namespace CALRIRIX.WatchlistPro
             {
                 // GetDisplaySymbolFromInstrument is called before the null test, so a row with
                 // text but no instrument depends on it accepting null.
-                string sym = InstrumentDefinition.GetDisplaySymbolFromInstrument(Instrument);
+                string sym = InstrumentDefinitionClass.GetDisplaySymbolFromInstrument(Instrument);
 
                 if (Instrument != null &&
                     sym != symbol)
@@ -639,7 +638,7 @@ namespace CALRIRIX.WatchlistPro
 
         private bool GetTickChartAvailStatus()
         {
-            InstrumentDefinition instr = SORLookup.SymbolObjectToParentInstrument
+            InstrumentDefinitionClass instr = SORLookup.SymbolObjectToParentInstrument
                 (Instrument);
             if (instr == null) return false;
 
@@ -657,7 +656,7 @@ namespace CALRIRIX.WatchlistPro
 
         public bool CanLaunchReutersNews()
         {
-            InstrumentDefinition instr = SORLookup.SymbolObjectToParentInstrument
+            InstrumentDefinitionClass instr = SORLookup.SymbolObjectToParentInstrument
                 (Instrument);
 
             return instr != null && instr.Type == InstrumentDefinitionType.EQUITY;
@@ -1018,7 +1017,7 @@ namespace CALRIRIX.WatchlistPro
                                     {
                                         #region Handle Stock Name
 
-                                        string value = InstrumentDefinition.GetDisplaySymbolFromInstrument(Instrument);
+                                        string value = InstrumentDefinitionClass.GetDisplaySymbolFromInstrument(Instrument);
                                         if (Cells["Symbol"].Value.ToString() != value)
                                         {
                                             Cells["Symbol"].Value = value;
@@ -1610,7 +1609,7 @@ namespace CALRIRIX.WatchlistPro
             get { return TIFs; }
         }
 
-        public Dictionary<string, InstrumentDefinition> InstrumentLookup
+        public Dictionary<string, InstrumentDefinitionClass> InstrumentLookup
         {
             get { return _instrumentLookup; }
             set { _instrumentLookup = value; }
@@ -1688,7 +1687,7 @@ namespace CALRIRIX.WatchlistPro
         public class WLPVenue
         {
             #region constructor
-            public WLPVenue(string display, string value, InstrumentDefinition instrument)
+            public WLPVenue(string display, string value, InstrumentDefinitionClass instrument)
             {
                 _display = display;
                 _val = value;
@@ -1698,8 +1697,8 @@ namespace CALRIRIX.WatchlistPro
 
             #region public params
 
-            private InstrumentDefinition _instrument;
-            public InstrumentDefinition Instrument
+            private InstrumentDefinitionClass _instrument;
+            public InstrumentDefinitionClass Instrument
             {
                 get { return _instrument; }
                 set { _instrument = value; }
@@ -1773,7 +1772,7 @@ namespace CALRIRIX.WatchlistPro
                     
                 order.Instrument = Instrument;
                 // Only "buy" (any case) makes a buy. Any other side text becomes a sell.
-                order.Side = new OrderSide((string.Compare(Cells["Side"].Value.ToString(), "buy", StringComparison.OrdinalIgnoreCase) == 0) ? CALRIRIX.Business.TradeBook.DataModel.Direction.Buy : CALRIRIX.Business.TradeBook.DataModel.Direction.Sell);
+                order.Side = new OrderSide((string.Compare(Cells["Side"].Value.ToString(), "buy", StringComparison.OrdinalIgnoreCase) == 0) ? CALRIRIX.GeneralFunctionLibrary.EnumTypes.TradeDirection.Buy : CALRIRIX.GeneralFunctionLibrary.EnumTypes.TradeDirection.Sell);
                 order.MarketPrices = PriceUpdate;
 
                 if (Cells["OrderType"].Value == null || Cells["Valid"].Value == null) return;
@@ -1804,13 +1803,13 @@ namespace CALRIRIX.WatchlistPro
 
                 string sTIF = Cells["Valid"].Value.ToString();
 
-                TimeInForce tif = TimeInForces.ClassFactory.CreateInstance(sTIF) as TimeInForce;
+                TimeInForce tif = Business.OrderManager.TimeInForces.ClassFactory.CreateInstance(sTIF) as TimeInForce;
 
                 if (tif == null)
                 {
                     // if null we need to grab the correct key from the instrument manager. Hard-coding this is bad.
                     sTIF = GetTifFromName(sTIF, sOrderType);
-                    tif = TimeInForces.ClassFactory.CreateInstance(sTIF) as TimeInForce;
+                    tif = Business.OrderManager.TimeInForces.ClassFactory.CreateInstance(sTIF) as TimeInForce;
 
                     if (tif == null) return;
                 }

@@ -4,7 +4,6 @@ using CALRIRIX.Business;
 using CALRIRIX.VisualStyle.PreDefinedColours;
 using Xceed.Editors;
 using Xceed.Grid;
-using Xceed.Grid.Collections;
 using Xceed.Grid.Editors;
 
 namespace CALRIRIX.WatchlistPro
@@ -49,7 +48,7 @@ namespace CALRIRIX.WatchlistPro
         /// Returns a shared editor, not a copy, so the drop-down size set here applies to every
         /// cell using it. If no branch matches, a new empty editor is returned.
         /// </summary>
-        internal ComboBoxEditor GetComboBox(InstrumentDefinition instrument, CellList cells)
+        internal ComboBoxEditor GetComboBox(InstrumentDefinitionClass instrument, CellList cells)
         {
             var comboBoxEditor = new ComboBoxEditor();
 

@@ -8,7 +8,6 @@ using CALRIRIX.Business.OrderManager.Orders;
 using CALRIRIX.Business.TradeBook.DataModel;
 using CALRIRIX.CommonControls;
 using CALRIRIX.DataGrid;
-using CALRIRIX.GeneralFunctionLibrary.Collections;
 using CALRIRIX.GeneralFunctionLibrary.Logger;
 using CALRIRIX.GeneralFunctionLibrary.Translator;
 using CALRIRIX.VisualStyle.PreDefinedColours;
@@ -16,7 +15,6 @@ using CALRIRIX.WatchlistPro.Properties;
 using Xceed.Grid;
 using Xceed.Grid.Editors;
 using Xceed.Grid.Viewers;
-using Xceed.Utils.Collections;
 
 namespace CALRIRIX.WatchlistPro
 {

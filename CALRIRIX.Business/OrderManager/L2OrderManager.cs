@@ -42,7 +42,7 @@ namespace CALRIRIX.Business
     }
   }
 
-  public abstract class L2Order
+  public abstract partial class L2Order
   {
     private InstrumentDefinitionClass m_instrument;
 
@@ -60,11 +60,11 @@ namespace CALRIRIX.Business
     public bool IsAmend { get; internal set; }
 
     /// <summary>The trade book order once placed (or the order amended); its status follows the server.</summary>
-    public object BaseOrder { get; internal set; }
+    public BaseOrder BaseOrder { get; internal set; }
   }
 
   /// <summary>An order ticket sent to the order server over FIX.</summary>
-  public class L2Order_Fix : L2Order
+  public partial class L2Order_Fix : L2Order
   {
     public AccountDefinition AccountProfile { get; set; }
     public OrderSide Side { get; set; }

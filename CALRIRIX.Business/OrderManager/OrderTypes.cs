@@ -32,6 +32,12 @@ namespace CALRIRIX.Business.OrderManager
     double StopPrice { get; set; }
   }
 
+  /// <summary>An order sent in tranches of TranchSize.</summary>
+  public interface IOrderType_TranchQty
+  {
+    double TranchSize { get; set; }
+  }
+
   /// <summary>An order type by its FIX OrdType (40) code, with the time in force it is sent with.</summary>
   public abstract class OrderType
   {
@@ -44,6 +50,13 @@ namespace CALRIRIX.Business.OrderManager
     public string ID { get; }
     public string FullName { get; }
     public TimeInForce TimeInForce { get; set; } = new TimeInForce("0", "DAY");
+    /// <summary>The literal the order entry screen marks the order with.</summary>
+    public string OrderTypeLiteral { get; set; }
+
+    public override string ToString()
+    {
+      return FullName;
+    }
   }
 
   public class OrderType_Market : OrderType
@@ -81,6 +94,11 @@ namespace CALRIRIX.Business.OrderManager
 
     public string ID { get; }
     public string FullName { get; }
+
+    public override string ToString()
+    {
+      return FullName;
+    }
   }
 
   public interface ITimeInForce_Date

@@ -12,7 +12,7 @@ namespace CALRIRIX.Business.ScaleFactor
     private static readonly ScaleFactorService s_instance = new ScaleFactorService();
     private readonly Dictionary<string, double> m_cache = new Dictionary<string, double>(StringComparer.OrdinalIgnoreCase);
 
-    public event EventHandler ScaleFactorCacheUpdated;
+    public event EventHandler<ScalingFactorUpdatedEventArgs> ScaleFactorCacheUpdated;
 
     public static ScaleFactorService Instance => s_instance;
 
@@ -49,7 +49,6 @@ namespace CALRIRIX.Business.ScaleFactor
       if (missing.Count > 0)
         System.Threading.ThreadPool.QueueUserWorkItem(state =>
         {
-          bool added = false;
           foreach (string symbol in missing)
           {
             var instrument = InstrumentDefinitionService.Instance.GetInstrument(symbol);
@@ -57,10 +56,8 @@ namespace CALRIRIX.Business.ScaleFactor
               continue;
             lock (m_cache)
               m_cache[symbol] = instrument.ScaleFactorFromFeed;
-            added = true;
+            ScaleFactorCacheUpdated?.Invoke(this, new ScalingFactorUpdatedEventArgs(symbol, instrument.ScaleFactorFromFeed));
           }
-          if (added)
-            ScaleFactorCacheUpdated?.Invoke(this, EventArgs.Empty);
         });
       return known;
     }

@@ -98,6 +98,7 @@ namespace CALRIRIX.GeneralFunctionLibrary.Fix
     AccountName = 5030,
     AccountType = 5031,
     Permissions = 5032,
-    UserName = 5033
+    UserName = 5033,
+    SORValue = 5034
   }
 }

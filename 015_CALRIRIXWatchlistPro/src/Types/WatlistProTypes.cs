@@ -5,7 +5,7 @@ namespace CALRIRIX.WatchlistPro.Types
     /// <summary>
     /// The new instrument comes before the old one; argument order matters.
     /// </summary>
-    public delegate void InstrumentChangedNotifier(InstrumentDefinition newInstrument, InstrumentDefinition oldInstrument, StockElement element, bool subscribe);
+    public delegate void InstrumentChangedNotifier(InstrumentDefinitionClass newInstrument, InstrumentDefinitionClass oldInstrument, StockElement element, bool subscribe);
     /// <summary>
     /// Invalid is value zero, so an unset StockStatus reads as Invalid.
     /// </summary>

@@ -16,7 +16,7 @@ namespace CALRIRIX.Business.TradeBook.DataModel
     internal string LastClOrdId { get; set; }
     /// <summary>The server's OrderID (37).</summary>
     public string OrderId { get; internal set; }
-    public string DealID => OrderId;
+    public string DealID => ClientOrderId;
     public string Symbol { get; internal set; }
     public string SymbolSfx { get; internal set; } = string.Empty;
     public string Account { get; internal set; }

@@ -1,0 +1,65 @@
+using CALRIRIX.Business.OrderManager;
+using CALRIRIX.Business.OrderManager.Orders;
+using CALRIRIX.Business.Pricing.L1;
+using CALRIRIX.Business.TradeBook.DataModel;
+using CALRIRIX.GeneralFunctionLibrary.Delegates;
+
+namespace CALRIRIX.Business
+{
+  public abstract partial class L2Order
+  {
+    /// <summary>Raised after each update of the placed order (on the connection's thread).</summary>
+    public event SingleParamDelegate<L2Order> BaseOrderUpdateEvent;
+
+    /// <summary>The prices of the instrument when the ticket was made.</summary>
+    public PriceUpdateL1 MarketPrices { get; set; }
+
+    /// <summary>The state of the ticket's order: queued until placed, then as the server reports it.</summary>
+    public EOrderState GetStatusFromOrder()
+    {
+      if (BaseOrder == null)
+        return EOrderState.OrderQueued;
+      if (BaseOrder.currentOrderStatus == "6")
+        return EOrderState.OrderPendingCancel;
+      switch (BaseOrder.StatusCode)
+      {
+        case "A": return EOrderState.OrderSent;
+        case "0": return EOrderState.OrderAcknowledged;
+        case "1": return EOrderState.Partial;
+        case "2": return EOrderState.Filled;
+        case "5": return EOrderState.Replaced;
+        case "8": return EOrderState.Failed;
+        default: return EOrderState.Cancelled;
+      }
+    }
+
+    /// <summary>Asks the server to cancel the placed order.</summary>
+    public void DeleteOrder()
+    {
+      if (BaseOrder != null)
+        TradeBook.TradeBook.Instance.Repository.CancelOrder(BaseOrder.ClientOrderId);
+    }
+
+    protected void FollowBaseOrder()
+    {
+      BaseOrder.OrderUpdateEvent += (order, previous) => BaseOrderUpdateEvent?.Invoke(this);
+    }
+  }
+
+  public partial class L2Order_Fix
+  {
+    /// <summary>Smart order routing across the instrument's venues.</summary>
+    public bool SOR { get; set; }
+
+    /// <summary>Places the order; BaseOrder (with its DealID) is set when this returns. The order id
+    /// is the client order id to use, or null for a new one.</summary>
+    public bool PlaceOrderWithOptionalOrderId(string orderId)
+    {
+      string orderRef, msg;
+      if (!TryPlaceOrder(out orderRef, out msg))
+        return false;
+      FollowBaseOrder();
+      return true;
+    }
+  }
+}
