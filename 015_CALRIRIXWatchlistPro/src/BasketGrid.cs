@@ -9,6 +9,8 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using CALRIRIX.Business;
+using CALRIRIX.Business.InstrumentDefinition.InstrumentTypes;
+using CALRIRIX.Business.InstrumentDefinition.InstrumentTypes.Futures;
 using CALRIRIX.Business.ScaleFactor;
 using CALRIRIX.Business.SORLookupService;
 using CALRIRIX.Business.OrderManager;

@@ -6,6 +6,8 @@ using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
 using CALRIRIX.Business;
+using CALRIRIX.Business.InstrumentDefinition.InstrumentTypes;
+using CALRIRIX.Business.InstrumentDefinition.InstrumentTypes.Futures;
 using CALRIRIX.Business.OrderManager;
 using CALRIRIX.Business.OrderManager.OrderTypes;
 using CALRIRIX.Business.Pricing;

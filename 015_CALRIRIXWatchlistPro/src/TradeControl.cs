@@ -132,7 +132,7 @@ namespace CALRIRIX.WatchlistPro
 
             tradeGridControl.SetGridStyle();
 
-            tradeGridControl.ForeColor = PreDefinedColours.L2ScreenColours.L2ForeColor;
+            tradeGridControl.ForeColor = VisualStyle.PreDefinedColours.L2ScreenColours.L2ForeColor;
             tradeGridControl.AllowDrop = false;
 
             tradeGridControl.Columns["columnValid"].HorizontalAlignment = Xceed.Grid.HorizontalAlignment.Left;
@@ -142,7 +142,7 @@ namespace CALRIRIX.WatchlistPro
             //set default values (because there is no Designer for cells)
             var cancelButtonControl = new GraphicsButton
                                       {
-                                          LabelColor = PreDefinedColours.L2ScreenColours.L2ForeColor,
+                                          LabelColor = VisualStyle.PreDefinedColours.L2ScreenColours.L2ForeColor,
                                           LabelText = Resources.CANCEL_ORDER,
                                           MinimumSize = new Size(0, 0),
                                           Normal = Resources.TradeButton,
@@ -154,7 +154,7 @@ namespace CALRIRIX.WatchlistPro
 
             var removeButtonControl = new GraphicsButton
                                       {
-                                          LabelColor = PreDefinedColours.L2ScreenColours.L2ForeColor,
+                                          LabelColor = VisualStyle.PreDefinedColours.L2ScreenColours.L2ForeColor,
                                           LabelText = Resources.CANCEL_ORDER,
                                           MinimumSize = new Size(0, 0),
                                           Normal = Resources.TradeButton,
@@ -191,7 +191,7 @@ namespace CALRIRIX.WatchlistPro
             tradeGridControl.Columns["columnAction"].CellEditorManager.ActivatingControl += ActionButtonsCellEditor_ActivatingControl;
             tradeGridControl.Columns["columnAction"].CellEditorManager.DeactivatingControl += ActionButtonsCellEditor_DeactivatingControl;
 
-            tradeGridControl.Columns["columnAction"].BackColor = PreDefinedColours.L2ScreenColours.L2BackColor;
+            tradeGridControl.Columns["columnAction"].BackColor = VisualStyle.PreDefinedColours.L2ScreenColours.L2BackColor;
 
             tradeGridControl.Columns["columnOrderID"].Tag = true;
             tradeGridControl.Columns["columnStatus"].Tag = true;

@@ -99,6 +99,8 @@ namespace CALRIRIX.GeneralFunctionLibrary.Fix
     AccountType = 5031,
     Permissions = 5032,
     UserName = 5033,
-    SORValue = 5034
+    SORValue = 5034,
+    OrderStatus = OrdStatus,
+    RejectReason = OrdRejReason
   }
 }

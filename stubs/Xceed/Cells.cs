@@ -1,5 +1,6 @@
 // Stand-in for Xceed Grid for WinForms (columns and cells), written from the project's calls.
 using System;
+using System.Linq;
 using System.Drawing;
 using System.Windows.Forms;
 using Xceed.Grid.Editors;
@@ -7,7 +8,7 @@ using Xceed.Grid.Viewers;
 
 namespace Xceed.Grid
 {
-  public class Column
+  public class Column : GridElement
   {
     private int m_width = 100;
 
@@ -26,15 +27,53 @@ namespace Xceed.Grid
       DataType = dataType;
     }
 
-    public GridControl GridControl { get; internal set; }
+    private CellEditorManager m_cellEditorManager;
+    private int m_visibleIndex = -1;
+
+    public event EventHandler VisibleIndexChanged;
+
+    public int Index
+    {
+      get { return GridControl != null ? GridControl.Columns.IndexOf(this) : -1; }
+    }
+    public bool Fixed { get; set; }
+    public bool CanBeGrouped { get; set; } = true;
+    public bool CanBeSorted { get; set; } = true;
+    public VerticalAlignment VerticalAlignment { get; set; }
+    public CellEditorDisplayConditions CellEditorDisplayConditions { get; set; }
     public string FieldName { get; private set; }
     public Type DataType { get; private set; }
-    public object Tag { get; set; }
-    public bool Visible { get; set; } = true;
-    public int VisibleIndex { get; set; } = -1;
+    public int VisibleIndex
+    {
+      get { return m_visibleIndex; }
+      set
+      {
+        if (m_visibleIndex == value)
+          return;
+        var raise = m_visibleIndex >= 0;
+        m_visibleIndex = value;
+        GridControl?.Invalidate();
+        if (raise)
+          VisibleIndexChanged?.Invoke(this, EventArgs.Empty);
+      }
+    }
     public SortDirection SortDirection { get; set; }
     public CellViewerManager CellViewerManager { get; set; }
-    public CellEditorManager CellEditorManager { get; set; }
+    /// <summary>The column's editor: a text box editor unless another is set.</summary>
+    public CellEditorManager CellEditorManager
+    {
+      get { return m_cellEditorManager ?? (m_cellEditorManager = new CellEditorManager(new Xceed.Editors.WinTextBox(), "Text", true, true)); }
+      set { m_cellEditorManager = value; }
+    }
+
+    /// <summary>The width the column's title and values need.</summary>
+    public int GetFittedWidth()
+    {
+      var font = GridControl?.Font ?? Control.DefaultFont;
+      var widths = new[] { TextRenderer.MeasureText(Title ?? string.Empty, font).Width }
+        .Concat(GridControl == null ? Enumerable.Empty<int>() : GridControl.DataRows.Select(r => TextRenderer.MeasureText(Convert.ToString(r.Cells[FieldName]?.Value), font).Width));
+      return widths.Max() + 8;
+    }
     public bool ReadOnly { get; set; }
     public HorizontalAlignment HorizontalAlignment { get; set; }
 
@@ -66,8 +105,41 @@ namespace Xceed.Grid
     }
   }
 
-  public class Cell : GridElement
+  public class LeavingEditEventArgs : EventArgs
   {
+    public bool Cancel { get; set; }
+  }
+
+  public class Cell : VisualGridElement
+  {
+    private CellEditorManager m_cellEditorManager;
+
+    public bool ReadOnly { get; set; }
+    public bool CanBeCurrent { get; set; } = true;
+    public bool AllowDrop { get; set; }
+    public string AccessibleName { get; set; }
+    public CellEditorDisplayConditions CellEditorDisplayConditions { get; set; }
+    public HorizontalAlignment HorizontalAlignment { get; set; }
+
+    /// <summary>The cell's own viewer, else the column's.</summary>
+    public CellViewerManager CellViewerManager { get; set; }
+
+    /// <summary>The cell's own editor, else the column's.</summary>
+    public CellEditorManager CellEditorManager
+    {
+      get { return m_cellEditorManager ?? ParentColumn?.CellEditorManager; }
+      set { m_cellEditorManager = value; }
+    }
+
+    /// <summary>The control that edits the cell.</summary>
+    public Control CellEditorControl
+    {
+      get { return CellEditorManager?.TemplateControl; }
+    }
+
+    /// <summary>Raised before the edit of the cell is committed; Cancel keeps the cell in edit.</summary>
+    public event EventHandler<LeavingEditEventArgs> LeavingEdit;
+
     private Color m_backColor = Color.Empty;
     private Color m_foreColor = Color.Empty;
     private Font m_font;
@@ -126,7 +198,7 @@ namespace Xceed.Grid
     }
 
     /// <summary>The cell's own colour; else the selection colour on a selected data row; else the row's.</summary>
-    public Color BackColor
+    public override Color BackColor
     {
       get
       {
@@ -137,7 +209,7 @@ namespace Xceed.Grid
       set { m_backColor = value; Invalidate(); }
     }
 
-    public Color ForeColor
+    public override Color ForeColor
     {
       get
       {
@@ -152,16 +224,6 @@ namespace Xceed.Grid
     {
       get { return m_font ?? ParentRow?.Font ?? Control.DefaultFont; }
       set { m_font = value; Invalidate(); }
-    }
-
-    public void ResetBackColor()
-    {
-      BackColor = Color.Empty;
-    }
-
-    public void ResetForeColor()
-    {
-      ForeColor = Color.Empty;
     }
 
     public void Invalidate()
@@ -205,8 +267,9 @@ namespace Xceed.Grid
     /// <summary>Shows the column's editor over the cell.</summary>
     public void EnterEdit()
     {
-      var editor = ParentColumn?.CellEditorManager;
-      if (GridControl == null || editor == null || ParentColumn.ReadOnly || GridControl.EditedCell == this)
+      var editor = CellEditorManager;
+      if (GridControl == null || editor == null || ParentColumn.ReadOnly || ReadOnly || (ParentRow?.ReadOnly ?? false)
+          || (CellEditorDisplayConditions & CellEditorDisplayConditions.ForcedReadOnly) != 0 || GridControl.EditedCell == this)
         return;
       GridControl.EditedCell?.LeaveEdit(true);
       GridControl.EditedCell = this;
@@ -218,8 +281,17 @@ namespace Xceed.Grid
     {
       if (GridControl == null || GridControl.EditedCell != this)
         return;
-      GridControl.EditedCell = null;
-      ParentColumn?.CellEditorManager?.Deactivate(this, commit);
+      if (commit)
+      {
+        var e = new LeavingEditEventArgs();
+        LeavingEdit?.Invoke(this, e);
+        commit = !e.Cancel;
+      }
+      var grid = GridControl;
+      grid.EditedCell = null;
+      CellEditorManager?.Deactivate(this, commit);
+      if (commit)
+        (ParentRow as InsertionRow)?.Commit();
     }
   }
 

@@ -14,7 +14,24 @@ namespace Xceed.Grid
 
   public enum GridScrollBars { None, Automatic, Vertical, ForcedVertical }
 
-  public enum HorizontalAlignment { Left, Right }
+  public enum HorizontalAlignment { Left, Right, Center }
+
+  public enum VerticalAlignment { Top, Center }
+
+  public enum ImageStyle { Stretched }
+
+  /// <summary>When a cell shows its editor; ForcedReadOnly never.</summary>
+  [Flags]
+  public enum CellEditorDisplayConditions { None = 0, KeyDown = 1, ControlAsyncKeyStateDown = 2, ForcedReadOnly = 4 }
+
+  [Flags]
+  public enum ErrorBehaviors { None = 0, ValidateFieldAfterEdit = 1, ValidateRowAfterEdit = 2, Default = ValidateFieldAfterEdit | ValidateRowAfterEdit }
+
+  /// <summary>The margin left of the rows.</summary>
+  public class SideMargin
+  {
+    public bool AllowDrop { get; set; }
+  }
 
   /// <summary>The licence key is only kept.</summary>
   public static class Licenser
@@ -23,10 +40,11 @@ namespace Xceed.Grid
   }
 
   /// <summary>The bar between the fixed columns (none here) and the others.</summary>
-  public class FixedColumnSplitter
+  public class FixedColumnSplitter : GridElement
   {
-    public bool Visible { get; set; } = true;
     public int Width { get; set; } = 4;
+    public bool AllowRepositioning { get; set; } = true;
+    public bool ReadOnly { get; set; }
   }
 
   /// <summary>
@@ -72,6 +90,26 @@ namespace Xceed.Grid
     public FixedColumnSplitter FixedColumnSplitter { get; } = new FixedColumnSplitter();
     public SelectedRowList SelectedRows { get; private set; }
     public SortedColumnList SortedColumns { get; private set; }
+    public SideMargin SideMargin { get; } = new SideMargin();
+    public ErrorBehaviors ErrorBehaviors { get; set; } = ErrorBehaviors.Default;
+    public bool AllowCellNavigation { get; set; } = true;
+    public ImageStyle BackgroundImageStyle { get; set; }
+    public Xceed.UI.UIStyle UIStyle { get; set; }
+    public bool ShowFocusRectangle { get; set; } = true;
+    public SelectionMode SelectionMode { get; set; } = SelectionMode.MultiExtended;
+
+    public event EventHandler CurrentCellChanged;
+
+    public Column CurrentColumn
+    {
+      get { return m_currentCell?.ParentColumn; }
+    }
+
+    /// <summary>The data rows in their shown (sorted) order, or in reverse.</summary>
+    public IEnumerable<DataRow> GetSortedDataRows(bool ascending)
+    {
+      return ascending ? DataRows.ToList() : DataRows.Reverse().ToList();
+    }
 
     /// <summary>Rows made by DataRows.AddNew copy the cells of this row (with their event handlers).</summary>
     public DataRow DataRowTemplate { get; set; }
@@ -103,6 +141,7 @@ namespace Xceed.Grid
         m_editedCell?.LeaveEdit(true);
         m_currentCell = value;
         Invalidate();
+        CurrentCellChanged?.Invoke(this, EventArgs.Empty);
       }
     }
 
@@ -153,6 +192,8 @@ namespace Xceed.Grid
     internal CellViewerManager GetViewer(Cell cell)
     {
       var column = cell.ParentColumn;
+      if (cell.CellViewerManager != null)
+        return cell.CellViewerManager;
       if (column?.CellViewerManager != null)
         return column.CellViewerManager;
       CellViewerManager viewer;
@@ -219,7 +260,7 @@ namespace Xceed.Grid
     }
 
     /// <summary>The cell (or the row, where it has no cell) at this client point, or null.</summary>
-    public GridElement GetVisualGridElementAtPoint(Point point)
+    public VisualGridElement GetVisualGridElementAtPoint(Point point)
     {
       foreach (var row in RowLayout().Where(r => r.Value.Contains(point)))
       {
@@ -346,20 +387,20 @@ namespace Xceed.Grid
   }
 
   /// <summary>The pane left of the rows that shows each row's state as an image of its ImageList.</summary>
-  public class RowSelectorPane
+  public class RowSelectorPane : GridElement
   {
     private readonly GridControl m_grid;
 
     internal RowSelectorPane(GridControl grid)
     {
       m_grid = grid;
+      BackColor = SystemColors.Control;
+      ForeColor = SystemColors.ControlText;
     }
 
     public ImageList ImageList { get; set; }
     public int Width { get; set; } = 16;
-    public bool Visible { get; set; } = true;
-    public Color BackColor { get; set; } = SystemColors.Control;
-    public Color ForeColor { get; set; } = SystemColors.ControlText;
+    public bool AllowRowResize { get; set; } = true;
     public bool OverrideUIStyle { get; set; }
     public int CurrentImageIndex { get; set; } = -1;
     public int DefaultImageIndex { get; set; } = -1;

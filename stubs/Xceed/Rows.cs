@@ -13,18 +13,75 @@ namespace Xceed.Grid
   /// <summary>Anything the grid holds and paints: rows and cells.</summary>
   public class GridElement
   {
+    private Color m_backColor = Color.Empty;
+    private Color m_foreColor = Color.Empty;
+
     public virtual GridControl GridControl { get; internal set; }
     public object Tag { get; set; }
+    public virtual bool Visible { get; set; } = true;
+
+    public virtual Color BackColor
+    {
+      get { return m_backColor; }
+      set { m_backColor = value; GridControl?.Invalidate(); }
+    }
+
+    public virtual Color ForeColor
+    {
+      get { return m_foreColor; }
+      set { m_foreColor = value; GridControl?.Invalidate(); }
+    }
+
+    public void ResetBackColor()
+    {
+      BackColor = Color.Empty;
+    }
+
+    public void ResetForeColor()
+    {
+      ForeColor = Color.Empty;
+    }
   }
 
-  public class Row : GridElement
+  /// <summary>The grid an element belongs to.</summary>
+  public class Grid
+  {
+    internal Grid(GridControl gridControl)
+    {
+      GridControl = gridControl;
+    }
+
+    public GridControl GridControl { get; private set; }
+  }
+
+  /// <summary>A grid element that is painted: a row or a cell.</summary>
+  public class VisualGridElement : GridElement
+  {
+    public Grid ParentGrid
+    {
+      get { return GridControl == null ? null : new Grid(GridControl); }
+    }
+  }
+
+  public class Row : VisualGridElement
   {
     private Color m_backColor = Color.Empty;
     private Color m_foreColor = Color.Empty;
     private Font m_font;
     private int m_height = -1;
 
-    public bool Visible { get; set; } = true;
+    public bool ReadOnly { get; set; }
+
+    /// <summary>A copy of this row for the grid to add (DataRowTemplate); rows of a template override it.</summary>
+    protected internal virtual Row CreateInstance()
+    {
+      return (Row)MemberwiseClone();
+    }
+
+    public void Invalidate()
+    {
+      GridControl?.Invalidate();
+    }
 
     public int Height
     {
@@ -52,7 +109,7 @@ namespace Xceed.Grid
       get { return null; }
     }
 
-    public Color BackColor
+    public override Color BackColor
     {
       get
       {
@@ -64,7 +121,7 @@ namespace Xceed.Grid
       set { m_backColor = value; GridControl?.Invalidate(); }
     }
 
-    public Color ForeColor
+    public override Color ForeColor
     {
       get
       {
@@ -81,16 +138,6 @@ namespace Xceed.Grid
       get { return m_font ?? Style?.Font ?? GridControl?.Font ?? Control.DefaultFont; }
       set { m_font = value; GridControl?.Invalidate(); }
     }
-
-    public void ResetBackColor()
-    {
-      BackColor = Color.Empty;
-    }
-
-    public void ResetForeColor()
-    {
-      ForeColor = Color.Empty;
-    }
   }
 
   /// <summary>A row made of cells, one per column.</summary>
@@ -102,6 +149,19 @@ namespace Xceed.Grid
     }
 
     public CellList Cells { get; private set; }
+
+    /// <summary>A cell of the row is in edit.</summary>
+    public bool IsBeingEdited
+    {
+      get { return GridControl?.EditedCell != null && GridControl.EditedCell.ParentRow == this; }
+    }
+
+    /// <summary>Leaves the edit of its cell without keeping the typed value.</summary>
+    public virtual void CancelEdit()
+    {
+      if (IsBeingEdited)
+        GridControl.EditedCell.LeaveEdit(false);
+    }
 
     // Changes take effect at once, so there is nothing to batch.
     public void BeginInit()
@@ -124,9 +184,58 @@ namespace Xceed.Grid
     }
   }
 
+  /// <summary>The row's part of the row selector pane.</summary>
+  public class RowSelector
+  {
+    public Color BackColor { get; set; }
+    public int EditImageIndex { get; set; } = -1;
+  }
+
+  public class RowValidationErrorEventArgs : EventArgs
+  {
+    public bool CancelEdit { get; set; }
+  }
+
   public class DataRow : CellRow
   {
-    internal int m_index;
+    internal int m_index = -1;
+
+    public DataRow()
+    {
+    }
+
+    public DataRow(RowSelector rowSelector)
+    {
+      RowSelector = rowSelector;
+    }
+
+    /// <summary>A row made from a template row: copies of its cells, with the template's row events.</summary>
+    protected DataRow(DataRow template)
+    {
+      foreach (var cell in template.Cells)
+        Cells.Add(cell.CopyForRow());
+      EndingEdit = template.EndingEdit;
+      ValidationError = template.ValidationError;
+      Height = template.Height;
+    }
+
+    protected internal override Row CreateInstance()
+    {
+      return new DataRow(this);
+    }
+
+    public RowSelector RowSelector { get; } = new RowSelector();
+
+    /// <summary>Raised (sender: the row) by EndEdit before the row is committed.</summary>
+    public event CancelEventHandler EndingEdit;
+
+    public event EventHandler<RowValidationErrorEventArgs> ValidationError;
+
+    /// <summary>The row's position in the grid; -1 when it is not in one.</summary>
+    public int Index
+    {
+      get { return GridControl != null ? m_index : -1; }
+    }
     /// <summary>Added by AddNew and not yet ended: CancelEdit takes it out again.</summary>
     internal bool m_isNew;
     private string m_errorDescription = string.Empty;
@@ -145,12 +254,17 @@ namespace Xceed.Grid
 
     public void EndEdit()
     {
+      var e = new CancelEventArgs();
+      EndingEdit?.Invoke(this, e);
+      if (e.Cancel)
+        return;
       m_isNew = false;
       GridControl?.DataRows.Sort();
     }
 
-    public void CancelEdit()
+    public override void CancelEdit()
     {
+      base.CancelEdit();
       if (m_isNew)
         Remove();
     }
@@ -179,6 +293,8 @@ namespace Xceed.Grid
   /// <summary>The header row whose cells show the column titles.</summary>
   public class ColumnManagerRow : CellRow
   {
+    public bool VisibleWhenCollapsed { get; set; } = true;
+
     internal override VisualGridElementStyle Style
     {
       get { return GridControl?.m_columnManagerRowStyle; }
@@ -212,16 +328,13 @@ namespace Xceed.Grid
       m_grid = grid;
     }
 
-    /// <summary>Adds a row with one cell per column, copied from the template row's cell where it has one.</summary>
+    /// <summary>Adds a row made by the template row (CreateInstance), with one cell per column.</summary>
     public DataRow AddNew()
     {
-      var row = new DataRow { m_isNew = true };
-      var template = m_grid.DataRowTemplate;
-      foreach (var column in m_grid.Columns)
-      {
-        var templateCell = template?.Cells[column.FieldName];
-        row.Cells.Add(templateCell != null ? templateCell.CopyForRow() : new DataCell { FieldName = column.FieldName });
-      }
+      var row = m_grid.DataRowTemplate != null ? (DataRow)m_grid.DataRowTemplate.CreateInstance() : new DataRow();
+      row.m_isNew = true;
+      foreach (var column in m_grid.Columns.Where(c => row.Cells[c.FieldName] == null))
+        row.Cells.Add(new DataCell { FieldName = column.FieldName });
       Add(row);
       return row;
     }
@@ -289,6 +402,12 @@ namespace Xceed.Grid
       row.GridControl = null;
       Reindex();
     }
+
+    protected override void ClearItems()
+    {
+      while (Count > 0)
+        RemoveItem(Count - 1);
+    }
   }
 
   public class SelectedRowList : Collection<Row>
@@ -327,6 +446,13 @@ namespace Xceed.Grid
     internal SortedColumnList(GridControl grid)
     {
       m_grid = grid;
+    }
+
+    public void Add(string fieldName, bool ascending)
+    {
+      var column = m_grid.Columns[fieldName];
+      column.SortDirection = ascending ? SortDirection.Ascending : SortDirection.Descending;
+      Add(column);
     }
 
     protected override void InsertItem(int index, Column item)
@@ -381,6 +507,11 @@ namespace Xceed.Grid
     internal ColumnList(GridControl grid)
     {
       m_grid = grid;
+    }
+
+    public Column GetColumnAtVisibleIndex(int visibleIndex)
+    {
+      return m_grid.VisibleColumns.ElementAtOrDefault(visibleIndex);
     }
 
     /// <summary>The column with this field name, or null.</summary>

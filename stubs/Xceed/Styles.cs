@@ -64,6 +64,8 @@ namespace Xceed.UI
 
   public enum GradientMode { Horizontal }
 
+  public enum UIStyle { Standard }
+
   public class GradientStop
   {
     public GradientStop(double position, Color color)

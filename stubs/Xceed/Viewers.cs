@@ -2,6 +2,9 @@
 using System;
 using System.Drawing;
 using System.Globalization;
+using System.Reflection;
+using System.Windows.Forms;
+using Xceed.Grid.Editors;
 using Xceed.UI;
 
 namespace Xceed.Grid.Viewers
@@ -38,8 +41,37 @@ namespace Xceed.Grid.Viewers
   /// Paints a cell's value: the text (QueryText may replace it) and an optional image (from QueryImage)
   /// placed by ImageArea, ImageAlignment, ImageSize and ImagePadding.
   /// </summary>
+  public class CellViewerEventArgs : EventArgs
+  {
+    public CellViewerEventArgs(Control control, Cell cell)
+    {
+      Control = control;
+      Cell = cell;
+    }
+
+    public Control Control { get; private set; }
+    public Cell Cell { get; private set; }
+  }
+
   public class CellViewerManager
   {
+    private static readonly MethodInfo s_onPaint = typeof(Control).GetMethod("OnPaint", BindingFlags.NonPublic | BindingFlags.Instance);
+    private readonly string m_propertyName;
+
+    public CellViewerManager()
+    {
+    }
+
+    /// <summary>A viewer painting the control, given the cell value in its property, in each cell.</summary>
+    public CellViewerManager(Control control, string propertyName)
+    {
+      Control = control;
+      m_propertyName = propertyName;
+    }
+
+    public Control Control { get; private set; }
+
+    public event EventHandler<CellViewerEventArgs> SettingControlAppearance;
     public event EventHandler<QueryViewerImageEventArgs> QueryImage;
     public event EventHandler<QueryViewerTextEventArgs> QueryText;
 
@@ -68,6 +100,15 @@ namespace Xceed.Grid.Viewers
     {
       if (handled)
         return;
+      if (Control != null)
+      {
+        Control.GetType().GetProperty(m_propertyName)?.SetValue(Control, cell.Value, null);
+        SettingControlAppearance?.Invoke(this, new CellViewerEventArgs(Control, cell));
+        Control.Bounds = e.DisplayRectangle;
+        s_onPaint.Invoke(Control, new object[] { new PaintEventArgs(e.Graphics, e.DisplayRectangle) });
+        handled = true;
+        return;
+      }
       var textArgs = new QueryViewerTextEventArgs(cell, GetText(cell));
       QueryText?.Invoke(this, textArgs);
       var imageArgs = new QueryViewerImageEventArgs(cell, null);
@@ -100,6 +141,26 @@ namespace Xceed.Grid.Viewers
   }
 
   /// <summary>Text viewer with an edit mask.</summary>
+  /// <summary>Shows the text of the cell value's item in a bound list or DataSet table.</summary>
+  public class ComboBoxViewer : CellViewerManager
+  {
+    private readonly BoundItems m_boundItems;
+
+    public ComboBoxViewer()
+    {
+    }
+
+    public ComboBoxViewer(object dataSource, string dataMember, string valueMember, string format)
+    {
+      m_boundItems = new BoundItems(dataSource, dataMember, valueMember, format);
+    }
+
+    protected override string GetText(Cell cell)
+    {
+      return m_boundItems != null ? m_boundItems.TextOf(cell.Value) : base.GetText(cell);
+    }
+  }
+
   public class TextViewer : CellViewerManager
   {
     public TextViewer(string mask)
