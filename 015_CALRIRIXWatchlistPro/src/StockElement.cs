@@ -601,6 +601,7 @@ namespace CALRIRIX.WatchlistPro
                     }
                 }
 
+                Status = Instrument == null ? StockStatus.StockNotFound : StockStatus.DictionaryLookupSuccess;
                 if (Instrument == null)
                 {
                     Logger.LogError("WLP: (val row)unable to find instrument definition for " + _stock);

@@ -20,6 +20,7 @@ namespace MarketServer
     public DateTime? Expiry;
     public string Period;
     public string Status;
+    public string Sor;
   }
 
   public class AccountData
@@ -57,7 +58,8 @@ namespace MarketServer
           StartPrice = Number(e, "startPrice", 1),
           Expiry = string.IsNullOrEmpty(expiry) ? (DateTime?)null : DateTime.ParseExact(expiry, "yyyy-MM-dd", CultureInfo.InvariantCulture),
           Period = (string)e.Attribute("period") ?? "",
-          Status = (string)e.Attribute("status") ?? "Open"
+          Status = (string)e.Attribute("status") ?? "Open",
+          Sor = (string)e.Attribute("sor") ?? ""
         });
       }
       foreach (var e in doc.Root.Element("Accounts").Elements("Account"))

@@ -62,6 +62,8 @@ namespace MarketServer
       reply.Set(FixTag.ScaleFactor, instrument.ScaleFactor);
       reply.Set(FixTag.TickSize, instrument.TickSize);
       reply.Set(FixTag.MarketStatus, instrument.Status);
+      if (instrument.Sor != "")
+        reply.Set(FixTag.SORValue, instrument.Sor);
       if (instrument.Period != "")
         reply.Set(FixTag.Period, instrument.Period);
       if (instrument.Expiry.HasValue)

@@ -273,6 +273,19 @@ namespace Xceed.Grid
       return null;
     }
 
+    /// <summary>The area of the data rows: right of the row selector pane, between the fixed header
+    /// rows and the footer rows, left of the scroll bar.</summary>
+    public override Rectangle DisplayRectangle
+    {
+      get
+      {
+        var top = FixedHeaderRows.Where(r => r.Visible).Sum(r => r.Height);
+        var bottom = FooterRows.Where(r => r.Visible).Sum(r => r.Height);
+        var right = m_scrollBar.Visible ? m_scrollBar.Width : 0;
+        return new Rectangle(RowsLeft, top, Math.Max(0, ClientSize.Width - RowsLeft - right), Math.Max(0, ClientSize.Height - top - bottom));
+      }
+    }
+
     internal void UpdateScrollBar()
     {
       var rowHeight = DataRows.Count > 0 ? DataRows[0].Height : 1;
