@@ -1,0 +1,234 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Reflection.Emit;
+using System.Threading;
+using System.Windows.Forms;
+using CALRIRIX.GeneralFunctionLibrary.Launcher;
+using CALRIRIX.WatchlistPro;
+using Xunit;
+using DataRow = Xceed.Grid.DataRow;
+using GridControl = Xceed.Grid.GridControl;
+
+namespace CALRIRIX.Tests
+{
+  /// <summary>Watchlist Pro as the launcher creates it, on the MarketServer stand-in; each test keeps its
+  /// Config folder (TradeBasket.xml) in a folder of its own.</summary>
+  [Collection(MarketServerCollection.Name)]
+  public class WatchlistProTests : IDisposable
+  {
+    private readonly string m_cwd = Environment.CurrentDirectory;
+    private readonly string m_dir = Path.Combine(Path.GetTempPath(), "CALRIRIX.Tests.WatchlistPro." + Guid.NewGuid().ToString("N"));
+
+    static WatchlistProTests()
+    {
+      // The grid creates its price and instrument handlers only in a program (an entry assembly);
+      // the test domain gets one from a program that does nothing.
+      string dir = Path.Combine(Path.GetTempPath(), "CALRIRIX.Tests.Host." + Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(dir);
+      var name = new AssemblyName("WatchlistProTestHost");
+      var assembly = AppDomain.CurrentDomain.DefineDynamicAssembly(name, AssemblyBuilderAccess.Save, dir);
+      var type = assembly.DefineDynamicModule(name.Name, name.Name + ".exe").DefineType("Host");
+      var main = type.DefineMethod("Main", MethodAttributes.Public | MethodAttributes.Static, typeof(void), Type.EmptyTypes);
+      main.GetILGenerator().Emit(OpCodes.Ret);
+      type.CreateType();
+      assembly.SetEntryPoint(main);
+      assembly.Save(name.Name + ".exe");
+      AppDomain.CurrentDomain.ExecuteAssembly(Path.Combine(dir, name.Name + ".exe"));
+    }
+
+    public WatchlistProTests(MarketServerFixture server)
+    {
+      Directory.CreateDirectory(Path.Combine(m_dir, "Config", Environment.UserName));
+      Environment.CurrentDirectory = m_dir;
+    }
+
+    public void Dispose()
+    {
+      Environment.CurrentDirectory = m_cwd;
+      Directory.Delete(m_dir, true);
+    }
+
+    private static bool WaitFor(Func<bool> condition, int milliseconds = 10000)
+    {
+      var end = DateTime.UtcNow.AddMilliseconds(milliseconds);
+      while (DateTime.UtcNow < end)
+      {
+        Application.DoEvents();
+        if (condition())
+          return true;
+        Thread.Sleep(20);
+      }
+      return condition();
+    }
+
+    private static FormTradeBasket Open()
+    {
+      var form = (FormTradeBasket)L2Application.CreateComponent("WATCHLIST_PRO", "");
+      Assert.NotNull(form);
+      Assert.True(WaitFor(() => Grid(form) != null));
+      return form;
+    }
+
+    private static void Close(Form form)
+    {
+      form.Close();
+      WaitFor(() => form.IsDisposed || !form.Visible, 5000);
+    }
+
+    private static GridControl Grid(Control root, string name = "gridBasketControl")
+    {
+      return root.Controls.Find(name, true).OfType<GridControl>().FirstOrDefault(g => g.Visible);
+    }
+
+    private static void Click(Control root, string button)
+    {
+      var control = root.Controls.Find(button, true)[0];
+      typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { EventArgs.Empty });
+    }
+
+    private static object Cell(DataRow row, string field)
+    {
+      return row.Cells[field].Value;
+    }
+
+    /// <summary>Types the symbol into the grid's insertion row and presses Enter.</summary>
+    private static void TypeIn(GridControl grid, string symbol)
+    {
+      var cell = grid.FooterRows.OfType<Xceed.Grid.InsertionRow>().Single().Cells["Symbol"];
+      grid.CurrentCell = cell;
+      cell.EnterEdit();
+      var box = ((Xceed.Editors.WinTextBox)cell.CellEditorControl).TextBoxArea;
+      box.Text = symbol;
+      typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(box, new object[] { new KeyEventArgs(Keys.Enter) });
+    }
+
+    private static void Drop(GridControl grid, string text)
+    {
+      typeof(Control).GetMethod("OnDragDrop", BindingFlags.Instance | BindingFlags.NonPublic)
+        .Invoke(grid, new object[] { new DragEventArgs(new DataObject(DataFormats.Text, text), 0, 10, 10, DragDropEffects.Copy, DragDropEffects.Copy) });
+    }
+
+    private static DataRow Row(GridControl grid, string symbol)
+    {
+      return grid.DataRows.FirstOrDefault(r => (string)Cell(r, "Symbol") == symbol);
+    }
+
+    [Fact]
+    public void TypedSymbolGetsItsNameAndAMovingLast()
+    {
+      var form = Open();
+      try
+      {
+        var grid = Grid(form);
+        TypeIn(grid, "vod.l");
+        Assert.True(WaitFor(() => Row(grid, "VOD.L") != null && Cell(Row(grid, "VOD.L"), "Last") != null), "no price");
+        var row = Row(grid, "VOD.L");
+        Assert.Equal("Vodafone Group", Cell(row, "StockName"));
+        var first = Cell(row, "Last");
+        Assert.True(WaitFor(() => !Equals(Cell(row, "Last"), first)), "Last does not move");
+      }
+      finally
+      {
+        Close(form);
+      }
+    }
+
+    [Fact]
+    public void UnknownSymbolIsMarkedAndGetsNoPrices()
+    {
+      var form = Open();
+      try
+      {
+        var grid = Grid(form);
+        TypeIn(grid, "NOSUCH.L");
+        TypeIn(grid, "KO.N");
+        Assert.True(WaitFor(() => Row(grid, "KO.N") != null && Cell(Row(grid, "KO.N"), "Last") != null), "no price for the known symbol");
+        var row = Row(grid, "NOSUCH.L");
+        Assert.Equal("Unknown symbol", row.ErrorDescription);
+        Assert.Null(Cell(row, "Last"));
+        Assert.Null(Cell(row, "StockName"));
+      }
+      finally
+      {
+        Close(form);
+      }
+    }
+
+    [Fact]
+    public void PastedListWithQuantityAndPriceFillsTheOrderFields()
+    {
+      var form = Open();
+      try
+      {
+        var grid = Grid(form);
+        Drop(grid, "BARC.L\t250\t231.5\r\nMSFT.O\t10\t400\tLimit\t\t\tSELL");
+        Assert.True(WaitFor(() => Row(grid, "MSFT.O") != null && Cell(Row(grid, "MSFT.O"), "StockName") != null));
+        var barclays = Row(grid, "BARC.L");
+        Assert.Equal("250", Cell(barclays, "Quantity"));
+        Assert.Equal(231.5, Cell(barclays, "PriceLevel"));
+        Assert.Equal("SELL", Cell(Row(grid, "MSFT.O"), "Side"));
+        Assert.Equal("2", Cell(Row(grid, "MSFT.O"), "OrderType"));
+      }
+      finally
+      {
+        Close(form);
+      }
+    }
+
+    [Fact]
+    public void SendAllPlacesTheOrdersAndCancelAllCancelsThoseStillWorking()
+    {
+      var form = Open();
+      try
+      {
+        var grid = Grid(form);
+        Drop(grid, "BARC.L\t100\t1\tLimit\t\t\tBUY\tACC001\r\nHSBA.L\t50\t1000\tLimit\t\t\tBUY\tACC001");
+        Assert.True(WaitFor(() => grid.DataRows.Count == 2 && grid.DataRows.All(r => Cell(r, "Last") != null)));
+        Click(form, "buttonShowTrading");
+        var statuses = new List<string>();
+        form.BeginInvoke(new MethodInvoker(() =>
+        {
+          var dialog = Application.OpenForms.OfType<FormTradeControl>().Single();
+          var orders = Grid(dialog, "tradeGridControl");
+          Click(dialog, "buttonSend");
+          WaitFor(() => orders.DataRows.All(r => (string)Cell(r, "columnStatus") == "WORKING" || (string)Cell(r, "columnStatus") == "FILLED"));
+          statuses.AddRange(orders.DataRows.Select(r => Cell(r, "columnSymbol") + " " + Cell(r, "columnStatus")));
+          Click(dialog, "CancelBasketButton");
+          WaitFor(() => (string)Cell(orders.DataRows[0], "columnStatus") == "DELETED");
+          statuses.AddRange(orders.DataRows.Select(r => Cell(r, "columnSymbol") + " " + Cell(r, "columnStatus")));
+          dialog.Close();
+        }));
+        Click(form, "buttonSendAll");
+        Assert.Equal(new[] { "BARC.L WORKING", "HSBA.L FILLED", "BARC.L DELETED", "HSBA.L FILLED" }, statuses);
+      }
+      finally
+      {
+        Close(form);
+      }
+    }
+
+    [Fact]
+    public void BasketsComeBackAfterCloseAndReopen()
+    {
+      var form = Open();
+      TypeIn(Grid(form), "IBM.N");
+      Assert.True(WaitFor(() => Row(Grid(form), "IBM.N") != null));
+      Close(form);
+
+      form = Open();
+      try
+      {
+        Assert.True(WaitFor(() => Row(Grid(form), "IBM.N") != null), "basket not restored");
+        // the two empty baskets of the first run are not kept
+        Assert.Equal(new[] { "Ticker Pro 1" }, form.Watchlists);
+      }
+      finally
+      {
+        Close(form);
+      }
+    }
+  }
+}
