@@ -95,10 +95,10 @@ namespace CALRIRIX.CommonControls
                 return m_Tabs[Add(name, control, false, -1)];
             }
 
-            /// <summary>Adds a tab at the end (append) or the start.</summary>
-            public int Add(string name, Control control, bool select, bool append)
+            /// <summary>Adds a tab at the end, under a name no other tab has when unique is asked.</summary>
+            public int Add(string name, Control control, bool select, bool unique)
             {
-                return Add(name, control, select, append ? -1 : 0);
+                return Add(unique ? GenerateUniqueName(name) : name, control, select, -1);
             }
 
             /// <summary>The name, or the name with the lowest number from 1 that no tab has.</summary>

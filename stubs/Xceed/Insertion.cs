@@ -25,11 +25,13 @@ namespace Xceed.Grid
     }
   }
 
+  /// <summary>A cell of the insertion row; a read-only one shows nothing.</summary>
   public class InsertionCell : Cell
   {
     protected internal override void PaintForeground(GridPaintEventArgs e)
     {
-      GridControl.GetViewer(this).Paint(this, e);
+      if (!ReadOnly)
+        GridControl.GetViewer(this).Paint(this, e);
     }
   }
 }

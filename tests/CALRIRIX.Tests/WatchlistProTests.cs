@@ -211,6 +211,25 @@ namespace CALRIRIX.Tests
     }
 
     [Fact]
+    public void IndexBasketIsFilledWithTheIndexConstituents()
+    {
+      var form = Open();
+      try
+      {
+        var tabs = (CALRIRIX.CommonControls.TabControl)form.Controls.Find("tabControl1", true)[0];
+        Assert.True(WaitFor(() => tabs.NewTabOptions.Any(o => (string)o.Key == "DJIA")), "no index offered");
+        tabs.GetType().GetMethod("AddNewTab", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tabs, new object[] { "DJIA", "Dow Jones Industrial Average" });
+        Assert.True(WaitFor(() => Grid(form).DataRows.Count == 4), "constituents not loaded");
+        Assert.Equal("Dow Jones Industrial Average", tabs.SelectedTab.Name);
+        Assert.Equal(new[] { "IBM.N", "KO.N", "MSFT.O", "AAPL.O" }, Grid(form).DataRows.Select(r => (string)Cell(r, "Symbol")));
+      }
+      finally
+      {
+        Close(form);
+      }
+    }
+
+    [Fact]
     public void BasketsComeBackAfterCloseAndReopen()
     {
       var form = Open();
