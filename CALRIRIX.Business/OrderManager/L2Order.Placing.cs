@@ -8,9 +8,6 @@ namespace CALRIRIX.Business
 {
   public abstract partial class L2Order
   {
-    /// <summary>Raised after each update of the placed order (on the connection's thread).</summary>
-    public event SingleParamDelegate<L2Order> BaseOrderUpdateEvent;
-
     /// <summary>The prices of the instrument when the ticket was made.</summary>
     public PriceUpdateL1 MarketPrices { get; set; }
 
@@ -39,26 +36,24 @@ namespace CALRIRIX.Business
       if (BaseOrder != null)
         TradeBook.TradeBook.Instance.Repository.CancelOrder(BaseOrder.ClientOrderId);
     }
-
-    protected void FollowBaseOrder()
-    {
-      BaseOrder.OrderUpdateEvent += (order, previous) => BaseOrderUpdateEvent?.Invoke(this);
-    }
   }
 
   public partial class L2Order_Fix
   {
+    /// <summary>Raised after each update of the placed order (on the connection's thread).</summary>
+    public event SingleParamDelegate<L2Order> BaseOrderUpdateEvent;
+
     /// <summary>Smart order routing across the instrument's venues.</summary>
     public bool SOR { get; set; }
 
-    /// <summary>Places the order; BaseOrder (with its DealID) is set when this returns. The order id
-    /// is the client order id to use, or null for a new one.</summary>
+    /// <summary>Places the order; BaseOrder (with its DealID) is set when this returns. The trade book
+    /// numbers the order itself: an order id given here is not used.</summary>
     public bool PlaceOrderWithOptionalOrderId(string orderId)
     {
       string orderRef, msg;
       if (!TryPlaceOrder(out orderRef, out msg))
         return false;
-      FollowBaseOrder();
+      BaseOrder.OrderUpdateEvent += (order, previous) => BaseOrderUpdateEvent?.Invoke(this);
       return true;
     }
   }

@@ -18,8 +18,6 @@ namespace CALRIRIX.Business.SORLookupService
     private readonly Dictionary<string, List<string>> m_nodes = new Dictionary<string, List<string>>(StringComparer.OrdinalIgnoreCase);
     private readonly Dictionary<string, List<string>> m_incoming = new Dictionary<string, List<string>>(StringComparer.OrdinalIgnoreCase);
     private readonly Dictionary<string, ManualResetEvent> m_pending = new Dictionary<string, ManualResetEvent>(StringComparer.OrdinalIgnoreCase);
-    private readonly Dictionary<string, Action<List<string>>> m_primaryVenueListeners = new Dictionary<string, Action<List<string>>>();
-    private readonly Dictionary<string, Action<string>> m_venueListeners = new Dictionary<string, Action<string>>();
 
     public static SORLookup Instance { get; } = new SORLookup();
 
@@ -47,29 +45,27 @@ namespace CALRIRIX.Business.SORLookupService
           ServerConnection.For(InstrumentDefinitionService.ServerName).Send(msg);
         }
       }
-      wait.WaitOne(InstrumentDefinitionService.RequestTimeoutMilliseconds);
+      bool answered = wait.WaitOne(InstrumentDefinitionService.RequestTimeoutMilliseconds);
       lock (m_nodes)
+      {
+        if (!answered)
+        {
+          m_pending.Remove(sorValue);
+          m_incoming.Remove(sorValue);
+        }
         return m_nodes.ContainsKey(sorValue) ? new List<string>(m_nodes[sorValue]) : new List<string>();
+      }
     }
 
-    /// <summary>The callback hears the new node list when the primary venue of the SOR value changes.</summary>
+    /// <summary>Venues do not change while the program runs (the server sends no venue updates), so
+    /// the callback is not called.</summary>
     public void ListenToChangesOnPrimaryVenue(string sorValue, Action<List<string>> callback)
     {
-      lock (m_nodes)
-        m_primaryVenueListeners[sorValue ?? string.Empty] = (Action<List<string>>)Delegate.Combine(GetListener(m_primaryVenueListeners, sorValue), callback);
     }
 
-    /// <summary>The callback hears the venue symbol when a venue of the SOR value is removed.</summary>
+    /// <summary>As ListenToChangesOnPrimaryVenue: no venue is removed while the program runs.</summary>
     public void ListenToChangesOnVenue(string sorValue, Action<string> callback)
     {
-      lock (m_nodes)
-        m_venueListeners[sorValue ?? string.Empty] = (Action<string>)Delegate.Combine(GetListener(m_venueListeners, sorValue), callback);
-    }
-
-    private static T GetListener<T>(Dictionary<string, T> listeners, string sorValue) where T : class
-    {
-      T listener;
-      return listeners.TryGetValue(sorValue ?? string.Empty, out listener) ? listener : null;
     }
 
     /// <summary>The instrument itself, or for a venue node the instrument whose symbol is its SOR value.</summary>
@@ -87,35 +83,23 @@ namespace CALRIRIX.Business.SORLookupService
       if (msg.Get(FixTag.MsgType) != NodesReply)
         return;
       string sorValue = msg.Get(FixTag.SecurityID);
-      ManualResetEvent wait = null;
-      List<string> previous;
-      Action<List<string>> primaryVenueListener;
-      Action<string> venueListener;
-      List<string> nodes;
+      ManualResetEvent wait;
       lock (m_nodes)
       {
+        List<string> nodes;
         if (!m_incoming.TryGetValue(sorValue, out nodes))
-          m_incoming[sorValue] = nodes = new List<string>();
+          return;
         if (msg.Get(FixTag.LastPositionInStatus) != "Y")
         {
           nodes.Add(msg.Get(FixTag.Symbol));
           return;
         }
         m_incoming.Remove(sorValue);
-        m_nodes.TryGetValue(sorValue, out previous);
         m_nodes[sorValue] = nodes;
-        if (m_pending.TryGetValue(sorValue, out wait))
-          m_pending.Remove(sorValue);
-        primaryVenueListener = GetListener(m_primaryVenueListeners, sorValue);
-        venueListener = GetListener(m_venueListeners, sorValue);
+        m_pending.TryGetValue(sorValue, out wait);
+        m_pending.Remove(sorValue);
       }
       wait?.Set();
-      if (previous == null)
-        return;
-      foreach (string removed in previous.FindAll(n => !nodes.Contains(n)))
-        venueListener?.Invoke(removed);
-      if (nodes.Count > 0 && (previous.Count == 0 || previous[0] != nodes[0]))
-        primaryVenueListener?.Invoke(new List<string>(nodes));
     }
   }
 }
