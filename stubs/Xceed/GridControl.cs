@@ -58,6 +58,7 @@ namespace Xceed.Grid
     private int m_initCount;
     private int m_firstRow;
     private Cell m_currentCell;
+    private Column m_currentColumn;
     private Cell m_editedCell;
     private GridScrollBars m_scrollBars = GridScrollBars.Automatic;
     internal List<VisualGridElementStyle> m_dataRowStyles = new List<VisualGridElementStyle>();
@@ -100,9 +101,10 @@ namespace Xceed.Grid
 
     public event EventHandler CurrentCellChanged;
 
+    /// <summary>The column of the current cell; it stays current while no cell is (the first column at first).</summary>
     public Column CurrentColumn
     {
-      get { return m_currentCell?.ParentColumn; }
+      get { return m_currentCell?.ParentColumn ?? m_currentColumn ?? VisibleColumns.FirstOrDefault(); }
     }
 
     /// <summary>The data rows in their shown (sorted) order, or in reverse.</summary>
@@ -140,6 +142,7 @@ namespace Xceed.Grid
           return;
         m_editedCell?.LeaveEdit(true);
         m_currentCell = value;
+        m_currentColumn = value?.ParentColumn ?? m_currentColumn;
         Invalidate();
         CurrentCellChanged?.Invoke(this, EventArgs.Empty);
       }
