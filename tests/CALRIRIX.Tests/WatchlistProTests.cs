@@ -230,6 +230,25 @@ namespace CALRIRIX.Tests
     }
 
     [Fact]
+    public void TabMenuOpensTheTriggerPageOfTheTabsSymbols()
+    {
+      var form = Open();
+      try
+      {
+        TypeIn(Grid(form), "KO.N");
+        Assert.True(WaitFor(() => Row(Grid(form), "KO.N") != null));
+        form.GetType().GetMethod("tabControl1_CreateTriggerPage", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { form, EventArgs.Empty });
+        var page = Application.OpenForms.OfType<CALRIRIX.Trigger.TriggerPage>().Single();
+        Assert.Equal("Ticker Pro 1", page.DataID);
+        page.Close();
+      }
+      finally
+      {
+        Close(form);
+      }
+    }
+
+    [Fact]
     public void BasketsComeBackAfterCloseAndReopen()
     {
       var form = Open();
