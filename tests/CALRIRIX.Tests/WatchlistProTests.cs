@@ -179,6 +179,26 @@ namespace CALRIRIX.Tests
     }
 
     [Fact]
+    public void DeleteOnAPriceColumnRemovesTheSelectedRows()
+    {
+      var form = Open();
+      try
+      {
+        var grid = Grid(form);
+        Drop(grid, "VOD.L\r\nBARC.L\r\nBP.L");
+        Assert.True(WaitFor(() => grid.DataRows.Count == 3));
+        grid.DataRows[0].IsSelected = grid.DataRows[2].IsSelected = true;
+        grid.CurrentCell = grid.DataRows[2].Cells["Bid"];
+        typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(grid, new object[] { new KeyEventArgs(Keys.Delete) });
+        Assert.Equal(new[] { "BARC.L" }, grid.DataRows.Select(r => (string)Cell(r, "Symbol")));
+      }
+      finally
+      {
+        Close(form);
+      }
+    }
+
+    [Fact]
     public void SendAllPlacesTheOrdersAndCancelAllCancelsThoseStillWorking()
     {
       var form = Open();
