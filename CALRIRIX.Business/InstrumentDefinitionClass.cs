@@ -38,6 +38,15 @@ namespace CALRIRIX.Business
     public DateTime? ExpiryDate { get; internal set; }
     public string PeriodPrompt { get; internal set; }
     public string MarketStatus { get; internal set; }
+    /// <summary>The smart order routing key its venues share (empty when it has none).</summary>
+    public string SOR_Value { get; internal set; } = string.Empty;
+    public string SiteType => InstrumentType;
+
+    public static string GetDisplaySymbolFromInstrument(InstrumentDefinitionClass instrument)
+    {
+      return instrument?.DisplaySymbol;
+    }
+
     /// <summary>The instrument that stands for this one on charts, when the server names one.</summary>
     public InstrumentDefinitionClass AltInstrument { get; internal set; }
 

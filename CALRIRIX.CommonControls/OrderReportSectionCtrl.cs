@@ -24,8 +24,8 @@ namespace CALRIRIX.CommonControls
         m_OrderState = value;
         if (!ShowOrderStateImagesAndText)
           return;
-        Title = value == EOrderState.Pending ? string.Empty : Translator.Instance.GetWord("OrderState_" + value);
-        TitleColour = value == EOrderState.Failed ? Color.Red : value == EOrderState.Pending ? Color.White : TitleCenterColorAfterSending;
+        Title = Translator.Instance.GetWord("OrderState_" + value);
+        TitleColour = value == EOrderState.Failed ? Color.Red : TitleCenterColorAfterSending;
       }
     }
   }

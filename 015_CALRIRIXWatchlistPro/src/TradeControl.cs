@@ -8,7 +8,6 @@ using CALRIRIX.Business.OrderManager.Orders;
 using CALRIRIX.Business.TradeBook.DataModel;
 using CALRIRIX.CommonControls;
 using CALRIRIX.DataGrid;
-using CALRIRIX.GeneralFunctionLibrary.Collections;
 using CALRIRIX.GeneralFunctionLibrary.Logger;
 using CALRIRIX.GeneralFunctionLibrary.Translator;
 using CALRIRIX.VisualStyle.PreDefinedColours;
@@ -16,7 +15,6 @@ using CALRIRIX.WatchlistPro.Properties;
 using Xceed.Grid;
 using Xceed.Grid.Editors;
 using Xceed.Grid.Viewers;
-using Xceed.Utils.Collections;
 
 namespace CALRIRIX.WatchlistPro
 {
@@ -134,7 +132,7 @@ namespace CALRIRIX.WatchlistPro
 
             tradeGridControl.SetGridStyle();
 
-            tradeGridControl.ForeColor = PreDefinedColours.L2ScreenColours.L2ForeColor;
+            tradeGridControl.ForeColor = VisualStyle.PreDefinedColours.L2ScreenColours.L2ForeColor;
             tradeGridControl.AllowDrop = false;
 
             tradeGridControl.Columns["columnValid"].HorizontalAlignment = Xceed.Grid.HorizontalAlignment.Left;
@@ -144,7 +142,7 @@ namespace CALRIRIX.WatchlistPro
             //set default values (because there is no Designer for cells)
             var cancelButtonControl = new GraphicsButton
                                       {
-                                          LabelColor = PreDefinedColours.L2ScreenColours.L2ForeColor,
+                                          LabelColor = VisualStyle.PreDefinedColours.L2ScreenColours.L2ForeColor,
                                           LabelText = Resources.CANCEL_ORDER,
                                           MinimumSize = new Size(0, 0),
                                           Normal = Resources.TradeButton,
@@ -156,7 +154,7 @@ namespace CALRIRIX.WatchlistPro
 
             var removeButtonControl = new GraphicsButton
                                       {
-                                          LabelColor = PreDefinedColours.L2ScreenColours.L2ForeColor,
+                                          LabelColor = VisualStyle.PreDefinedColours.L2ScreenColours.L2ForeColor,
                                           LabelText = Resources.CANCEL_ORDER,
                                           MinimumSize = new Size(0, 0),
                                           Normal = Resources.TradeButton,
@@ -193,7 +191,7 @@ namespace CALRIRIX.WatchlistPro
             tradeGridControl.Columns["columnAction"].CellEditorManager.ActivatingControl += ActionButtonsCellEditor_ActivatingControl;
             tradeGridControl.Columns["columnAction"].CellEditorManager.DeactivatingControl += ActionButtonsCellEditor_DeactivatingControl;
 
-            tradeGridControl.Columns["columnAction"].BackColor = PreDefinedColours.L2ScreenColours.L2BackColor;
+            tradeGridControl.Columns["columnAction"].BackColor = VisualStyle.PreDefinedColours.L2ScreenColours.L2BackColor;
 
             tradeGridControl.Columns["columnOrderID"].Tag = true;
             tradeGridControl.Columns["columnStatus"].Tag = true;

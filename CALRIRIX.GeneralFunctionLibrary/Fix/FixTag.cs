@@ -105,6 +105,9 @@ namespace CALRIRIX.GeneralFunctionLibrary.Fix
     AccountName = 5030,
     AccountType = 5031,
     Permissions = 5032,
-    UserName = 5033
+    UserName = 5033,
+    SORValue = 5034,
+    OrderStatus = OrdStatus,
+    RejectReason = OrdRejReason
   }
 }

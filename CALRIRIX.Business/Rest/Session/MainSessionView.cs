@@ -22,6 +22,8 @@ namespace CALRIRIX.Business.Rest.Session
     /// <summary>The loopback servers keep the MiFID II order records, so every session is compliant.</summary>
     public bool IsMifid2Compliant => true;
 
+    public static string MifidIIErrorMessage => "Trading is not available: the session is not MiFID II compliant.";
+
     private void Open()
     {
       lock (this)
