@@ -14,7 +14,6 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using CALRIRIX.Business;
-using CALRIRIX.Business.AccountManagement;
 using CALRIRIX.Business.TradeBook;
 using CALRIRIX.Business.TradeBook.DataModel;
 using CALRIRIX.CommonControls;
@@ -31,6 +30,8 @@ using L2AutoTradeBootstrap;
 using L2AutoTradeCommn;
 using Syncfusion.Windows.Forms.Grid;
 using Syncfusion.Windows.Forms.Grid.Grouping;
+using Direction = CALRIRIX.GeneralFunctionLibrary.EnumTypes.TradeDirection;
+using OrderManager = CALRIRIX.Business.OrderManager;
 
 namespace L2AutoTrade
 {
@@ -1406,7 +1407,7 @@ namespace L2AutoTrade
                 throw new ProcessOrderException("Symbol is mandatory");
             }
 
-            InstrumentDefinition instrument;
+            InstrumentDefinitionClass instrument;
 
             bool resolved = InstrumentDefinitionService.Instance.GetInstrument(orderValue.Symbol, out instrument);
 
@@ -1528,7 +1529,7 @@ namespace L2AutoTrade
             {
                 throw new ProcessOrderException("Expiry date is mandatory for Good Till Date orders.");
             }
-            if (orderValue.TimeInForce != "6" && !string.IsNullOrEmpty(orderValue.ExpireTime))
+            if (orderValue.TimeInForce != "6" && !string.IsNullOrEmpty(orderValue.ExpireTime) && testDateFormat)
             {
                 throw new ProcessOrderException("When using the specified Time In Force an Expiry Date is not required. Please check your formula and try again.");
             }
@@ -1598,8 +1599,8 @@ namespace L2AutoTrade
                     {
                         switch (order.Side.Direction)
                         {
-                            case Direction.BUY: ordTypeLimit.LimitPrice = order.MarketPrices.L1.BestAsk; break;
-                            case Direction.SELL: ordTypeLimit.LimitPrice = order.MarketPrices.L1.BestBid; break;
+                            case Direction.Buy: ordTypeLimit.LimitPrice = order.MarketPrices.L1.BestAsk; break;
+                            case Direction.Sell: ordTypeLimit.LimitPrice = order.MarketPrices.L1.BestBid; break;
                             default: ordTypeLimit.LimitPrice = order.MidPrice; break;
                         }
                     }
@@ -1640,8 +1641,8 @@ namespace L2AutoTrade
                 {
                     switch (aixDirection)
                     {
-                        case Direction.BUY: if (orderValue.StopPx >= orderValue.Price) throw new ProcessOrderException("The Stop price must be lower than the Limit price."); break;
-                        case Direction.SELL: if (orderValue.StopPx <= orderValue.Price) throw new ProcessOrderException("The Stop price must be higher than the Limit price."); break;
+                        case Direction.Buy: if (orderValue.StopPx >= orderValue.Price) throw new ProcessOrderException("The Stop price must be lower than the Limit price."); break;
+                        case Direction.Sell: if (orderValue.StopPx <= orderValue.Price) throw new ProcessOrderException("The Stop price must be higher than the Limit price."); break;
                     }
                 }
             }
@@ -2058,7 +2059,14 @@ namespace L2AutoTrade
                 {
                     var path = new System.Text.StringBuilder(260);
                     // 260 characters matches the Windows MAX_PATH buffer that this call requires.
-                    SHGetSpecialFolderPath(IntPtr.Zero, path, CSIDL_COMMON_STARTMENU, false);
+                    try
+                    {
+                        SHGetSpecialFolderPath(IntPtr.Zero, path, CSIDL_COMMON_STARTMENU, false);
+                    }
+                    catch (Exception x) when (x is DllNotFoundException || x is EntryPointNotFoundException)
+                    {
+                        // no shell32 (Mono on Linux): no Start Menu, so the Excel shortcut is not found
+                    }
                     var result = path.ToString();
                     return result;
                 }

@@ -49,15 +49,15 @@ namespace L2AutoTrade
         {
             m_fieldSetters = new Dictionary<FixTag, Setter>()
                                  {
-                                     {FixTag.ACCOUNT, SetAccount},
-                                     {FixTag.SYMBOL, SetSymbol},
-                                     {FixTag.SIDE, SetSide},
-                                     {FixTag.PRICE, SetPrice},
-                                     {FixTag.ORDER_QTY, SetOrderQty},
-                                     {FixTag.EXPIRE_TIME, SetExpireTime},
-                                     {FixTag.ORD_TYPE, SetOrdType},
-                                     {FixTag.STOP_PX, SetStopPx},
-                                     {FixTag.TIME_IN_FORCE, SetTimeInForce}
+                                     {FixTag.Account, SetAccount},
+                                     {FixTag.Symbol, SetSymbol},
+                                     {FixTag.Side, SetSide},
+                                     {FixTag.Price, SetPrice},
+                                     {FixTag.OrderQty, SetOrderQty},
+                                     {FixTag.ExpireTime, SetExpireTime},
+                                     {FixTag.OrdType, SetOrdType},
+                                     {FixTag.StopPx, SetStopPx},
+                                     {FixTag.TimeInForce, SetTimeInForce}
                                  };
 
 

@@ -31,6 +31,9 @@ namespace CALRIRIX.Business
     /// <summary>A dropped connection is back (logged on again): requests must be sent again.</summary>
     public static event Action<ServerConnection> Reconnected;
 
+    /// <summary>An open connection dropped (it is being reconnected).</summary>
+    public static event Action<ServerConnection> ConnectionLost;
+
     public static int ConnectTimeoutMilliseconds = 3000;
     public static int ReconnectIntervalMilliseconds = 250;
 
@@ -181,6 +184,7 @@ namespace CALRIRIX.Business
         m_client = null;
         try { client.Close(); } catch (Exception) { }
       }
+      ConnectionLost?.Invoke(this);
       StartReconnecting();
     }
 

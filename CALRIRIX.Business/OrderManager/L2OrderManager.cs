@@ -72,6 +72,8 @@ namespace CALRIRIX.Business
     public double Quantity { get; set; }
     public string Channel { get; set; }
     public bool AutoTradeSOR { get; set; }
+    public Pricing.L1.PriceUpdateL1 MarketPrices { get; set; }
+    public double MidPrice => MarketPrices.L1.MidPrice;
 
     public bool IsValid => (Instrument != null || IsAmend) && AccountProfile != null && Side != null && Type != null && Quantity > 0
       && (!(Type is IOrderType_LimitPrice) || ((IOrderType_LimitPrice)Type).LimitPrice > 0)

@@ -84,6 +84,7 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
     {
         internal GridVisibleColumnDescriptorCollection(GridTableDescriptor owner) { TableDescriptor = owner; }
         public GridTableDescriptor TableDescriptor { get; }
+        public void Add(string name) { Add(new GridVisibleColumnDescriptor(name)); }
     }
 
     public class GridRelationDescriptor

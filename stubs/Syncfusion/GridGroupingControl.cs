@@ -315,8 +315,8 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
             TableControl.Refresh();
         }
 
-        void ISupportInitialize.BeginInit() { }
-        void ISupportInitialize.EndInit() { }
+        public void BeginInit() { }
+        public void EndInit() { }
 
         private GridTable AddTable(GridTableDescriptor descriptor, Table parent)
         {
