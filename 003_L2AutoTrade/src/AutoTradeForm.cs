@@ -716,7 +716,15 @@ namespace L2AutoTrade
         {
             if (this.InvokeRequired)
             {
-                this.Invoke(new MethodInvoker(() => this.AddOrderToDataset(order)));
+                try
+                {
+                    this.Invoke(new MethodInvoker(() => this.AddOrderToDataset(order)));
+                }
+                catch (TargetInvocationException x) when (x.InnerException is ProcessOrderException)
+                {
+                    // Mono's Invoke wraps what the delegate throws; the callers catch the order's own exception
+                    throw x.InnerException;
+                }
                 return;
             }
             try
