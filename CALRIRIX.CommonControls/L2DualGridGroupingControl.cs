@@ -35,8 +35,8 @@ namespace CALRIRIX.CommonControls
       Controls.Add(layout);
     }
 
-    public L2GridGroupingControlEx TopGrid { get; } = new L2GridGroupingControlEx { Name = "TopGrid" };
-    public L2GridGroupingControlEx BottomGrid { get; } = new L2GridGroupingControlEx { Name = "BottomGrid" };
+    public L2GridGroupingControlEx TopGrid { get; } = new L2GridGroupingControlEx { Name = "TopGrid", ForeColor = Color.Black };
+    public L2GridGroupingControlEx BottomGrid { get; } = new L2GridGroupingControlEx { Name = "BottomGrid", ForeColor = Color.Black };
     public Action<L2GridGroupingControlEx, GridTableCellStyleInfoEventArgs> QueryCellStyleInfoHandler { get; set; }
 
     public string TopGridLabel

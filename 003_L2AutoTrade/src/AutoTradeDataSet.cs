@@ -8,11 +8,14 @@ namespace L2AutoTrade
   /// <summary>
   /// The orders of the Auto Trade window: ReceivedOrders, every order received from the sheets (pending
   /// until sent, then history), and TrackedOrders, the placed or queried orders whose status is pushed to
-  /// the sheets (by OrderRef). Serialized as the rows' values of each table.
+  /// the sheets (by OrderRef). Serialized as the rows' values of each table (times as numbers: Mono's
+  /// SoapFormatter does not read back a DateTime in an object array).
   /// </summary>
   [Serializable]
-  public class AutoTradeDataSet : DataSet
+  public class AutoTradeDataSet : DataSet, IDeserializationCallback
   {
+    private SerializationInfo m_loaded;
+
     public AutoTradeDataSet()
     {
       DataSetName = "AutoTradeDataSet";
@@ -22,21 +25,27 @@ namespace L2AutoTrade
 
     protected AutoTradeDataSet(SerializationInfo info, StreamingContext context) : this()
     {
-      foreach (DataTable table in Tables)
-      {
-        var values = (object[])info.GetValue(table.TableName, typeof(object[]));
-        for (int i = 0; i < values.Length; i += table.Columns.Count)
-          table.Rows.Add(values.Skip(i).Take(table.Columns.Count).ToArray());
-      }
+      m_loaded = info;
     }
 
     public ReceivedOrdersDataTable ReceivedOrders { get; }
     public TrackedOrdersDataTable TrackedOrders { get; }
 
+    /// <summary>The rows are read once the whole graph is (an array's items are not yet there in the constructor).</summary>
+    void IDeserializationCallback.OnDeserialization(object sender)
+    {
+      foreach (DataTable table in Tables)
+      {
+        var values = (object[])m_loaded.GetValue(table.TableName, typeof(object[]));
+        for (int i = 0; i < values.Length; i += table.Columns.Count)
+          table.Rows.Add(values.Skip(i).Take(table.Columns.Count).Select((v, c) => table.Columns[c].DataType == typeof(DateTime) ? DateTime.FromBinary((long)v) : v).ToArray());
+      }
+    }
+
     public override void GetObjectData(SerializationInfo info, StreamingContext context)
     {
       foreach (DataTable table in Tables)
-        info.AddValue(table.TableName, table.Rows.Cast<DataRow>().SelectMany(r => r.ItemArray).ToArray());
+        info.AddValue(table.TableName, table.Rows.Cast<DataRow>().SelectMany(r => r.ItemArray.Select(v => v is DateTime ? ((DateTime)v).ToBinary() : v)).ToArray());
     }
 
     public class ReceivedOrdersDataTable : DataTable
@@ -60,11 +69,6 @@ namespace L2AutoTrade
         ExpireTimeDisplayColumn = Columns.Add("ExpireTimeDisplay", typeof(string));
         SubmittedTimeDisplayColumn = Columns.Add("SubmittedTimeDisplay", typeof(string));
         OrderRefColumn = Columns.Add("OrderRef", typeof(string));
-        SubmittedTimeDisplayColumn.Caption = "Submitted Time";
-        OrderQtyColumn.Caption = "Quantity";
-        OrdTypeDisplayNameColumn.Caption = "Order Type";
-        StopPxColumn.Caption = "Stop Price";
-        OrderRefColumn.Caption = "Order Ref";
       }
 
       public DataColumn SubmittedTimeColumn { get; }

@@ -112,6 +112,7 @@ namespace L2AutoTrade
 			// File.Create replaces any earlier file. It does not create the Persistency folder, so
 			// that folder must already exist.
 			string persistenceFileName = Path.Combine(PersistencyDir, PERSISTENCY_ID);
+			Directory.CreateDirectory(PersistencyDir);
 
 			using (FileStream file = File.Create(persistenceFileName))
 			{

@@ -258,5 +258,35 @@ namespace CALRIRIX.Tests
       Assert.Equal(orderRef, Value(push, "OrderRef"));
       Assert.Equal("FILLED", Value(push, "StatusName"));
     }
+
+    [Fact]
+    public void PendingOrdersAreKeptWhenTheWindowIsReopened_AndCanStillBePlaced()
+    {
+      var form = Open();
+      Connect(form);
+      Send(Order("BP.L", "2", 1, "$G$7"));
+      Assert.True(WaitFor(() => Rows(form, "TopGrid").Length == 1), "not pending");
+      Close(form);
+
+      form = Open();
+      Connect(form);
+      Assert.Single(Rows(form, "TopGrid"));
+      var yes = Answer("Yes");
+      Field<CheckBox>(form, "_autoProcessCb").Checked = true;
+
+      Assert.Equal("$G$7", Value(Receive("OrderPlacementResultMsg"), "ActiveCell"));
+      Assert.Equal("Auto-process Orders", yes());
+    }
+
+    [Fact]
+    public void LaunchExcelWithoutAStartMenuShortcutSaysExcelCannotBeFound()
+    {
+      var form = Open();
+      var ok = Answer("OK");
+      Field<Control>(form, "m_btStartExcel").GetType().GetMethod("PerformClick").Invoke(Field<Control>(form, "m_btStartExcel"), null);
+
+      Assert.True(WaitFor(() => ok() != null), "no message");
+      Assert.Equal("Excel", ok());
+    }
   }
 }
