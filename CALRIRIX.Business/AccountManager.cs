@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using CALRIRIX.Business.Pricing;
 using CALRIRIX.GeneralFunctionLibrary;
 using CALRIRIX.GeneralFunctionLibrary.Delegates;
 using CALRIRIX.GeneralFunctionLibrary.Fix;
@@ -57,7 +58,12 @@ namespace CALRIRIX.Business
     /// <summary>A user whose master account holds sub-accounts.</summary>
     public bool IGUser => MasterAccount != null && SubAccounts.Any();
 
-    public bool BetInputUser => Accounts.Any(a => a.HasPermission("BETINPUT"));
+    public bool BetInputUser => HasPermission("BETINPUT");
+
+    public bool HasPermission(string permission)
+    {
+      return Accounts.Any(a => a.HasPermission(permission));
+    }
 
     public bool HasAccount(string account)
     {

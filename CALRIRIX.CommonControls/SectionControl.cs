@@ -25,14 +25,16 @@ namespace CALRIRIX.CommonControls
 
     /// <summary>
     /// A section title bar: a two-tone gradient with a title, an optional centre title and an
-    /// arrow; clicking it expands or collapses the section when that is allowed.
+    /// arrow; clicking it expands or collapses the section when that is allowed. ExpansionChanged
+    /// follows every change of ExpandState, by a click or by code.
     /// </summary>
     public class SectionControl : BaseControl
     {
         public enum State
         {
             Expanded,
-            Collapsed
+            Collapsed,
+            Contracted = Collapsed
         }
 
         public enum ETitleImagePlacement
@@ -40,7 +42,8 @@ namespace CALRIRIX.CommonControls
             None,
             NoImage,
             Left,
-            LeftOfText
+            LeftOfText,
+            FarLeft
         }
 
         private string m_Title = string.Empty;
@@ -63,6 +66,7 @@ namespace CALRIRIX.CommonControls
         public bool HighlightEnabled { get; set; }
         public bool ResetButtonVisible { get; set; }
         public bool ShowArrow { get; set; }
+        public bool InstitutionalMode { get; set; }
         public Color TitleCenterColor { get; set; } = Color.White;
         public Color TitleColour { get; set; } = Color.White;
         public Font TitleFont { get; set; }
@@ -84,7 +88,13 @@ namespace CALRIRIX.CommonControls
         public State ExpandState
         {
             get { return m_ExpandState; }
-            set { m_ExpandState = value; Invalidate(); }
+            set
+            {
+                if (m_ExpandState == value) return;
+                m_ExpandState = value;
+                Invalidate();
+                ExpansionChanged?.Invoke(this, new SectionClickedEventArgs(value));
+            }
         }
 
         protected override void OnClick(EventArgs e)
@@ -92,7 +102,6 @@ namespace CALRIRIX.CommonControls
             base.OnClick(e);
             if (!ExpansionAllowed) return;
             ExpandState = m_ExpandState == State.Expanded ? State.Collapsed : State.Expanded;
-            ExpansionChanged?.Invoke(this, new SectionClickedEventArgs(m_ExpandState));
         }
 
         protected override void OnMouseEnter(EventArgs e)
@@ -124,6 +133,11 @@ namespace CALRIRIX.CommonControls
                     g.FillRectangle(light, 0, 0, w, h);
 
             int x = 4;
+            if (TitleImage != null && TitleImagePlacement == ETitleImagePlacement.FarLeft)
+            {
+                g.DrawImage(TitleImage, x, (h - TitleImage.Height) / 2);
+                x += TitleImage.Width + 2;
+            }
             if (ShowArrow)
             {
                 int cy = h / 2;

@@ -38,6 +38,7 @@ namespace CALRIRIX.CommonControls
 
         public string Name { get; internal set; }
         public Control Control { get; private set; }
+        internal bool Hidden { get; set; }
 
         public void Select()
         {
@@ -108,9 +109,13 @@ namespace CALRIRIX.CommonControls
         private readonly Panel m_Content;
         private readonly List<Rectangle> m_HeaderBounds = new List<Rectangle>();
         private Tab m_Selected;
+        private bool m_ShowReset;
 
         public event EventHandler<SelectionChangedEventArgs> SelectionChanged;
         public event EventHandler<TabAddingEventArgs> TabAdding;
+
+        /// <summary>Raised by a click on the reset button at the end of the header row.</summary>
+        public event EventHandler ResetClicked;
 
         public TabControl()
         {
@@ -152,6 +157,33 @@ namespace CALRIRIX.CommonControls
             m_Content.Controls.Clear();
         }
 
+        public bool ShowResetButton
+        {
+            get { return m_ShowReset; }
+            set { m_ShowReset = value; Invalidate(); }
+        }
+
+        /// <summary>Removes the picture (text) shown while there are no tabs.</summary>
+        public void HidePicture()
+        {
+            BackgroundLabelText = null;
+            Invalidate();
+        }
+
+        /// <summary>Shows or hides a tab's header.</summary>
+        public void ShowTab(string name, bool show)
+        {
+            var tab = m_Tabs[name];
+            if (tab == null) return;
+            tab.Hidden = !show;
+            if (IsHandleCreated) DoTabStuff();
+        }
+
+        private Rectangle ResetBounds
+        {
+            get { return new Rectangle(ClientSize.Width - HeaderRowHeight, 0, HeaderRowHeight, HeaderRowHeight); }
+        }
+
         public bool PanelVisible
         {
             get { return m_Content.Visible; }
@@ -183,6 +215,11 @@ namespace CALRIRIX.CommonControls
                 {
                     if (i == m_Tabs.Count && !ShowsBlankTab)
                         break;
+                    if (i < m_Tabs.Count && m_Tabs[i].Hidden)
+                    {
+                        m_HeaderBounds.Add(Rectangle.Empty);
+                        continue;
+                    }
                     int width = TextRenderer.MeasureText(g, HeaderText(i), Font).Width + 12;
                     if (x > 0 && x + width > ClientSize.Width)
                     {
@@ -263,6 +300,11 @@ namespace CALRIRIX.CommonControls
         protected override void OnMouseDown(MouseEventArgs e)
         {
             base.OnMouseDown(e);
+            if (m_ShowReset && ResetBounds.Contains(e.Location))
+            {
+                ResetClicked?.Invoke(this, EventArgs.Empty);
+                return;
+            }
             int index = m_HeaderBounds.FindIndex(r => r.Contains(e.Location));
             if (index < 0) return;
             if (index == m_Tabs.Count)
@@ -326,6 +368,7 @@ namespace CALRIRIX.CommonControls
             for (int i = 0; i < m_HeaderBounds.Count && i <= m_Tabs.Count; i++)
             {
                 var bounds = m_HeaderBounds[i];
+                if (bounds.IsEmpty) continue;
                 bool selected = i < m_Tabs.Count && m_Tabs[i] == m_Selected;
                 using (var brush = new SolidBrush(selected ? Color.FromArgb(78, 78, 78) : Color.FromArgb(34, 34, 34)))
                     g.FillRectangle(brush, bounds);
@@ -333,6 +376,8 @@ namespace CALRIRIX.CommonControls
                     g.DrawRectangle(pen, bounds.X, bounds.Y, bounds.Width - 1, bounds.Height - 1);
                 TextRenderer.DrawText(g, HeaderText(i), Font, bounds, ForeColor, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
             }
+            if (m_ShowReset)
+                TextRenderer.DrawText(g, "x", Font, ResetBounds, ForeColor, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
             PaintBorders(g);
         }
     }

@@ -14,6 +14,7 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using CALRIRIX.Business;
+using CALRIRIX.Business.AccountManagement;
 using CALRIRIX.Business.TradeBook;
 using CALRIRIX.Business.TradeBook.DataModel;
 using CALRIRIX.CommonControls;

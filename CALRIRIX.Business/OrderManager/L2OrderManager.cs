@@ -21,6 +21,12 @@ namespace CALRIRIX.Business
       return new L2Order_Fix { Instrument = instrument };
     }
 
+    /// <summary>A ticket on a position or working order of the position keeper.</summary>
+    public object NewOrder(PositionDefinition position)
+    {
+      return new OrderManager.Orders.L2Order_OTC(position);
+    }
+
     /// <summary>A ticket that amends the order (TryPlaceOrder sends the new size and prices).</summary>
     public object NewOrder(BaseOrder order)
     {
@@ -75,6 +81,12 @@ namespace CALRIRIX.Business
     public Pricing.L1.PriceUpdateL1 MarketPrices { get; set; }
     public double MidPrice => MarketPrices.L1.MidPrice;
 
+    /// <summary>Cancels the order of an amend ticket.</summary>
+    public void DeleteOrder()
+    {
+      TradeBook.TradeBook.Instance.Repository.CancelOrder(((BaseOrder)BaseOrder).ClientOrderId);
+    }
+
     public bool IsValid => (Instrument != null || IsAmend) && AccountProfile != null && Side != null && Type != null && Quantity > 0
       && (!(Type is IOrderType_LimitPrice) || ((IOrderType_LimitPrice)Type).LimitPrice > 0)
       && (!(Type is IOrderType_StopPrice) || ((IOrderType_StopPrice)Type).StopPrice > 0);
@@ -104,5 +116,31 @@ namespace CALRIRIX.Business
       msg = string.Empty;
       return true;
     }
+  }
+}
+
+namespace CALRIRIX.Business.OrderManager.Orders
+{
+  /// <summary>A ticket on a position or working order of the position keeper (opened by the edit tickets).</summary>
+  public class L2Order_OTC : L2Order
+  {
+    public L2Order_OTC(PositionDefinition position)
+    {
+      Position = position;
+      Symbol = position.Symbol;
+    }
+
+    public PositionDefinition Position { get; }
+  }
+
+  /// <summary>Several tickets edited together.</summary>
+  public class MultipleOrder
+  {
+    public MultipleOrder(System.Collections.Generic.List<L2Order_OTC> orders, IUserManager userManager)
+    {
+      Orders = orders;
+    }
+
+    public System.Collections.Generic.List<L2Order_OTC> Orders { get; }
   }
 }

@@ -128,8 +128,9 @@ namespace CALRIRIX.GeneralFunctionLibrary.Launcher
     /// <summary>
     /// Creates the component registered under the name, hands it its parameters and shows it.
     /// Returns the plug-in, or null (logged) when the name is unknown or its type cannot be created.
+    /// A plug-in made for an object (IL2DotNetLauncherPlugin2) is given obj (CreatePluginParams).
     /// </summary>
-    public static object CreateComponent(string componentName, string xmlArgs)
+    public static object CreateComponent(string componentName, string xmlArgs, object obj = null)
     {
       ComponentInfo info = FindComponent(componentName);
       if (info == null)
@@ -144,7 +145,7 @@ namespace CALRIRIX.GeneralFunctionLibrary.Launcher
         open.Window.Activate();
         return open.Instance;
       }
-      return Launch(info, xmlArgs, null, null);
+      return Launch(info, xmlArgs, obj, null);
     }
 
     /// <summary>
@@ -235,6 +236,9 @@ namespace CALRIRIX.GeneralFunctionLibrary.Launcher
         object launchObject = obj;
         if (launchObject == null && details != null && !string.IsNullOrEmpty(details.PersistantObjectData))
           launchObject = details.PersistantObjectData;
+        // a screen opened by name for a symbol (<Symbol> in the arguments) is given that symbol
+        if (launchObject == null)
+          launchObject = new PluginParameters(open.Parameters).GetValue("Symbol");
         if (plugin2 != null && launchObject != null)
         {
           plugin.PluginParam = plugin2.CreatePluginParams(launchObject, open.Parameters);

@@ -6,17 +6,17 @@ using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
-using L2.Business;
-using L2.Business.AccountManagement;
-using L2.Business.OrderManager.Orders;
-using L2.Business.Positions;
-using L2.Business.Positions.Binding;
-using L2.Business.Pricing.Common;
-using L2.Business.Rest.Session;
-using L2.Business.TradeBook;
-using L2.Business.TradeBook.DataModel;
+using CALRIRIX.Business;
+using CALRIRIX.Business.AccountManagement;
+using CALRIRIX.Business.OrderManager.Orders;
+using CALRIRIX.Business.Positions;
+using CALRIRIX.Business.Positions.Binding;
+using CALRIRIX.Business.Pricing.Common;
+using CALRIRIX.Business.Rest.Session;
+using CALRIRIX.Business.TradeBook;
+using CALRIRIX.Business.TradeBook.DataModel;
 using CALRIRIX.CommonControls;
-using L2.GeneralFunctionLibrary.Logger;
+using CALRIRIX.GeneralFunctionLibrary.Logger;
 using CALRIRIX.Positions;
 using Positions.Filtering;
 using Positions.Properties;
@@ -29,9 +29,9 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using L2.Business.Positions.Repository;
-using L2.GeneralFunctionLibrary.Delegates;
-using L2.GeneralFunctionLibrary.Translator;
+using CALRIRIX.Business.Positions.Repository;
+using CALRIRIX.GeneralFunctionLibrary.Delegates;
+using CALRIRIX.GeneralFunctionLibrary.Translator;
 
 namespace Positions
 {
@@ -329,7 +329,7 @@ namespace Positions
                 // WorkingOrderRowObject, workingOrderRowObject is null on the next lines.
                 var rowhandle = gridView1.GetChildRowHandle(e.RowHandle, 0);
                 var workingOrderRowObject = gridView1.GetRow(rowhandle) as WorkingOrderRowObject;
-                var currency = (GetDisplayCurrency() == DisplayCurrency.OrderCurrency) ? workingOrderRowObject.OrderCurrency : workingOrderRowObject.BaseCurrency;
+                var currency = (GetDisplayCurrency() == Positions.Adapters.DisplayCurrencyModes.Default) ? workingOrderRowObject.OrderCurrency : workingOrderRowObject.BaseCurrency;
                 // Example: prefix "£" with an empty postfix gives "£#,0.00", so 1234.5 shows as
                 // £1,234.50.
                 var currencyFormat = currency.Prefix + padding + currency.Postfix;
@@ -572,7 +572,7 @@ namespace Positions
 
             if (e.Column.FieldName == COL_TradeDate)
             {
-                var rowData = row as WorkingOrderRowObject;
+                var rowData = row;
                 if (!rowData.Date.HasValue)
                 {
                     e.DisplayText = string.Empty;
@@ -1418,7 +1418,7 @@ namespace Positions
         /// DMA orders are rebuilt from the trade book by deal id; other orders are built from the
         /// position itself.
         /// </summary>
-        private void DeleteWorkingOrder(PositionDefinition pos, L2.Business.Pricing.L1.PriceUpdateL1 latestPrices)
+        private void DeleteWorkingOrder(PositionDefinition pos, CALRIRIX.Business.Pricing.L1.PriceUpdateL1 latestPrices)
         {
             if (pos != null)
             {
