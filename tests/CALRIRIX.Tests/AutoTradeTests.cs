@@ -222,7 +222,7 @@ namespace CALRIRIX.Tests
       Assert.True(WaitFor(() => ok() != null), "no throttle message");
       Assert.Equal("Order throttle", ok());
       Assert.False(auto.Checked);
-      Assert.True(WaitFor(() => Rows(form, "TopGrid").Length == 1), "the duplicate is not left pending");
+      Assert.True(WaitFor(() => Rows(form, "TopGrid").Length == 1), "the duplicate is not pending");
     }
 
     [Fact]
