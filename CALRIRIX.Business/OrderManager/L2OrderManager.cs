@@ -79,6 +79,7 @@ namespace CALRIRIX.Business
     public string Channel { get; set; }
     public bool AutoTradeSOR { get; set; }
     public Pricing.L1.PriceUpdateL1 MarketPrices { get; set; }
+    public double MidPrice => MarketPrices.L1.MidPrice;
 
     /// <summary>Cancels the order of an amend ticket.</summary>
     public void DeleteOrder()

@@ -103,8 +103,10 @@ namespace CALRIRIX.Tests
       {
         Assert.True(WaitFor(() => browser.HttpStatusCode == 200));
         string first = browser.Address;
+        var statuses = new System.Collections.Generic.List<int>();
+        browser.FrameLoadEnd += (s, e) => statuses.Add(e.HttpStatusCode);
         ((IL2DotNetLauncherPlugin2)window).UpdateParams(new object[] { "<DOC><TYPE>ReutersNewsFundamental</TYPE><SYMBOL>FGBLM5</SYMBOL></DOC>", "FGBLM5", Point.Empty, null, Size.Empty });
-        Assert.True(WaitFor(() => browser.HttpStatusCode == 500));
+        Assert.True(WaitFor(() => statuses.Contains(500)));
         Assert.True(WaitFor(() => browser.Address == first && browser.HttpStatusCode == 200));
         Assert.False(window.IsDisposed);
       }
