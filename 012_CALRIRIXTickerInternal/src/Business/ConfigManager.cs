@@ -320,9 +320,8 @@ namespace CALRIRIX.Ticker.Internal.Business
         }
         private static string GetPath()
         {
-            // The relative path depends on the working directory. The user account name is
-            // prefixed straight onto the file name with no separator.
-            string path = $".\\Config\\{RemoteConfigService.Instance.GetUserAccount()}{CONFIG_FILE_NAME}"; 
+            // The relative path depends on the working directory: the user account's folder.
+            string path = Path.Combine(RemoteConfigService.Instance.LocalDirectory, CONFIG_FILE_NAME);
             return path;
         }
 

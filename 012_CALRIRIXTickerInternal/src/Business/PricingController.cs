@@ -4,6 +4,7 @@ using System.Collections.Concurrent;
 
 using CALRIRIX.Business.Pricing.L1;
 using CALRIRIX.Business;
+using CALRIRIX.Business.InstrumentDefinition.InstrumentTypes;
 using CALRIRIX.GeneralFunctionLibrary.Extension;
 using CALRIRIX.Business.Pricing.Common.Interfaces;
 

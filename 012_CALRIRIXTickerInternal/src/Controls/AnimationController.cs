@@ -5,9 +5,8 @@ using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using System.Windows.Forms;
 using CALRIRIX.Ticker.Internal.Business;
-using CALRIRIX.Ticker.Internal.Design;
-using CALRIRIX.Ticker.Internal.Properties;
-using GeneralFunctionLibrary;
+using CALRIRIX.Ticker.Properties;
+using CALRIRIX.GeneralFunctionLibrary;
 
 namespace CALRIRIX.Ticker.Internal.Controls
 	{
@@ -78,7 +77,7 @@ namespace CALRIRIX.Ticker.Internal.Controls
 			}
 
 		private static readonly Dictionary<ESpeed, SpeedData> _speedData = new Dictionary<ESpeed, SpeedData>();
-		private static ESpeed _speed = ESpeed.NORMAL;
+		private ESpeed _speed = ESpeed.NORMAL;
 		private bool _startPermamentlyDisabled;
 		private Point _animationDelta = new Point(-1, 0);
 		private ThreadTimer _timer_animation;
@@ -182,7 +181,7 @@ namespace CALRIRIX.Ticker.Internal.Controls
 			{
 			// Uses a rounded-down count; animation runs only when stocks exceed the number of
 			// whole sprites that fit.
-			var howManyCanDisplay = _ctrl.AnimationPanel.Width / Sprite.Width;
+			var howManyCanDisplay = _direction <= EDirection.RIGHT_TO_LEFT ? _ctrl.AnimationPanel.Width / Sprite.Width : _ctrl.AnimationPanel.Height / Sprite.Height;
 			return _stocks.Count > howManyCanDisplay;
 			}
 
@@ -241,9 +240,8 @@ namespace CALRIRIX.Ticker.Internal.Controls
 
 		private void Scroll (Point delta)
 			{
-			// Only the X part of the delta is tested, so a vertical delta with X equal to 0
-			// returns here without scrolling.
-			if (delta.X == 0)
+			// A vertical delta has X equal to 0, so only an empty delta returns here.
+			if (delta.IsEmpty)
 				return;
 			
 			SetNewBitmap(delta);

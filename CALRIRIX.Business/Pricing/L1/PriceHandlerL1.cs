@@ -19,11 +19,11 @@ namespace CALRIRIX.Business.Pricing.L1
   /// thread, each handler with its own copies. However many handlers want a symbol, the server is
   /// asked for it once (35=V) and told when the last handler lets it go.
   /// </summary>
-  public class PriceHandlerL1 : IDisposable
+  public class PriceHandlerL1 : IPriceHandlerL1
   {
     public const string ServerName = "Pricing";
 
-    private readonly Action<List<PriceUpdateL1>> m_callback;
+    private Action<List<PriceUpdateL1>> m_callback;
     private readonly Dictionary<string, FidTag[]> m_interests = new Dictionary<string, FidTag[]>(StringComparer.OrdinalIgnoreCase);
     private bool m_disposed;
 
@@ -33,6 +33,11 @@ namespace CALRIRIX.Business.Pricing.L1
     }
 
     public PriceHandlerL1(L1PriceUpdateInterfaceDelegate callback)
+    {
+      SetCallback(callback);
+    }
+
+    public void SetCallback(L1PriceUpdateInterfaceDelegate callback)
     {
       m_callback = updates => callback(updates.Cast<IPriceUpdateL1>().ToList());
     }

@@ -1,0 +1,153 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using CALRIRIX.CommonControls;
+using CALRIRIX.GeneralFunctionLibrary.Launcher;
+using CALRIRIX.Ticker.Internal.Business;
+using CALRIRIX.Ticker.Internal.Controls;
+using Xunit;
+
+namespace CALRIRIX.Tests
+{
+  /// <summary>The ticker as Watchlist Pro opens it (TickerLauncher, component TICKER), on the MarketServer
+  /// stand-in. Each test runs in a folder of its own, where the tickers are saved (Config/account).</summary>
+  [Collection(MarketServerCollection.Name)]
+  public class TickerTests : IDisposable
+  {
+    private readonly string m_cwd = Environment.CurrentDirectory;
+    private readonly string m_dir = Path.Combine(Path.GetTempPath(), "CALRIRIX.Tests.Ticker." + Guid.NewGuid().ToString("N"));
+
+    public TickerTests(MarketServerFixture server)
+    {
+      Directory.CreateDirectory(m_dir);
+      Environment.CurrentDirectory = m_dir;
+      Cursor.Position = new Point(0, 0);
+    }
+
+    public void Dispose()
+    {
+      Environment.CurrentDirectory = m_cwd;
+      Directory.Delete(m_dir, true);
+    }
+
+    private static bool WaitFor(Func<bool> condition, int milliseconds = 10000)
+    {
+      var end = DateTime.UtcNow.AddMilliseconds(milliseconds);
+      while (DateTime.UtcNow < end)
+      {
+        Application.DoEvents();
+        if (condition())
+          return true;
+        Thread.Sleep(20);
+      }
+      return false;
+    }
+
+    private static TickerCtrl Open(string name, params string[] symbols)
+    {
+      var launcher = new TickerLauncher(name);
+      foreach (string symbol in symbols)
+        launcher.AddStock(symbol, "", symbol + " name");
+      launcher.OpenTickerWindow();
+      var ticker = L2Application.OpenComponents.OfType<TickerCtrl>().Last();
+      Assert.True(WaitFor(() => !ticker.Controls.OfType<LoadingCtrl>().Single().Visible));
+      return ticker;
+    }
+
+    private static AnimationController Animation(TickerCtrl ticker)
+    {
+      return (AnimationController)typeof(TickerCtrl).GetField("_animation", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ticker);
+    }
+
+    /// <summary>The stock of the tile the mouse points at (as the tooltip shows it).</summary>
+    private static Stock StockAt(TickerCtrl ticker, int tile)
+    {
+      Cursor.Position = ticker.AnimationPanel.PointToScreen(new Point(tile * Sprite.Width + Sprite.Width / 2, Sprite.Height / 2));
+      return Animation(ticker).GetStockForMousePosition();
+    }
+
+    /// <summary>How far the tape moved left in a second: the shift that best lays the later picture on the earlier.</summary>
+    private static int Moved(TickerCtrl ticker)
+    {
+      Func<int[,]> picture = () =>
+      {
+        var panel = ticker.AnimationPanel;
+        using (var bitmap = new Bitmap(panel.Width, panel.Height))
+        {
+          panel.DrawToBitmap(bitmap, new Rectangle(Point.Empty, panel.Size));
+          var pixels = new int[panel.Width, panel.Height];
+          for (int x = 0; x < panel.Width; x++)
+            for (int y = 0; y < panel.Height; y++)
+              pixels[x, y] = bitmap.GetPixel(x, y).G;
+          return pixels;
+        }
+      };
+      var before = picture();
+      WaitFor(() => false, 1000);
+      var after = picture();
+      int width = before.GetLength(0) - Sprite.Width, height = before.GetLength(1);
+      return Enumerable.Range(0, Sprite.Width).OrderBy(shift =>
+        Enumerable.Range(0, width).Sum(x => Enumerable.Range(0, height).Count(y => before[x + shift, y] != after[x, y]))).First();
+    }
+
+    [Fact]
+    public void WatchlistTabOpensATileForEachSymbolWithALivePrice()
+    {
+      var ticker = Open("Tab 1", "VOD.L", "BARC.L", "HSBA.L");
+      try
+      {
+        Assert.Equal("Tab 1", ticker.ParentForm.Text);
+        Assert.Equal(new[] { "VOD.L", "BARC.L", "HSBA.L", null }, Enumerable.Range(0, 4).Select(i => StockAt(ticker, i)?.Symbol));
+        var stock = StockAt(ticker, 0);
+        Assert.True(WaitFor(() => stock.CurrentPrice != 0));
+        decimal first = stock.CurrentPrice;
+        Assert.True(WaitFor(() => stock.CurrentPrice != first));
+        Assert.InRange((double)stock.CurrentPrice, 60, 85);
+      }
+      finally
+      {
+        ticker.ParentForm.Close();
+      }
+    }
+
+    [Fact]
+    public void FasterSpeedMovesTheTapeFurtherThanSlower()
+    {
+      var ticker = Open("Tab 2", "VOD.L", "BARC.L", "HSBA.L", "BP.L", "AAPL.O", "MSFT.O");
+      try
+      {
+        ticker.ParentForm.ClientSize = new Size(Sprite.Width * 3, Sprite.Height);
+        var animation = Animation(ticker);
+        animation.Speed = AnimationController.ESpeed.SLOWEST;
+        int slow = Moved(ticker);
+        animation.Speed = AnimationController.ESpeed.FASTEST;
+        int fast = Moved(ticker);
+        Assert.True(slow > 0 && fast > slow, "slowest " + slow + " px, fastest " + fast + " px a second");
+      }
+      finally
+      {
+        ticker.ParentForm.Close();
+      }
+    }
+
+    [Fact]
+    public void StocksAndSpeedChosenInTheMenuAreSavedWhenTheLastTickerCloses()
+    {
+      var ticker = Open("Tab 3", "VOD.L", "BP.L");
+      string guid = ticker.UniqueID;
+      var speed = (ToolStripMenuItem)ticker.AnimationPanel.ContextMenuStrip.Items[0];
+      speed.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "Faster").PerformClick();
+      ticker.ParentForm.Close();
+
+      var config = new ConfigManager();
+      Assert.True(config.ScreenRegistered(guid));
+      Assert.Equal("Tab 3", config[guid].Name);
+      Assert.Equal(AnimationController.ESpeed.FASTER, config[guid].Speed);
+      Assert.Equal(new[] { "VOD.L", "BP.L" }, config[guid].Stocks.Select(s => s.Symbol));
+    }
+  }
+}
