@@ -135,19 +135,33 @@ namespace CALRIRIX.Tests
     }
 
     [Fact]
-    public void StocksAndSpeedChosenInTheMenuAreSavedWhenTheLastTickerCloses()
+    public void StocksAndSpeedChosenInTheMenuAreSavedAndComeBackAtTheNextStart()
     {
       var ticker = Open("Tab 3", "VOD.L", "BP.L");
-      string guid = ticker.UniqueID;
       var speed = (ToolStripMenuItem)ticker.AnimationPanel.ContextMenuStrip.Items[0];
       speed.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "Faster").PerformClick();
-      ticker.ParentForm.Close();
+      string openComponents = Path.Combine(m_dir, "OpenComponents.xml");
+      L2Application.SaveLaunchDetails(openComponents);
+      L2Application.ShutdownComponents();
 
-      var config = new ConfigManager();
-      Assert.True(config.ScreenRegistered(guid));
-      Assert.Equal("Tab 3", config[guid].Name);
-      Assert.Equal(AnimationController.ESpeed.FASTER, config[guid].Speed);
-      Assert.Equal(new[] { "VOD.L", "BP.L" }, config[guid].Stocks.Select(s => s.Symbol));
+      var screen = new ConfigManager()[ticker.UniqueID];
+      Assert.Equal("Tab 3", screen.Name);
+      Assert.Equal(AnimationController.ESpeed.FASTER, screen.Speed);
+      Assert.Equal(new[] { "VOD.L", "BP.L" }, screen.Stocks.Select(s => s.Symbol));
+
+      L2Application.RestoreComponents(openComponents);
+      var again = L2Application.OpenComponents.OfType<TickerCtrl>().Last();
+      try
+      {
+        Assert.True(WaitFor(() => !again.Controls.OfType<LoadingCtrl>().Single().Visible));
+        Assert.Equal(ticker.UniqueID, again.UniqueID);
+        Assert.Equal(AnimationController.ESpeed.FASTER, Animation(again).Speed);
+        Assert.Equal(new[] { "VOD.L", "BP.L" }, Enumerable.Range(0, 2).Select(i => StockAt(again, i).Symbol));
+      }
+      finally
+      {
+        again.ParentForm.Close();
+      }
     }
   }
 }
