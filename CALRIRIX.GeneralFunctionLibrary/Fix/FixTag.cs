@@ -99,6 +99,8 @@ namespace CALRIRIX.GeneralFunctionLibrary.Fix
     AccountName = 5030,
     AccountType = 5031,
     Permissions = 5032,
-    UserName = 5033
+    UserName = 5033,
+    ExchangeSlotExpired = 5040,
+    NoSlotAvailable = 5041
   }
 }

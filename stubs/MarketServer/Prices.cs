@@ -2,10 +2,12 @@
 // start price on a timer; bid, ask, last, volumes, high, low, open, close, net change and the market
 // status are derived from it and pushed to the clients subscribed to the symbol.
 //   V  MarketDataRequest (262=id, 263=1 subscribe / 2 unsubscribe, 55=symbol) -> W snapshot, then W on
-//      every move; an unknown symbol gets Y MarketDataRequestReject with a Text.
+//      every move; an unknown symbol gets Y MarketDataRequestReject with a Text. Exchanges with data
+//      slots (ExchangeSlots.cs) give prices only to the sessions that hold one.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Threading;
 using CALRIRIX.GeneralFunctionLibrary.Fix;
 
@@ -26,6 +28,7 @@ namespace MarketServer
     private readonly Random m_random = new Random();
     private Server m_server;
     private Timer m_timer;
+    private ExchangeSlots m_slots;
 
     /// <summary>The current bid and ask of a symbol (null when unknown), for other parts (orders).</summary>
     public static Func<string, double[]> CurrentBidAsk;
@@ -33,6 +36,7 @@ namespace MarketServer
     public void Start(Server server)
     {
       m_server = server;
+      m_slots = new ExchangeSlots(server.Data.SourcePath);
       foreach (var instrument in server.Instruments)
       {
         var q = new Quote { Instrument = instrument };
@@ -55,6 +59,7 @@ namespace MarketServer
         lock (m_quotes)
           foreach (var q in m_quotes.Values)
             q.Subscribers.Remove(session);
+        m_slots.Release(session);
       };
       m_timer = new Timer(Tick, null, server.TickMilliseconds, server.TickMilliseconds);
     }
@@ -64,6 +69,8 @@ namespace MarketServer
       string symbol = msg.Get(FixTag.Symbol);
       Quote q;
       FixMessage snapshot = null;
+      ClientSession takenOver;
+      var lost = new List<FixMessage>();
       lock (m_quotes)
       {
         if (!m_quotes.TryGetValue(symbol, out q))
@@ -81,11 +88,17 @@ namespace MarketServer
           q.Subscribers.Remove(session);
           return;
         }
-        q.Subscribers.Add(session);
-        snapshot = ToMessage(q);
+        bool again = !q.Subscribers.Add(session);
+        snapshot = m_slots.Request(session, q.Instrument.Exchange, again, out takenOver) ? ToMessage(q) : NoPrices(q);
+        if (takenOver != null)
+          foreach (var other in m_quotes.Values)
+            if (other.Instrument.Exchange == q.Instrument.Exchange && other.Subscribers.Contains(takenOver))
+              lost.Add(NoPrices(other));
       }
       snapshot.Set(FixTag.MDReqID, msg.Get(FixTag.MDReqID));
-      session.Send(snapshot);
+      session.Send(m_slots.Mark(session, snapshot));
+      foreach (var message in lost)
+        takenOver.Send(m_slots.Mark(takenOver, message));
     }
 
     private void Tick(object state)
@@ -98,13 +111,14 @@ namespace MarketServer
           if (q.Instrument.Status != "Open")
             continue;
           Move(q);
-          if (q.Subscribers.Count > 0)
-            pushes.Add(new KeyValuePair<ClientSession[], FixMessage>(new List<ClientSession>(q.Subscribers).ToArray(), ToMessage(q)));
+          var sessions = q.Subscribers.Where(s => m_slots.Has(s, q.Instrument.Exchange)).ToArray();
+          if (sessions.Length > 0)
+            pushes.Add(new KeyValuePair<ClientSession[], FixMessage>(sessions, ToMessage(q)));
         }
       }
       foreach (var push in pushes)
         foreach (var session in push.Key)
-          session.Send(push.Value);
+          session.Send(m_slots.Mark(session, push.Value));
     }
 
     private void Move(Quote q)
@@ -138,6 +152,14 @@ namespace MarketServer
     private static double Round(double value, int decimals)
     {
       return Math.Round(value, Math.Min(decimals, 15));
+    }
+
+    /// <summary>A W without prices, for a session that has no slot of the symbol's exchange.</summary>
+    private static FixMessage NoPrices(Quote q)
+    {
+      var msg = new FixMessage("W");
+      msg.Set(FixTag.Symbol, q.Instrument.Symbol);
+      return msg;
     }
 
     private static FixMessage ToMessage(Quote q)

@@ -2,10 +2,12 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using CALRIRIX.CommonControls;
+using CALRIRIX.GeneralFunctionLibrary.Fix;
 using CALRIRIX.GeneralFunctionLibrary.Launcher;
 using CALRIRIX.Ticker.Internal.Business;
 using CALRIRIX.Ticker.Internal.Controls;
@@ -20,16 +22,22 @@ namespace CALRIRIX.Tests
   {
     private readonly string m_cwd = Environment.CurrentDirectory;
     private readonly string m_dir = Path.Combine(Path.GetTempPath(), "CALRIRIX.Tests.Ticker." + Guid.NewGuid().ToString("N"));
+    private readonly MarketServerFixture m_server;
 
     public TickerTests(MarketServerFixture server)
     {
+      m_server = server;
       Directory.CreateDirectory(m_dir);
       Environment.CurrentDirectory = m_dir;
-      Cursor.Position = new Point(0, 0);
+      Cursor.Position = Away;
     }
+
+    /// <summary>Where the mouse is left, off every window (the tape stops under it).</summary>
+    private static readonly Point Away = new Point(1270, 1010);
 
     public void Dispose()
     {
+      Cursor.Position = Away;
       Environment.CurrentDirectory = m_cwd;
       Directory.Delete(m_dir, true);
     }
@@ -161,6 +169,38 @@ namespace CALRIRIX.Tests
       finally
       {
         again.ParentForm.Close();
+      }
+    }
+
+    /// <summary>SIX has one data slot (marketdata.xml): another session asking again for NESN.S takes it over.</summary>
+    [Fact]
+    public void ExchangeSlotTakenByAnotherSessionShowsTheNoticeAndResubscribeTakesItBack()
+    {
+      var ticker = Open("Tab 4", "NESN.S", "VOD.L");
+      try
+      {
+        var notice = ticker.Controls.OfType<Panel>().Single(p => p.Controls.OfType<Button>().Any());
+        var stock = StockAt(ticker, 0);
+        Assert.True(WaitFor(() => stock.CurrentPrice != 0));
+        Assert.False(notice.Visible);
+        using (var other = new TcpClient("127.0.0.1", m_server.Port("fix")))
+        {
+          var request = new FixMessage("V");
+          request.Set(FixTag.MDReqID, "1");
+          request.Set(FixTag.SubscriptionRequestType, "1");
+          request.Set(FixTag.Symbol, "NESN.S");
+          for (int i = 0; i < 2; i++)
+            other.GetStream().Write(request.ToBytes(), 0, request.ToBytes().Length);
+          Assert.True(WaitFor(() => notice.Visible && stock.CurrentPrice == 0));
+          Assert.Equal("Exchange data slot expired", notice.Controls.OfType<Label>().Single().Text);
+
+          notice.Controls.OfType<Button>().Single().PerformClick();
+          Assert.True(WaitFor(() => !notice.Visible && stock.CurrentPrice != 0));
+        }
+      }
+      finally
+      {
+        ticker.ParentForm.Close();
       }
     }
   }

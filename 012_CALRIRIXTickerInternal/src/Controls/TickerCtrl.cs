@@ -46,8 +46,8 @@ namespace CALRIRIX.Ticker.Internal.Controls
             _animationPanel.Dock = DockStyle.Fill;
             _contentionText.ForeColor = Color.Orange;
             _contentionText.Dock = DockStyle.Fill;
-            var resubscribe = new LinkLabel { Text = Word("Ticker_Resubscribe"), Dock = DockStyle.Right, AutoSize = true, LinkColor = Color.White };
-            resubscribe.LinkClicked += (s, e) => _pricing.ContentionResubscribe();
+            var resubscribe = new Button { Text = Word("Ticker_Resubscribe"), Dock = DockStyle.Right, AutoSize = true, ForeColor = Color.White, FlatStyle = FlatStyle.Flat };
+            resubscribe.Click += (s, e) => _pricing.ContentionResubscribe();
             _contention.Controls.AddRange(new Control[] { _contentionText, resubscribe });
             _contention.Dock = DockStyle.Right;
             _contention.Width = 260;

@@ -193,6 +193,8 @@ namespace CALRIRIX.Business.Pricing.L1
         PriceUpdateL1 update = msgType == "W"
           ? new PriceUpdateL1(symbol, PriceDataL1.FromMessage(msg), new SubscriptionDetails(SubscriptionStatus.TrafficOK, string.Empty))
           : new PriceUpdateL1(symbol, null, new SubscriptionDetails(SubscriptionStatus.NotFound, msg.Get(FixTag.Text)));
+        update.IsExchangeSlotExpired = msg.Get(FixTag.ExchangeSlotExpired) == "Y";
+        update.IsNoSlotAvailable = msg.Get(FixTag.NoSlotAvailable) == "Y";
         PriceHandlerL1[] handlers;
         PriceDataL1 previous;
         lock (s_entries)

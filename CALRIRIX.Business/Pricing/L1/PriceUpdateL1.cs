@@ -18,15 +18,16 @@ namespace CALRIRIX.Business.Pricing.L1
     public PriceDataL1 L1 { get; }
     public SubscriptionDetails SubscriptionDetails { get; }
 
-    /// <summary>The exchange's data slot of the user ran out; the loopback feed has no slot limits.</summary>
-    public bool IsExchangeSlotExpired => false;
+    /// <summary>An exchange data slot of the user's session was taken over (or none was free); its
+    /// prices stop until the symbols are asked for again.</summary>
+    public bool IsExchangeSlotExpired { get; internal set; }
 
-    /// <summary>No exchange data slot was free for the user; the loopback feed has no slot limits.</summary>
-    public bool IsNoSlotAvailable => false;
+    /// <summary>No exchange data slot was free for the user's session.</summary>
+    public bool IsNoSlotAvailable { get; internal set; }
 
     internal PriceUpdateL1 Copy()
     {
-      return new PriceUpdateL1(Symbol, L1?.Clone(), SubscriptionDetails);
+      return new PriceUpdateL1(Symbol, L1?.Clone(), SubscriptionDetails) { IsExchangeSlotExpired = IsExchangeSlotExpired, IsNoSlotAvailable = IsNoSlotAvailable };
     }
   }
 }
