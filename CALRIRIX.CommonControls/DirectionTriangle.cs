@@ -13,6 +13,20 @@ namespace CALRIRIX.CommonControls
     private int m_Direction;
     private bool m_Highlighted;
 
+    /// <summary>The up and down triangles as 16x16 pictures, for those who paint them themselves.</summary>
+    public static readonly Bitmap BITMAP_UP = Picture(1), BITMAP_DOWN = Picture(-1);
+
+    private static Bitmap Picture(int direction)
+    {
+      var bitmap = new Bitmap(16, 16);
+      using (var g = Graphics.FromImage(bitmap))
+      using (var brush = new SolidBrush(direction > 0 ? Color.LimeGreen : Color.Red))
+        g.FillPolygon(brush, direction > 0
+          ? new[] { new Point(8, 2), new Point(14, 13), new Point(2, 13) }
+          : new[] { new Point(2, 3), new Point(14, 3), new Point(8, 14) });
+      return bitmap;
+    }
+
     public DirectionTriangle()
     {
       SetStyle(ControlStyles.OptimizedDoubleBuffer | ControlStyles.AllPaintingInWmPaint | ControlStyles.UserPaint, true);

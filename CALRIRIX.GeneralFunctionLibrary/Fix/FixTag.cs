@@ -108,6 +108,8 @@ namespace CALRIRIX.GeneralFunctionLibrary.Fix
     UserName = 5033,
     SORValue = 5034,
     OrderStatus = OrdStatus,
-    RejectReason = OrdRejReason
+    RejectReason = OrdRejReason,
+    ExchangeSlotExpired = 5040,
+    NoSlotAvailable = 5041
   }
 }
