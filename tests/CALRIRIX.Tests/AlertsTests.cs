@@ -13,6 +13,7 @@ using CALRIRIX.GeneralFunctionLibrary.Launcher;
 using CALRIRIX.GeneralFunctionLibrary.Translator;
 using Xunit;
 using DataRow = Xceed.Grid.DataRow;
+using static CALRIRIX.Tests.Ui;
 
 namespace CALRIRIX.Tests
 {
@@ -42,19 +43,6 @@ namespace CALRIRIX.Tests
     private static void Call(object owner, string name)
     {
       owner.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(owner, null);
-    }
-
-    private static bool WaitFor(Func<bool> condition, int milliseconds = 10000)
-    {
-      var end = DateTime.UtcNow.AddMilliseconds(milliseconds);
-      while (!condition())
-      {
-        if (DateTime.UtcNow > end)
-          return false;
-        Application.DoEvents();
-        Thread.Sleep(20);
-      }
-      return true;
     }
 
     /// <summary>Clicks the button of the next message box that opens, and records its caption.</summary>

@@ -10,6 +10,7 @@ using CALRIRIX.Business.TradeBook;
 using CALRIRIX.GeneralFunctionLibrary.EnumTypes;
 using CALRIRIX.GeneralFunctionLibrary.Launcher;
 using Xunit;
+using static CALRIRIX.Tests.Ui;
 
 namespace CALRIRIX.Tests
 {
@@ -23,25 +24,9 @@ namespace CALRIRIX.Tests
     {
     }
 
-    private static bool WaitFor(Func<bool> condition)
-    {
-      var end = DateTime.UtcNow.AddSeconds(10);
-      while (!condition() && DateTime.UtcNow < end)
-      {
-        Application.DoEvents();
-        Thread.Sleep(20);
-      }
-      return condition();
-    }
-
     private static T Find<T>(Control root, string name) where T : Control
     {
       return (T)root.Controls.Find(name, true).First();
-    }
-
-    private static System.Collections.Generic.IEnumerable<Control> All(Control root)
-    {
-      return root.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
     }
 
     private static AuditCtrl Open(string clientOrderId)

@@ -15,6 +15,7 @@ using L2AutoTrade;
 using L2AutoTradeBootstrap;
 using Syncfusion.Windows.Forms.Grid.Grouping;
 using Xunit;
+using static CALRIRIX.Tests.Ui;
 
 namespace CALRIRIX.Tests
 {
@@ -57,19 +58,6 @@ namespace CALRIRIX.Tests
       ServerSettings.SettingsPath = m_fixtureSettings;
       Environment.CurrentDirectory = m_cwd;
       Directory.Delete(m_dir, true);
-    }
-
-    private static bool WaitFor(Func<bool> condition, int milliseconds = 10000)
-    {
-      var end = DateTime.UtcNow.AddMilliseconds(milliseconds);
-      while (!condition())
-      {
-        if (DateTime.UtcNow > end)
-          return false;
-        Application.DoEvents();
-        Thread.Sleep(20);
-      }
-      return true;
     }
 
     private static T Field<T>(object owner, string name)

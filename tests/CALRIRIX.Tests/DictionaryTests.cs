@@ -12,6 +12,7 @@ using CALRIRIX.DictionaryViewer.Views;
 using CALRIRIX.GeneralFunctionLibrary.Launcher;
 using Syncfusion.Windows.Forms.Grid.Grouping;
 using Xunit;
+using static CALRIRIX.Tests.Ui;
 
 namespace CALRIRIX.Tests
 {
@@ -36,29 +37,6 @@ namespace CALRIRIX.Tests
     {
       Environment.CurrentDirectory = m_cwd;
       Directory.Delete(m_dir, true);
-    }
-
-    private static bool WaitFor(Func<bool> condition, int milliseconds = 10000)
-    {
-      var end = DateTime.UtcNow.AddMilliseconds(milliseconds);
-      while (DateTime.UtcNow < end)
-      {
-        Application.DoEvents();
-        if (condition())
-          return true;
-        Thread.Sleep(20);
-      }
-      return condition();
-    }
-
-    private static IEnumerable<Control> All(Control root)
-    {
-      foreach (Control child in root.Controls)
-      {
-        yield return child;
-        foreach (var grandChild in All(child))
-          yield return grandChild;
-      }
     }
 
     private static T Find<T>(Control root, string name = null) where T : Control

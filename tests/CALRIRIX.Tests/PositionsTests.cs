@@ -13,6 +13,7 @@ using Positions;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Grid;
 using Xunit;
+using static CALRIRIX.Tests.Ui;
 
 namespace CALRIRIX.Tests
 {
@@ -34,29 +35,6 @@ namespace CALRIRIX.Tests
     {
       Environment.CurrentDirectory = m_cwd;
       Directory.Delete(m_dir, true);
-    }
-
-    private static bool WaitFor(Func<bool> condition, int milliseconds = 10000)
-    {
-      var end = DateTime.UtcNow.AddMilliseconds(milliseconds);
-      while (DateTime.UtcNow < end)
-      {
-        Application.DoEvents();
-        if (condition())
-          return true;
-        Thread.Sleep(20);
-      }
-      return false;
-    }
-
-    private static IEnumerable<Control> All(Control root)
-    {
-      foreach (Control child in root.Controls)
-      {
-        yield return child;
-        foreach (var grandChild in All(child))
-          yield return grandChild;
-      }
     }
 
     private static PositionsFormDex Open(string account)

@@ -12,6 +12,7 @@ using CALRIRIX.GeneralFunctionLibrary.Launcher;
 using CALRIRIX.Ticker.Internal.Business;
 using CALRIRIX.Ticker.Internal.Controls;
 using Xunit;
+using static CALRIRIX.Tests.Ui;
 
 namespace CALRIRIX.Tests
 {
@@ -40,19 +41,6 @@ namespace CALRIRIX.Tests
       Cursor.Position = Away;
       Environment.CurrentDirectory = m_cwd;
       Directory.Delete(m_dir, true);
-    }
-
-    private static bool WaitFor(Func<bool> condition, int milliseconds = 10000)
-    {
-      var end = DateTime.UtcNow.AddMilliseconds(milliseconds);
-      while (DateTime.UtcNow < end)
-      {
-        Application.DoEvents();
-        if (condition())
-          return true;
-        Thread.Sleep(20);
-      }
-      return false;
     }
 
     private static TickerCtrl Open(string name, params string[] symbols)

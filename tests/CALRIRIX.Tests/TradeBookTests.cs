@@ -16,6 +16,7 @@ using CALRIRIX.TradeBook;
 using CALRIRIX.TradeBook.Controls.Filters;
 using Syncfusion.Windows.Forms.Grid.Grouping;
 using Xunit;
+using static CALRIRIX.Tests.Ui;
 
 namespace CALRIRIX.Tests
 {
@@ -39,29 +40,6 @@ namespace CALRIRIX.Tests
     {
       Environment.CurrentDirectory = m_cwd;
       Directory.Delete(m_dir, true);
-    }
-
-    private static bool WaitFor(Func<bool> condition, int milliseconds = 10000)
-    {
-      var end = DateTime.UtcNow.AddMilliseconds(milliseconds);
-      while (DateTime.UtcNow < end)
-      {
-        Application.DoEvents();
-        if (condition())
-          return true;
-        Thread.Sleep(20);
-      }
-      return condition();
-    }
-
-    private static IEnumerable<Control> All(Control root)
-    {
-      foreach (Control child in root.Controls)
-      {
-        yield return child;
-        foreach (var grandChild in All(child))
-          yield return grandChild;
-      }
     }
 
     private static T Find<T>(Control root, string name) where T : Control

@@ -12,6 +12,7 @@ using CALRIRIX.GeneralFunctionLibrary.Launcher;
 using CALRIRIX.Trigger;
 using CALRIRIX.Trigger.Trigger2;
 using Xunit;
+using static CALRIRIX.Tests.Ui;
 
 namespace CALRIRIX.Tests
 {
@@ -46,19 +47,6 @@ namespace CALRIRIX.Tests
       WaitFor(() => m_page.IsDisposed, 3000);
       Environment.CurrentDirectory = m_cwd;
       Directory.Delete(m_dir, true);
-    }
-
-    private static bool WaitFor(Func<bool> condition, int milliseconds = 10000)
-    {
-      var end = DateTime.UtcNow.AddMilliseconds(milliseconds);
-      while (DateTime.UtcNow < end)
-      {
-        Application.DoEvents();
-        if (condition())
-          return true;
-        Thread.Sleep(20);
-      }
-      return false;
     }
 
     /// <summary>The board's rows in display order.</summary>

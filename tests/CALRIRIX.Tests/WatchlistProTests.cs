@@ -11,6 +11,7 @@ using CALRIRIX.WatchlistPro;
 using Xunit;
 using DataRow = Xceed.Grid.DataRow;
 using GridControl = Xceed.Grid.GridControl;
+using static CALRIRIX.Tests.Ui;
 
 namespace CALRIRIX.Tests
 {
@@ -49,19 +50,6 @@ namespace CALRIRIX.Tests
     {
       Environment.CurrentDirectory = m_cwd;
       Directory.Delete(m_dir, true);
-    }
-
-    private static bool WaitFor(Func<bool> condition, int milliseconds = 10000)
-    {
-      var end = DateTime.UtcNow.AddMilliseconds(milliseconds);
-      while (DateTime.UtcNow < end)
-      {
-        Application.DoEvents();
-        if (condition())
-          return true;
-        Thread.Sleep(20);
-      }
-      return condition();
     }
 
     private static FormTradeBasket Open()

@@ -8,6 +8,7 @@ using CALRIRIX.GeneralFunctionLibrary.Launcher;
 using CALRIRIX.IECtrl;
 using CefSharp.WinForms;
 using Xunit;
+using static CALRIRIX.Tests.Ui;
 
 namespace CALRIRIX.Tests
 {
@@ -20,17 +21,6 @@ namespace CALRIRIX.Tests
     public WebPageTests(MarketServerFixture server)
     {
       m_web = "http://127.0.0.1:" + server.Port("http") + "/web/";
-    }
-
-    private static bool WaitFor(Func<bool> condition)
-    {
-      var end = DateTime.UtcNow.AddSeconds(10);
-      while (!condition() && DateTime.UtcNow < end)
-      {
-        Application.DoEvents();
-        Thread.Sleep(20);
-      }
-      return condition();
     }
 
     private static ChromiumControl Open(string type, string symbol)
