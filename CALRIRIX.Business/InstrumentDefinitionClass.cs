@@ -38,6 +38,8 @@ namespace CALRIRIX.Business
     public DateTime? ExpiryDate { get; internal set; }
     public string PeriodPrompt { get; internal set; }
     public string MarketStatus { get; internal set; }
+    /// <summary>The instrument's smart order routing line; empty when it has none (the stand-in's have none).</summary>
+    public string SOR_Value { get; internal set; } = string.Empty;
 
     public bool IsBetting => false;
     /// <summary>The user may view the instrument (its exchange is entitled or public).</summary>

@@ -4,9 +4,10 @@ namespace CALRIRIX.Business
 {
   /// <summary>The logged-on user: name (from Servers.xml), the server that serves user requests,
   /// and the user's account.</summary>
-  public interface IUserManager
+  public interface IUserManager : IDisposable
   {
     bool IsBetInputUser { get; }
+    bool BetInputUser { get; }
     bool IGUser { get; }
     bool HasFeature(string feature);
     bool HasFeatureFlag(string flag);
@@ -19,7 +20,15 @@ namespace CALRIRIX.Business
     public static UserManager Instance => s_instance;
 
     /// <summary>True when an account of the user may enter bets.</summary>
-    public bool IsBetInputUser => AccountManager.Instance.BetInputUser;
+    public static bool IsBetInputUser => AccountManager.Instance.BetInputUser;
+    bool IUserManager.IsBetInputUser => IsBetInputUser;
+    public bool BetInputUser => IsBetInputUser;
+
+    private static int s_nextOrderId;
+
+    /// <summary>A client order id (11) not used before by this program.</summary>
+    public static string NewClientOrderID => "EP" + DateTime.UtcNow.ToString("yyyyMMddHHmmss", System.Globalization.CultureInfo.InvariantCulture)
+      + "-" + System.Threading.Interlocked.Increment(ref s_nextOrderId);
 
     /// <summary>The server name user-level requests go to (Servers.xml; unlisted names use "fix").</summary>
     public static string UserManagerServerName => "UserManager";

@@ -4,14 +4,15 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Globalization;
 using System.Windows.Forms;
-using L2.Business;
-using L2.Business.AccountManagement;
-using L2.Business.AccountManagement.Accounts;
+using CALRIRIX.Business;
+using CALRIRIX.Business.InstrumentDefinition.InstrumentTypes;
+using CALRIRIX.Business.AccountManagement;
+using CALRIRIX.Business.AccountManagement.Accounts;
 using CALRIRIX.CommonControls;
-using L2.GeneralFunctionLibrary.Fix;
-using L2Translator = L2.GeneralFunctionLibrary.Translator.Translator;
-using L2Logger = L2.GeneralFunctionLibrary.Logger;
-using L2UserManager = L2.Business.UserManager;
+using CALRIRIX.GeneralFunctionLibrary.Fix;
+using L2Translator = CALRIRIX.GeneralFunctionLibrary.Translator.Translator;
+using L2Logger = CALRIRIX.GeneralFunctionLibrary.Logger;
+using L2UserManager = CALRIRIX.Business.UserManager;
 using L2BasePanel = CALRIRIX.CommonControls.BaseControl;
 
 namespace CALRIRIX.EditPosition
@@ -29,7 +30,7 @@ public class ClosePosition : UserControl, IMultiTradable, ITradable
     {
         lock (closePositionsLock)
         {
-            foreach (L2.Business.L2ClosePosition position in ClosePositions)
+            foreach (CALRIRIX.Business.L2ClosePosition position in ClosePositions)
             {
                 if (position != null)
                 {
@@ -160,7 +161,7 @@ public class ClosePosition : UserControl, IMultiTradable, ITradable
 
     public ClosePosition(IClosePositionInitializer initializer)
     {
-        _accountDetailsService = new L2.Business.AccountManagement.Accounts.AccountDetailsService();
+        _accountDetailsService = new CALRIRIX.Business.AccountManagement.Accounts.AccountDetailsService();
         _initializer = initializer;
         _initializer.Initialize(this);
     }
@@ -509,11 +510,11 @@ public class ClosePosition : UserControl, IMultiTradable, ITradable
         set { _scaleFactor = value; }
     }
 
-    private void AccountFound(L2.Business.AccountManagement.AccountDetails account)
+    private void AccountFound(CALRIRIX.Business.AccountManagement.AccountDetails account)
     {
               lock (closePositionsLock)
             {
-                foreach (L2.Business.L2ClosePosition position in ClosePositions)
+                foreach (CALRIRIX.Business.L2ClosePosition position in ClosePositions)
                 {
                     position.AccountType = account.SiteType;
                     position.WebSiteId = account.WebSiteID;
@@ -528,10 +529,10 @@ public class ClosePosition : UserControl, IMultiTradable, ITradable
 
     private void LookupAccountDetails(string account)
     {
-        L2.Business.BetInputAccountService.AccountRequester.Instance.GetDetailsForAccount(account, AccountFound, AccountNotFound);
+        CALRIRIX.Business.BetInputAccountService.AccountRequester.Instance.GetDetailsForAccount(account, AccountFound, AccountNotFound);
     }
 
-    public void AddPosition(L2.Business.L2ClosePosition _closePosition)
+    public void AddPosition(CALRIRIX.Business.L2ClosePosition _closePosition)
     {
         // The account is looked up before the null check, so a null position throws here rather
         // than being skipped.
@@ -742,7 +743,7 @@ public class ClosePosition : UserControl, IMultiTradable, ITradable
         }
     }
 
-    public List<L2.Business.L2ClosePosition> ClosePositions
+    public List<CALRIRIX.Business.L2ClosePosition> ClosePositions
     {
         get { return closePositions; }
         set
@@ -762,9 +763,9 @@ public class ClosePosition : UserControl, IMultiTradable, ITradable
     }
 
     private object closePositionsLock = new object();
-    private List<L2.Business.L2ClosePosition> closePositions = new List<L2.Business.L2ClosePosition>();
+    private List<CALRIRIX.Business.L2ClosePosition> closePositions = new List<CALRIRIX.Business.L2ClosePosition>();
 
-    private L2.Business.InstrumentDefinition _instrument = null;
+    private CALRIRIX.Business.InstrumentDefinitionClass _instrument = null;
 
     private void InitConfirm()
     {

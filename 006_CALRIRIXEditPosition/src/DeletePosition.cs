@@ -3,21 +3,12 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using L2CommonControls;
-using L2.Business;
-using L2.Business.AccountManagement;
-using L2.Business.BetInputAccountService;
-using L2.Business.BusinessRule;
-using L2.Business.DealSlipTicket;
-using L2.GeneralFunctionLibrary;
-using L2.GeneralFunctionLibrary.Configuration;
-using L2.GeneralFunctionLibrary.CustomControls;
-using L2.GeneralFunctionLibrary.InfrastructureFactories;
-using L2.GeneralFunctionLibrary.InfrastructureInterfaces;
-using L2.GeneralFunctionLibrary.Threading;
-using L2.GeneralFunctionLibrary.Threading.ThreadPool;
-using L2.GeneralFunctionLibrary.Fix;
-using L2.GeneralFunctionLibrary.Logger;
+using CALRIRIX.Business;
+using CALRIRIX.Business.AccountManagement;
+using CALRIRIX.Business.BetInputAccountService;
+using CALRIRIX.GeneralFunctionLibrary;
+using CALRIRIX.GeneralFunctionLibrary.Fix;
+using CALRIRIX.GeneralFunctionLibrary.Logger;
 
 namespace CALRIRIX.EditPosition
 {
@@ -359,7 +350,7 @@ namespace CALRIRIX.EditPosition
             this._lblInProgress = new System.Windows.Forms.Label();
             this.textBox_reason = new System.Windows.Forms.TextBox();
             this.label_deleteComment = new System.Windows.Forms.Label();
-            this._closeConfirm = new L2CommonControls.CloseConfirm();
+            this._closeConfirm = new CloseConfirm();
             this.warningLabel = new System.Windows.Forms.Label();
             ((System.ComponentModel.ISupportInitialize)(this._pictureBoxLoading)).BeginInit();
             this.SuspendLayout();

@@ -4,17 +4,18 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing;
 
-using L2.Business;
-using L2.Business.OrderManager;
-using L2.Business.OrderManager.PriceDistanceRules;
-using L2.Business.Rest.Session;
+using CALRIRIX.Business;
+using CALRIRIX.Business.InstrumentDefinition.InstrumentTypes;
+using CALRIRIX.Business.OrderManager;
+using CALRIRIX.Business.OrderManager.PriceDistanceRules;
+using CALRIRIX.Business.Rest.Session;
 using CALRIRIX.CommonControls;
 using CALRIRIX.EditPosition.CapCheck;
 using CALRIRIX.CommonControls.DealTicket;
-using L2.GeneralFunctionLibrary.Logger;
-using L2.Business.AccountManagement.Accounts;
-using L2.GeneralFunctionLibrary;
-using L2.GeneralFunctionLibrary.Translator;
+using CALRIRIX.GeneralFunctionLibrary.Logger;
+using CALRIRIX.Business.AccountManagement.Accounts;
+using CALRIRIX.GeneralFunctionLibrary;
+using CALRIRIX.GeneralFunctionLibrary.Translator;
 
 namespace CALRIRIX.EditPosition
 {
@@ -140,9 +141,9 @@ namespace CALRIRIX.EditPosition
 
 		private void _btnProceed_MouseEnter(object sender, EventArgs e)
 		{
-			InstrumentDefinition instDef = GetInstrument();
+			InstrumentDefinitionClass instDef = GetInstrument();
 			// The tooltip appears only in the case where _btnProceed_Click would do nothing.
-			if (!_mainSession.IsMifid2Compliant && instDef != null && !InstrumentDefinition.IsTest(instDef))
+			if (!_mainSession.IsMifid2Compliant && instDef != null && !InstrumentDefinitionClass.IsTest(instDef))
 			{
 				_mifidIIToolTip.Active = true;
 				_mifidIIToolTip.Show(MainSessionView.MifidIIErrorMessage, _btnProceed, _btnProceed.PointToClient(Point.Empty));
@@ -311,7 +312,7 @@ namespace CALRIRIX.EditPosition
             }
         }
 
-		private InstrumentDefinition GetInstrument()
+		private InstrumentDefinitionClass GetInstrument()
 		{
 			string symbol;
 			if (_position != null)
@@ -327,7 +328,7 @@ namespace CALRIRIX.EditPosition
 			{
 				return null;
 			}
-			InstrumentDefinition instrumentDefinition;
+			InstrumentDefinitionClass instrumentDefinition;
 			InstrumentDefinitionService.Instance.GetInstrument(symbol, out instrumentDefinition);
 			return instrumentDefinition;
 		}
@@ -797,7 +798,7 @@ namespace CALRIRIX.EditPosition
 		    var instrument = GetInstrument();
 		    // Proceed acts only for a MiFID II compliant session or a test instrument. Otherwise
 		    // the click does nothing, and the hover tooltip gives the reason.
-		    if (_mainSession.IsMifid2Compliant || (instrument != null && InstrumentDefinition.IsTest(instrument)))
+		    if (_mainSession.IsMifid2Compliant || (instrument != null && InstrumentDefinitionClass.IsTest(instrument)))
 		    {
                 bool placeResult = false;
                 // Only close mode runs the price distance check before placing.

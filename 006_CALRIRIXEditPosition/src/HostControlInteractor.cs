@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using L2.Business;
+using CALRIRIX.Business;
 
 namespace CALRIRIX.EditPosition
 {

@@ -1,5 +1,5 @@
 using System.ComponentModel;
-using L2.Business;
+using CALRIRIX.Business;
 
 namespace CALRIRIX.EditPosition
 {

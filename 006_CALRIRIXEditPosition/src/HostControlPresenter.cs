@@ -1,13 +1,14 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using L2.Business;
-using L2.Business.AccountManagement;
-using L2.Business.AccountManagement.Accounts;
-using L2.Business.Positions.XMLBinding;
-using L2.GeneralFunctionLibrary;
-using L2.GeneralFunctionLibrary.Translator;
-using L2.GeneralFunctionLibrary.Logger;
+using CALRIRIX.Business;
+using CALRIRIX.Business.InstrumentDefinition.InstrumentTypes;
+using CALRIRIX.Business.AccountManagement;
+using CALRIRIX.Business.AccountManagement.Accounts;
+using CALRIRIX.Business.Positions.XMLBinding;
+using CALRIRIX.GeneralFunctionLibrary;
+using CALRIRIX.GeneralFunctionLibrary.Translator;
+using CALRIRIX.GeneralFunctionLibrary.Logger;
 
 namespace CALRIRIX.EditPosition
 {
@@ -172,7 +173,7 @@ namespace CALRIRIX.EditPosition
             // positions blank them below.
             if (_model.Positions.Length == 1)
             {
-                InstrumentDefinition instrument;
+                InstrumentDefinitionClass instrument;
                 InstrumentDefinitionService.Instance.GetInstrument(position.Symbol, out instrument);
                 var otc = instrument as InstrumentDefinitionOTC;
                 double weighting;

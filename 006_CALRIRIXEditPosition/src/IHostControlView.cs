@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
-using L2.Business;
+using CALRIRIX.Business;
 
 
 namespace CALRIRIX.EditPosition

@@ -1,6 +1,7 @@
 using System;
-using L2.Business;
-using L2.Business.Pricing.L1;
+using CALRIRIX.Business;
+using CALRIRIX.Business.Pricing.L1;
+using CALRIRIX.Business.Pricing.Common.Interfaces;
 using System.Collections.Generic;
 
 namespace CALRIRIX.EditPosition

@@ -1,12 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using L2.GeneralFunctionLibrary.Fix;
+using CALRIRIX.GeneralFunctionLibrary.Fix;
 using System.Threading;
-using L2.GeneralFunctionLibrary.Logger;
-using L2.Business;
-using L2.Business.Pricing;
-using L2.Business.Pricing.L1;
+using CALRIRIX.GeneralFunctionLibrary.Logger;
+using CALRIRIX.Business;
+using CALRIRIX.Business.InstrumentDefinition.InstrumentTypes;
+using CALRIRIX.Business.Pricing;
+using CALRIRIX.Business.Pricing.L1;
+using CALRIRIX.Business.Pricing.Common.Interfaces;
 
 namespace CALRIRIX.EditPosition
 {
@@ -68,7 +70,7 @@ namespace CALRIRIX.EditPosition
 		/// <summary>
 		/// Access to language specific strings
 		/// </summary>
-		private readonly L2.GeneralFunctionLibrary.Translator.Translator translator = L2.GeneralFunctionLibrary.Translator.Translator.Instance;
+		private readonly CALRIRIX.GeneralFunctionLibrary.Translator.Translator translator = CALRIRIX.GeneralFunctionLibrary.Translator.Translator.Instance;
 
 		/// <summary>
 		/// Initialize

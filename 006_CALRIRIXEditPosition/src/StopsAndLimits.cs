@@ -4,20 +4,22 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Globalization;
 using System.Windows.Forms;
-using L2.Business;
-using L2.Business.AccountManagement;
-using L2.Business.BetInputAccountService;
-using L2.Business.Deposit;
-using L2.Business.InstrumentDistanceRules;
-using L2.Business.InstrumentStopDistanceRules;
-using L2.Business.Pricing.Common;
-using L2.Business.Rest;
-using L2.Business.TradeBook.DataModel;
+using CALRIRIX.Business;
+using CALRIRIX.Business.InstrumentDefinition.InstrumentTypes;
+using CALRIRIX.Business.AccountManagement;
+using CALRIRIX.Business.BetInputAccountService;
+using CALRIRIX.Business.Deposit;
+using CALRIRIX.Business.InstrumentDistanceRules;
+using CALRIRIX.Business.InstrumentStopDistanceRules;
+using CALRIRIX.Business.Pricing.Common;
+using CALRIRIX.Business.Rest;
+using CALRIRIX.Business.TradeBook.DataModel;
+using CALRIRIX.CommonControls;
 using CALRIRIX.CommonControls.DealTicket;
 using CALRIRIX.EditPosition.Properties;
-using L2.GeneralFunctionLibrary.Logger;
+using CALRIRIX.GeneralFunctionLibrary.Logger;
 using CALRIRIX.EditPosition.Controls;
-using L2.GeneralFunctionLibrary.Translator;
+using CALRIRIX.GeneralFunctionLibrary.Translator;
 using LORROTEC.L2.FrontEnd.DealingRest;
 using LORROTEC.L2.FrontEnd.DealingRest.Services;
 using LORROTEC.L2.FrontEnd.DealingRest.Responses;
@@ -73,7 +75,7 @@ namespace CALRIRIX.EditPosition
             pictureBoxGuaranteedInfo.MouseLeave += PictureBoxGuaranteedInfoOnMouseLeave;
             PerformTranslations();
             // force a guaranteed stop for non-LORROTEC users on limited risk accounts
-            if (!UserManager.IsIGUser && Session.MainSessionView.SessionState.CurrentAccount.LimitedRisk)
+            if (!UserManager.IsIGUser && Business.Rest.Session.MainSessionView.SessionState.CurrentAccount.LimitedRisk)
             {
                 _guaranteedCheck.Checked = true;
                 _guaranteedCheck.Enabled = false;

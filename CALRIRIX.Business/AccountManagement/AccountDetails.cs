@@ -48,6 +48,12 @@ namespace CALRIRIX.Business.AccountManagement
     bool IsEmptyAccount { get; }
     bool IsPhysicalAccount { get; }
     bool IsIGUSAccount { get; }
+    bool IsBettingAccount { get; }
+    bool IsCFDAccount { get; }
+    /// <summary>The account may place trailing stops (permission TRAILING).</summary>
+    bool TrailingStops { get; }
+    string SiteType { get; }
+    string WebSiteID { get; }
   }
 
   /// <summary>An account's details as the server gives them (35=UD); empty without an account.</summary>
@@ -60,6 +66,13 @@ namespace CALRIRIX.Business.AccountManagement
     public bool IsEmptyAccount => string.IsNullOrEmpty(Account);
     public bool IsPhysicalAccount => AccountType == "Physical";
     public bool IsIGUSAccount => false;
+    public string Permissions { get; internal set; } = string.Empty;
+    public bool IsBettingAccount => AccountType == "Bet";
+    public bool IsCFDAccount => AccountType == "CFD";
+    public bool TrailingStops => Array.IndexOf(Permissions.Split(','), "TRAILING") >= 0;
+    public string SiteType => AccountType;
+    /// <summary>The stand-in's accounts belong to no web site.</summary>
+    public string WebSiteID => null;
 
     public static bool IsIGUSAccountInstance(IAccountDetails details)
     {
@@ -112,7 +125,7 @@ namespace CALRIRIX.Business.AccountManagement.Accounts
   }
 
   /// <summary>Looks an account's details up on the server (35=UC, answered by 35=UD).</summary>
-  public class AccountDetailsService
+  public class AccountDetailsService : IAccountDetailsService
   {
     public static int TimeoutMilliseconds = 10000;
 
@@ -128,7 +141,7 @@ namespace CALRIRIX.Business.AccountManagement.Accounts
         if (msg.Exists(FixTag.Text))
           source.TrySetException(new IdentifierNotFoundException(account, msg.Get(FixTag.Text)));
         else
-          source.TrySetResult(new AccountDetails { Account = msg.Get(FixTag.Account), AccountName = msg.Get(FixTag.AccountName), Currency = msg.Get(FixTag.Currency), AccountType = msg.Get(FixTag.AccountType) });
+          source.TrySetResult(new AccountDetails { Account = msg.Get(FixTag.Account), AccountName = msg.Get(FixTag.AccountName), Currency = msg.Get(FixTag.Currency), AccountType = msg.Get(FixTag.AccountType), Permissions = msg.Get(FixTag.Permissions) });
       };
       ServerConnection.MessageReceived += handler;
       var request = new FixMessage("UC");

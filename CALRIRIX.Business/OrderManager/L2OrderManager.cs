@@ -1,11 +1,13 @@
 using CALRIRIX.Business.OrderManager;
 using CALRIRIX.Business.TradeBook.DataModel;
+using CALRIRIX.GeneralFunctionLibrary.Delegates;
 using CALRIRIX.GeneralFunctionLibrary.EnumTypes;
+using CALRIRIX.GeneralFunctionLibrary.Fix;
 
 namespace CALRIRIX.Business
 {
   /// <summary>Makes the order tickets: a new order for an instrument, or an amend of a trade book order.</summary>
-  public class L2OrderManager
+  public class L2OrderManager : IL2OrderManager
   {
     private static readonly L2OrderManager s_instance = new L2OrderManager();
 
@@ -25,6 +27,24 @@ namespace CALRIRIX.Business
     public object NewOrder(PositionDefinition position)
     {
       return new OrderManager.Orders.L2Order_OTC(position);
+    }
+
+    /// <summary>The ticket that amends the stop and limit of a position.</summary>
+    public object AmendOrder(PositionDefinition position)
+    {
+      return new L2AmendOpenPosition(position);
+    }
+
+    /// <summary>The ticket that closes a position at the market.</summary>
+    public object CloseOrder(PositionDefinition position)
+    {
+      return new L2ClosePosition(position);
+    }
+
+    /// <summary>The ticket that deletes a position (with a reason the client sees on the statement).</summary>
+    public object DeleteOrder(PositionDefinition position)
+    {
+      return new L2DeletePosition(position);
     }
 
     /// <summary>A ticket that amends the order (TryPlaceOrder sends the new size and prices).</summary>
@@ -63,7 +83,19 @@ namespace CALRIRIX.Business
     }
 
     public string Symbol { get; set; }
+    public string InternalSymbol => Symbol;
     public bool IsAmend { get; internal set; }
+
+    /// <summary>The server's execution report (35=8) or business reject (35=j) for the ticket.</summary>
+    public event SingleParamDelegate<FixMessage> OnBusinessEvent;
+
+    /// <summary>Sends the ticket under the client order id given, or a new one; returns the id (null when not sent).</summary>
+    public abstract string PlaceOrderWithOptionalOrderId(string orderId = null);
+
+    protected void RaiseBusinessEvent(FixMessage msg)
+    {
+      OnBusinessEvent?.Invoke(msg);
+    }
 
     /// <summary>The trade book order once placed (or the order amended); its status follows the server.</summary>
     public object BaseOrder { get; internal set; }
@@ -89,6 +121,12 @@ namespace CALRIRIX.Business
     public bool IsValid => (Instrument != null || IsAmend) && AccountProfile != null && Side != null && Type != null && Quantity > 0
       && (!(Type is IOrderType_LimitPrice) || ((IOrderType_LimitPrice)Type).LimitPrice > 0)
       && (!(Type is IOrderType_StopPrice) || ((IOrderType_StopPrice)Type).StopPrice > 0);
+
+    public override string PlaceOrderWithOptionalOrderId(string orderId = null)
+    {
+      string orderRef, msg;
+      return TryPlaceOrder(out orderRef, out msg) ? orderRef : null;
+    }
 
     /// <summary>Sends the order (or the amend); orderRef is the trade book's client order id. The
     /// server's answer comes later as the status of BaseOrder.</summary>
@@ -130,6 +168,36 @@ namespace CALRIRIX.Business.OrderManager.Orders
     }
 
     public PositionDefinition Position { get; }
+
+    /// <summary>Adds what the ticket asks of the position (PosMaintAction and its fields).</summary>
+    protected virtual void AddFields(FixMessage msg)
+    {
+    }
+
+    /// <summary>Sends the ticket to the position keeper (35=AM with 11); its answer (35=8 or j with the same 11)
+    /// is raised as OnBusinessEvent.</summary>
+    public override string PlaceOrderWithOptionalOrderId(string orderId = null)
+    {
+      if (string.IsNullOrEmpty(orderId))
+        orderId = UserManager.NewClientOrderID;
+      var msg = new FixMessage("AM");
+      msg.Set(FixTag.ClOrdID, orderId);
+      msg.Set(FixTag.Ref, Position.DealID);
+      msg.Set(FixTag.Account, Position.Account);
+      AddFields(msg);
+      System.Action<ServerConnection, FixMessage> handler = null;
+      handler = (connection, reply) =>
+      {
+        string type = reply.Get(FixTag.MsgType);
+        if ((type != "8" && type != "j") || reply.Get(FixTag.ClOrdID) != orderId)
+          return;
+        ServerConnection.MessageReceived -= handler;
+        RaiseBusinessEvent(reply);
+      };
+      ServerConnection.MessageReceived += handler;
+      ServerConnection.For(Positions.PositionsController.ServerName).Send(msg);
+      return orderId;
+    }
   }
 
   /// <summary>Several tickets edited together.</summary>

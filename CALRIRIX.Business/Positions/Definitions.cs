@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
 using CALRIRIX.Business.Positions.Model;
 using CALRIRIX.Business.Positions.XMLBinding;
 using CALRIRIX.Business.TradeBook.DataModel;
@@ -59,6 +60,9 @@ namespace CALRIRIX.Business
       Postfix = postfix;
     }
 
+    /// <summary>No currency.</summary>
+    public static Currency Empty { get; } = new Currency(string.Empty, string.Empty, string.Empty);
+
     public string IsoCode { get; }
     public string Prefix { get; }
     public string Postfix { get; }
@@ -109,12 +113,23 @@ namespace CALRIRIX.Business
     public string AssetType { get; internal set; }
     public string Channel { get; internal set; }
     public Currency Currency { get; internal set; }
-    public string StopType => StopLevel != 0 ? "Normal" : string.Empty;
+    public bool GuaranteedStop { get; internal set; }
+    public bool TrailingStop => TrailingDistance > 0;
+    public decimal TrailingDistance { get; internal set; }
+    public decimal TrailingStep { get; internal set; }
+    public string StopType => GuaranteedStop ? "Guaranteed" : StopLevel != 0 ? "Normal" : string.Empty;
     public string StopLimitStatus => string.Empty;
     public string IGUSParentID => string.Empty;
     public string IGUSPartOfOTOOrOCO => string.Empty;
     public string WorkingIndicator => string.Empty;
-    public string TrailingStopDistance => "0";
+    public string TrailingStopDistance => TrailingDistance.ToString(CultureInfo.InvariantCulture);
+    public string Name => MarketName;
+    public string Quantity => OpenSizeDecimal.ToString(CultureInfo.InvariantCulture);
+    public string Price => OpenPrice.ToString(CultureInfo.InvariantCulture);
+    public string SymbolSfx => Instrument?.SymbolSfx ?? string.Empty;
+    /// <summary>Feed price units per unit shown (points of an FX pair).</summary>
+    public double ScaleFactor => Instrument?.ScaleFactorFromFeed ?? 1;
+    public string DisplayKnockoutLevel => (this as OpenPositionDefinition)?.Knockout;
     public bool IsPositionLocked => false;
     public bool DisableCloseEditForIGFX => false;
     public bool IsDMA { get; internal set; }
@@ -137,13 +152,26 @@ namespace CALRIRIX.Business
 
   public class OpenPositionDefinition : PositionDefinition
   {
+    /// <summary>The knockout level of a knockout position; null for others.</summary>
+    public string Knockout { get; internal set; }
+    /// <summary>Units per contract; the stand-in's instruments are dealt per unit.</summary>
+    public string LotSize => "1";
+    public decimal OpenLevelDecimal => OpenPrice;
+
+    /// <summary>A knockout's price as shown: its distance from the knockout level; other prices as they are.</summary>
+    public static decimal GetKOFormattedPrice(InstrumentDefinitionClass instrument, string knockout, decimal price)
+    {
+      decimal level;
+      if (instrument == null || !instrument.IsKnockout || !decimal.TryParse(knockout, NumberStyles.Any, CultureInfo.InvariantCulture, out level))
+        return price;
+      return Math.Abs(price - level);
+    }
   }
 
   /// <summary>A holding of a share account.</summary>
   public class PortfolioDefinition : PositionDefinition
   {
-    public string Name => MarketName;
-    public decimal Quantity => OpenSizeDecimal;
+    public new decimal Quantity => OpenSizeDecimal;
     public string BookCost => (OpenPrice * OpenSizeDecimal).ToString("0.00");
   }
 

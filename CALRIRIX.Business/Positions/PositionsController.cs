@@ -364,6 +364,9 @@ namespace CALRIRIX.Business.Positions
         entry.OpenPrice = Number(msg, FixTag.Price);
         entry.StopLevel = Number(msg, FixTag.StopLevel);
         entry.LimitLevel = Number(msg, FixTag.LimitLevel);
+        entry.GuaranteedStop = msg.Get(FixTag.GuaranteedStop) == "Y";
+        entry.TrailingDistance = Number(msg, FixTag.TrailingDistance);
+        entry.TrailingStep = Number(msg, FixTag.TrailingStep);
         entry.Currency = Currency.Get(msg.Get(FixTag.Currency));
         entry.Channel = "DMA";
         entry.AutoRoll = msg.Get(FixTag.AutoRoll) == "Y";

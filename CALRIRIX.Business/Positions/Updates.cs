@@ -31,5 +31,9 @@ namespace CALRIRIX.Business.Rest.Session
 
     /// <summary>The loopback servers keep the MiFID II order records, so every session is compliant.</summary>
     public bool IsMifid2Compliant => true;
+
+    public static string MifidIIErrorMessage => "Dealing needs a MiFID II compliant session.";
+
+    public static SessionState SessionState { get; } = new SessionState();
   }
 }

@@ -68,6 +68,7 @@ namespace CALRIRIX.GeneralFunctionLibrary.Fix
     BusinessRejectReason = 380,
     TotalVolumeTraded = 387,
     ExpireDate = 432,
+    PosMaintAction = 712,
     CxlRejResponseTo = 434,
     NetChgPrevDay = 451,
 
@@ -99,6 +100,11 @@ namespace CALRIRIX.GeneralFunctionLibrary.Fix
     AccountName = 5030,
     AccountType = 5031,
     Permissions = 5032,
-    UserName = 5033
+    UserName = 5033,
+    GuaranteedStop = 5040,
+    TrailingDistance = 5041,
+    TrailingStep = 5042,
+    Exposure = 5043,
+    CreditLimit = 5044
   }
 }

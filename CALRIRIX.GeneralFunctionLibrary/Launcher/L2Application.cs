@@ -149,15 +149,19 @@ namespace CALRIRIX.GeneralFunctionLibrary.Launcher
 
     /// <summary>
     /// Opens the component registered for the command with the object. An open window of it that
-    /// takes updates (IL2DotNetLauncherPlugin2) is given the object instead. False when no component
-    /// is registered for the command.
+    /// takes updates (IL2DotNetLauncherPlugin2) is given the object instead. A component registered
+    /// for several commands (comma-separated) opens a new window each time, with the command as its
+    /// parameters. False when no component is registered for the command.
     /// </summary>
     public static bool LaunchForAction(string action, object obj)
     {
       foreach (ComponentInfo info in Components)
       {
-        if (!string.Equals(info.Action, action, StringComparison.OrdinalIgnoreCase))
+        string[] actions = (info.Action ?? string.Empty).Split(',');
+        if (!Array.Exists(actions, a => string.Equals(a.Trim(), action, StringComparison.OrdinalIgnoreCase)))
           continue;
+        if (actions.Length > 1)
+          return Launch(info, action, obj, null) != null;
         OpenComponent open = s_open.Find(o => o.Info == info && o.Instance is IL2DotNetLauncherPlugin2);
         if (open != null)
         {

@@ -29,6 +29,8 @@ namespace MarketServer
     public string Currency;
     public string Type;
     public string Permissions;
+    /// <summary>The most the account's open positions may be worth (cap check); 0 for no limit.</summary>
+    public double Limit;
   }
 
   public class MarketData
@@ -68,7 +70,8 @@ namespace MarketServer
           Name = (string)e.Attribute("name"),
           Currency = (string)e.Attribute("currency"),
           Type = (string)e.Attribute("type"),
-          Permissions = (string)e.Attribute("permissions") ?? ""
+          Permissions = (string)e.Attribute("permissions") ?? "",
+          Limit = (double?)e.Attribute("limit") ?? 0
         });
       }
       return data;

@@ -172,6 +172,8 @@ namespace MarketServer
       reply.Set(FixTag.RefMsgType, request.Get(FixTag.MsgType));
       reply.Set(FixTag.BusinessRejectReason, reason.ToString());
       reply.Set(FixTag.Text, text);
+      if (request.Exists(FixTag.ClOrdID))
+        reply.Set(FixTag.ClOrdID, request.Get(FixTag.ClOrdID));
       if (request.Exists(FixTag.MsgSeqNum))
         reply.Set(FixTag.BusinessRejectRefID, request.Get(FixTag.MsgSeqNum));
       session.Send(reply);

@@ -223,3 +223,11 @@ namespace Xceed.Editors
     }
   }
 }
+
+namespace Xceed.Editors
+{
+  /// <summary>The text area of an Xceed editor: a plain text box.</summary>
+  public class TextBoxArea : System.Windows.Forms.TextBox
+  {
+  }
+}

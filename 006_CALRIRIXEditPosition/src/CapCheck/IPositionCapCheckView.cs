@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using L2.Business;
+using CALRIRIX.Business;
 using System.Drawing;
 
 namespace CALRIRIX.EditPosition.CapCheck
@@ -19,7 +19,7 @@ namespace CALRIRIX.EditPosition.CapCheck
 
         void Show();
         void Hide();
-        void SetCapCheckData(IList<IL2Position> positions, L2.Business.OrderManager.ICapCheckResult result);
+        void SetCapCheckData(IList<IL2Position> positions, CALRIRIX.Business.OrderManager.ICapCheckResult result);
 
         /// <summary>
         /// The bool payload tells whether the user accepted or declined the deal.

@@ -7,10 +7,11 @@ using System.Drawing;
 using System.Windows.Forms;
 using CALRIRIX.CommonControls;
 using CALRIRIX.CommonControls.DealTicket;
-using L2.Business;
-using L2.Business.AccountManagement;
-using L2.Business.OrderManager;
-using L2.Business.AccountManagement.Coordination;
+using CALRIRIX.Business;
+using CALRIRIX.Business.AccountManagement;
+using CALRIRIX.Business.OrderManager;
+using CALRIRIX.Business.AccountManagement.Coordination;
+using IL2AccountIdentifier = CALRIRIX.Business.AccountManagement.Coordination.IAbstractIdentifier<CALRIRIX.Business.AccountManagement.IAccountDetails>;
 
 #endregion
 

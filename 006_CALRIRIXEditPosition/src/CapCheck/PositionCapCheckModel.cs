@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.ComponentModel;
-using L2.Business;
+using CALRIRIX.Business;
 
 namespace CALRIRIX.EditPosition.CapCheck
 {

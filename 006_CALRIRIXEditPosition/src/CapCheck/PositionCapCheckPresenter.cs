@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.ComponentModel;
-using L2.Business;
-using L2.Business.OrderManager;
-using L2.Business.Positions;
-using L2.GeneralFunctionLibrary.Delegates;
+using CALRIRIX.Business;
+using CALRIRIX.Business.OrderManager;
+using CALRIRIX.Business.Positions;
+using CALRIRIX.GeneralFunctionLibrary.Delegates;
 
 namespace CALRIRIX.EditPosition.CapCheck
 {

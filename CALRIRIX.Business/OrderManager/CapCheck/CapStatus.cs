@@ -1,0 +1,11 @@
+namespace CALRIRIX.Business.OrderManager
+{
+  public enum CapStatus
+  {
+    Unknown,
+    Running,
+    Success,
+    Failed,
+    Timeout
+  }
+}

@@ -1,0 +1,9 @@
+namespace CALRIRIX.Business.OrderManager.PriceDistanceRules
+{
+  public class NonEquityPriceDistanceRules : EquityPriceDistanceRules
+  {
+    public NonEquityPriceDistanceRules() : base(DistanceRulesValues.NonEquityValues)
+    {
+    }
+  }
+}

@@ -1,0 +1,8 @@
+namespace CALRIRIX.Business
+{
+  public enum PositionType
+  {
+    Linear,
+    Knockout
+  }
+}
