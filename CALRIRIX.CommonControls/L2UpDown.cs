@@ -57,7 +57,7 @@ namespace CALRIRIX.CommonControls
         decimal value;
         return decimal.TryParse(m_text.Text, NumberStyles.Number, CultureInfo.CurrentCulture, out value) ? value : 0;
       }
-      set { m_text.Text = value == 0 ? string.Empty : value.ToString(CultureInfo.CurrentCulture); }
+      set { m_text.Text = value.ToString(CultureInfo.CurrentCulture); }
     }
 
     public bool InError

@@ -125,7 +125,7 @@ namespace CALRIRIX.Business.AccountManagement.Accounts
   }
 
   /// <summary>Looks an account's details up on the server (35=UC, answered by 35=UD).</summary>
-  public class AccountDetailsService : IAccountDetailsService
+  public class AccountDetailsService : IAccountDetailsService, IDisposable
   {
     public static int TimeoutMilliseconds = 10000;
 
@@ -155,6 +155,11 @@ namespace CALRIRIX.Business.AccountManagement.Accounts
       if (callback != null)
         source.Task.ContinueWith(t => callback(t));
       return source.Task;
+    }
+
+    /// <summary>Nothing to release: each lookup drops its subscription when answered or timed out.</summary>
+    public void Dispose()
+    {
     }
 
     public IAccountDetails EndAccountLookup(IAsyncResult result)
