@@ -47,8 +47,10 @@ case "${1:-launcher}" in
     (cd "$(dirname "$ALERTS")" && mono "$(basename "$ALERTS")")
     ;;
   editposition)
-    echo "editposition: not built yet (part 006 has not joined the build)"
-    exit 1
+    EDITPOSITION=006_CALRIRIXEditPosition/bin/Debug/CALRIRIX.EditPosition.exe
+    build_if_needed "$EDITPOSITION" 006_CALRIRIXEditPosition/CALRIRIX.EditPosition.csproj
+    start_server
+    (cd "$(dirname "$EDITPOSITION")" && mono "$(basename "$EDITPOSITION")")
     ;;
   *)
     echo "usage: bash start.sh [alerts|editposition]"

@@ -40,6 +40,12 @@ namespace CALRIRIX.CommonControls
 
     public event EventHandler ValueChanged;
 
+    /// <summary>Sized by its designer: the text area fills what it is given.</summary>
+    public override Size GetPreferredSize(Size proposedSize)
+    {
+      return Size;
+    }
+
     public decimal DefaultValue { get; set; }
     public decimal MinValue { get; set; }
     public decimal MaxValue { get; set; } = decimal.MaxValue;

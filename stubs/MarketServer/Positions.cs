@@ -16,7 +16,7 @@
 //         position's bid, a sold one's offer) is refused;
 //       4 close: 38 size (at most the position's) at the market, or at 44 when given (dealer);
 //       3 delete: 58 comment of 1-50 characters;
-//       -> 8 ExecutionReport (11, 1, 5001, 55, 54, 38, 44, 39 2 done / 8 refused with 103 and 58 the
+//       -> 8 ExecutionReport (11, 1, 5001, 55, 54, 38, 44, 432 period, 39 2 done / 8 refused with 103 and 58 the
 //       reason) and, when done, the AP of the position; j with 11 for an unknown deal
 //   UF  cap check (5005 request id, 1) -> UG (5005, 1, 39 0 passed / 8 failed with 58, 5043 exposure:
 //       the open positions at the market price, 5044 the account's limit; none = no limit)
@@ -221,6 +221,8 @@ namespace MarketServer
       report.Set(FixTag.Side, p.Buy ? "1" : "2");
       report.Set(FixTag.OrderQty, size);
       report.Set(FixTag.Price, price);
+      if (p.Instrument.Period != "")
+        report.Set(FixTag.ExpireDate, p.Instrument.Period);
       report.Set(FixTag.OrdStatus, reason == null ? "2" : "8");
       report.Set(FixTag.ExecType, reason == null ? "2" : "8");
       if (reason != null)

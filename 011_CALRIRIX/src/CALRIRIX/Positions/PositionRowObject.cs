@@ -181,7 +181,7 @@ namespace CALRIRIX.Positions
 
         public decimal ProfitLoss => CurrentPrice == NoPrice ? NoPrice : (CurrentPrice - OpenPrice) * Size;
         public decimal BaseCurrencyProfitLoss => ToBase(ProfitLoss);
-        public decimal ProfitLossPerc => ProfitLoss == NoPrice || OpenPrice == 0 ? NoPrice : ProfitLoss * 100 / Math.Abs(OpenPrice * Size);
+        public decimal ProfitLossPerc => ProfitLoss == NoPrice || OpenPrice == 0 || Size == 0 ? NoPrice : ProfitLoss * 100 / Math.Abs(OpenPrice * Size);
         public decimal DailyProfitLoss => CurrentPrice == NoPrice || ClosingPrice == NoPrice ? NoPrice : (CurrentPrice - ClosingPrice) * Size;
         public decimal Consideration => Math.Abs(OpenPrice * Size);
         public decimal BaseCurrencyConsideration => ToBase(Consideration);
