@@ -13,7 +13,7 @@ namespace CALRIRIX.CommonControls
   /// </summary>
   public class L2UpDown : UserControl
   {
-    private readonly TextBoxArea m_text = new TextBoxArea { BorderStyle = BorderStyle.None, TextAlign = HorizontalAlignment.Right };
+    private readonly TextBoxArea m_text = new TextBoxArea { BorderStyle = BorderStyle.None, TextAlign = HorizontalAlignment.Right, ForeColor = SystemColors.WindowText };
     private readonly VScrollBar m_spin = new VScrollBar { Dock = DockStyle.Right, Width = 14, Minimum = 0, Maximum = 2, LargeChange = 1, Value = 1 };
     private readonly ToolTip m_toolTip = new ToolTip();
     private bool m_inError;

@@ -7,7 +7,7 @@ namespace CALRIRIX.CommonControls.DealTicket
   /// <summary>The account's exposure and limit as the cap check gave them.</summary>
   public class DealConfirmCapCheckSummaryControl : UserControl
   {
-    private readonly Label m_text = new Label { Dock = DockStyle.Fill, AutoSize = false };
+    private readonly Label m_text = new Label { Dock = DockStyle.Top, AutoSize = true, Padding = new Padding(4) };
 
     public DealConfirmCapCheckSummaryControl()
     {
