@@ -38,6 +38,8 @@ namespace CALRIRIX.Business
     public DateTime? ExpiryDate { get; internal set; }
     public string PeriodPrompt { get; internal set; }
     public string MarketStatus { get; internal set; }
+    /// <summary>The instrument that stands for this one on charts, when the server names one.</summary>
+    public InstrumentDefinitionClass AltInstrument { get; internal set; }
     /// <summary>The instrument's smart order routing line; empty when it has none (the stand-in's have none).</summary>
     public string SOR_Value { get; internal set; } = string.Empty;
 
