@@ -36,11 +36,6 @@ namespace CALRIRIX.EditPosition
 		/// <summary>Raised with the account of the positions, when the command brings it.</summary>
 		public event SingleParamDelegate<IAccountDetails> OnSetAccount;
 
-		public HostControl HostControl
-		{
-			get { return _hostControl; }
-		}
-
 		/// <summary>Prices and sizes are read and written with British number rules (on any thread).</summary>
 		public static void SetLocaleToGB()
 		{
