@@ -31,6 +31,7 @@ namespace CALRIRIX.Tests
       }
     }
 
+    private readonly System.Globalization.CultureInfo m_culture = Thread.CurrentThread.CurrentCulture;
     private readonly AdaptedPositionList<PositionDefinition> m_positions = new AdaptedPositionList<PositionDefinition>(new Entries(), ListChangedTypeMask.All);
 
     public EditPositionTests(MarketServerFixture server)
@@ -40,6 +41,7 @@ namespace CALRIRIX.Tests
 
     public void Dispose()
     {
+      Thread.CurrentThread.CurrentCulture = m_culture;
       m_positions.Dispose();
       foreach (var form in Application.OpenForms.OfType<EditPositionForm>().ToList())
         form.Close();
