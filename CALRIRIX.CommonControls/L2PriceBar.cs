@@ -1,67 +1,86 @@
-using System;
 using System.Drawing;
 using System.Windows.Forms;
 
 namespace CALRIRIX.CommonControls
 {
-  /// <summary>
-  /// The sell (bid, left) and buy (offer, right) prices of an instrument side by side, each with its
-  /// quantity; a side can be highlighted for good or shown inactive.
-  /// </summary>
+  public delegate void TransactionDelegate();
+
+  /// <summary>The touch prices of an instrument: the sell (bid) price and size on the left half, the buy
+  /// (ask) price and size on the right; a double-click on a half raises its event.</summary>
   public class L2PriceBar : BaseControl
   {
     public enum QtyPos
     {
-      Top,
       Right,
-      Bottom
+      Below,
+      Top
     }
 
-    private string m_buyText = string.Empty, m_sellText = string.Empty;
+    private string m_SellText = string.Empty, m_BuyText = string.Empty, m_SellQty = string.Empty, m_BuyQty = string.Empty;
 
-    public string BuyText { get { return m_buyText; } set { m_buyText = value ?? string.Empty; Invalidate(); } }
-    public string SellText { get { return m_sellText; } set { m_sellText = value ?? string.Empty; Invalidate(); } }
-    public string BuyQty { get; set; }
-    public string SellQty { get; set; }
-    public bool BuySellTextVisible { get; set; } = true;
-    public bool ShowVolume { get; set; }
-    public QtyPos QtyPosition { get; set; }
-    public bool BuyHighlightedPermanently { get; set; }
-    public bool SellHighlightedPermanently { get; set; }
-    public bool BuyInactive { get; set; }
-    public bool SellInactive { get; set; }
-    public bool BuyHighlighEnabled { get; set; }
-    public bool SellHighlighEnabled { get; set; }
-    public Color BarColour { get; set; }
+    public event TransactionDelegate SellDoubleClicked;
+    public event TransactionDelegate BuyDoubleClicked;
+
+    public Color BarColour { get; set; } = Color.FromArgb(255, 242, 100);
     public Color HighLightColour { get; set; }
-    public Color LabelColour { get; set; } = Color.White;
-    public Color InactiveBackgroundColor { get; set; } = Color.FromArgb(50, 50, 50);
-    public Color InactiveTextColor { get; set; } = Color.Gray;
+    public Color InactiveBackgroundColor { get; set; }
+    public Color InactiveTextColor { get; set; }
+    public Color LabelColour { get; set; } = Color.Black;
+    public bool BuyHighlighEnabled { get; set; }
+    public bool BuyHighlightedPermanently { get; set; }
+    public bool BuyInactive { get; set; }
+    public bool BuySellTextVisible { get; set; }
+    public bool DrawOneClickBorder { get; set; }
     public bool FXMode { get; set; }
+    public bool SellHighlighEnabled { get; set; }
+    public bool SellHighlightedPermanently { get; set; }
+    public bool SellInactive { get; set; }
+    public bool ShowOneClickDealingTooltip { get; set; }
+    public bool ShowVolume { get; set; } = true;
     public int FXDenominator { get; set; }
     public int TickDenominator { get; set; }
     public int IndexOfFirstLargeCharBuySide { get; set; }
     public int IndexOfFirstLargeCharSellSide { get; set; }
-    public bool DrawOneClickBorder { get; set; }
-    public bool ShowOneClickDealingTooltip { get; set; }
+    public QtyPos QtyPosition { get; set; }
+
+    public string SellText { get { return m_SellText; } set { m_SellText = value ?? string.Empty; Invalidate(); } }
+    public string BuyText { get { return m_BuyText; } set { m_BuyText = value ?? string.Empty; Invalidate(); } }
+    public string SellQty { get { return m_SellQty; } set { m_SellQty = value ?? string.Empty; Invalidate(); } }
+    public string BuyQty { get { return m_BuyQty; } set { m_BuyQty = value ?? string.Empty; Invalidate(); } }
+
+    protected override void OnMouseDoubleClick(MouseEventArgs e)
+    {
+      base.OnMouseDoubleClick(e);
+      if (e.X < Width / 2)
+        SellDoubleClicked?.Invoke();
+      else
+        BuyDoubleClicked?.Invoke();
+    }
 
     protected override void OnPaint(PaintEventArgs e)
     {
       int half = Width / 2;
-      PaintSide(e.Graphics, new Rectangle(0, 0, half, Height), "Sell", SellText, SellQty, SellHighlightedPermanently, SellInactive);
-      PaintSide(e.Graphics, new Rectangle(half, 0, Width - half, Height), "Buy", BuyText, BuyQty, BuyHighlightedPermanently, BuyInactive);
-      base.OnPaint(e);
+      using (var brush = new SolidBrush(BarColour))
+        e.Graphics.FillRectangle(brush, ClientRectangle);
+      e.Graphics.DrawLine(Pens.Gray, half, 0, half, Height);
+      using (var font = new Font(Font.FontFamily, 14F, FontStyle.Bold))
+      {
+        Paint(e.Graphics, font, new Rectangle(0, 0, half, Height), m_SellText, m_SellQty);
+        Paint(e.Graphics, font, new Rectangle(half, 0, Width - half, Height), m_BuyText, m_BuyQty);
+      }
+      PaintBorders(e.Graphics);
     }
 
-    private void PaintSide(Graphics g, Rectangle bounds, string caption, string price, string qty, bool highlighted, bool inactive)
+    private void Paint(Graphics g, Font font, Rectangle r, string price, string qty)
     {
-      Color back = inactive ? InactiveBackgroundColor : highlighted && !HighLightColour.IsEmpty ? HighLightColour : BarColour;
-      if (!back.IsEmpty && back.A > 0)
-        using (var brush = new SolidBrush(back))
-          g.FillRectangle(brush, bounds);
-      Color fore = inactive ? InactiveTextColor : LabelColour;
-      string text = (BuySellTextVisible ? caption + " " : string.Empty) + price + (ShowVolume && !string.IsNullOrEmpty(qty) ? " (" + qty + ")" : string.Empty);
-      TextRenderer.DrawText(g, text, Font, bounds, fore, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
+      var flags = TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter;
+      if (ShowVolume && qty.Length > 0)
+      {
+        TextRenderer.DrawText(g, price, font, new Rectangle(r.X, r.Y, r.Width, r.Height * 2 / 3), LabelColour, flags);
+        TextRenderer.DrawText(g, qty, Font, new Rectangle(r.X, r.Y + r.Height * 2 / 3, r.Width, r.Height / 3), LabelColour, flags);
+      }
+      else
+        TextRenderer.DrawText(g, price, font, r, LabelColour, flags);
     }
   }
 }

@@ -5,9 +5,9 @@ using CALRIRIX.GeneralFunctionLibrary.Launcher;
 namespace CALRIRIX.CommonControls
 {
   /// <summary>
-  /// Opens other screens through the launcher by component name: the L2 screen (its L2Screen
-  /// command), the tick chart (TICK_CHART) and the trigger page (TRIGGER). A screen whose component
-  /// is not registered opens nothing (L2Application logs it).
+  /// Opens other screens through the launcher: the L2 screen (its L2Screen command), the tick chart
+  /// (a web page) and the trigger page (component TRIGGER). A screen whose component is not registered
+  /// opens nothing (L2Application logs it).
   /// </summary>
   public class UniversalLauncher : IDisposable
   {
@@ -18,7 +18,7 @@ namespace CALRIRIX.CommonControls
 
     public void LaunchTickChart(string symbol)
     {
-      L2Application.CreateComponent("TICK_CHART", "<Symbol>" + SecurityElement.Escape(symbol) + "</Symbol>");
+      CommonCommands.ShowTickChart(symbol);
     }
 
     /// <summary>A trigger page named name over the symbols.</summary>

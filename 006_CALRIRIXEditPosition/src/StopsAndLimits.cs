@@ -284,7 +284,7 @@ namespace CALRIRIX.EditPosition
                 return;
             DepositInputData depositData = new DepositInputData();
             depositData.Size = SafeOrder.VolToUse;
-            depositData.Direction = SafeOrder.Side ? Direction.BUY : Direction.SELL;
+            depositData.Direction = SafeOrder.Side ? Direction.Buy : Direction.Sell;
             // The local provider gets the unscaled price, and the stop distance is measured
             // against it.
             decimal currentPrice = _currentUnscaledPrice;

@@ -1,3 +1,5 @@
+using CALRIRIX.Business.TradeBook.DataModel;
+
 namespace CALRIRIX.Business.Deposit
 {
   /// <summary>A deal whose deposit is asked for.</summary>

@@ -9,12 +9,6 @@ namespace CALRIRIX.Business.Deposit
     CalculationError
   }
 
-  public enum Direction
-  {
-    BUY,
-    SELL
-  }
-
   public enum StopType
   {
     Normal,

@@ -68,7 +68,7 @@ namespace CALRIRIX.Business
     }
   }
 
-  public abstract class L2Order
+  public abstract partial class L2Order
   {
     private InstrumentDefinitionClass m_instrument;
 
@@ -98,11 +98,11 @@ namespace CALRIRIX.Business
     }
 
     /// <summary>The trade book order once placed (or the order amended); its status follows the server.</summary>
-    public object BaseOrder { get; internal set; }
+    public BaseOrder BaseOrder { get; internal set; }
   }
 
   /// <summary>An order ticket sent to the order server over FIX.</summary>
-  public class L2Order_Fix : L2Order
+  public partial class L2Order_Fix : L2Order
   {
     public AccountDefinition AccountProfile { get; set; }
     public OrderSide Side { get; set; }
@@ -121,12 +121,6 @@ namespace CALRIRIX.Business
     public bool IsValid => (Instrument != null || IsAmend) && AccountProfile != null && Side != null && Type != null && Quantity > 0
       && (!(Type is IOrderType_LimitPrice) || ((IOrderType_LimitPrice)Type).LimitPrice > 0)
       && (!(Type is IOrderType_StopPrice) || ((IOrderType_StopPrice)Type).StopPrice > 0);
-
-    public override string PlaceOrderWithOptionalOrderId(string orderId = null)
-    {
-      string orderRef, msg;
-      return TryPlaceOrder(out orderRef, out msg) ? orderRef : null;
-    }
 
     /// <summary>Sends the order (or the amend); orderRef is the trade book's client order id. The
     /// server's answer comes later as the status of BaseOrder.</summary>

@@ -22,7 +22,7 @@ namespace CALRIRIX.Business.Rest.Session
     /// <summary>The loopback servers keep the MiFID II order records, so every session is compliant.</summary>
     public bool IsMifid2Compliant => true;
 
-    public static string MifidIIErrorMessage => "Dealing needs a MiFID II compliant session.";
+    public static string MifidIIErrorMessage => "Trading is not available: the session is not MiFID II compliant.";
 
     public static SessionState SessionState { get; } = new SessionState();
 
