@@ -12,7 +12,8 @@ namespace CALRIRIX.CommonControls
     public enum QtyPos
     {
       Right,
-      Below
+      Below,
+      Top
     }
 
     private string m_SellText = string.Empty, m_BuyText = string.Empty, m_SellQty = string.Empty, m_BuyQty = string.Empty;

@@ -47,14 +47,14 @@ namespace CALRIRIX.Business
     public bool SOR { get; set; }
 
     /// <summary>Places the order; BaseOrder (with its DealID) is set when this returns. The trade book
-    /// numbers the order itself: an order id given here is not used.</summary>
-    public bool PlaceOrderWithOptionalOrderId(string orderId)
+    /// numbers the order itself: an order id given here is not used. Returns its client order id (null when not placed).</summary>
+    public override string PlaceOrderWithOptionalOrderId(string orderId = null)
     {
       string orderRef, msg;
       if (!TryPlaceOrder(out orderRef, out msg))
-        return false;
+        return null;
       BaseOrder.OrderUpdateEvent += (order, previous) => BaseOrderUpdateEvent?.Invoke(this);
-      return true;
+      return orderRef;
     }
   }
 }

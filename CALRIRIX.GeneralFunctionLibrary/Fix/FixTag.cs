@@ -74,6 +74,7 @@ namespace CALRIRIX.GeneralFunctionLibrary.Fix
     BusinessRejectReason = 380,
     TotalVolumeTraded = 387,
     ExpireDate = 432,
+    PosMaintAction = 712,
     CxlRejResponseTo = 434,
     NetChgPrevDay = 451,
 
@@ -110,6 +111,11 @@ namespace CALRIRIX.GeneralFunctionLibrary.Fix
     OrderStatus = OrdStatus,
     RejectReason = OrdRejReason,
     ExchangeSlotExpired = 5040,
-    NoSlotAvailable = 5041
+    NoSlotAvailable = 5041,
+    GuaranteedStop = 5050,
+    TrailingDistance = 5051,
+    TrailingStep = 5052,
+    Exposure = 5053,
+    CreditLimit = 5054
   }
 }

@@ -24,6 +24,8 @@ namespace CALRIRIX.Business.Rest.Session
 
     public static string MifidIIErrorMessage => "Trading is not available: the session is not MiFID II compliant.";
 
+    public static SessionState SessionState { get; } = new SessionState();
+
     private void Open()
     {
       lock (this)
