@@ -35,6 +35,8 @@ namespace CALRIRIX.Business
     public bool Tradable => HasPermission("TRADE") && (Entitlement?.Tradable ?? true);
     public bool VisibleInstruments => Entitlement?.VisibleInstruments ?? PermissionLevel1;
     public bool PublicHierarchy => Entitlement?.PublicHierarchy ?? true;
+    /// <summary>Algorithmic orders are offered where the user may trade and holds the ALGO permission.</summary>
+    public bool SupportsAlgorithmicTrading => Tradable && HasPermission("ALGO");
 
     private static bool HasPermission(string permission)
     {

@@ -6,7 +6,7 @@ namespace CALRIRIX.CommonControls
 {
   /// <summary>The order status strip of a deal ticket: the state and a line of text; a click shows the
   /// details below it, the control growing by ExpansionSize.</summary>
-  public class OrderReportControl : OrderReportSectionCtrl
+  public partial class OrderReportControl : OrderReportSectionCtrl
   {
     private string m_Details = string.Empty;
 

@@ -33,7 +33,8 @@ namespace CALRIRIX.CommonControls
         {
             Expanded,
             Collapsed,
-            Contracted = Collapsed
+            Contracted = Collapsed,
+            Invalid = Collapsed
         }
 
         public enum ETitleImagePlacement

@@ -21,6 +21,12 @@ namespace CALRIRIX.CommonControls
 
     public int SnapDistance { get; set; }
 
+    /// <summary>Handles a window message as the window itself would (a caption drag snaps as it moves).</summary>
+    protected void StickyWndProc(ref Message m)
+    {
+      WndProc(ref m);
+    }
+
     protected override void OnHandleCreated(EventArgs e)
     {
       base.OnHandleCreated(e);

@@ -92,6 +92,17 @@ namespace CALRIRIX.CommonControls
                 m_Tabs.Remove(tab);
             }
 
+            public Tab Add(string name, Control control, bool select)
+            {
+                return Add(name, control, select, -1);
+            }
+
+            /// <summary>Removes the tab at index, with its control.</summary>
+            public void Remove(int index)
+            {
+                if (this[index] != null) m_Owner.RemoveTab(this[index]);
+            }
+
             /// <summary>Adds a tab at index (-1 or past the end appends) and selects it if asked.</summary>
             public Tab Add(string name, Control control, bool select, int index)
             {

@@ -28,6 +28,18 @@ namespace CALRIRIX.CommonControls
       }
     }
 
+    /// <summary>True once the accounts are listed and one of them is chosen.</summary>
+    public bool IsValid => Items.Count > 0 && SelectedItem != null;
+
+    /// <summary>Chooses the account (or profile) of that name, when it is listed.</summary>
+    public void SetSelection(string account)
+    {
+      Fill();
+      int index = Items.IndexOf(account);
+      if (index >= 0)
+        SelectedIndex = index;
+    }
+
     protected override void OnDropDown(EventArgs e)
     {
       Fill();

@@ -36,5 +36,12 @@ namespace CALRIRIX.GeneralFunctionLibrary
     {
       g.DrawRectangle(CreatePen(colour, 1), x, y, width, height);
     }
+
+    /// <summary>Fills the rectangle with a gradient from one colour to the other along the angle (degrees).</summary>
+    public void RenderBackground(Graphics g, Rectangle bounds, Color from, Color to, float angle, bool gammaCorrection)
+    {
+      using (var brush = new System.Drawing.Drawing2D.LinearGradientBrush(bounds, from, to, angle) { GammaCorrection = gammaCorrection })
+        g.FillRectangle(brush, bounds);
+    }
   }
 }

@@ -39,6 +39,11 @@ namespace CALRIRIX.Business.AccountManagement
     public static ProfileManager Instance { get; } = new ProfileManager();
 
     public IEnumerable<ProfileDefinition> Profiles => new ProfileDefinition[0];
+
+    public bool HasProfile(string name)
+    {
+      return Profiles.Any(p => p.Account == name);
+    }
   }
 
   public interface IAccountDetails

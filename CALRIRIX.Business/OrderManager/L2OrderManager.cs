@@ -66,7 +66,7 @@ namespace CALRIRIX.Business
     public bool IsAmend { get; internal set; }
 
     /// <summary>The trade book order once placed (or the order amended); its status follows the server.</summary>
-    public object BaseOrder { get; internal set; }
+    public BaseOrder BaseOrder { get; internal set; }
   }
 
   /// <summary>An order ticket sent to the order server over FIX.</summary>
@@ -79,6 +79,14 @@ namespace CALRIRIX.Business
     public string Channel { get; set; }
     public bool AutoTradeSOR { get; set; }
     public Pricing.L1.PriceUpdateL1 MarketPrices { get; set; }
+
+    /// <summary>True while a ticket works the order (sends it), false while it only shows it.</summary>
+    public bool ActionMode { get; private set; }
+
+    public void SetActionMode(bool actionMode)
+    {
+      ActionMode = actionMode;
+    }
 
     /// <summary>Cancels the order of an amend ticket.</summary>
     public void DeleteOrder()

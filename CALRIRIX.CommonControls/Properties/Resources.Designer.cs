@@ -53,6 +53,24 @@ namespace CALRIRIX.CommonControls.Properties {
             }
         }
 
+        public static System.Drawing.Bitmap InstBlueButton {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("InstBlueButton", resourceCulture)));
+            }
+        }
+
+        public static System.Drawing.Bitmap InstGreyButton {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("InstGreyButton", resourceCulture)));
+            }
+        }
+
+        public static System.Drawing.Bitmap InstRedButton {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("InstRedButton", resourceCulture)));
+            }
+        }
+
         public static System.Drawing.Bitmap InstAlertIcon {
             get {
                 return ((System.Drawing.Bitmap)(ResourceManager.GetObject("InstAlertIcon", resourceCulture)));

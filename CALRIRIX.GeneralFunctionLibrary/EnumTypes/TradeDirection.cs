@@ -4,6 +4,10 @@ namespace CALRIRIX.GeneralFunctionLibrary.EnumTypes
   public enum TradeDirection
   {
     Buy,
-    Sell
+    Sell,
+    None,
+    Cross,
+    Long,
+    Short
   }
 }

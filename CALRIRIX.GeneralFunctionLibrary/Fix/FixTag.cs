@@ -60,6 +60,7 @@ namespace CALRIRIX.GeneralFunctionLibrary.Fix
     MDEntryType = 269,
     MDEntryPx = 270,
     MDEntrySize = 271,
+    MDEntryTime = 273,
     MDEntryID = 278,
     MDUpdateAction = 279,
     MDReqRejReason = 281,
@@ -76,6 +77,7 @@ namespace CALRIRIX.GeneralFunctionLibrary.Fix
     ExpireDate = 432,
     CxlRejResponseTo = 434,
     NetChgPrevDay = 451,
+    TargetStrategy = 847,
 
     // custom tags of the broker's servers
     Ref = 5001,
@@ -105,6 +107,12 @@ namespace CALRIRIX.GeneralFunctionLibrary.Fix
     AccountName = 5030,
     AccountType = 5031,
     Permissions = 5032,
-    UserName = 5033
+    UserName = 5033,
+    ImpliedBidPx = 5040,
+    ImpliedOfferPx = 5041,
+    ImpliedBidSize = 5042,
+    ImpliedOfferSize = 5043,
+    AlgoUrgency = 5044,
+    AlgoBreachPercent = 5045
   }
 }

@@ -1,9 +1,10 @@
 // Stand-in for the broker's servers: level-1 prices. Each instrument's price walks randomly from its
 // start price on a timer; bid, ask, last, volumes, high, low, open, close, net change and the market
-// status are derived from it and pushed to the clients subscribed to the symbol.
+// status are derived from it and pushed to the clients subscribed to the symbol; futures also carry
+// implied bid and ask (5040-5043). Each trade is told to Trades.cs.
 //   V  MarketDataRequest (262=id, 263=1 subscribe / 2 unsubscribe, 55=symbol) -> W snapshot, then W on
 //      every move; an unknown symbol gets Y MarketDataRequestReject with a Text. With 264=0 (the book)
-//      the request goes to Depth.cs.
+//      the request goes to Depth.cs, with 269=2 (trades) to Trades.cs.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -33,6 +34,12 @@ namespace MarketServer
 
     /// <summary>Takes the requests for a symbol's book (264=0), for the part that keeps the books (depth).</summary>
     public static Action<ClientSession, FixMessage> DepthRequest;
+
+    /// <summary>Takes the requests for a symbol's trades (269=2), for the part that keeps them (trades).</summary>
+    public static Action<ClientSession, FixMessage> TradesRequest;
+
+    /// <summary>Told of each trade as the price moves (symbol, price, size), for the part that keeps them (trades).</summary>
+    public static Action<string, double, long> Traded;
 
     public void Start(Server server)
     {
@@ -68,6 +75,11 @@ namespace MarketServer
       if (msg.Get(FixTag.MarketDepth) == "0" && DepthRequest != null)
       {
         DepthRequest(session, msg);
+        return;
+      }
+      if (msg.Get(FixTag.MDEntryType) == "2" && TradesRequest != null)
+      {
+        TradesRequest(session, msg);
         return;
       }
       string symbol = msg.Get(FixTag.Symbol);
@@ -131,6 +143,7 @@ namespace MarketServer
         q.TotalVolume += q.LastSize;
         q.High = Math.Max(q.High, q.Last);
         q.Low = Math.Min(q.Low, q.Last);
+        Traded?.Invoke(q.Instrument.Symbol, q.Last, q.LastSize);
       }
     }
 
@@ -157,6 +170,14 @@ namespace MarketServer
       msg.Set(FixTag.OfferPx, Text(q.Ask, q.Decimals));
       msg.Set(FixTag.BidSize, q.BidSize.ToString(CultureInfo.InvariantCulture));
       msg.Set(FixTag.OfferSize, q.AskSize.ToString(CultureInfo.InvariantCulture));
+      if (q.Instrument.Type == "Future")
+      {
+        // implied from the calendar spreads: a tick outside the outright touch, with sizes of its own
+        msg.Set(FixTag.ImpliedBidPx, Text(q.Bid - q.Instrument.TickSize, q.Decimals));
+        msg.Set(FixTag.ImpliedOfferPx, Text(q.Ask + q.Instrument.TickSize, q.Decimals));
+        msg.Set(FixTag.ImpliedBidSize, (q.BidSize / 2).ToString(CultureInfo.InvariantCulture));
+        msg.Set(FixTag.ImpliedOfferSize, (q.AskSize / 2).ToString(CultureInfo.InvariantCulture));
+      }
       msg.Set(FixTag.MidPx, Text((q.Bid + q.Ask) / 2, q.Decimals + 1));
       msg.Set(FixTag.PublishedSpread, Text(q.Ask - q.Bid, q.Decimals));
       msg.Set(FixTag.LastPx, Text(q.Last, q.Decimals));

@@ -10,7 +10,6 @@ using CALRIRIX.CommonControls;
 using CALRIRIX.CommonControls.DealTicket.CommonTickets;
 using CALRIRIX.GeneralFunctionLibrary;
 using CALRIRIX.GeneralFunctionLibrary.Interfaces;
-using CALRIRIX.GeneralFunctionLibrary.L2Plugin2IFace;
 using CALRIRIX.GeneralFunctionLibrary.Launcher;
 using CALRIRIX.GeneralFunctionLibrary.Translator;
 using CALRIRIX.Messaging;
@@ -20,7 +19,7 @@ namespace CALRIRIX.Futures.Controls
     /// <summary>
     /// Hosting form for hedge control
     /// </summary>
-    public class FuturesControlHostForm : SnapableForm, IL2DotNetLauncherPlugin2, IL2DynamicUpdateSubscriber
+    public class FuturesControlHostForm : SnapableForm, IL2DotNetLauncherPlugin2, IL2DynamicUpdateSubscriber, IL2PluginConfig
     {
         private readonly Translator _translator = Translator.Instance;
         #region Data
@@ -136,8 +135,8 @@ namespace CALRIRIX.Futures.Controls
                 _cachedInstrument = instrument;
                 return;
             }
-            UpdateTitle();
             L2OrderFix = L2OrderManager.GetInstance(false).NewOrder(instrument) as L2Order_Fix;
+            UpdateTitle();
         }
 
         /// <summary>
@@ -421,7 +420,7 @@ namespace CALRIRIX.Futures.Controls
         {
             this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(FuturesControlHostForm));
-            this.futuresControl1 = new CALRIRIX.Futures.Controls.FuturesControl();
+            this.futuresControl1 = new CALRIRIX.Futures.FuturesControl();
             this.SuspendLayout();
             // 
             // futuresControl1

@@ -8,6 +8,8 @@ namespace CALRIRIX.Business.OrderManager.Orders
     OrderAcknowledged,
     Partial,
     Filled,
-    Failed
+    Failed,
+    ExchangeRejected,
+    TradingPlatformRejected
   }
 }

@@ -7,6 +7,7 @@ namespace CALRIRIX.Business.Pricing.Common
     TrafficOK,
     Subscribed = TrafficOK,
     NotFound,
+    Failed = NotFound,
     Disconnected
   }
 

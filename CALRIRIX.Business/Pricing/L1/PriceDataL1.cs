@@ -12,6 +12,10 @@ namespace CALRIRIX.Business.Pricing.L1
     public double BestAsk = double.NaN;
     public long BestBidVolume;
     public long BestAskVolume;
+    public double ImpliedBestBid = double.NaN;
+    public double ImpliedBestAsk = double.NaN;
+    public long ImpliedBestBidVolume;
+    public long ImpliedBestAskVolume;
     public double MidPrice = double.NaN;
     public double PublishedSpread = double.NaN;
     public double LastTradePrice = double.NaN;
@@ -38,6 +42,10 @@ namespace CALRIRIX.Business.Pricing.L1
       l1.BestAsk = msg.GetDouble(FixTag.OfferPx);
       l1.BestBidVolume = Volume(msg, FixTag.BidSize);
       l1.BestAskVolume = Volume(msg, FixTag.OfferSize);
+      l1.ImpliedBestBid = msg.GetDouble(FixTag.ImpliedBidPx);
+      l1.ImpliedBestAsk = msg.GetDouble(FixTag.ImpliedOfferPx);
+      l1.ImpliedBestBidVolume = Volume(msg, FixTag.ImpliedBidSize);
+      l1.ImpliedBestAskVolume = Volume(msg, FixTag.ImpliedOfferSize);
       l1.MidPrice = msg.GetDouble(FixTag.MidPx);
       l1.PublishedSpread = msg.GetDouble(FixTag.PublishedSpread);
       l1.LastTradePrice = msg.GetDouble(FixTag.LastPx);

@@ -1,0 +1,7 @@
+namespace CALRIRIX.Business.Algos.Enumerations
+{
+  public enum AlgorithmicOrderType
+  {
+    Unconstrained
+  }
+}
