@@ -9,7 +9,7 @@ using CALRIRIX.GeneralFunctionLibrary.Fix;
 namespace CALRIRIX.Business.Algos.OrderService
 {
   /// <summary>
-  /// Sends algorithmic orders to the order server (custom message UA: the order with its TargetStrategy,
+  /// Sends algorithmic orders to the order server (custom message UAO: the order with its TargetStrategy,
   /// urgency and breach percent); the server works them and reports them as orders (8), which the trade
   /// book shows. OrderStatusChanged is raised for a rejection: by the server (OrdStatus 8) or by the
   /// service itself, when the order cannot be sent (OrdStatus empty).
@@ -18,6 +18,7 @@ namespace CALRIRIX.Business.Algos.OrderService
   {
     private static int s_nextId;
     private readonly HashSet<string> m_sent = new HashSet<string>();
+    private readonly SynchronizationContext m_context = SynchronizationContext.Current;
 
     public AlgorithmicOrderService()
     {
@@ -39,7 +40,7 @@ namespace CALRIRIX.Business.Algos.OrderService
       string clOrdId = "AL" + DateTime.UtcNow.ToString("yyyyMMddHHmmss", CultureInfo.InvariantCulture) + "-" + Interlocked.Increment(ref s_nextId);
       lock (m_sent)
         m_sent.Add(clOrdId);
-      var msg = new FixMessage("UA");
+      var msg = new FixMessage("UAO");
       msg.Set(FixTag.ClOrdID, clOrdId);
       msg.Set(FixTag.Account, order.SelectedIdentifier.Account);
       msg.Set(FixTag.Symbol, order.Instrument.Symbol);
@@ -59,7 +60,12 @@ namespace CALRIRIX.Business.Algos.OrderService
       lock (m_sent)
         if (!m_sent.Remove(msg.Get(FixTag.ClOrdID)))
           return;
-      OrderStatusChanged?.Invoke(this, new OrderStatusChangedEventArgs("8", msg.Get(FixTag.Text)));
+      var args = new OrderStatusChangedEventArgs("8", msg.Get(FixTag.Text));
+      // raised on the thread that made the service (a screen's), when it has a context
+      if (m_context != null)
+        m_context.Post(state => OrderStatusChanged?.Invoke(this, args), null);
+      else
+        OrderStatusChanged?.Invoke(this, args);
     }
 
     public void Dispose()

@@ -1,7 +1,7 @@
 // Stand-in for the broker's servers: algorithmic orders. A neutral-urgency order is checked, then worked
 // against the moving prices of Prices.cs: on every tick a slice of its size (a tenth at Low urgency, a
 // quarter at Medium, half at High) fills at the touch, until all of it is done.
-//   UA AlgoNewOrder (11, 1, 55, 54, 38, 847 TargetStrategy, 5044 urgency, 5045 breach %) -> 8 new (150=0,
+//   UAO AlgoNewOrder (11, 1, 55, 54, 38, 847 TargetStrategy, 5044 urgency, 5045 breach %) -> 8 new (150=0,
 //      40=1, 847), or rejected (150=8, 39=8, 58: unknown strategy, symbol or account, no direction,
 //      size not positive, no urgency, market closed)
 //   fills: 8 with 150=1 partial fill / 2 fill, 32, 31, 14, 151, 6; every fill goes to Positions.Fill
@@ -33,7 +33,7 @@ namespace MarketServer
     public void Start(Server server)
     {
       m_server = server;
-      server.RegisterHandler("UA", OnNewOrder);
+      server.RegisterHandler("UAO", OnNewOrder);
       m_timer = new Timer(Tick, null, server.TickMilliseconds, server.TickMilliseconds);
     }
 

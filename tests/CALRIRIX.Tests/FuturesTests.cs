@@ -77,6 +77,13 @@ namespace CALRIRIX.Tests
       return form;
     }
 
+    /// <summary>Closes the window as the user does; the launcher lets it go.</summary>
+    private static void Close(Form form)
+    {
+      form.Close();
+      Assert.True(WaitFor(() => !L2Application.OpenComponents.Contains(form)));
+    }
+
     [Fact]
     public void PricesAndLastTradesUpdate()
     {
@@ -88,7 +95,7 @@ namespace CALRIRIX.Tests
         string bid = strip.Bid;
         Assert.True(WaitFor(() => strip.Bid != bid && trades.Count >= 2));
         Assert.True(double.Parse(strip.Ask) > double.Parse(strip.Bid));
-        form.Close();
+        Close(form);
       }
     }
 
@@ -110,7 +117,7 @@ namespace CALRIRIX.Tests
         Assert.True(WaitFor(() => (row = TradeBook.Instance.DataSet.Orders.FindByClOrdID(orderRef)) != null && (string)row["v_Status"] == "WORKING"));
         Assert.Equal("FGBLM5", row["v_Symbol"]);
         Assert.Equal("3", row["v_Size"]);
-        form.Close();
+        Close(form);
       }
     }
 
@@ -125,7 +132,7 @@ namespace CALRIRIX.Tests
           control.futuresTitle1.OnKeyPress(key);
 
         Assert.True(WaitFor(() => form.Text == "ESM5" && control.Instrument.Symbol == "ESM5" && strip.Bid != "" && double.Parse(strip.Bid) > 1000));
-        form.Close();
+        Close(form);
       }
     }
 
@@ -136,15 +143,16 @@ namespace CALRIRIX.Tests
       using (var form = Open("FGBLM5", out control))
       {
         var algo = Find<FuturesHedgingAlgoControl>(control);
+        Find<CommonControls.TabControl>(control).SelectedTabIndex = 1;
         Find<Button>(algo, "buy").PerformClick();
         Find<ComboBox>(algo, "comboBoxUrgency").Text = "Medium";
         Find<CommonControls.DealTicket.OrderAccountSelector>(algo, "orderAccountSelector").SetSelection("ACC002");
         Assert.False(Find<GraphicsButton>(algo, "proceedButton").Enabled);
 
         typeof(Futures.Business.FuturesAlgoModel).GetMethod("Submit", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(algo.Model, null);
-        Assert.True(WaitFor(() => control.sectionControlOrderReport.OrderState == Business.OrderManager.Orders.EOrderState.ExchangeRejected));
-        Assert.Contains("Order size must be positive", (string)Field(control.sectionControlOrderReport, "m_Details"));
-        form.Close();
+        Assert.True(WaitFor(() => control.sectionControlOrderReport.OrderState == Business.OrderManager.Orders.EOrderState.ExchangeRejected
+          && ((string)Field(control.sectionControlOrderReport, "m_Details")).Contains("Order size must be positive")));
+        Close(form);
       }
     }
   }

@@ -50,7 +50,7 @@ namespace CALRIRIX.CommonControls.DealTicket.CommonTickets
             _proceed.Text = _translator.GetWord("Proceed");
             _cancel.Text = _translator.GetWord("Cancel");
             Controls.AddRange(new Control[] { _buy, _sell, _type, _lots, _price, _stop, _account, _proceed, _cancel,
-                Caption("Lots", 40), Caption("Order", 70), Caption("Account", 100), new Label { Text = _translator.GetWord("Stop"), Location = new Point(170, 73), AutoSize = true } });
+                Caption("Lots", 40), Caption("DealTicket_Price", 70), Caption("Account", 100), new Label { Text = _translator.GetWord("Stop"), Location = new Point(170, 73), AutoSize = true } });
             foreach (var account in AccountManager.Instance.SubAccounts.Concat(new AccountDefinition[] { AccountManager.Instance.MasterAccount }).Where(a => a != null))
                 _account.Items.Add(account.Account);
             _type.SelectedIndexChanged += (s, e) => ShowPriceFields();

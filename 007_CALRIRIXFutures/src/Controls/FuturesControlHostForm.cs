@@ -97,9 +97,12 @@ namespace CALRIRIX.Futures.Controls
         {
             // This replays an instrument that arrived before the handle existed, which builds the
             // order and sets the title.
-            if (_cachedInstrument != null)
+            lock (this)
             {
-                ProcessNewInstrument(_cachedInstrument);
+                if (_cachedInstrument != null)
+                {
+                    ProcessNewInstrument(_cachedInstrument);
+                }
             }
             UpdateTitle();
             // The subscription is made only after the handle exists, so later instrument changes
@@ -130,10 +133,15 @@ namespace CALRIRIX.Futures.Controls
         {
             // Before the handle exists the instrument is only cached, because UpdateTitle and
             // BeginInvoke need a window handle; form load replays the cached instrument.
-            if (!IsHandleCreated)
+            // The definition may arrive on another thread while the handle is made: the check and
+            // the cache are kept in step with the replay on load.
+            lock (this)
             {
-                _cachedInstrument = instrument;
-                return;
+                if (!IsHandleCreated)
+                {
+                    _cachedInstrument = instrument;
+                    return;
+                }
             }
             L2OrderFix = L2OrderManager.GetInstance(false).NewOrder(instrument) as L2Order_Fix;
             UpdateTitle();
