@@ -128,8 +128,10 @@ namespace CALRIRIX.Tests
       using (var form = Open("FGBLM5", out control))
       {
         var strip = Find<AggrYellowStripControl>(control);
+        control.futuresTitle1.Select();
+        var onKeyPress = typeof(Form).GetMethod("OnKeyPress", BindingFlags.Instance | BindingFlags.NonPublic);
         foreach (char key in "ESM5\r")
-          control.futuresTitle1.OnKeyPress(key);
+          onKeyPress.Invoke(form, new object[] { new KeyPressEventArgs(key) });
 
         Assert.True(WaitFor(() => form.Text == "ESM5" && control.Instrument.Symbol == "ESM5" && strip.Bid != "" && double.Parse(strip.Bid) > 1000));
         Close(form);

@@ -324,16 +324,15 @@ namespace CALRIRIX.Futures.Controls
             try
             {
                 _instrumentHandler = new InstrumentDefinition_Handler(InstrumentDefinitionService.Instance);
+                // Subscribed before asking, as the answer may come at once on another thread.
+                _instrumentHandler.InstrumentUpdateEvent += InstrumentUpdateEvent;
                 // A null result means the definition is not loaded yet; the order is then built
                 // from the first update event that carries an instrument.
                 var instrument = _instrumentHandler.AddInstrument(symbol);
                 if (instrument != null)
                 {
+                    _instrumentHandler.InstrumentUpdateEvent -= InstrumentUpdateEvent;
                     ProcessNewInstrument(instrument);
-                }
-                else
-                {
-                    _instrumentHandler.InstrumentUpdateEvent += InstrumentUpdateEvent;
                 }
             }
             catch (Exception e)

@@ -32,6 +32,11 @@ namespace CALRIRIX.Futures.Controls
         {
             _translator = translator;
             Controls.AddRange(new Control[] { _symbol, _price, _change, _hiLo, _time });
+            // a click on the title takes the focus, so that the keys typed go to the symbol
+            SetStyle(ControlStyles.Selectable, true);
+            MouseDown += (s, e) => Select();
+            foreach (Control label in Controls)
+                label.MouseDown += (s, e) => Select();
             AllowDrop = true;
             DragEnter += (s, e) => e.Effect = e.Data.GetDataPresent(DataFormats.Text) ? DragDropEffects.Copy : DragDropEffects.None;
             DragDrop += (s, e) => LookUp(((string)e.Data.GetData(DataFormats.Text)).Trim());
