@@ -2,9 +2,10 @@ using CALRIRIX.Business;
 
 namespace CALRIRIX.CommonControls
 {
-  /// <summary>A section title bar about an instrument: its name as the title.</summary>
+  /// <summary>A section title bar about an instrument: its name shows as the bar's tool tip.</summary>
   public class SectionControlInformation : SectionControl
   {
+    private readonly System.Windows.Forms.ToolTip m_Tip = new System.Windows.Forms.ToolTip();
     private InstrumentDefinitionClass m_Instrument;
 
     public InstrumentDefinitionClass Instrument
@@ -13,7 +14,7 @@ namespace CALRIRIX.CommonControls
       set
       {
         m_Instrument = value;
-        Title = value?.Name ?? string.Empty;
+        m_Tip.SetToolTip(this, value?.Name);
       }
     }
   }

@@ -12,6 +12,11 @@ namespace CALRIRIX.CommonControls.DealTicket
     public bool IsBetInput { get; set; }
     public bool IsDefaultAccountSelector { get; set; }
 
+    public OrderAccountSelector()
+    {
+      DisplayMember = "Account";
+    }
+
     /// <summary>Chooses the account of that name (the master account for "Master").</summary>
     public void SetSelection(string account)
     {
