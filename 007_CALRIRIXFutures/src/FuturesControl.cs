@@ -609,8 +609,9 @@ namespace CALRIRIX.Futures
         }
         private string GetMyDataID(string index)
         {
-            // Used with "FUTURES_NEW" to find an existing window for a symbol, e.g. "Futures-XYZ".
-            return $"Futures-{index}";
+            // Used with "FUTURES_NEW" to find an existing window for a symbol: the DataID of a
+            // window with a new order for it, e.g. "Futures-New-XYZ".
+            return $"Futures-{_translator.GetWord("Futures_New")}-{index}";
         }
         #endregion IL2PluginConfig Members
         #region Public Properties

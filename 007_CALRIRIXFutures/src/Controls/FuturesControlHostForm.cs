@@ -85,7 +85,9 @@ namespace CALRIRIX.Futures.Controls
         /// <param name="instrument">Instrument being handled by lock control</param>
         private void OnInstrumentChanged(InstrumentDefinitionClass instrument)
         {
-            ProcessNewInstrument(instrument);
+            // The control has taken the symbol unless another window already shows it.
+            if (instrument != null && instrument.Symbol == futuresControl1.Symbol)
+                ProcessNewInstrument(instrument);
         }
 
         /// <summary>
