@@ -37,8 +37,8 @@ namespace CALRIRIX.CommonControls
       if (m_Answered)
         return;
       m_Answered = true;
-      OnAcceptedOrDeclined?.Invoke(accepted);
       Close();
+      OnAcceptedOrDeclined?.Invoke(accepted);
     }
   }
 }
