@@ -40,6 +40,7 @@ namespace CALRIRIX.CommonControls.Equities
       Controls.AddRange(new Control[] { m_Sell, m_Buy, m_Account, m_Lots, new Label { Text = m_Words.GetWord("Lots"), Dock = DockStyle.Left, Width = 35, TextAlign = ContentAlignment.MiddleLeft } });
       m_Lots.ValueChanged += (s, e) => OnLotSizeChanged?.Invoke(m_Lots.Value);
       m_Account.SelectedIndexChanged += (s, e) => OnAccountChanged?.Invoke(Account);
+      m_Account.DropDown += (s, e) => Fill();
       m_Buy.Click += (s, e) => Deal(TradeDirection.Buy);
       m_Sell.Click += (s, e) => Deal(TradeDirection.Sell);
       ShowTouch();

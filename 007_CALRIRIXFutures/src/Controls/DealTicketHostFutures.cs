@@ -51,8 +51,7 @@ namespace CALRIRIX.CommonControls.DealTicket.CommonTickets
             _cancel.Text = _translator.GetWord("Cancel");
             Controls.AddRange(new Control[] { _buy, _sell, _type, _lots, _price, _stop, _account, _proceed, _cancel,
                 Caption("Lots", 40), Caption("DealTicket_Price", 70), Caption("Account", 100), new Label { Text = _translator.GetWord("Stop"), Location = new Point(170, 73), AutoSize = true } });
-            foreach (var account in AccountManager.Instance.SubAccounts.Concat(new AccountDefinition[] { AccountManager.Instance.MasterAccount }).Where(a => a != null))
-                _account.Items.Add(account.Account);
+            _account.DropDown += (s, e) => FillAccounts();
             _type.SelectedIndexChanged += (s, e) => ShowPriceFields();
             _lots.ValueChanged += (s, e) => VolumeChangedEvent?.Invoke(_lots.Value);
             _account.SelectionChangeCommitted += (s, e) => AccountChangedEvent?.Invoke(Account);
@@ -114,7 +113,19 @@ namespace CALRIRIX.CommonControls.DealTicket.CommonTickets
         public string Account
         {
             get { return _account.SelectedItem as string; }
-            set { if (value != null && _account.Items.Contains(value)) _account.SelectedItem = value; }
+            set
+            {
+                FillAccounts();
+                if (value != null && _account.Items.Contains(value)) _account.SelectedItem = value;
+            }
+        }
+
+        /// <summary>The user's accounts, listed once they are known.</summary>
+        private void FillAccounts()
+        {
+            if (_account.Items.Count == 0)
+                _account.Items.AddRange(AccountManager.Instance.SubAccounts.Concat(new AccountDefinition[] { AccountManager.Instance.MasterAccount })
+                    .Where(a => a != null).Select(a => (object)a.Account).ToArray());
         }
 
         public int Volume
