@@ -34,7 +34,8 @@ namespace CALRIRIX.CommonControls
         {
             Expanded,
             Collapsed,
-            Contracted = Collapsed
+            Contracted = Collapsed,
+            Invalid = Collapsed
         }
 
         public enum ETitleImagePlacement

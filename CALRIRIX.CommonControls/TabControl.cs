@@ -116,6 +116,18 @@ namespace CALRIRIX.CommonControls
                 m_Tabs.Remove(tab);
             }
 
+            /// <summary>Adds a tab at the end and selects it if asked; returns its index.</summary>
+            public int Add(string name, Control control, bool select)
+            {
+                return Add(name, control, select, -1);
+            }
+
+            /// <summary>Removes the tab at index, with its control.</summary>
+            public void Remove(int index)
+            {
+                if (this[index] != null) m_Owner.RemoveTab(this[index]);
+            }
+
             /// <summary>Adds a tab at index (-1 or past the end appends) and selects it if asked; returns its index.</summary>
             public int Add(string name, Control control, bool select, int index)
             {

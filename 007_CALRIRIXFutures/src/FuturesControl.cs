@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
 using CALRIRIX.Business;
+using CALRIRIX.Business.AccountManagement;
 using CALRIRIX.Business.InstrumentDefinition.InstrumentTypes;
 using CALRIRIX.Business.InstrumentDefinition.InstrumentTypes.Futures;
 using CALRIRIX.Business.Pricing;
@@ -15,7 +16,6 @@ using CALRIRIX.CommonControls;
 using CALRIRIX.CommonControls.DealTicket;
 using CALRIRIX.CommonControls.DealTicket.CommonTickets;
 using CALRIRIX.CommonControls.Equities;
-using CALRIRIX.CommonControls.Grids;
 using CALRIRIX.CommonControls.Ladder;
 using CALRIRIX.Futures.Controls;
 using CALRIRIX.GeneralFunctionLibrary;
@@ -23,21 +23,14 @@ using CALRIRIX.GeneralFunctionLibrary.Delegates;
 using CALRIRIX.GeneralFunctionLibrary.EnumTypes;
 using CALRIRIX.GeneralFunctionLibrary.Launcher;
 using CALRIRIX.GeneralFunctionLibrary.Logger;
-using CALRIRIX.GeneralFunctionLibrary.DateTimeFunctions;
 using CALRIRIX.GeneralFunctionLibrary.Translator;
 using CALRIRIX.Business.Algos;
 using CALRIRIX.Business.Algos.OrderService;
-using CALRIRIX.Business.EntityChangedArguments;
-using CALRIRIX.Business.Messaging;
 using CALRIRIX.Business.OrderManager;
 using CALRIRIX.Business.OrderManager.Orders;
 using CALRIRIX.Business.OrderManager.OrderTypes;
 using CALRIRIX.Business.TradeBook;
 using CALRIRIX.Business.TradeBook.DataModel;
-using CALRIRIX.CommonControls.DataGridViewUtilities;
-using CALRIRIX.CommonControls.Favourites.NewFavourites;
-using CALRIRIX.CommonControls.SOMs;
-using CALRIRIX.CommonControls.TradeBook;
 using CALRIRIX.Futures.Business;
 
 namespace CALRIRIX.Futures
@@ -616,8 +609,9 @@ namespace CALRIRIX.Futures
         }
         private string GetMyDataID(string index)
         {
-            // Used with "FUTURES_NEW" to find an existing window for a symbol, e.g. "Futures-XYZ".
-            return $"Futures-{index}";
+            // Used with "FUTURES_NEW" to find an existing window for a symbol: the DataID of a
+            // window with a new order for it, e.g. "Futures-New-XYZ".
+            return $"Futures-{_translator.GetWord("Futures_New")}-{index}";
         }
         #endregion IL2PluginConfig Members
         #region Public Properties

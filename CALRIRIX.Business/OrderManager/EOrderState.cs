@@ -17,6 +17,8 @@ namespace CALRIRIX.Business.OrderManager.Orders
     Replaced,
     Filled,
     Cancelled,
-    Failed
+    Failed,
+    ExchangeRejected,
+    TradingPlatformRejected
   }
 }

@@ -113,6 +113,14 @@ namespace CALRIRIX.Business
     public Pricing.L1.PriceUpdateL1 MarketPrices { get; set; }
     public double MidPrice => MarketPrices.L1.MidPrice;
 
+    /// <summary>True while a ticket works the order (sends it), false while it only shows it.</summary>
+    public bool ActionMode { get; private set; }
+
+    public void SetActionMode(bool actionMode)
+    {
+      ActionMode = actionMode;
+    }
+
     /// <summary>Cancels the order of an amend ticket.</summary>
     public void DeleteOrder()
     {

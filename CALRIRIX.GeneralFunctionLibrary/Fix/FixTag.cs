@@ -60,6 +60,7 @@ namespace CALRIRIX.GeneralFunctionLibrary.Fix
     MDEntryType = 269,
     MDEntryPx = 270,
     MDEntrySize = 271,
+    MDEntryTime = 273,
     MDEntryID = 278,
     MDUpdateAction = 279,
     MDReqRejReason = 281,
@@ -77,6 +78,7 @@ namespace CALRIRIX.GeneralFunctionLibrary.Fix
     PosMaintAction = 712,
     CxlRejResponseTo = 434,
     NetChgPrevDay = 451,
+    TargetStrategy = 847,
 
     // custom tags of the broker's servers
     Ref = 5001,
@@ -116,6 +118,12 @@ namespace CALRIRIX.GeneralFunctionLibrary.Fix
     TrailingDistance = 5051,
     TrailingStep = 5052,
     Exposure = 5053,
-    CreditLimit = 5054
+    CreditLimit = 5054,
+    ImpliedBidPx = 5060,
+    ImpliedOfferPx = 5061,
+    ImpliedBidSize = 5062,
+    ImpliedOfferSize = 5063,
+    AlgoUrgency = 5064,
+    AlgoBreachPercent = 5065
   }
 }

@@ -10,7 +10,6 @@ using CALRIRIX.CommonControls;
 using CALRIRIX.CommonControls.DealTicket.CommonTickets;
 using CALRIRIX.GeneralFunctionLibrary;
 using CALRIRIX.GeneralFunctionLibrary.Interfaces;
-using CALRIRIX.GeneralFunctionLibrary.L2Plugin2IFace;
 using CALRIRIX.GeneralFunctionLibrary.Launcher;
 using CALRIRIX.GeneralFunctionLibrary.Translator;
 using CALRIRIX.Messaging;
@@ -20,7 +19,7 @@ namespace CALRIRIX.Futures.Controls
     /// <summary>
     /// Hosting form for hedge control
     /// </summary>
-    public class FuturesControlHostForm : SnapableForm, IL2DotNetLauncherPlugin2, IL2DynamicUpdateSubscriber
+    public class FuturesControlHostForm : SnapableForm, IL2DotNetLauncherPlugin2, IL2DynamicUpdateSubscriber, IL2PluginConfig
     {
         private readonly Translator _translator = Translator.Instance;
         #region Data
@@ -86,7 +85,9 @@ namespace CALRIRIX.Futures.Controls
         /// <param name="instrument">Instrument being handled by lock control</param>
         private void OnInstrumentChanged(InstrumentDefinitionClass instrument)
         {
-            ProcessNewInstrument(instrument);
+            // The control has taken the symbol unless another window already shows it.
+            if (instrument != null && instrument.Symbol == futuresControl1.Symbol)
+                ProcessNewInstrument(instrument);
         }
 
         /// <summary>
@@ -98,9 +99,12 @@ namespace CALRIRIX.Futures.Controls
         {
             // This replays an instrument that arrived before the handle existed, which builds the
             // order and sets the title.
-            if (_cachedInstrument != null)
+            lock (this)
             {
-                ProcessNewInstrument(_cachedInstrument);
+                if (_cachedInstrument != null)
+                {
+                    ProcessNewInstrument(_cachedInstrument);
+                }
             }
             UpdateTitle();
             // The subscription is made only after the handle exists, so later instrument changes
@@ -131,13 +135,18 @@ namespace CALRIRIX.Futures.Controls
         {
             // Before the handle exists the instrument is only cached, because UpdateTitle and
             // BeginInvoke need a window handle; form load replays the cached instrument.
-            if (!IsHandleCreated)
+            // The definition may arrive on another thread while the handle is made: the check and
+            // the cache are kept in step with the replay on load.
+            lock (this)
             {
-                _cachedInstrument = instrument;
-                return;
+                if (!IsHandleCreated)
+                {
+                    _cachedInstrument = instrument;
+                    return;
+                }
             }
-            UpdateTitle();
             L2OrderFix = L2OrderManager.GetInstance(false).NewOrder(instrument) as L2Order_Fix;
+            UpdateTitle();
         }
 
         /// <summary>
@@ -317,16 +326,15 @@ namespace CALRIRIX.Futures.Controls
             try
             {
                 _instrumentHandler = new InstrumentDefinition_Handler(InstrumentDefinitionService.Instance);
+                // Subscribed before asking, as the answer may come at once on another thread.
+                _instrumentHandler.InstrumentUpdateEvent += InstrumentUpdateEvent;
                 // A null result means the definition is not loaded yet; the order is then built
                 // from the first update event that carries an instrument.
                 var instrument = _instrumentHandler.AddInstrument(symbol);
                 if (instrument != null)
                 {
+                    _instrumentHandler.InstrumentUpdateEvent -= InstrumentUpdateEvent;
                     ProcessNewInstrument(instrument);
-                }
-                else
-                {
-                    _instrumentHandler.InstrumentUpdateEvent += InstrumentUpdateEvent;
                 }
             }
             catch (Exception e)
@@ -421,7 +429,7 @@ namespace CALRIRIX.Futures.Controls
         {
             this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(FuturesControlHostForm));
-            this.futuresControl1 = new CALRIRIX.Futures.Controls.FuturesControl();
+            this.futuresControl1 = new CALRIRIX.Futures.FuturesControl();
             this.SuspendLayout();
             // 
             // futuresControl1
