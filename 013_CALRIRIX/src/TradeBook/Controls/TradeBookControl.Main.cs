@@ -1032,17 +1032,24 @@ namespace CALRIRIX.TradeBook.Controls
 
         private void displayTickChartToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            LaunchForSymbol("TICK_CHART");
+            BaseOrder order = GetContextOrder();
+            if (order != null)
+                CALRIRIX.CommonControls.CommonCommands.ShowTickChart(order.SymbolSfx);
         }
 
         private void launchNewsToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            LaunchForSymbol("REUTERS_NEWS");
+            BaseOrder order = GetContextOrder();
+            if (order != null)
+                CALRIRIX.CommonControls.CommonCommands.ShowReutersNews(order.SymbolSfx);
         }
 
         private void launchReutersFundamentalsToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            LaunchForSymbol("REUTERS_FUNDAMENTALS");
+            BaseOrder order = GetContextOrder();
+            if (order != null)
+                L2Application.CreateComponent(CALRIRIX.CommonControls.CommonCommands.WebPageComponent, "", "<DOC><TYPE>ReutersNewsFundamental</TYPE><SYMBOL>"
+                    + System.Security.SecurityElement.Escape(order.SymbolSfx) + "</SYMBOL></DOC>");
         }
 
         private void launchTimeSalesToolStripMenuItem_Click(object sender, EventArgs e)
