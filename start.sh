@@ -10,6 +10,8 @@ build_if_needed() {
   local out="$1" proj="$2"
   if [ ! -f "$out" ] || [ -n "$(find . \( -path ./tests -o -name obj -o -name bin -o -name test-results.xml \) -prune -o \( -name '*.cs' -o -name '*.csproj' -o -name '*.resx' -o -name '*.xml' \) -newer "$out" -print -quit)" ]; then
     dotnet build "$proj" -nologo -v q -clp:ErrorsOnly || exit 1
+    # an up-to-date build leaves the output as it was: mark it as checked against the sources now
+    touch "$out"
   fi
 }
 
