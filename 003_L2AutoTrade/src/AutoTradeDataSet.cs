@@ -69,6 +69,9 @@ namespace L2AutoTrade
         ExpireTimeDisplayColumn = Columns.Add("ExpireTimeDisplay", typeof(string));
         SubmittedTimeDisplayColumn = Columns.Add("SubmittedTimeDisplay", typeof(string));
         OrderRefColumn = Columns.Add("OrderRef", typeof(string));
+        SubmittedTimeDisplayColumn.Caption = "Submitted Time";
+        OrderQtyColumn.Caption = "Quantity";
+        OrdTypeDisplayNameColumn.Caption = "Order Type";
       }
 
       public DataColumn SubmittedTimeColumn { get; }

@@ -2094,7 +2094,16 @@ namespace L2AutoTrade
                         _socketHost = new SocketHost();
                         _socketHost.DataReceived += OnExcelMsgReceived;
                         _socketHost.ConnStatusChanged += OnConnectionStatusChanged;
-                        _socketHost.StartListening();
+                        try
+                        {
+                            _socketHost.StartListening();
+                        }
+                        catch (System.Net.Sockets.SocketException ex) // the port is taken, e.g. by another Auto Trade window
+                        {
+                            _logger.Error(ex);
+                            InitialiseSocket(false);
+                            SetConnStatusIndicatorCore(null, ex.Message);
+                        }
                     }
                 }
                 else

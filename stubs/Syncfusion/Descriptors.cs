@@ -48,6 +48,8 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
         public bool AllowDropDownCell { get; set; }
         public GridAppearance Appearance { get; } = new GridAppearance();
         public string HeaderText { get; set; }
+        /// <summary>The bound DataColumn, whose Caption is the header when HeaderText is unset.</summary>
+        internal System.Data.DataColumn DataColumn { get; set; }
         public string MappingName { get; set; }
         public string Name { get; set; }
         public GridTableDescriptor TableDescriptor { get; internal set; }

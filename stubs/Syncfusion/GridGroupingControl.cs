@@ -338,7 +338,7 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
             {
                 foreach (PropertyDescriptor p in table.Properties)
                     if (data == null || !data.ChildRelations.Contains(p.Name))
-                        td.Columns.Add(new GridColumnDescriptor { Name = p.Name, MappingName = p.Name });
+                        td.Columns.Add(new GridColumnDescriptor { Name = p.Name, MappingName = p.Name, DataColumn = data?.Columns[p.Name] });
                 if (td.VisibleColumns.Count == 0) td.ResetVisibleColumns();
             }
             if (data == null) return;
@@ -622,7 +622,7 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
             }
             switch (cell.Type)
             {
-                case GridTableCellType.ColumnHeaderCell: style.CellValue = cell.Column.HeaderText ?? cell.Column.Name; break;
+                case GridTableCellType.ColumnHeaderCell: style.CellValue = cell.Column.HeaderText ?? cell.Column.DataColumn?.Caption ?? cell.Column.Name; break;
                 case GridTableCellType.RecordFieldCell:
                 case GridTableCellType.AlternateRecordFieldCell: style.CellValue = element.GetRecord().GetValue(cell.Column.Name); break;
                 case GridTableCellType.RecordPlusMinusCell: style.Text = element.GetRecord().IsExpanded ? "-" : "+"; break;

@@ -267,6 +267,16 @@ namespace CALRIRIX.Tests
     }
 
     [Fact]
+    public void ASecondWindowOpensWithoutAnException_AndShowsTheFailedListenInItsStatus()
+    {
+      Open();
+      var second = Open();
+
+      Assert.False(second.IsDisposed);
+      Assert.Equal("Address already in use", Field<TextBox>(second, "_connectionStatusTb").Text);
+    }
+
+    [Fact]
     public void LaunchExcelWithoutAStartMenuShortcutSaysExcelCannotBeFound()
     {
       var form = Open();
