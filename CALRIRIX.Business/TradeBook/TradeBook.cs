@@ -103,10 +103,18 @@ namespace CALRIRIX.Business.TradeBook
       return AccountManager.Instance.IGUser && account == AccountManager.Instance.Account;
     }
 
-    /// <summary>Opens the order in the screen registered for the L2Screen action (its amend ticket).</summary>
+    /// <summary>Opens a futures order in the Futures window's amend ticket (FUTURES_NEW), any other in the
+    /// screen registered for the L2Screen action (its amend ticket).</summary>
     public void AmendOrder(BaseOrder order)
     {
-      L2Application.LaunchForAction("L2Screen", order);
+      if (order.InstrumentType != "Future")
+      {
+        L2Application.LaunchForAction("L2Screen", order);
+        return;
+      }
+      var ticket = (L2Order_Fix)L2OrderManager.GetInstance(false).NewOrder(order);
+      ticket.Instrument = InstrumentDefinitionService.Instance.GetInstrument(order.Symbol);
+      L2Application.CreateComponent("FUTURES_NEW", "", ticket);
     }
 
     public void DeleteOrder(string clOrdId)

@@ -93,7 +93,6 @@ namespace CALRIRIX.Business.TradeBook
       var order = new Order
       {
         Symbol = ticket.Symbol,
-        SymbolSfx = instrument.SymbolSfx,
         Account = ticket.AccountProfile.Account,
         Direction = ticket.Side.Direction,
         OrdType = ticket.Type.ID,
@@ -237,6 +236,16 @@ namespace CALRIRIX.Business.TradeBook
     /// <summary>Takes an execution report into the order; a fill adds its trade.</summary>
     private void Apply(BaseOrder order, FixMessage msg)
     {
+      DateTime time = Time(msg.Get(FixTag.TransactTime)) ?? DateTime.Now;
+      string execType = msg.Get(FixTag.ExecType);
+      bool fill = (execType == "1" || execType == "2") && Number(msg, FixTag.LastShares) > 0;
+      // a report sent again (20=3) no newer than the order as known only adds its trade when missing
+      if (msg.Get(FixTag.ExecTransType) == "3" && time <= order.LastUpdate)
+      {
+        if (fill)
+          AddTrade(order, msg, time);
+        return;
+      }
       order.OrderId = msg.Get(FixTag.OrderID);
       order.Symbol = msg.Get(FixTag.Symbol);
       order.Account = msg.Get(FixTag.Account);
@@ -257,7 +266,6 @@ namespace CALRIRIX.Business.TradeBook
       order.SecurityDesc = msg.Get(FixTag.SecurityDesc);
       order.InstrumentExpiry = msg.Get(FixTag.ExpireDate);
       order.AccountType = msg.Get(FixTag.AccountType);
-      DateTime time = Time(msg.Get(FixTag.TransactTime)) ?? DateTime.Now;
       if (order.OrderDateTime == default(DateTime))
         order.OrderDateTime = time;
       order.LastUpdate = time;
@@ -267,8 +275,7 @@ namespace CALRIRIX.Business.TradeBook
         order.StatusCode = status;
       if (status == "8" || msg.Get(FixTag.ExecType) == "8")
         order.RejectionReason = msg.Get(FixTag.Text);
-      string execType = msg.Get(FixTag.ExecType);
-      if ((execType == "1" || execType == "2") && Number(msg, FixTag.LastShares) > 0)
+      if (fill)
         AddTrade(order, msg, time);
       if (order.IsWorking)
         m_book.WatchPrice(order);

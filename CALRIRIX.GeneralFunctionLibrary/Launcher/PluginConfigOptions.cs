@@ -7,7 +7,8 @@ namespace CALRIRIX.GeneralFunctionLibrary.Launcher
   /// <summary>
   /// A plug-in's options in the local config repository (LocalConfigAccess). A change told to the
   /// launcher is stored and passed on to every other open plug-in that registered or subscribed to the
-  /// option; the launcher hands stored values to a plug-in's callbacks when it opens it.
+  /// option; the launcher hands the values (stored, or a registered option's default) to a plug-in's
+  /// callbacks when it opens it.
   /// </summary>
   public class PluginConfigOptions : IL2LocalConfigRepositoryPluginHandle
   {
@@ -30,8 +31,7 @@ namespace CALRIRIX.GeneralFunctionLibrary.Launcher
     public void AddConfigOption(string name, string defaultValue, PluginConfigChangeEventDelegate onChange)
     {
       string stored = LocalConfigAccess.GetValue(name);
-      if (stored != null)
-        m_stored.Add(name);
+      m_stored.Add(name);
       m_values[name] = stored ?? defaultValue;
       Subscribe(name, onChange);
     }
@@ -95,7 +95,8 @@ namespace CALRIRIX.GeneralFunctionLibrary.Launcher
       }
     }
 
-    /// <summary>Called by the launcher once the plug-in is open: hands each stored value to its callback.</summary>
+    /// <summary>Called by the launcher once the plug-in is open: hands each registered option's value (stored
+    /// or default) and each stored subscribed value to its callback.</summary>
     public void ApplyStoredOptions()
     {
       foreach (string name in m_stored.ToArray())

@@ -142,5 +142,33 @@ namespace CALRIRIX.Tests
         Close(form);
       }
     }
+
+    [Fact]
+    public void ImpliedPricesShowWithTheDefaultOption()
+    {
+      FuturesControl control;
+      using (var form = Open("FDAXM5", out control))
+      {
+        var strip = Find<AggrYellowStripControl>(control);
+        Assert.True(WaitFor(() => strip.UsingImpliedBA && double.TryParse((string)Field(strip, "_bidImplied"), out double bid) && bid > 0));
+        Close(form);
+      }
+    }
+
+    [Fact]
+    public void AmendingAFuturesOrderInTheTradeBookOpensTheFuturesWindow()
+    {
+      string orderRef = TradeBookTests.PlaceLimit(GeneralFunctionLibrary.EnumTypes.TradeDirection.Sell, 150, "FGBLM5");
+      Business.TradeBook.DataModel.BaseOrder order = null;
+      Assert.True(WaitFor(() => (order = TradeBook.Instance.Repository.GetOrder(orderRef))?.StatusCode == "0"));
+      TradeBook.Instance.AmendOrder(order);
+
+      var form = L2Application.OpenComponents.OfType<FuturesControlHostForm>().Last();
+      var control = Find<FuturesControl>(form);
+      Assert.True(WaitFor(() => form.Text == "FGBLM5" && control.dealTicketControl.L2OrderFix?.BaseOrder == order));
+      Assert.True(control.L2OrderFix.IsAmend);
+      Assert.Equal("150", Find<TextBox>(control.dealTicketControl, "price").Text);
+      Close(form);
+    }
   }
 }

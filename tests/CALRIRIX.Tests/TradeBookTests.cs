@@ -47,14 +47,14 @@ namespace CALRIRIX.Tests
       return All(root).OfType<T>().First(c => c.Name == name && c.Visible);
     }
 
-    /// <summary>The order ids of the records a grid shows.</summary>
+    /// <summary>The order ids of the rows a grid shows, by display row (null for a row other than a record's).</summary>
     private static List<string> Shown(Form form, string grid)
     {
-      return Find<GridGroupingControl>(form, grid).Table.DisplayElements.OfType<GridRecordRow>()
-        .Select(r => (r.GetData() as DataRowView)?.Row["ClOrdID"] as string).ToList();
+      return Find<GridGroupingControl>(form, grid).Table.DisplayElements
+        .Select(r => ((r as GridRecordRow)?.GetData() as DataRowView)?.Row["ClOrdID"] as string).ToList();
     }
 
-    private static string PlaceLimit(TradeDirection side, double price, string symbol = "VOD.L")
+    internal static string PlaceLimit(TradeDirection side, double price, string symbol = "VOD.L")
     {
       var order = (L2Order_Fix)L2OrderManager.GetInstance(false).NewOrder(InstrumentDefinitionService.Instance.GetInstrument(symbol));
       order.AccountProfile = new AccountDefinition("ACC001");
@@ -72,18 +72,28 @@ namespace CALRIRIX.Tests
       control.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { e.GetType() }, null).Invoke(control, new[] { e });
     }
 
-    /// <summary>Mouse event args at the middle of the column's header cell in the grid.</summary>
-    private static MouseEventArgs AtHeader(GridGroupingControl grid, string column)
+    /// <summary>Mouse event args at the middle of the column's cell in the grid's row (1: the header row).</summary>
+    private static MouseEventArgs AtCell(GridGroupingControl grid, string column, int row = 1, MouseButtons button = MouseButtons.Left)
     {
       var body = grid.TableControl;
       for (int col = 0; ; col++)
       {
-        var style = body.GetTableViewStyleInfo(1, col);
+        var style = body.GetTableViewStyleInfo(row, col);
         if (style.TableCellIdentity.Column?.Name != column)
           continue;
-        var cell = body.GetCellRenderer(1, col).GetCellClientRectangle(1, col, style, false);
-        return new MouseEventArgs(MouseButtons.Left, 1, cell.Left + cell.Width / 2, cell.Top + cell.Height / 2, 0);
+        var cell = body.GetCellRenderer(row, col).GetCellClientRectangle(row, col, style, false);
+        return new MouseEventArgs(button, 1, cell.Left + cell.Width / 2, cell.Top + cell.Height / 2, 0);
       }
+    }
+
+    /// <summary>Right-clicks the order's row in the grid: its menu, open.</summary>
+    private static ContextMenuStrip RightClick(Form form, string grid, string orderRef)
+    {
+      var control = Find<GridGroupingControl>(form, grid);
+      var e = AtCell(control, "v_Symbol", Shown(form, grid).IndexOf(orderRef), MouseButtons.Right);
+      Invoke(control.TableControl, "OnMouseDown", e);
+      control.ContextMenuStrip.Show(control, e.Location);
+      return control.ContextMenuStrip;
     }
 
     private static TradeBookForm Open()
@@ -134,7 +144,7 @@ namespace CALRIRIX.Tests
         Assert.True(WaitFor(() => Shown(form, "workingOrdersGridGroupingControl").Contains(buy) && Shown(form, "workingOrdersGridGroupingControl").Contains(sell)));
         var grid = Find<GridGroupingControl>(form, "workingOrdersGridGroupingControl");
 
-        Invoke(grid.TableControl, "OnMouseClick", AtHeader(grid, "v_Buy_Sell"));
+        Invoke(grid.TableControl, "OnMouseClick", AtCell(grid, "v_Buy_Sell"));
         var filterForm = Application.OpenForms.OfType<FilterForm>().Single(f => f.Visible);
         All(filterForm).OfType<ListView>().Single().Items.Cast<ListViewItem>().Single(i => i.Text == "BUY").Checked = true;
         Invoke(filterForm, "ProcessDialogKey", Keys.Enter);
@@ -142,7 +152,7 @@ namespace CALRIRIX.Tests
         Assert.True(WaitFor(() => !Shown(form, "workingOrdersGridGroupingControl").Contains(sell)), "not filtered");
         Assert.Contains(buy, Shown(form, "workingOrdersGridGroupingControl"));
 
-        Invoke(grid.TableControl, "OnMouseMove", AtHeader(grid, "v_Buy_Sell"));
+        Invoke(grid.TableControl, "OnMouseMove", AtCell(grid, "v_Buy_Sell"));
         Invoke(All(form).OfType<ResetFilterControl>().Single(c => c.Visible), "OnClick", EventArgs.Empty);
         Assert.True(WaitFor(() => Shown(form, "workingOrdersGridGroupingControl").Contains(sell)), "filter not cleared");
       }
@@ -201,6 +211,51 @@ namespace CALRIRIX.Tests
         Assert.Equal(new[] { "Default Trade Book", "Trade Book 2" }, new[] { tabs.Tabs[0].Name, tabs.Tabs[1].Name });
         Assert.True(Find<CheckBox>(form, "workingOrdersSummaryViewCheckBox").Checked);
         Assert.Equal("call the client", TradeBook.Instance.GetOrderComment(orderRef));
+      }
+      finally
+      {
+        Close(form);
+      }
+    }
+
+    [Fact]
+    public void OrderMenusChartItemOpensTheOrdersSymbol()
+    {
+      var form = Open();
+      try
+      {
+        string orderRef = PlaceLimit(TradeDirection.Buy, 1);
+        Assert.True(WaitFor(() => Shown(form, "workingOrdersGridGroupingControl").Contains(orderRef)));
+        var item = RightClick(form, "workingOrdersGridGroupingControl", orderRef).Items.Find("displayTickChartToolStripMenuItem", true).Single();
+        Assert.True(item.Enabled);
+        item.PerformClick();
+        var window = L2Application.OpenComponents.OfType<IECtrl.ChromiumControl>().Last();
+        var browser = window.Controls.OfType<CefSharp.WinForms.ChromiumWebBrowser>().Single();
+        Assert.True(WaitFor(() => browser.Scripts.Contains("IG.NativeInterop.toWeb('chart/instrument', 'VOD.L');")));
+        Close(window);
+      }
+      finally
+      {
+        Close(form);
+      }
+    }
+
+    [Fact]
+    public void ShowingAFilledOrdersTradesKeepsItFilledAndExpanded()
+    {
+      var form = Open();
+      try
+      {
+        string orderRef = PlaceLimit(TradeDirection.Buy, 1000);
+        var order = TradeBook.Instance.Repository.GetOrder(orderRef);
+        Assert.True(WaitFor(() => Shown(form, "historyOrdersGridGroupingControl").Contains(orderRef)), "not in Completed");
+        var statuses = new List<string>();
+        order.OrderUpdateEvent += (o, previous) => statuses.Add(((BaseOrder)o).StatusName);
+        RightClick(form, "historyOrdersGridGroupingControl", orderRef).Items.Find("viewToolStripMenuItem", true).Single().PerformClick();
+
+        Assert.True(WaitFor(() => statuses.Count >= 2), "no reports again");
+        Assert.Equal(new[] { "FILLED" }, statuses.Distinct());
+        Assert.Equal(2, Shown(form, "historyOrdersGridGroupingControl").Count(id => id == orderRef));
       }
       finally
       {

@@ -18,7 +18,8 @@ namespace CALRIRIX.Business.TradeBook.DataModel
     public string OrderId { get; internal set; }
     public string DealID => ClientOrderId;
     public string Symbol { get; internal set; }
-    public string SymbolSfx { get; internal set; } = string.Empty;
+    /// <summary>The symbol with its suffix, as the trade book screens take it (VOD.L).</summary>
+    public string SymbolSfx => Symbol;
     public string Account { get; internal set; }
     public TradeDirection Direction { get; internal set; }
     /// <summary>FIX OrdType (40) and TimeInForce (59) codes.</summary>
