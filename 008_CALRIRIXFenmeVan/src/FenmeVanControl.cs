@@ -260,6 +260,12 @@ namespace CALRIRIX.FenmeVan
             }
             _handler.ClearInstruments();
             _Definition = null;
+            lock (_Level1PadLock)
+            {
+                _latestUpdate = null;
+                m_bValid = false;
+            }
+            UpdateLevel1();
 
         }
 
@@ -691,6 +697,8 @@ namespace CALRIRIX.FenmeVan
             {
                 DealTicket.OrderStatus = this.OrderStatus;
                 DealTicket.SectionControl = this.sectionDealTicket;
+                // Hooked at once, so an order done while the ticket is swapped still gives a fresh ticket.
+                this.DealTicketControl.ResetRequest += () => this.BeginInvoke(new MethodInvoker(OnResetEvent));
             }
 
             if (_oldCtrl != null)

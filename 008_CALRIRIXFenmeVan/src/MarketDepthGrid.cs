@@ -424,7 +424,7 @@ namespace CALRIRIX.FenmeVan {
             // MarketDepthGrid
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
-            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
             this.BackColor = System.Drawing.Color.Black;
             this.Controls.Add(this.grid);
             this.Name = "MarketDepthGrid";

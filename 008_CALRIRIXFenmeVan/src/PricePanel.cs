@@ -179,6 +179,15 @@ namespace CALRIRIX.FenmeVan
                         this.UpdateLevel1();
                     }
                 }
+                else
+                {
+                    lock (this._Level1PadLock)
+                    {
+                        this._latestUpdate = null;
+                        this.m_bValid = false;
+                    }
+                    this.UpdateLevel1();
+                }
             }
         }
         #endregion

@@ -137,6 +137,21 @@ namespace CALRIRIX.Tests
     }
 
     [Fact]
+    public void MarketOrderSentFromTheTicketShowsItsFillThenANewTicket()
+    {
+      Open("VOD.L", true);
+      Field<ComboBox>(Ticket, "_type").SelectedIndex = 0;
+      Ticket.Quantity = 2;
+      var status = Find<OrderReportControl>("OrderStatus");
+      // a slow screen: the fill comes before the sent order's amend ticket is made
+      status.Invalidated += (s, e) => { if (status.OrderState == Business.OrderManager.Orders.EOrderState.OrderSent) Thread.Sleep(300); };
+      Field<Button>(Ticket, "_send").PerformClick();
+      Assert.True(WaitFor(() => status.OrderState == Business.OrderManager.Orders.EOrderState.Filled), status.OrderState.ToString());
+      Assert.Equal("Filled", status.Title);
+      Assert.True(WaitFor(() => !Ticket.Order.IsAmend), "still the amend ticket");
+    }
+
+    [Fact]
     public void DoubleClickOnALevelFillsTheTicketWithTheSummedVolume()
     {
       Open("HSBA.L", true);

@@ -24,6 +24,7 @@ namespace CALRIRIX.FenmeVan.DataSource
         private readonly FlashTimer _timer = new FlashTimer();
         private readonly object _padlock = new object();
         private readonly TList _bid = new TList(), _ask = new TList();
+        private List<IDepthItem> _shownBids = new List<IDepthItem>(), _shownAsks = new List<IDepthItem>();
         private GridGroupingControl _grid;
         private InstrumentDefinitionClass _definition;
         private bool _flashing;
@@ -67,15 +68,15 @@ namespace CALRIRIX.FenmeVan.DataSource
             }
         }
 
-        /// <summary>The entries of the levels start to start + last (MarketDepthGrid passes the clicked level).</summary>
+        /// <summary>The entries of the rows shown at levels start to start + last (MarketDepthGrid passes the clicked level).</summary>
         public List<PriceDepthItem> GetAskRows(Int32 start, Int32 count)
         {
-            return _ask.GetList(start, start + count + 1);
+            return _shownAsks.Skip(start).Take(count + 1).SelectMany(item => item.Items).ToList();
         }
 
         public List<PriceDepthItem> GetBidRows(Int32 start, Int32 count)
         {
-            return _bid.GetList(start, start + count + 1);
+            return _shownBids.Skip(start).Take(count + 1).SelectMany(item => item.Items).ToList();
         }
 
         private void OnDepth(string symbol, List<PriceDepthItemUpdate> updates)
@@ -95,7 +96,7 @@ namespace CALRIRIX.FenmeVan.DataSource
         {
             _bid.Tick();
             _ask.Tick();
-            List<IDepthItem> bids = _bid.GetList(), asks = _ask.GetList();
+            List<IDepthItem> bids = _shownBids = _bid.GetList(), asks = _shownAsks = _ask.GetList();
             int count = Math.Max(bids.Count, asks.Count);
             bool changed = count != _rows.Count, flashing = false;
             _rows.RaiseListChangedEvents = false;

@@ -17,8 +17,8 @@ namespace CALRIRIX.FenmeVan.DealTickets
 {
     /// <summary>
     /// The deal ticket: side, order type, size, limit and stop price, validity and account, sent as a
-    /// FIX order (L2Order_Fix). A ticket made from an order amends it (size and prices only) and
-    /// reports the order's state to OrderStatus as the server answers.
+    /// FIX order (L2Order_Fix). The order sent, or the order a ticket amends (size and prices only),
+    /// has its state reported to OrderStatus as the server answers; once it no longer works, ResetRequest is raised.
     /// </summary>
     public class DealTicket : DealTicketControl, IDealTicket, ILimitPrice
     {
@@ -180,6 +180,7 @@ namespace CALRIRIX.FenmeVan.DealTickets
                 return;
             }
             _order = order;
+            Follow((BaseOrder)order.BaseOrder);
             Report(EOrderState.OrderSent, orderRef, null);
             OnNewOrderRequest();
         }
@@ -199,6 +200,8 @@ namespace CALRIRIX.FenmeVan.DealTickets
             EOrderState state = update.StatusCode == "2" ? EOrderState.Filled : update.StatusCode == "1" ? EOrderState.Partial
                 : update.StatusCode == "8" ? EOrderState.Failed : update.StatusCode == "A" ? EOrderState.OrderSent : EOrderState.OrderAcknowledged;
             Report(state, OrderStatusName.GetSafeTranslatedStatus(update.StatusName), update.RejectionReason);
+            if (!update.IsWorking)
+                OnResetRequest();
         }
 
         private void Report(EOrderState state, string text, string details)
