@@ -603,7 +603,12 @@ public class ClosePosition : UserControl, IMultiTradable, ITradable
 
                 numericUpDownVol.Value = decimal.Parse(val.ToString());
                 var instrumentDefinitionOtc = ClosePositions[0].Instrument as InstrumentDefinitionOTC;
-                if (instrumentDefinitionOtc == null) return;
+                if (instrumentDefinitionOtc == null)
+                {
+                    _lblVolume.Text = "Size";
+                    _lblVolume.Left = numericUpDownVol.Left - _lblVolume.Width;
+                    return;
+                }
                 
                 if (instrumentDefinitionOtc.IsBetting && instrumentDefinitionOtc.IsCFD)
                 {

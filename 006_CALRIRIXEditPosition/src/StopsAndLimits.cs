@@ -460,7 +460,7 @@ namespace CALRIRIX.EditPosition
             // The rule arrives asynchronously. Until it does, _instrumentDistanceRule is null and
             // the popup text is built from that null.
             if (SafeOrder != null)
-                InstrumentDistanceRuleRequester.Instance.RequestInstrumentDistanceRule(acc.Account, Instrument.Symbol,
+                InstrumentDistanceRuleRequester.Instance.RequestInstrumentDistanceRule(acc.Account, SafeOrder.Instrument.Symbol,
                     rule => _instrumentDistanceRule = rule);
         }
 

@@ -38,6 +38,8 @@ namespace MarketServer
   {
     public readonly List<InstrumentData> Instruments = new List<InstrumentData>();
     public readonly List<AccountData> Accounts = new List<AccountData>();
+    /// <summary>The account permissions each user named in marketdata.xml's Users lacks; other users have them all.</summary>
+    public readonly Dictionary<string, string[]> Withheld = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase);
     /// <summary>The file the data came from, for parts that read more of it.</summary>
     public string SourcePath;
 
@@ -76,7 +78,16 @@ namespace MarketServer
           Limit = (double?)e.Attribute("limit") ?? 0
         });
       }
+      foreach (var e in doc.Root.Elements("Users").Elements("User"))
+        data.Withheld[(string)e.Attribute("name")] = ((string)e.Attribute("without") ?? "").Split(',');
       return data;
+    }
+
+    /// <summary>The account's permissions as the user has them.</summary>
+    public string PermissionsOf(AccountData account, string user)
+    {
+      string[] withheld;
+      return user != null && Withheld.TryGetValue(user, out withheld) ? string.Join(",", account.Permissions.Split(',').Except(withheld)) : account.Permissions;
     }
 
     public InstrumentData Find(string symbol)

@@ -275,7 +275,7 @@ namespace MarketServer
         reply.Set(FixTag.AccountName, account.Name);
         reply.Set(FixTag.Currency, account.Currency);
         reply.Set(FixTag.AccountType, account.Type);
-        reply.Set(FixTag.Permissions, account.Permissions);
+        reply.Set(FixTag.Permissions, s_server.Data.PermissionsOf(account, session.UserName));
       }
       session.Send(reply);
     }

@@ -2,7 +2,7 @@
 //   A  Logon               -> A (the user's name is its SenderCompID)
 //   1  TestRequest         -> 0 Heartbeat
 //   c  SecurityDefinitionRequest (55=symbol) -> d SecurityDefinition; an unknown symbol gets 323=6 and a Text
-//   UA account list request -> one UB per account, then a UB with LastPositionInStatus=Y
+//   UA account list request -> one UB per account (the permissions the user has of it), then a UB with LastPositionInStatus=Y
 using System.Globalization;
 using CALRIRIX.GeneralFunctionLibrary.Fix;
 
@@ -96,7 +96,7 @@ namespace MarketServer
         reply.Set(FixTag.AccountName, account.Name);
         reply.Set(FixTag.Currency, account.Currency);
         reply.Set(FixTag.AccountType, account.Type);
-        reply.Set(FixTag.Permissions, account.Permissions);
+        reply.Set(FixTag.Permissions, m_server.Data.PermissionsOf(account, session.UserName));
         session.Send(reply);
       }
       var end = new FixMessage("UB");

@@ -4,6 +4,8 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using CALRIRIX.Business;
+using CALRIRIX.Business.AccountManagement;
+using CALRIRIX.Business.AccountManagement.Accounts;
 using CALRIRIX.Business.OrderManager;
 using CALRIRIX.Business.Positions;
 using CALRIRIX.Business.Positions.Binding;
@@ -108,6 +110,19 @@ namespace CALRIRIX.Tests
       Proceed(form);
       Assert.True(WaitFor(() => position.StopLevel == level), "stop " + position.StopLevel);
       Assert.True(WaitFor(() => Find<TradeStatus>(form, "_tradeStatus").Text != "Processing..."));
+    }
+
+    [Fact]
+    public void StopOfASharePositionIsSetOnTheTicketOfThePositionsWindow()
+    {
+      var position = NewPosition("VOD.L");
+      var account = new AccountDetailsService();
+      var form = Launch("amendorder", new AccountAndPosObj(account.EndAccountLookup(account.BeginAccountLookup("ACC002", null, null)), position, null));
+      var stop = Find<L2UpDown>(form, "_stopLevel");
+      decimal level = Math.Round(stop.DefaultValue - 1);
+      stop.Value = level;
+      Proceed(form);
+      Assert.True(WaitFor(() => position.StopLevel == level), "stop " + position.StopLevel);
     }
 
     [Fact]

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using System.Xml.Linq;
 using CALRIRIX.Business;
 using CALRIRIX.Business.OrderManager;
 using CALRIRIX.GeneralFunctionLibrary.EnumTypes;
@@ -24,9 +25,11 @@ namespace CALRIRIX.Tests
   {
     private readonly string m_cwd = Environment.CurrentDirectory;
     private readonly string m_dir = Path.Combine(Path.GetTempPath(), "CALRIRIX.Tests.Positions." + Guid.NewGuid().ToString("N"));
+    private readonly MarketServerFixture m_server;
 
     public PositionsTests(MarketServerFixture server)
     {
+      m_server = server;
       Directory.CreateDirectory(m_dir);
       Environment.CurrentDirectory = m_dir;
     }
@@ -227,6 +230,49 @@ namespace CALRIRIX.Tests
       finally
       {
         L2Application.Commands = saved;
+        Close(form);
+      }
+    }
+
+    [Fact]
+    public void SecondUserDeletesAPositionWithAComment()
+    {
+      // the second user of marketdata.xml, as user="trader2" in Servers.xml starts it
+      var servers = XDocument.Load(m_server.SettingsPath);
+      servers.Root.SetAttributeValue("user", "trader2");
+      servers.Save("Servers.xml");
+      ServerSettings.SettingsPath = Path.GetFullPath("Servers.xml");
+      m_server.DropConnections();
+      var recorder = new CommandRecorder();
+      var saved = L2Application.Commands;
+      L2Application.Commands = recorder;
+      WaitFor(() => !UserManager.Instance.HasFeatureFlag("TradeCorrection"));
+      var form = Open("ACC002");
+      Form ticket = null;
+      try
+      {
+        Assert.False(UserManager.Instance.HasFeatureFlag("TradeCorrection"));
+        Place("ACC002", "BARC.L", "1", 0);
+        var row = Open<OpenPositionRowObject>(form, "BARC.L");
+        var view = View<OpenPositionsDex>(form);
+        view.ClearSelection();
+        view.SelectRow(view.FindRow(row));
+        var grid = All(form).OfType<OpenPositionsDex>().Single().Grid;
+        Invoke(grid, "OnMouseUp", new MouseEventArgs(MouseButtons.Right, 1, 5, 5, 0));
+        grid.ContextMenuStrip.Items.OfType<ToolStripMenuItem>().Single(i => i.Name == "DeleteOrderItem").PerformClick();
+        Assert.True(L2Application.LaunchForAction(recorder.Actions.Single().Item1, recorder.Actions.Single().Item2));
+        ticket = (Form)L2Application.OpenComponents.Last();
+        All(ticket).OfType<TextBox>().Single(t => t.Name == "textBox_reason").Text = "booked twice";
+        All(ticket).OfType<CommonControls.GraphicsButton>().Single(b => b.Name == "_btnProceed").PerformClick();
+        Assert.True(WaitFor(() => !Rows<OpenPositionRowObject>(view).Contains(row)), "the position stayed");
+      }
+      finally
+      {
+        L2Application.Commands = saved;
+        ServerSettings.SettingsPath = m_server.SettingsPath;
+        m_server.DropConnections();
+        WaitFor(() => UserManager.Instance.HasFeatureFlag("TradeCorrection"));
+        ticket?.Close();
         Close(form);
       }
     }
