@@ -24,7 +24,8 @@ namespace CALRIRIX.Business
     public string SymbolSfx { get; internal set; } = string.Empty;
     public string Name { get; internal set; }
     public string ShortName => Name;
-    public string DisplaySymbol => Symbol;
+    /// <summary>A venue's instrument shows the symbol of the instrument whose venues it shares.</summary>
+    public string DisplaySymbol => string.IsNullOrEmpty(SOR_Value) ? Symbol : SOR_Value;
     public ExchangeDefinition Exchange { get; internal set; }
     public InstrumentDefinitionType Type { get; internal set; }
     /// <summary>Equity, Future, FX, OTC, Spread or Currency.</summary>

@@ -376,7 +376,9 @@ namespace CALRIRIX.CommonControls
                 Tab tab = m_Tabs[index];
                 if (EnableTabRenaming) menu.Items.Add("Rename", null, (s, a) => BeginRename(tab, m_HeaderBounds[index]));
                 if (EnableTabRemoval && m_Tabs.Count > 1) menu.Items.Add("Remove", null, (s, a) => RemoveTab(tab));
-                menu.Items.AddRange(CustomMenuOptions.ToArray());
+                // Items that forward to the options: an item moved into each new menu no longer raises Click under Mono.
+                foreach (var option in CustomMenuOptions)
+                    menu.Items.Add(new ToolStripMenuItem(option.Text, option.Image, (s, a) => option.PerformClick()) { ImageScaling = option.ImageScaling, ImageTransparentColor = option.ImageTransparentColor });
                 if (menu.Items.Count > 0) menu.Show(this, e.Location);
             }
         }

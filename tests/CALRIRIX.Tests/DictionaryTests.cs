@@ -330,6 +330,32 @@ namespace CALRIRIX.Tests
     }
 
     [Fact]
+    public void LiveAddOnTheShownClassTabShowsTheRowAndRemoveTakesItAway()
+    {
+      var view = Open();
+      try
+      {
+        var tabs = ExchangeTabs(view);
+        Assert.True(WaitFor(() => tabs.Tabs["Futures"] != null));
+        tabs.Tabs["Futures"].Select();
+        var tree = (L2TreeControl)tabs.Tabs["Futures"].Control;
+        tree.SelectedNode = tree.Nodes.Find("Futures#EUREX#Future", true)[0];
+        Func<bool> shown = () => All(view).OfType<InstrumentGrid>().Where(g => g.Visible && g.GetType().Name == "FuturesGrid")
+          .Any(g => Rows(Find<GridGroupingControl>(g)).Cast<FuturesRowObject>().Any(r => r.Symbol == "ZZROW"));
+
+        PostInstrumentUpdate("action=add&symbol=ZZROW&name=Row%20Future&exchange=EUREX&type=Future&currency=EUR&expiry=2027-01-15");
+        Assert.True(WaitFor(shown), "the added instrument has no row");
+        PostInstrumentUpdate("action=remove&symbol=ZZROW");
+        Assert.True(WaitFor(() => !shown()), "the removed instrument keeps its row");
+        Assert.Equal("Futures#EUREX#Future", tree.SelectedNode?.Name);
+      }
+      finally
+      {
+        Close(view);
+      }
+    }
+
+    [Fact]
     public void LayoutSavedOnCloseComesBackOnTheNextOpen()
     {
       var view = Open();

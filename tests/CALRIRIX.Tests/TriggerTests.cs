@@ -127,6 +127,39 @@ namespace CALRIRIX.Tests
       Assert.Equal(RowData.ESortMode.Chg, m_board.SortMode);
     }
 
+    [Fact]
+    public void WatchlistTabMenuOpensThePageEachTime()
+    {
+      // Watchlist Pro's grids launch pages only in a program: WatchlistProTests gives the test domain one
+      System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(WatchlistProTests).TypeHandle);
+      var form = (Form)L2Application.CreateComponent("WATCHLIST_PRO", "");
+      var pages = new List<TriggerPage>();
+      try
+      {
+        var tabs = (CommonControls.TabControl)form.Controls.Find("tabControl1", true)[0];
+        Assert.True(WaitFor(() => tabs.SelectedTab != null));
+        Action<Control, string, Point, MouseButtons> mouse = (control, method, point, button) => typeof(Control)
+          .GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { new MouseEventArgs(button, 1, point.X, point.Y, 0) });
+        for (int i = 0; i < 2; i++)
+        {
+          mouse(tabs, "OnMouseDown", new Point(5, 5), MouseButtons.Right);
+          // the menu shown: Mono keeps every tool strip in ToolStripManager
+          var menu = ((List<WeakReference>)typeof(ToolStripManager).GetField("toolstrips", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))
+            .Select(w => w.Target).OfType<ContextMenuStrip>().Single(m => m.Visible);
+          var item = menu.Items.Cast<ToolStripItem>().Single(t => t.Text == "Trigger Control Option").Bounds;
+          foreach (var method in new[] { "OnMouseMove", "OnMouseDown", "OnMouseUp" })
+            mouse(menu, method, new Point(item.X + 5, item.Y + 5), MouseButtons.Left);
+          Assert.True(WaitFor(() => L2Application.OpenComponents.OfType<TriggerPage>().Except(pages).Count() == 2), "no trigger page opened");
+          pages.Add(L2Application.OpenComponents.OfType<TriggerPage>().Last());
+        }
+      }
+      finally
+      {
+        pages.ForEach(p => p.Close());
+        form.Close();
+      }
+    }
+
     private class CommandRecorder : IL2ApplicationCommands
     {
       public readonly List<Tuple<string, object>> Actions = new List<Tuple<string, object>>();

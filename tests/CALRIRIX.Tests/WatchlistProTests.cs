@@ -257,17 +257,17 @@ namespace CALRIRIX.Tests
     }
 
     [Fact]
-    public void BasketsComeBackAfterCloseAndReopen()
+    public void BasketsComeBackPricedAfterCloseAndReopen()
     {
       var form = Open();
-      TypeIn(Grid(form), "IBM.N");
-      Assert.True(WaitFor(() => Row(Grid(form), "IBM.N") != null));
+      TypeIn(Grid(form), "BP.L");
+      Assert.True(WaitFor(() => Row(Grid(form), "BP.L") != null && (string)Cell(Row(Grid(form), "BP.L"), "Venue") == "Hybrid"));
       Close(form);
 
       form = Open();
       try
       {
-        Assert.True(WaitFor(() => Row(Grid(form), "IBM.N") != null), "basket not restored");
+        Assert.True(WaitFor(() => Row(Grid(form), "BP.L") != null && Cell(Row(Grid(form), "BP.L"), "Last") != null), "basket not restored with prices");
         // the two empty baskets of the first run are not kept
         Assert.Equal(new[] { "Ticker Pro 1" }, form.Watchlists);
       }

@@ -128,8 +128,14 @@ namespace CALRIRIX.DictionaryViewer.Views
             if (tc != null)
                 if (!_disposing)
                 {
-                    // The tree is updated on the UI thread. BeginInvoke does not wait for it.
-                    MethodInvoker method = delegate { tc.ActionNodeUpdate(e.Update); };
+                    // The tree is updated on the UI thread. BeginInvoke does not wait for it. The rebuild
+                    // raises no selection, so the shown tab's details are loaded again from its node.
+                    MethodInvoker method = delegate
+                    {
+                        tc.ActionNodeUpdate(e.Update);
+                        if (tabControlTree.SelectedTab == tab)
+                            _controller.SetSelectedNode(tc.SelectedNode?.Tag as SymbolEntry);
+                    };
                     this.BeginInvoke(method, null);
                 }
         }

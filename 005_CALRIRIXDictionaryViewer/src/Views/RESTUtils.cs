@@ -73,7 +73,8 @@ namespace CALRIRIX.DictionaryViewer.Views
 		public static void AddItemToTreeView(TreeView tree, string path, string symbol, string description, int indexNormalIcon, int indexSelectedIcon)
 		{
 			var node = GetNodeFromTreeWithPath(tree, path);
-			if (node != null)
+			// A branch not loaded yet gets the instrument with its level; one that holds it keeps one copy.
+			if (node != null && node.FirstNode?.Text != "Loading..." && !node.Nodes.Cast<TreeNode>().Any(n => n.Tag as string == symbol))
 			{
 				var newNode = new TreeNode(description);
 				newNode.Tag   = symbol;
