@@ -41,6 +41,7 @@ namespace CALRIRIX.Business.TradeBook
     private readonly Dictionary<string, BaseOrder> m_byId = new Dictionary<string, BaseOrder>();
     private readonly Dictionary<BaseOrder, BaseOrder> m_parents = new Dictionary<BaseOrder, BaseOrder>();
     private readonly List<BaseOrder> m_orders = new List<BaseOrder>();
+    private readonly HashSet<string> m_execIds = new HashSet<string>();
     private int m_nextId;
 
     /// <summary>Raised after every update of an order (on the thread that changed the DataSet).</summary>
@@ -239,8 +240,9 @@ namespace CALRIRIX.Business.TradeBook
       DateTime time = Time(msg.Get(FixTag.TransactTime)) ?? DateTime.Now;
       string execType = msg.Get(FixTag.ExecType);
       bool fill = (execType == "1" || execType == "2") && Number(msg, FixTag.LastShares) > 0;
-      // a report sent again (20=3) no newer than the order as known only adds its trade when missing
-      if (msg.Get(FixTag.ExecTransType) == "3" && time <= order.LastUpdate)
+      // a report sent again (20=3) that was taken before only adds its trade when missing
+      bool taken = !m_execIds.Add(msg.Get(FixTag.ExecID));
+      if (msg.Get(FixTag.ExecTransType) == "3" && taken)
       {
         if (fill)
           AddTrade(order, msg, time);

@@ -330,20 +330,24 @@ namespace CALRIRIX.Tests
     }
 
     [Fact]
-    public void LiveAddOnTheShownClassTabShowsTheRowAndRemoveTakesItAway()
+    public void LiveAddOnAClassTabNotShownShowsTheRowOnceSelectedAndRemoveTakesItAway()
     {
       var view = Open();
       try
       {
         var tabs = ExchangeTabs(view);
-        Assert.True(WaitFor(() => tabs.Tabs["Futures"] != null));
+        Assert.True(WaitFor(() => tabs.Tabs["Futures"] != null && tabs.Tabs["Equities"] != null));
         tabs.Tabs["Futures"].Select();
         var tree = (L2TreeControl)tabs.Tabs["Futures"].Control;
         tree.SelectedNode = tree.Nodes.Find("Futures#EUREX#Future", true)[0];
         Func<bool> shown = () => All(view).OfType<InstrumentGrid>().Where(g => g.Visible && g.GetType().Name == "FuturesGrid")
           .Any(g => Rows(Find<GridGroupingControl>(g)).Cast<FuturesRowObject>().Any(r => r.Symbol == "ZZROW"));
 
+        tabs.Tabs["Equities"].Select();
         PostInstrumentUpdate("action=add&symbol=ZZROW&name=Row%20Future&exchange=EUREX&type=Future&currency=EUR&expiry=2027-01-15");
+        Assert.True(WaitFor(() => tree.Nodes.Find("Futures#EUREX#Future#ZZROW", true).Length == 1), "the Futures tree did not get it");
+        Application.DoEvents();
+        tabs.Tabs["Futures"].Select();
         Assert.True(WaitFor(shown), "the added instrument has no row");
         PostInstrumentUpdate("action=remove&symbol=ZZROW");
         Assert.True(WaitFor(() => !shown()), "the removed instrument keeps its row");

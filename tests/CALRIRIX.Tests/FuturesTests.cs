@@ -102,6 +102,8 @@ namespace CALRIRIX.Tests
         Assert.True(WaitFor(() => (row = TradeBook.Instance.DataSet.Orders.FindByClOrdID(orderRef)) != null && (string)row["v_Status"] == "WORKING"));
         Assert.Equal("FGBLM5", row["v_Symbol"]);
         Assert.Equal("3", row["v_Size"]);
+        TradeBook.Instance.DeleteOrder(orderRef);
+        Assert.True(WaitFor(() => control.sectionControlOrderReport.OrderState == Business.OrderManager.Orders.EOrderState.Cancelled), "not shown cancelled");
         Close(form);
       }
     }

@@ -129,6 +129,10 @@ namespace CALRIRIX.Tests
         Assert.True(WaitFor(() => All(book).OfType<GridGroupingControl>().First(g => g.Name == "workingOrdersGridGroupingControl").Table.DisplayElements
           .OfType<GridRecordRow>().Any(r => (r.GetData() as DataRowView)?.Row["ClOrdID"] as string == order.ClientOrderId)), "not in the Trade Book");
         book.Close();
+        var status = Find<OrderReportControl>("OrderStatus");
+        TradeBook.Instance.DeleteOrder(order.ClientOrderId);
+        Assert.True(WaitFor(() => status.OrderState == Business.OrderManager.Orders.EOrderState.Cancelled), status.OrderState.ToString());
+        Assert.Equal("Cancelled", status.Title);
       }
       finally
       {

@@ -228,6 +228,7 @@ namespace CALRIRIX.Tests
         Assert.True(WaitFor(() => Shown(form, "workingOrdersGridGroupingControl").Contains(orderRef)));
         var item = RightClick(form, "workingOrdersGridGroupingControl", orderRef).Items.Find("displayTickChartToolStripMenuItem", true).Single();
         Assert.True(item.Enabled);
+        Assert.False(item.Owner.Items.Find("launchTimeSalesToolStripMenuItem", true).Single().Enabled, "Time & Sales has no screen");
         item.PerformClick();
         var window = L2Application.OpenComponents.OfType<IECtrl.ChromiumControl>().Last();
         var browser = window.Controls.OfType<CefSharp.WinForms.ChromiumWebBrowser>().Single();
@@ -261,6 +262,18 @@ namespace CALRIRIX.Tests
       {
         Close(form);
       }
+    }
+
+    [Fact]
+    public void ABookStartedAfterAnOrderFilledLearnsItFilledWithItsTrade()
+    {
+      string orderRef = PlaceLimit(TradeDirection.Buy, 1000);
+      Assert.True(WaitFor(() => TradeBook.Instance.Repository.GetOrder(orderRef)?.StatusName == "FILLED"), "not filled");
+      // the program started again: a new book learns the day's orders from the reports sent again (New and Fill at one time)
+      var restarted = (TradeBook)Activator.CreateInstance(typeof(TradeBook), true);
+      Assert.True(WaitFor(() => restarted.Repository.GetOrder(orderRef)?.StatusName == "FILLED"), "not filled after the restart");
+      Assert.Equal("FILLED", restarted.DataSet.Orders.FindByClOrdID(orderRef)["v_Status"]);
+      Assert.Single(restarted.DataSet.Trades.Select("ClOrdID = '" + orderRef + "'"));
     }
   }
 }

@@ -129,12 +129,16 @@ namespace CALRIRIX.DictionaryViewer.Views
                 if (!_disposing)
                 {
                     // The tree is updated on the UI thread. BeginInvoke does not wait for it. The rebuild
-                    // raises no selection, so the shown tab's details are loaded again from its node.
+                    // raises no selection, so the shown tab's details are loaded again from its node; a tab
+                    // not shown keeps its rebuilt node, loaded when the tab is selected.
                     MethodInvoker method = delegate
                     {
                         tc.ActionNodeUpdate(e.Update);
+                        var entry = tc.SelectedNode?.Tag as SymbolEntry;
                         if (tabControlTree.SelectedTab == tab)
-                            _controller.SetSelectedNode(tc.SelectedNode?.Tag as SymbolEntry);
+                            _controller.SetSelectedNode(entry);
+                        else if (entry != null)
+                            _controller.Model.SetSelectedNode(e.Exchange, entry);
                     };
                     this.BeginInvoke(method, null);
                 }

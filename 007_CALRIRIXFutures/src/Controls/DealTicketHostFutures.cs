@@ -201,9 +201,7 @@ namespace CALRIRIX.CommonControls.DealTicket.CommonTickets
         private void OnOrderUpdate(IOrder order, IOrder previous)
         {
             var update = (BaseOrder)order;
-            OrderReportCtrl?.Report(update.StatusCode == "2" ? EOrderState.Filled : update.StatusCode == "1" ? EOrderState.Partial
-                : update.StatusCode == "8" ? EOrderState.Failed : update.StatusCode == "A" ? EOrderState.OrderSent : EOrderState.OrderAcknowledged,
-                update.ClientOrderId + " " + OrderStatusName.GetSafeTranslatedStatus(update.StatusName), update.RejectionReason);
+            OrderReportCtrl?.Report(_order.GetStatusFromOrder(), update.ClientOrderId + " " + OrderStatusName.GetSafeTranslatedStatus(update.StatusName), update.RejectionReason);
         }
 
         protected override void Dispose(bool disposing)

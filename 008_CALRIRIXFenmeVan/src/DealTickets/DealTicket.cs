@@ -197,9 +197,7 @@ namespace CALRIRIX.FenmeVan.DealTickets
         private void OnOrderUpdate(IOrder order, IOrder previous)
         {
             BaseOrder update = (BaseOrder)order;
-            EOrderState state = update.StatusCode == "2" ? EOrderState.Filled : update.StatusCode == "1" ? EOrderState.Partial
-                : update.StatusCode == "8" ? EOrderState.Failed : update.StatusCode == "A" ? EOrderState.OrderSent : EOrderState.OrderAcknowledged;
-            Report(state, OrderStatusName.GetSafeTranslatedStatus(update.StatusName), update.RejectionReason);
+            Report(_order.GetStatusFromOrder(), OrderStatusName.GetSafeTranslatedStatus(update.StatusName), update.RejectionReason);
             if (!update.IsWorking)
                 OnResetRequest();
         }

@@ -868,7 +868,7 @@ namespace CALRIRIX.TradeBook.Controls
             newAlertToolStripMenuItem.Enabled = symbol != null;
             addToL2ScreenToolStripMenuItem.Enabled = symbol != null && _businessLayer.IsInstrumentAccessAllowedL2(symbol);
             displayTickChartToolStripMenuItem.Enabled = symbol != null && _businessLayer.IsInstrumentAccessAllowedL1(symbol);
-            launchTimeSalesToolStripMenuItem.Enabled = displayTickChartToolStripMenuItem.Enabled;
+            launchTimeSalesToolStripMenuItem.Enabled = displayTickChartToolStripMenuItem.Enabled && L2Application.FindComponent("TIME_AND_SALES") != null;
             launchNewsToolStripMenuItem.Enabled = symbol != null && _businessLayer.CanLaunchNewsFund(symbol);
             launchReutersFundamentalsToolStripMenuItem.Enabled = launchNewsToolStripMenuItem.Enabled;
             cellFilterToolStripMenuItem.Enabled = _cellValue != null && _cellValue != DBNull.Value;
