@@ -113,6 +113,10 @@ namespace MarketServer
         context.Response.OutputStream.Write(body, 0, body.Length);
         context.Response.Close();
       }
+      catch (ObjectDisposedException)
+      {
+        // answered already: HttpListener itself refuses a POST without a length (411)
+      }
       catch (Exception ex)
       {
         context.Response.StatusCode = 400;
