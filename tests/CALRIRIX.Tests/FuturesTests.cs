@@ -23,8 +23,11 @@ namespace CALRIRIX.Tests
   [Collection(MarketServerCollection.Name)]
   public class FuturesTests
   {
+    private readonly MarketServerFixture m_server;
+
     public FuturesTests(MarketServerFixture server)
     {
+      m_server = server;
       // the window wires itself only in a program (it does nothing in the forms designer, where there
       // is no entry assembly): the test domain is given an entry assembly, as the launcher's has
       if (Assembly.GetEntryAssembly() == null)
@@ -80,6 +83,13 @@ namespace CALRIRIX.Tests
         string bid = strip.Bid;
         Assert.True(WaitFor(() => strip.Bid != bid && trades.Count >= 2));
         Assert.True(double.Parse(strip.Ask) > double.Parse(strip.Bid));
+
+        m_server.DropConnections();
+        Thread.Sleep(500);
+        object newest;
+        lock (trades)
+          newest = trades.Cast<object>().Last();
+        Assert.True(WaitFor(() => { lock (trades) return trades.Cast<object>().Last() != newest; }), "no trade after the link dropped");
         Close(form);
       }
     }

@@ -22,6 +22,7 @@ namespace CALRIRIX.Business.Pricing.Trades
     {
       m_callback = callback;
       ServerConnection.MessageReceived += OnMessage;
+      ServerConnection.Reconnected += OnReconnected;
     }
 
     public void AddInterest(string symbol, string symbolSfx)
@@ -48,6 +49,7 @@ namespace CALRIRIX.Business.Pricing.Trades
     public void Dispose()
     {
       ServerConnection.MessageReceived -= OnMessage;
+      ServerConnection.Reconnected -= OnReconnected;
       string[] symbols;
       lock (m_requests)
         symbols = m_requests.Keys.ToArray();
@@ -63,6 +65,18 @@ namespace CALRIRIX.Business.Pricing.Trades
       msg.Set(FixTag.MDEntryType, "2");
       msg.Set(FixTag.Symbol, symbol);
       ServerConnection.For(L1.PriceHandlerL1.ServerName).Send(msg);
+    }
+
+    /// <summary>The subscriptions are sent again on the new link; trades shown already are known by their id.</summary>
+    private void OnReconnected(ServerConnection connection)
+    {
+      if (connection != ServerConnection.For(L1.PriceHandlerL1.ServerName))
+        return;
+      KeyValuePair<string, string>[] requests;
+      lock (m_requests)
+        requests = m_requests.ToArray();
+      foreach (var request in requests)
+        Send(request.Key, request.Value, "1");
     }
 
     private void OnMessage(ServerConnection connection, FixMessage msg)
