@@ -71,6 +71,8 @@ namespace MarketServer
 
     private void Serve(HttpListenerContext context)
     {
+      if (context.Response.StatusCode == 411)
+        return; // answered and closed already: HttpListener itself refuses a POST without a length
       var query = context.Request.QueryString;
       try
       {
@@ -112,10 +114,6 @@ namespace MarketServer
         context.Response.ContentLength64 = body.Length;
         context.Response.OutputStream.Write(body, 0, body.Length);
         context.Response.Close();
-      }
-      catch (ObjectDisposedException)
-      {
-        // answered already: HttpListener itself refuses a POST without a length (411)
       }
       catch (Exception ex)
       {

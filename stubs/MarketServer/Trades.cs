@@ -16,7 +16,7 @@ namespace MarketServer
   {
     private const int Kept = 5;
     private readonly Dictionary<string, List<FixMessage>> m_trades = new Dictionary<string, List<FixMessage>>(StringComparer.OrdinalIgnoreCase);
-    private readonly Dictionary<string, Dictionary<ClientSession, string>> m_subscribers = new Dictionary<string, Dictionary<ClientSession, string>>(StringComparer.OrdinalIgnoreCase);
+    private readonly Dictionary<string, HashSet<Tuple<ClientSession, string>>> m_subscribers = new Dictionary<string, HashSet<Tuple<ClientSession, string>>>(StringComparer.OrdinalIgnoreCase); // session, MDReqID
     private Server m_server;
     private int m_nextId;
 
@@ -29,7 +29,7 @@ namespace MarketServer
       {
         lock (m_trades)
           foreach (var subscribers in m_subscribers.Values)
-            subscribers.Remove(session);
+            subscribers.RemoveWhere(s => s.Item1 == session);
       };
     }
 
@@ -48,15 +48,15 @@ namespace MarketServer
       }
       lock (m_trades)
       {
-        Dictionary<ClientSession, string> subscribers;
+        HashSet<Tuple<ClientSession, string>> subscribers;
         if (!m_subscribers.TryGetValue(symbol, out subscribers))
-          m_subscribers[symbol] = subscribers = new Dictionary<ClientSession, string>();
+          m_subscribers[symbol] = subscribers = new HashSet<Tuple<ClientSession, string>>();
         if (msg.Get(FixTag.SubscriptionRequestType) == "2")
         {
-          subscribers.Remove(session);
+          subscribers.Remove(Tuple.Create(session, id));
           return;
         }
-        subscribers[session] = id;
+        subscribers.Add(Tuple.Create(session, id));
         List<FixMessage> trades;
         if (m_trades.TryGetValue(symbol, out trades))
           foreach (var trade in trades)
@@ -82,10 +82,10 @@ namespace MarketServer
         trades.Add(trade);
         if (trades.Count > Kept)
           trades.RemoveAt(0);
-        Dictionary<ClientSession, string> subscribers;
+        HashSet<Tuple<ClientSession, string>> subscribers;
         if (m_subscribers.TryGetValue(symbol, out subscribers))
           foreach (var subscriber in subscribers.ToList())
-            subscriber.Key.Send(Copy(trade, subscriber.Value));
+            subscriber.Item1.Send(Copy(trade, subscriber.Item2));
       }
     }
 

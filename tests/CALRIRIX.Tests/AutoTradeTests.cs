@@ -123,6 +123,9 @@ namespace CALRIRIX.Tests
         catch (IOException)
         {
         }
+        catch (ObjectDisposedException)
+        {
+        }
       }) { IsBackground = true }.Start();
       Assert.True(WaitFor(() => Field<TextBox>(form, "_connectionStatusTb").Text == "Connected: 1 client(s)"), "not connected");
     }

@@ -330,7 +330,7 @@ namespace CALRIRIX.Tests
     }
 
     [Fact]
-    public void LiveAddOnAClassTabNotShownShowsTheRowOnceSelectedAndRemoveTakesItAway()
+    public void LiveAddOnAClassTabNotShownShowsTheRowOnceSelectedAndRemoveTakesItAwayWithItsBranch()
     {
       var view = Open();
       try
@@ -340,8 +340,9 @@ namespace CALRIRIX.Tests
         tabs.Tabs["Futures"].Select();
         var tree = (L2TreeControl)tabs.Tabs["Futures"].Control;
         tree.SelectedNode = tree.Nodes.Find("Futures#EUREX#Future", true)[0];
-        Func<bool> shown = () => All(view).OfType<InstrumentGrid>().Where(g => g.Visible && g.GetType().Name == "FuturesGrid")
-          .Any(g => Rows(Find<GridGroupingControl>(g)).Cast<FuturesRowObject>().Any(r => r.Symbol == "ZZROW"));
+        Func<string, bool> shows = symbol => All(view).OfType<InstrumentGrid>().Where(g => g.Visible && g.GetType().Name == "FuturesGrid")
+          .Any(g => Rows(Find<GridGroupingControl>(g)).Cast<FuturesRowObject>().Any(r => r.Symbol == symbol));
+        Func<bool> shown = () => shows("ZZROW");
 
         tabs.Tabs["Equities"].Select();
         PostInstrumentUpdate("action=add&symbol=ZZROW&name=Row%20Future&exchange=EUREX&type=Future&currency=EUR&expiry=2027-01-15");
@@ -352,6 +353,22 @@ namespace CALRIRIX.Tests
         PostInstrumentUpdate("action=remove&symbol=ZZROW");
         Assert.True(WaitFor(() => !shown()), "the removed instrument keeps its row");
         Assert.Equal("Futures#EUREX#Future", tree.SelectedNode?.Name);
+
+        // the selected branch goes with its last instrument: its rows go, on the tab shown and on one shown later
+        foreach (bool hidden in new[] { false, true })
+        {
+          PostInstrumentUpdate("action=add&symbol=ZZGONE&name=Gone%20Future&exchange=ZZX&type=Future&currency=EUR&expiry=2027-01-15");
+          Assert.True(WaitFor(() => tree.Nodes.Find("Futures#ZZX#Future", true).Length == 1), "no new branch");
+          tree.SelectedNode = tree.Nodes.Find("Futures#ZZX#Future", true)[0];
+          Assert.True(WaitFor(() => shows("ZZGONE")), "the new branch has no row");
+          if (hidden)
+            tabs.Tabs["Equities"].Select();
+          PostInstrumentUpdate("action=remove&symbol=ZZGONE");
+          Assert.True(WaitFor(() => tree.Nodes.Find("Futures#ZZX", true).Length == 0), "the branch stays");
+          Application.DoEvents();
+          tabs.Tabs["Futures"].Select();
+          Assert.False(WaitFor(() => shows("ZZGONE"), 1000), "the rows of a branch gone stay (hidden: " + hidden + ")");
+        }
       }
       finally
       {

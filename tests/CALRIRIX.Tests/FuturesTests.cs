@@ -90,6 +90,12 @@ namespace CALRIRIX.Tests
         lock (trades)
           newest = trades.Cast<object>().Last();
         Assert.True(WaitFor(() => { lock (trades) return trades.Cast<object>().Last() != newest; }), "no trade after the link dropped");
+
+        FuturesControl other;
+        Close(Open("FDAXM5", out other));
+        lock (trades)
+          newest = trades.Cast<object>().Last();
+        Assert.True(WaitFor(() => { lock (trades) return trades.Cast<object>().Last() != newest; }), "no trade after a second window on the symbol closed");
         Close(form);
       }
     }

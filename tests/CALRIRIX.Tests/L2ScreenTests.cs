@@ -125,6 +125,7 @@ namespace CALRIRIX.Tests
       try
       {
         Assert.True(WaitFor(() => Rows().Any(r => r.Bid_Price == price && r.Bid_OwnOrder && r.Bid_OwnOrderVolume == 7)), "not marked in the depth");
+        Assert.True(WaitFor(() => Find<SectionControl>("sectionDealTicket").TitleCenter == "Amend " + order.OrderId), Find<SectionControl>("sectionDealTicket").TitleCenter);
         var book = (Form)L2Application.CreateComponent("TRADEBOOK", "");
         Assert.True(WaitFor(() => All(book).OfType<GridGroupingControl>().First(g => g.Name == "workingOrdersGridGroupingControl").Table.DisplayElements
           .OfType<GridRecordRow>().Any(r => (r.GetData() as DataRowView)?.Row["ClOrdID"] as string == order.ClientOrderId)), "not in the Trade Book");

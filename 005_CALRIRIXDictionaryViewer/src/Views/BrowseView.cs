@@ -129,16 +129,14 @@ namespace CALRIRIX.DictionaryViewer.Views
                 if (!_disposing)
                 {
                     // The tree is updated on the UI thread. BeginInvoke does not wait for it. The rebuild
-                    // raises no selection, so the shown tab's details are loaded again from its node; a tab
-                    // not shown keeps its rebuilt node, loaded when the tab is selected.
+                    // raises no selection, so the tab keeps its rebuilt node (none when its branch went),
+                    // loaded again now when the tab is shown, otherwise when it is selected.
                     MethodInvoker method = delegate
                     {
                         tc.ActionNodeUpdate(e.Update);
-                        var entry = tc.SelectedNode?.Tag as SymbolEntry;
+                        _controller.Model.SetSelectedNode(e.Exchange, tc.SelectedNode?.Tag as SymbolEntry);
                         if (tabControlTree.SelectedTab == tab)
-                            _controller.SetSelectedNode(entry);
-                        else if (entry != null)
-                            _controller.Model.SetSelectedNode(e.Exchange, entry);
+                            _controller.SetSelectedExchange(e.Exchange);
                     };
                     this.BeginInvoke(method, null);
                 }

@@ -197,6 +197,9 @@ namespace CALRIRIX.FenmeVan.DealTickets
         private void OnOrderUpdate(IOrder order, IOrder previous)
         {
             BaseOrder update = (BaseOrder)order;
+            SectionControl section = _section;
+            if (section != null) // the amend title gets the order id, known once the server answers
+                section.BeginInvoke((MethodInvoker)(() => SectionControl = _section));
             Report(_order.GetStatusFromOrder(), OrderStatusName.GetSafeTranslatedStatus(update.StatusName), update.RejectionReason);
             if (!update.IsWorking)
                 OnResetRequest();

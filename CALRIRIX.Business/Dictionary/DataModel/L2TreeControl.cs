@@ -29,8 +29,8 @@ namespace CALRIRIX.Business.Dictionary.DataModel
     {
       if (update == null)
         return;
-      // The rebuild selects nothing: the user's node is selected again by its path, and the
-      // selections that clearing the nodes raises are not handed on.
+      // The rebuild selects nothing: the user's node is selected again by its path (none once its
+      // branch is gone), and the selections that clearing the nodes raises are not handed on.
       string selected = SelectedNode?.Name;
       m_rebuilding = true;
       BeginUpdate();
@@ -57,8 +57,7 @@ namespace CALRIRIX.Business.Dictionary.DataModel
       finally
       {
         var found = selected == null ? new TreeNode[0] : Nodes.Find(selected, true);
-        if (found.Length > 0)
-          SelectedNode = found[0];
+        SelectedNode = found.Length > 0 ? found[0] : null;
         EndUpdate();
         m_rebuilding = false;
       }
