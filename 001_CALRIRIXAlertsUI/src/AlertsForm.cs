@@ -565,12 +565,13 @@ namespace CALRIRIX.AlertsUI
             if (button_clicked != DialogResult.Yes)
                 return;
 
-            // Each pass removes SelectedRows[0] from the manager, which should raise RemovingAlert
-            // and delete that row, shrinking the selection. A selected row without an Alert tag is
-            // never removed, so this loop relies on every selected row carrying one.
-            while (gridAlerts.SelectedRows.Count > 0)
+            // The selection is copied first, then each tagged alert is removed from the manager,
+            // which raises RemovingAlert and deletes its row. Untagged or kept rows are skipped.
+            var selectedRows = new List<Row>();
+            foreach (Row selectedRow in gridAlerts.SelectedRows)
+                selectedRows.Add(selectedRow);
+            foreach (var row in selectedRows)
             {
-                var row = (DataRow)gridAlerts.SelectedRows[0];
                 var alert = row.Tag as Alert;
                 if (alert != null)
                     _alertsManager.Alerts.Remove(alert);
