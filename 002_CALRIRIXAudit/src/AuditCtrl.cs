@@ -322,8 +322,6 @@ namespace CALRIRIX.Audit
         private void _btnReload_Click(object sender,
             EventArgs e)
         {
-            copy_to_clipboard();
-
             _grid.load_data(_client_order_id);
         }
 
