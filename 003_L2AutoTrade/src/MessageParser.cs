@@ -20,7 +20,7 @@ namespace L2AutoTrade
         public const char SOR_ALIAS = '|';
         public const char TAGVAL_SEP = '=';
 
-        public const string TIMESTAMP_FMT = "yyyyMMdd-hh:mm:ss";
+        public const string TIMESTAMP_FMT = "yyyyMMdd-HH:mm:ss";
 
         delegate void Setter(String value);
         private readonly Dictionary<FixTag, Setter> m_fieldSetters;
