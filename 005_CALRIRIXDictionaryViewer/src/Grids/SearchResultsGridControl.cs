@@ -166,9 +166,11 @@ namespace CALRIRIX.DictionaryViewer.Grids
 			this.AutoSize = true;
 			this.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
 			this.BackColor = System.Drawing.Color.Black;
-			this.Controls.Add(this.expandableGridControl1);
+			this.Controls.Add(this.panelWithBorder1);
 			this.Margin = new System.Windows.Forms.Padding(0);
 			this.Name = "SearchResultsGridControl";
+			this.panelWithBorder1.ResumeLayout(false);
+			this.panelWithBorder1.PerformLayout();
 			this.ResumeLayout(false);
 			this.PerformLayout();
 
