@@ -25,16 +25,16 @@ namespace CALRIRIX.DictionaryViewer.Utils
                 {
                     return 0;
                 }
-                else if (string.IsNullOrEmpty(x.ToString()) && string.IsNullOrEmpty(y.ToString()))
+                else if (string.IsNullOrEmpty(Convert.ToString(x)) && string.IsNullOrEmpty(Convert.ToString(y)))
                 {
                     return 0;
                 }
-                else if (string.IsNullOrEmpty(x.ToString()))
+                else if (string.IsNullOrEmpty(Convert.ToString(x)))
                 {
                     // An empty x ranks after any date, so blanks sink to the bottom.
                     return 1;
                 }
-                else if (string.IsNullOrEmpty(y.ToString()))
+                else if (string.IsNullOrEmpty(Convert.ToString(y)))
                 {
                     return -1;
                 }
@@ -55,16 +55,16 @@ namespace CALRIRIX.DictionaryViewer.Utils
                 {
                     return 0;
                 }
-                else if (string.IsNullOrEmpty(x.ToString()) && string.IsNullOrEmpty(y.ToString()))
+                else if (string.IsNullOrEmpty(Convert.ToString(x)) && string.IsNullOrEmpty(Convert.ToString(y)))
                 {
                     return 0;
                 }
-                else if (string.IsNullOrEmpty(x.ToString()))
+                else if (string.IsNullOrEmpty(Convert.ToString(x)))
                 {
                     // An empty x ranks before any date, so blanks rise to the top.
                     return -1;
                 }
-                else if (string.IsNullOrEmpty(y.ToString()))
+                else if (string.IsNullOrEmpty(Convert.ToString(y)))
                 {
                     return 1;
                 }
