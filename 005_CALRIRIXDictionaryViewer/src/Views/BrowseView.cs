@@ -733,6 +733,7 @@ namespace CALRIRIX.DictionaryViewer.Views
         private void GetInstrumentForLeafNode(string symbol, TreeView treeView, string exchange)
         {
             // IMPORTANT: We are not going to add a loading screen for the details grid
+            _latestRequest = string.Empty;
             GetInstrumentForTreePath(symbol, exchange, treeView.SelectedNode.FullPath, PopulateGridWithLeafNode);
         }
 
