@@ -88,6 +88,7 @@ namespace CALRIRIX.DictionaryViewer.Views
             // than once per added row.
             theGrid.BeginUpdate();
             this._boundList.Clear();
+            IsExchangePublicButNotPermissioned = false;
             IExchangeDefinitionService defService = ExchangeDefinitionService.Instance(false);
             foreach (var row in gridRows)
             {
@@ -96,8 +97,8 @@ namespace CALRIRIX.DictionaryViewer.Views
                 // not-permissioned icon for each record.
                 row.HasExchangePermission = HasExchangePermission(exchange);
 
-                // the tooltip of the symbol reflects whether the instrument is on a public but non permissioned exchange
-                IsExchangePublicButNotPermissioned = !row.HasExchangePermission;
+                // the flag records whether any instrument is on a public but non permissioned exchange
+                IsExchangePublicButNotPermissioned |= !row.HasExchangePermission;
                 _boundList.Add(row);
             }
             theGrid.EndUpdate(true);
@@ -291,12 +292,17 @@ namespace CALRIRIX.DictionaryViewer.Views
             theGrid.TableOptions.RecordRowHeight = (int)(fontSize + 9);
         }
 
+        private ETDsRowObject RowAt(int rowIndex)
+        {
+            return (theGrid.Table.DisplayElements[rowIndex] as GridRecordRow)?.GetData() as ETDsRowObject;
+        }
+
         private void Grid_TableControlCellMouseHoverEnter(object sender, GridTableControlCellMouseEventArgs e)
         {
             // Column index 2 is the position this handler treats as the permission icon. The
             // tooltip is switched off for every other cell, so it does not linger after the mouse
             // leaves.
-            if (IsExchangePublicButNotPermissioned && e.Inner.ColIndex == 2)
+            if (IsExchangePublicButNotPermissioned && e.Inner.ColIndex == 2 && !(RowAt(e.Inner.RowIndex)?.HasExchangePermission ?? true))
             {
                 // show tooltip to request subscription
                 _tooltip.SetToolTip(theGrid.TableControl, "To view market data on this market please subscribe");
@@ -308,11 +314,12 @@ namespace CALRIRIX.DictionaryViewer.Views
 
         private void Grid_QueryCellStyleInfo(object sender, GridTableCellStyleInfoEventArgs e)
         {
-            // When the flag is set, every queried cell is greyed, and the IsPermissioned column is
+            // When the flag is set, cells of rows without permission are greyed, and the IsPermissioned column is
             // put back at index 1, right after Symbol, if it has been hidden.
             if (IsExchangePublicButNotPermissioned)
             {
-                e.Style.BackColor = Color.DarkGray;
+                if (!(RowAt(e.TableCellIdentity.RowIndex)?.HasExchangePermission ?? true))
+                    e.Style.BackColor = Color.DarkGray;
                 if (!theGrid.TableDescriptor.VisibleColumns.Contains("IsPermissioned"))
                 {
                     theGrid.TableDescriptor.VisibleColumns.Insert(1, new GridVisibleColumnDescriptor("IsPermissioned"));
@@ -326,8 +333,8 @@ namespace CALRIRIX.DictionaryViewer.Views
                 e.TableCellIdentity.Column.Name == "IsPermissioned" && record != null && !record.IsColumnHeader())
             {
                 // A row without permission shows the centred icon in a disabled static cell. A
-                // permissioned row has its image cleared and the whole IsPermissioned column
-                // hidden.
+                // permissioned row has its image cleared, and the whole IsPermissioned column is
+                // hidden when no row lacks permission.
                 if (!(record.GetData() as ETDsRowObject).HasExchangePermission)
                 {
                     e.Style.Enabled = false;
@@ -338,7 +345,7 @@ namespace CALRIRIX.DictionaryViewer.Views
                 else
                 {
                     e.Style.BackgroundImage = null;
-                    if (theGrid.TableDescriptor.VisibleColumns.Contains("IsPermissioned"))
+                    if (!IsExchangePublicButNotPermissioned && theGrid.TableDescriptor.VisibleColumns.Contains("IsPermissioned"))
                         theGrid.TableDescriptor.VisibleColumns.Remove("IsPermissioned");
                 }
             }
@@ -533,6 +540,7 @@ namespace CALRIRIX.DictionaryViewer.Views
                         // whole data set again and again.
                        
                         activeGrid.ClearInstruments();
+                        _activeGridName = string.Empty;
                     }
                 }
 
@@ -590,9 +598,10 @@ namespace CALRIRIX.DictionaryViewer.Views
             // are.
             if (node == null) return;
 
-            // The grid is chosen by the node's root category. The code assumes SelectGrid returns
-            // a grid here, because DisplayDepth and LoadNodesInGrid are used without a null check.
+            // The grid is chosen by the node's root category. A category with no grid loads
+            // nothing.
             var grid = SelectGrid(node.ParentRoot);
+            if (grid == null) return;
             var childList = new List<SymbolEntry>();
             if (node.IsLeaf)
             {
