@@ -37,6 +37,7 @@ namespace CALRIRIX.DictionaryViewer.Views
         private readonly Dictionary<string, string[]> _instDefsMap;
         private readonly Dictionary<string, bool> _checkBoxStatii;
         private readonly IUserManager _userManager;
+        private bool _refreshPending;
         public SearchFilterControl()
             : this(SearchService.Instance,
                    Translator.Instance,
@@ -74,6 +75,15 @@ namespace CALRIRIX.DictionaryViewer.Views
         /// </summary>
         private void RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            lock (_backgroundWorker)
+            {
+                if (_refreshPending && !_backgroundWorker.IsBusy)
+                {
+                    _refreshPending = false;
+                    _backgroundWorker.RunWorkerAsync();
+                }
+            }
+
             if (e.Result == null) return;
 
             // This covers completion arriving off the UI thread. In that case the UI work is
@@ -333,7 +343,14 @@ namespace CALRIRIX.DictionaryViewer.Views
         private void SetUpUserInterfaceBasedOnAccountSettings(SearchResult result)
         {
             //now, add any otc's
+            var oldOtcBoxes = panelOTC.Controls.OfType<CheckBox>().ToList();
             panelOTC.Controls.Clear();
+            foreach (var oldBox in oldOtcBoxes)
+            {
+                oldBox.CheckedChanged -= OnCheckedChanged;
+                _checkBoxes.Remove(oldBox);
+                oldBox.Dispose();
+            }
 
             bettingCheckBox.Visible = result.IsBetInputUser;
             futuresCheckBox.Visible = result.ContainsFutures;
@@ -361,6 +378,7 @@ namespace CALRIRIX.DictionaryViewer.Views
             {
                 // Each box's current state is applied to the definition lists straight away, since
                 // the ticks set earlier raised no handler.
+                checkBox.CheckedChanged -= OnCheckedChanged;
                 checkBox.CheckedChanged += OnCheckedChanged;
                 AddRemoveDefs((string)checkBox.Tag, checkBox.Checked);
             }
@@ -372,7 +390,8 @@ namespace CALRIRIX.DictionaryViewer.Views
             // them reach this branch.
             if (checkBoxTag.Contains("OTC"))
             {
-                if (Checked && !_instrumentDefinitionList.Contains("OTC"))
+                if (Checked && !_instrumentDefinitionList.Contains("OTC") &&
+                    (checkBoxTag != (string)bettingCheckBox.Tag || _userManager.IsBetInputUser))
                 {
                     _instrumentDefinitionList.Add("OTC");
                     foreach (CheckBox otcBox in panelOTC.Controls)
@@ -385,10 +404,11 @@ namespace CALRIRIX.DictionaryViewer.Views
                     //disable the OTC's (no point filtering by OTC if all OTC are filtered out)
                     var otcChecked = false;
                     // "OTC" stays in the definition list while any ticked top-level box has "OTC"
-                    // in its tag, whether CFD or betting.
+                    // in its tag, whether CFD or betting for a bet user.
                     foreach (CheckBox otherBox in flowLayoutPanelDMA.Controls)
                     {
-                        if (otherBox.Tag.ToString().Contains("OTC") && otherBox.Checked)
+                        if (otherBox.Tag.ToString().Contains("OTC") && otherBox.Checked &&
+                            (otherBox != bettingCheckBox || _userManager.IsBetInputUser))
                         {
                             otcChecked = true;
                         }
@@ -465,7 +485,15 @@ namespace CALRIRIX.DictionaryViewer.Views
         private void OnNewInstrumentAdded(object sender, EventArgs e)
         {
             // This restarts the same account query so new OTC sub-types can appear.
-            _backgroundWorker.RunWorkerAsync();
+            lock (_backgroundWorker)
+            {
+                if (_backgroundWorker.IsBusy)
+                {
+                    _refreshPending = true;
+                    return;
+                }
+                _backgroundWorker.RunWorkerAsync();
+            }
         }
 
         private void OnCheckedChanged(object sender, EventArgs e)
@@ -511,11 +539,13 @@ namespace CALRIRIX.DictionaryViewer.Views
         /// </summary>
         protected override void Dispose(bool disposing)
         {
-            // LocalDispose runs only when the designer container exists, which InitializeComponent
-            // does not create here.
-            if (disposing && components != null)
+            // LocalDispose runs whenever disposing, whether or not the designer container exists.
+            if (disposing)
             {
                 LocalDispose();
+            }
+            if (disposing && components != null)
+            {
                 components.Dispose();
             }
             base.Dispose(disposing);
