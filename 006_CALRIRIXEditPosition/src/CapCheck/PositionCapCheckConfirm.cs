@@ -117,10 +117,10 @@ namespace CALRIRIX.EditPosition.CapCheck
                 string ko = null;
                 if (olp != null && olp.Position != null)
                     ko = olp.Position.Knockout;
-                // ProcessPrice reads otc.IsKnockout, so any positive level needs an OTC
-                // instrument. Only an L2AmendOpenPosition supplies a knockout value, and stop and
+                // ProcessPrice reads the instrument's IsKnockout. Only an
+                // L2AmendOpenPosition supplies a knockout value, and stop and
                 // limit pass none.
-                ProcessPrice(priceLevelValue, "Price", item, string.Empty, listDealDetails, instrumentOtc, ko);
+                ProcessPrice(priceLevelValue, "Price", item, string.Empty, listDealDetails, position.Instrument, ko);
             }
 
             //Add stop
@@ -139,7 +139,7 @@ namespace CALRIRIX.EditPosition.CapCheck
                 {
                     stopType = position.GuaranteedStop ? "(G)" : "(NG)";
                 }
-                ProcessPrice(stopValue, "Stoplevel", item, stopType, listDealDetails, instrumentOtc);
+                ProcessPrice(stopValue, "Stoplevel", item, stopType, listDealDetails, position.Instrument);
                 if (position.TrailingStop && !string.IsNullOrEmpty(position.TrailingStep))
                 {
                     item = new ListViewItem("Step:");
@@ -153,11 +153,11 @@ namespace CALRIRIX.EditPosition.CapCheck
             double.TryParse(position.LimitLevel, out limitValue);
             if (limitValue > 0)
             {
-                ProcessPrice(limitValue, "Limitlevel", item, string.Empty, listDealDetails, instrumentOtc);
+                ProcessPrice(limitValue, "Limitlevel", item, string.Empty, listDealDetails, position.Instrument);
             }
         }
 
-        private void ProcessPrice(double val, string labelText, ListViewItem item, string stopType, ListView listView, InstrumentDefinitionOTC otc, string ko = null)
+        private void ProcessPrice(double val, string labelText, ListViewItem item, string stopType, ListView listView, InstrumentDefinitionClass otc, string ko = null)
         {
             // Rounds to 5 decimals before the knockout conversion, so 1.234567 becomes 1.23457.
             val = Math.Round(val, 5);
