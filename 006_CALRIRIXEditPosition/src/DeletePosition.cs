@@ -115,10 +115,10 @@ namespace CALRIRIX.EditPosition
             // The account lookup answers through a callback, so the list is read under the lock.
             lock (_deletePositionsLock)
             {
-                // Each reply writes its site details onto every position in the list, not only
-                // those for the replying account.
+                // Each reply writes its site details onto the positions of the replying account.
                 foreach (L2DeletePosition deletePosition in _deletePositions)
                 {
+                    if (deletePosition.Account != account.Account) continue;
                     deletePosition.AccountType = account.SiteType;
                     deletePosition.WebSiteId = account.WebSiteID;
                 }
@@ -145,7 +145,10 @@ namespace CALRIRIX.EditPosition
                 // Reason is read now, so this position holds whatever text is in the box at the
                 // moment it is added.
                 deletePosition.Reason = Reason;
-                _deletePositions.Add(deletePosition);
+                lock (_deletePositionsLock)
+                {
+                    _deletePositions.Add(deletePosition);
+                }
                 LookupAccountDetails(deletePosition.Account);
             }
         }
