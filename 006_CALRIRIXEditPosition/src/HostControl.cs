@@ -679,6 +679,7 @@ namespace CALRIRIX.EditPosition
                             ((IHostControlView)this).TradeStatusProcessing(ETradeStatus.EStatus_Processing, null);
                             // Proceed stays disabled after sending so the same orders cannot be
                             // submitted again from this ticket.
+                            _btnProceedEnabled = false;
                             _btnProceed.Enabled = false;
                             // Once orders are sent, the ticket stops following live prices.
                             UnsubscribePrices();
@@ -1093,7 +1094,7 @@ namespace CALRIRIX.EditPosition
 		/// </summary>
 		bool IHostControlView.EnabledProceedBtn
 		{
-			set { _btnProceed.Enabled = value; }
+			set { _btnProceedEnabled = value; _btnProceed.Enabled = value; }
 		}
 		#endregion
 
