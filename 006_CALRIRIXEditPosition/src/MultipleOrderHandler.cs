@@ -183,7 +183,13 @@ namespace CALRIRIX.EditPosition
 		}
 
 		private void PlaceOrdersNoOrderId() {
-			PlaceOrders();
+			try {
+				PlaceOrders();
+			} catch (Exception ex) {
+				Logger.LogError("Unable to place orders", ex);
+			} finally {
+				_isThrottled = false;
+			}
 		}
 
 		/// <summary>
