@@ -711,7 +711,10 @@ namespace CALRIRIX.EditPosition
                 }
                 order.TrailingStep = TrailingStep.ToString(CultureInfo.InvariantCulture);
                 order.TrailingDistance = TrailingDistance.ToString(CultureInfo.InvariantCulture);
-                order.GuaranteedStop = Guaranteed;
+                if (_guaranteedCheck.CheckState != CheckState.Indeterminate)
+                {
+                    order.GuaranteedStop = Guaranteed;
+                }
                 order.TrailingStop = TrailingCheck;
             }
         }
@@ -1257,7 +1260,7 @@ namespace CALRIRIX.EditPosition
                 if (decimal.TryParse(SafeOrder.StopLevel, out oldStop))
                 {
                     var oldDistance = Math.Abs(SafeOrder.Position.OpenLevelDecimal - oldStop);
-                    var newDistance = Math.Abs(SafeOrder.Position.OpenLevelDecimal - _stopLevel.NewValue);
+                    var newDistance = Math.Abs(SafeOrder.Position.OpenLevelDecimal - Scaling.UpScalePrice(_stopLevel.NewValue, _scaleFactor));
                     if (newDistance < oldDistance)
                     {
                         tmpResult = false;
@@ -1326,6 +1329,7 @@ namespace CALRIRIX.EditPosition
 
         private void _guaranteedCheck_CheckedChanged(object sender, EventArgs e)
         {
+            if (_guaranteedCheck.CheckState == CheckState.Indeterminate) return;
             // Unchecking guaranteed clears _anyGuaranteed, so the rule against removing a
             // guaranteed stop no longer applies, even in multi mode.
             Guaranteed = _guaranteedCheck.Checked;
