@@ -194,9 +194,9 @@ namespace CALRIRIX.Futures.Controls
                             }
                         }
 
-                        // FileMode.Open does not truncate; the new document is longer than the old
-                        // one because an entry was added, so it overwrites every old byte.
-                        using (XmlTextWriter XTW = new(new FileStream(filepath, FileMode.Open), null))
+                        // FileMode.Create truncates the existing file, so no old bytes remain after
+                        // the new document.
+                        using (XmlTextWriter XTW = new(new FileStream(filepath, FileMode.Create), null))
                         {
                             XTW.Formatting = Formatting.Indented;
                             doc.WriteTo(XTW);
