@@ -152,7 +152,9 @@ namespace CALRIRIX.FenmeVan {
     private void UpdateOwnOrder(decimal price, decimal size) {
       // The row price is a double and the event price a decimal. After conversion they must match
       // exactly before the split notification fires.
-      if ((decimal)Price == price) {
+      PriceDepthItem item = _item;
+      if (item != null && (decimal)item.Price == price) {
+        _ownVolume = size;
         FireSplitNotification();
       }
     }
