@@ -342,7 +342,7 @@ namespace CALRIRIX.FenmeVan
                 // so they are only touched under _Level1PadLock.
                 if (!m_bValid)
                 {
-                    if (_latestUpdate != null)
+                    if (_latestUpdate != null && _Definition != null)
                     {
                         this.Touch.SellText = _Definition.FormatPriceAsString(_latestUpdate.L1.BestBid);
                         this.Touch.BuyText = _Definition.FormatPriceAsString(_latestUpdate.L1.BestAsk);
@@ -708,8 +708,8 @@ namespace CALRIRIX.FenmeVan
 				// shown.
 				if (this.sectionDealTicket.ExpandState == SectionControl.State.Expanded)
                 {
-                    this.OrderStatus.Top -= this.DealTicketHeight;
-                    this.Height -= this.DealTicketHeight;
+                    this.OrderStatus.Top -= _oldCtrl.Height;
+                    this.Height -= _oldCtrl.Height;
                 }
                 // The handler is unhooked before Dispose, so a disposed ticket cannot trigger
                 // UpdateDealTicket.
