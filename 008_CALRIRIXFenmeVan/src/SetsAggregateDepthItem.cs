@@ -48,7 +48,9 @@ namespace CALRIRIX.FenmeVan {
 
 		public List<PriceDepthItem> Items {
 			get {
-				return new List<PriceDepthItem>(_items.Values);
+				lock (_items) {
+					return new List<PriceDepthItem>(_items.Values);
+				}
 			}
 		}
 
@@ -346,7 +348,7 @@ namespace CALRIRIX.FenmeVan {
             if (_handler == null) return null;
 
             List<PriceDepthItem> Returning = new List<PriceDepthItem>();
-            foreach (PriceDepthItem item in _items.Values) {
+            foreach (PriceDepthItem item in Items) {
                 if (_handler.IsPublicOrder(item.OrderId)) {
                     Returning.Add(item);
                 }
