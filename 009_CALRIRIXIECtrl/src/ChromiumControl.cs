@@ -180,7 +180,7 @@ namespace CALRIRIX.IECtrl
                     }
                     else
                     {
-                        if (e.Url != _rawUrl)
+                        if (e.Url != _rawUrl || (_requestType != "TickChart" && _url == _rawUrl))
                         {
                             return;
                         }
