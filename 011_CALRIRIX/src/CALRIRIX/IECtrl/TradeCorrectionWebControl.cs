@@ -272,7 +272,7 @@ namespace CALRIRIX.IECtrl
                 {
                     var message = $"No entry type found in configuration file matching the request: {RequestType}";
                     _logger.Error(message);
-                    Close();
+                    Load += (sender, e) => BeginInvoke(new Action(Close));
                 }
             }
             catch (Exception ex)
