@@ -40,18 +40,18 @@ namespace CALRIRIX.Positions
         }
 
         /// <summary>
-        /// Joins the decimal RGB values of both colours and Alpha in order. (255,0,0), (0,0,255)
-        /// and 128 give "2550000255128".
+        /// Joins the decimal RGB values of both colours and Alpha in order, separated by commas.
+        /// (255,0,0), (0,0,255) and 128 give "255,0,0,0,0,255,128".
         /// </summary>
         public static string Key(Color Src, Color Dst, byte Alpha)
         {
             string string_key = Src.R.ToString();
-            string_key = string_key + Src.G.ToString();
-            string_key = string_key + Src.B.ToString();
-            string_key = string_key + Dst.R.ToString();
-            string_key = string_key + Dst.G.ToString();
-            string_key = string_key + Dst.B.ToString();
-            string_key = string_key + Alpha.ToString();
+            string_key = string_key + "," + Src.G.ToString();
+            string_key = string_key + "," + Src.B.ToString();
+            string_key = string_key + "," + Dst.R.ToString();
+            string_key = string_key + "," + Dst.G.ToString();
+            string_key = string_key + "," + Dst.B.ToString();
+            string_key = string_key + "," + Alpha.ToString();
 
             return string_key;
         }
