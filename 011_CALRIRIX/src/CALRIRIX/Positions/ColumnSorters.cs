@@ -12,8 +12,8 @@ namespace CALRIRIX.Positions
 	{
 		#region Methods
 		/// <summary>
-		/// Nulls sort first. Values are parsed with the current culture. If x does not parse, the
-		/// result is -1 without looking at y. If only y fails, it is 1.
+		/// Nulls sort first. Values are parsed with the current culture. If only x does not parse,
+		/// the result is -1. If only y fails, it is 1. If neither parses, they are equal.
 		/// </summary>
 		public int Compare(object x, object y)
 		{
@@ -32,7 +32,7 @@ namespace CALRIRIX.Positions
                 return 1;
             }
 
-		    return -1;
+		    return DateTime.TryParse(y.ToString(), out dtY) ? -1 : 0;
         }
         #endregion
 	}
