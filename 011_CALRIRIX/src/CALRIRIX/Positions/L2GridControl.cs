@@ -13,7 +13,7 @@ namespace CALRIRIX.Positions
 
         protected override BaseView CreateDefaultView()
         {
-            return CreateView("MyGridView");
+            return CreateView(new L2GridInfoRegistrator().ViewName);
         }
 
         /// <summary>
