@@ -96,7 +96,7 @@ namespace CALRIRIX.Positions
         {
             int res = base.GetRowFooterCount(rowHandle, rowVisibleIndex, isExpanded);
             int currentRes = res;
-            int currentHandle = rowHandle;
+            int currentHandle = View.IsGroupRow(rowHandle) && View.OptionsView.GroupFooterShowMode == GroupFooterShowMode.VisibleAlways ? rowHandle : View.GetParentRowHandle(rowHandle);
             for (int i = 0; i < res; i++)
             {
                 var args = new ShowGroupFooterEventArgs(View.GetRowLevel(currentHandle));
