@@ -814,7 +814,7 @@ namespace CALRIRIX.Positions
                                 {
                                     // The row is kept in a field because the account lookup
                                     // answers through a callback.
-                                    _editStopLimitsRow = row;
+                                    _editStopLimitsRows = new List<PositionRowObject> { row };
                                     AccountRequester.Instance.GetDetailsForAccount(
                                         position.Account,
                                         AccountRequesterResultFound,
