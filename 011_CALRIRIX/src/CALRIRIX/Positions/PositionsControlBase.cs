@@ -313,7 +313,8 @@ namespace CALRIRIX.Positions
                             int tmpStartLocation = captionInfo.IndexOf("DisplayName =");
 
                             // The marker must not start the string. Everything after "DisplayName
-                            // =" and one further character, to the end, is compared without case.
+                            // =" and one further character, to the end less any closing brace, is
+                            // compared without case.
                             // Example: "x DisplayName = ABC" starts at 2 and yields Substring(16,
                             // 3) = "ABC". The first matching row is returned alone.
                             if (tmpStartLocation > 0)
@@ -322,7 +323,7 @@ namespace CALRIRIX.Positions
                                 {
 
                                     string tmpDisplayName = captionInfo.Substring(tmpStartLocation + ("DisplayName =").Length + 1,
-                                        captionInfo.Length - tmpStartLocation - ("DisplayName =").Length - 1);
+                                        captionInfo.Length - tmpStartLocation - ("DisplayName =").Length - 1).TrimEnd('}');
 
                                     if (objRow.DisplayName != null && tmpDisplayName != null && tmpDisplayName.Equals(objRow.DisplayName, StringComparison.OrdinalIgnoreCase))
                                     {
