@@ -3198,11 +3198,11 @@ namespace CALRIRIX.Positions
             
             OpenPositions1.ShowingConsideration = false;
 
-            // When the saved distance is beyond the lower bound, the reset of the split is
+            // When the new distance does not fit in the window, the reset of the split is
             // skipped, but the filters and column sizes above have already been reset.
-            if (Splitter.SplitterDistance > Splitter.Height - Splitter.Panel2MinSize) return;
-
             int splitDistance = (this.Splitter.Height - this.Splitter.SplitterWidth) / 2;
+            if (!CheckSplitterDistance(Splitter, splitDistance)) return;
+
             Splitter.SplitterDistance = splitDistance;
             Splitter.FixedPanel = FixedPanel.None;
         }
