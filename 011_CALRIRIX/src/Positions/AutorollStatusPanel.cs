@@ -76,7 +76,8 @@ namespace Positions
 		            {
 		                sb.AppendLine(((CALRIRIX.EditPosition.Controls.IconListBoxItem) i).Tag);
 		            }
-		            Clipboard.SetText(sb.ToString());
+		            if (sb.Length > 0)
+		                Clipboard.SetText(sb.ToString());
 		        }
 		    }; 
 		}
@@ -187,7 +188,8 @@ namespace Positions
 			// Copies the Tag of every item in the list, selected or not, one per line.
 			foreach (var i in iconListBoxResults.Items)
 				sb.AppendLine(((CALRIRIX.EditPosition.Controls.IconListBoxItem)i).Tag);
-			Clipboard.SetText(sb.ToString());
+			if (sb.Length > 0)
+				Clipboard.SetText(sb.ToString());
 		}
 		
 		protected override void Dispose( bool disposing )
