@@ -328,6 +328,8 @@ namespace Positions
                 // Child index 0 is the first row in the group; if it is not a
                 // WorkingOrderRowObject, workingOrderRowObject is null on the next lines.
                 var rowhandle = gridView1.GetChildRowHandle(e.RowHandle, 0);
+                while (gridView1.IsGroupRow(rowhandle))
+                    rowhandle = gridView1.GetChildRowHandle(rowhandle, 0);
                 var workingOrderRowObject = gridView1.GetRow(rowhandle) as WorkingOrderRowObject;
                 var currency = (GetDisplayCurrency() == Positions.Adapters.DisplayCurrencyModes.Default) ? workingOrderRowObject.OrderCurrency : workingOrderRowObject.BaseCurrency;
                 // Example: prefix "£" with an empty postfix gives "£#,0.00", so 1234.5 shows as
