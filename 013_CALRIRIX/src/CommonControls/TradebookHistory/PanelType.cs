@@ -83,6 +83,8 @@ namespace CALRIRIX.CommonControls.TradebookHistory
 
         private void listBoxRecentID_SelectedIndexChanged(object sender, EventArgs e)
         {
+            if (listBoxRecentID.SelectedItem == null)
+                return;
             listBoxCurrentSelections.Items.Add(listBoxRecentID.SelectedItem);
             IsSet = true;
         }
