@@ -58,6 +58,8 @@ namespace CALRIRIX.TradeBook.Controls
 					{
 						status.Conditions.Add(new StatusCondition(SelectionType.Inclusive, OrderStatusName.GetSafeTranslatedStatus("WORKING")));
 					}
+					else if (statusCondition.Value == OrderStatusName.GetSafeTranslatedStatus("WORKING_PARENT"))
+						status.Conditions.Add(new StatusCondition(SelectionType.Inclusive, OrderStatusName.GetSafeTranslatedStatus("WORKING_PARENT")));
 					else if (statusCondition.Value == OrderStatusName.GetSafeTranslatedStatus("PLACING"))
 						status.Conditions.Add(new StatusCondition(SelectionType.Inclusive, OrderStatusName.GetSafeTranslatedStatus("PLACING")));
 					else if (statusCondition.Value == OrderStatusName.GetSafeTranslatedStatus("PARTIAL FILL"))
