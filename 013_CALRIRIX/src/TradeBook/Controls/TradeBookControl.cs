@@ -123,7 +123,7 @@ namespace CALRIRIX.TradeBook.Controls
 
             // Custom border only for the status column's data rows; header, caption and footer
             // cells of this column keep their default drawing.
-            if (gridStyleInfo.TableCellIdentity.Column.Name == COLUMN_STATUS &&
+            if (gridStyleInfo.TableCellIdentity.Column?.Name == COLUMN_STATUS &&
                 (gridStyleInfo.TableCellIdentity.TableCellType == GridTableCellType.RecordFieldCell
                 || gridStyleInfo.TableCellIdentity.TableCellType == GridTableCellType.AlternateRecordFieldCell))
             {
