@@ -353,7 +353,11 @@ namespace CALRIRIX.WatchlistPro
                             }
                         }
                         
-                        m_hybridLookup.Remove(instrument.Symbol);
+                        if (elementList.Count == 0)
+                        {
+                            m_hybridLookup.Remove(instrument.Symbol);
+                            if (_priceHandler != null) _priceHandler.RemoveInterest(instrument.Symbol);
+                        }
                     }
                 }
             }
@@ -3728,7 +3732,7 @@ namespace CALRIRIX.WatchlistPro
             this.insertionRow1.Cells.Add(this.cellinsertionRow1column13);
             this.insertionRow1.Cells.Add(this.cellinsertionRow1column25);
             this.insertionRow1.Cells.Add(this.cellinsertionRow1column26);
-            this.insertionRow1.Cells.Add(this.cellinsertionRow1column26);
+            this.insertionRow1.Cells.Add(this.cellinsertionRow1column27);
             this.insertionRow1.Cells.Add(this.cellinsertionRow1column28);
             this.insertionRow1.Cells.Add(this.cellinsertionRow1column29);
             this.insertionRow1.Cells.Add(this.cellinsertionRow1column40);

@@ -525,7 +525,7 @@ namespace CALRIRIX.WatchlistPro
         }
 
         /// <summary>
-        /// Unregisters from the view filter and unsubscribes the symbol. Any exception is
+        /// Unregisters from the view filter, which unsubscribes the symbol with its last row. Any exception is
         /// swallowed, so a failure here leaves PriceUpdate and the snapshot flag unchanged.
         /// </summary>
         private void RemoveInterest()
@@ -538,7 +538,6 @@ namespace CALRIRIX.WatchlistPro
                     {
                         InstrumentChanged(_instrument, null, this, false); // Unregister this stock element row from the view filter generator
                     }
-                    PriceHandler.RemoveInterest(_instrument.Symbol);
                     PriceUpdate = null;
                     _snapshotDisplayed = false;
                 }
