@@ -515,6 +515,11 @@ namespace CALRIRIX.WatchlistPro
             if (m_PendingStockLists != null && e.TabIndex >= 0 && e.TabIndex < m_PendingStockLists.Count)
             {
                 m_PendingStockLists.RemoveAt(e.TabIndex);
+                foreach (string key in new List<string>(m_PendingIndexBaskets.Keys))
+                {
+                    if (m_PendingIndexBaskets[key] == e.TabIndex) m_PendingIndexBaskets.Remove(key);
+                    else if (m_PendingIndexBaskets[key] > e.TabIndex) m_PendingIndexBaskets[key]--;
+                }
             }
         }
 
@@ -857,7 +862,7 @@ namespace CALRIRIX.WatchlistPro
                 grid.ShowTradingColumns = m_bShowTrading;
                 // Pending entry added before the tab so positions stay aligned.
                 m_PendingStockLists.Add(null);
-                int index = tabControl1.Tabs.Add(_txtBlankBasket, grid, true, true);
+                int index = tabControl1.Tabs.Add(watchlistName, grid, true, true);
                 // Name is changed inside Add if blank title is already used by another tab
                 grid.Name = tabControl1.Tabs[index].Name;
 
