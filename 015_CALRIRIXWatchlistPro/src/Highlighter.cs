@@ -82,6 +82,7 @@ namespace CALRIRIX.WatchlistPro
             if (!m_complete)
             {
                 m_timer.Tick -= Tick;
+                m_complete = true;
                 m_requiresDraw = true;
                 m_tickCount = m_max_ticks;
             }
