@@ -144,7 +144,8 @@ namespace CALRIRIX.WatchlistPro
             if (Instrument != null)
             {
                 RemoveInterest();
-                Instrument = null;
+                ResetVenues();
+                _instrument = null;
             }
 
             if (_highlighter != null) _highlighter.KillHighlighter();
@@ -258,8 +259,9 @@ namespace CALRIRIX.WatchlistPro
                     // known it always returns false, and the row subscribes here.
                     bool isIpeHybridInstrument = DoesThisInstrumentHaveAHybridAlternative(Instrument.SOR_Value);
 
-                    // Subscribe now unless a hybrid venue will be selected, in which case the venue change subscribes
-                    if (_venueChangeInProgress || !isIpeHybridInstrument)
+                    // Subscribe now unless another hybrid venue will be selected, in which case the venue change subscribes
+                    if (_venueChangeInProgress || !isIpeHybridInstrument ||
+                        string.Compare(_instrument.Exchange.GetProperty("ShortName"), "Hybrid", StringComparison.OrdinalIgnoreCase) == 0)
                         PriceHandler.AddInterest(_instrument.Symbol, _instrument.SymbolSfx);
 
                     // Order types come from the exchange of the instrument just set. After a venue
@@ -1628,7 +1630,7 @@ namespace CALRIRIX.WatchlistPro
         {
             try
             {
-                string filter = string.Format("Key = '{0}'", TIF);
+                string filter = string.Format("TIF = '{0}'", TIF);
                 System.Data.DataRow[] TIFrows = TIFs.Tables[OT].Select(filter);
                 return TIFrows.Length == 1;
             }
@@ -1728,8 +1730,8 @@ namespace CALRIRIX.WatchlistPro
         }
 
         /// <summary>
-        /// The match is case-insensitive on display name, and the first match wins. The flag is set
-        /// even when no venue matches, and then stays set until the next GetVenues.
+        /// The match is case-insensitive on display name, and the first match wins. The flag is
+        /// cleared before returning, whether or not the instrument changed.
         /// </summary>
         public void ChangeVenue(string venue)
         {
@@ -1742,9 +1744,11 @@ namespace CALRIRIX.WatchlistPro
                     // makes the setter subscribe prices and keeps GetVenues from re-registering
                     // listeners.
                     Instrument = ven.Instrument;
+                    _venueChangeInProgress = false;
                     return;
                 }
             }
+            _venueChangeInProgress = false;
         }
         #endregion
 
