@@ -516,6 +516,7 @@ public class ClosePosition : UserControl, IMultiTradable, ITradable
             {
                 foreach (CALRIRIX.Business.L2ClosePosition position in ClosePositions)
                 {
+                    if (position.Account != account.Account) continue;
                     position.AccountType = account.SiteType;
                     position.WebSiteId = account.WebSiteID;
                 }
