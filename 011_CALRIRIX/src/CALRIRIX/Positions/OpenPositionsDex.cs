@@ -677,6 +677,8 @@ namespace CALRIRIX.Positions
             // The currency of the whole group is taken from its first child row, so the summary
             // assumes every child shares that currency.
             int childHandle = gridView1.GetChildRowHandle(e.RowHandle, 0);
+            while (gridView1.IsGroupRow(childHandle))
+                childHandle = gridView1.GetChildRowHandle(childHandle, 0);
             OpenPositionRowObject row = gridView1.GetRow(childHandle) as OpenPositionRowObject;
             if (row == null) return;
             // Any mode other than Default uses the base currency, whether or not the conversion is
