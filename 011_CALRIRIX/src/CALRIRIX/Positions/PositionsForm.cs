@@ -2065,11 +2065,11 @@ namespace CALRIRIX.Positions
         {
             OpenPositions1.CancelFilters();
             WorkingOrders1.CancelFilters();
-            // Filters are always cleared. The re-centring is skipped when the current divider
-            // already lies beyond Panel2's limit, because assigning a distance then could throw.
-            if (Splitter.SplitterDistance > Splitter.Height - Splitter.Panel2MinSize) return;
-
+            // Filters are always cleared. The re-centring is skipped when the new divider
+            // does not fit in the window, because assigning that distance would throw.
             int distance = (Splitter.Height - Splitter.SplitterWidth) / 2;
+            if (!CheckSplitterDistance(Splitter, distance)) return;
+
             Splitter.SplitterDistance = distance;
             Splitter.FixedPanel = FixedPanel.None;
         }
