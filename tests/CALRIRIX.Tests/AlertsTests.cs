@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -9,6 +10,7 @@ using CALRIRIX.AlertsUI;
 using CALRIRIX.Business.Alerts;
 using CALRIRIX.CommonControls;
 using CALRIRIX.DataGrid;
+using CALRIRIX.GeneralFunctionLibrary.Delegates;
 using CALRIRIX.GeneralFunctionLibrary.Launcher;
 using CALRIRIX.GeneralFunctionLibrary.Translator;
 using Xunit;
@@ -177,6 +179,28 @@ namespace CALRIRIX.Tests
       deleteButton.PerformClick();
       Assert.Null(RowOf(form, "HSBA.L"));
       Assert.DoesNotContain(alert, AlertsManager.Instance.Alerts);
+    }
+
+    [Fact]
+    public void DeleteCancelledByAnotherSubscriberKeepsTheAlertAndItsRow()
+    {
+      var alert = AddAlert("HSBA.L", AlertCondition.SmallerThan, 1);
+      TwoParamsDelegate<Alert, CancelEventArgs> keep = (a, e) => e.Cancel = true;
+      AlertsManager.Instance.RemovingAlert += keep;
+      try
+      {
+        var form = OpenAlertsForm();
+        Assert.True(WaitFor(() => RowOf(form, "HSBA.L") != null));
+        RowOf(form, "HSBA.L").IsSelected = true;
+        Answer("Yes");
+        Field<GraphicsButton>(form, "buttonDelete").PerformClick();
+        Assert.NotNull(RowOf(form, "HSBA.L"));
+        Assert.Contains(alert, AlertsManager.Instance.Alerts);
+      }
+      finally
+      {
+        AlertsManager.Instance.RemovingAlert -= keep;
+      }
     }
 
     [Fact]

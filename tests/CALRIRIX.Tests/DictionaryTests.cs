@@ -330,6 +330,37 @@ namespace CALRIRIX.Tests
     }
 
     [Fact]
+    public void LeafSelectedAfterItsBranchKeepsItsRowOnALiveAdd()
+    {
+      var view = Open();
+      try
+      {
+        var tree = OpenRestTab(view);
+        var eurex = tree.Nodes["EUREX"];
+        tree.SelectedNode = eurex;
+        GridGroupingControl grid = null;
+        Assert.True(WaitFor(() => (grid = RestGrid(view)) != null && Rows(grid).Count > 1));
+        eurex.Expand();
+        Assert.True(WaitFor(() => eurex.Nodes["Future"] != null));
+        var futures = eurex.Nodes["Future"];
+        futures.Expand();
+        Assert.True(WaitFor(() => futures.Nodes.Cast<TreeNode>().Any(n => (string)n.Tag == "FDAXM5")));
+        tree.SelectedNode = futures.Nodes.Cast<TreeNode>().First(n => (string)n.Tag == "FDAXM5");
+        Assert.True(WaitFor(() => Rows(grid).Count == 1));
+
+        PostInstrumentUpdate("action=add&symbol=ZZLEAF&name=Leaf%20Future&exchange=EUREX&type=Future&currency=EUR&expiry=2027-01-15");
+        Assert.True(WaitFor(() => futures.Nodes.Cast<TreeNode>().Any(n => (string)n.Tag == "ZZLEAF")), "the added instrument is not shown");
+        Assert.False(WaitFor(() => Rows(grid).Count != 1, 1000), "the leaf row was replaced by the branch listing");
+        Assert.Equal("FDAXM5", ((ETDsRowObject)Rows(grid)[0]).Symbol);
+      }
+      finally
+      {
+        PostInstrumentUpdate("action=remove&symbol=ZZLEAF");
+        Close(view);
+      }
+    }
+
+    [Fact]
     public void LiveAddOnAClassTabNotShownShowsTheRowOnceSelectedAndRemoveTakesItAwayWithItsBranch()
     {
       var view = Open();

@@ -126,6 +126,19 @@ namespace CALRIRIX.Tests
     }
 
     [Fact]
+    public void CapCheckOfAShareStopShowsTheLevel()
+    {
+      var form = Launch("amendorder", NewPosition("VOD.L"));
+      var stop = Find<L2UpDown>(form, "_stopLevel");
+      decimal level = Math.Round(stop.DefaultValue - 1);
+      stop.Value = level;
+      Find<GraphicsButton>(form, "_btnProceed").PerformClick();
+      Assert.True(WaitFor(() => Application.OpenForms.OfType<Form>().Where(f => f.GetType().Name == "PositionCapCheck")
+        .SelectMany(f => Find<ListView>(f, "listDealDetails").Items.Cast<ListViewItem>())
+        .Any(i => i.SubItems[1].Text == level.ToString("0.00") + " (NG)")), "no stop row");
+    }
+
+    [Fact]
     public void StopOnTheWrongSideOfTheMarketIsRefusedBeforeSending()
     {
       var position = NewPosition("IX.D.FTSE.DAILY");

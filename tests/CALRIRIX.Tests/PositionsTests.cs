@@ -151,6 +151,26 @@ namespace CALRIRIX.Tests
     }
 
     [Fact]
+    public void CollapsedTwoLevelGroupingOfWorkingOrdersDraws()
+    {
+      var form = Open("ACC002");
+      try
+      {
+        string orderRef = Place("ACC002", "VOD.L", "2", 1);
+        var orders = All(form).OfType<WorkingOrdersDex>().Single();
+        Assert.True(WaitFor(() => Rows<WorkingOrderRowObject>(View<WorkingOrdersDex>(form)).Any(r => r.DealID == orderRef)), "no working order");
+        orders.AggregateEnter(new[] { "DisplayName", "BS" });
+        orders.CollapseAll();
+        using (var bitmap = new System.Drawing.Bitmap(orders.Grid.Width, orders.Grid.Height))
+          orders.Grid.DrawToBitmap(bitmap, new System.Drawing.Rectangle(System.Drawing.Point.Empty, orders.Grid.Size));
+      }
+      finally
+      {
+        Close(form);
+      }
+    }
+
+    [Fact]
     public void MarketFilterNarrowsTheRows()
     {
       var form = Open("ACC002");

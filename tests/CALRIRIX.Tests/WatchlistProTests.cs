@@ -187,6 +187,45 @@ namespace CALRIRIX.Tests
     }
 
     [Fact]
+    public void DeletingOneOfTwoRowsOfASymbolKeepsTheOtherPriced()
+    {
+      var form = Open();
+      try
+      {
+        var grid = Grid(form);
+        Drop(grid, "VOD.L\r\nVOD.L");
+        Assert.True(WaitFor(() => grid.DataRows.Count == 2 && grid.DataRows.All(r => Cell(r, "Last") != null)));
+        grid.DataRows[0].IsSelected = true;
+        grid.CurrentCell = grid.DataRows[0].Cells["Bid"];
+        typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(grid, new object[] { new KeyEventArgs(Keys.Delete) });
+        var row = grid.DataRows.Single();
+        var last = Cell(row, "Last");
+        Assert.True(WaitFor(() => !Equals(Cell(row, "Last"), last)), "Last does not move after the delete");
+      }
+      finally
+      {
+        Close(form);
+      }
+    }
+
+    [Fact]
+    public void TypedHybridSymbolGetsPrices()
+    {
+      var form = Open();
+      try
+      {
+        var grid = Grid(form);
+        TypeIn(grid, "BP.HYB");
+        Assert.True(WaitFor(() => Row(grid, "BP.L") != null && Cell(Row(grid, "BP.L"), "Last") != null), "no price");
+        Assert.Equal("Hybrid", Cell(Row(grid, "BP.L"), "Venue"));
+      }
+      finally
+      {
+        Close(form);
+      }
+    }
+
+    [Fact]
     public void SendAllPlacesTheOrdersAndCancelAllCancelsThoseStillWorking()
     {
       var form = Open();

@@ -78,6 +78,25 @@ namespace CALRIRIX.Tests
     }
 
     [Fact]
+    public void PageWithoutTokensLoadsOnce()
+    {
+      var window = Open("TradeCorrection", "");
+      var browser = Browser(window);
+      try
+      {
+        Assert.True(WaitFor(() => browser.HttpStatusCode == 200));
+        int loads = 0;
+        browser.FrameLoadEnd += (s, e) => loads++;
+        Assert.False(WaitFor(() => loads > 0, 1000), "the page reloads itself");
+        Assert.EndsWith("web/tradecorrection", browser.Address);
+      }
+      finally
+      {
+        Close(window);
+      }
+    }
+
+    [Fact]
     public void PageNotFoundClosesTheWindow()
     {
       var window = Open("ReutersNews", "NOSUCH.X");
