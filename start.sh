@@ -16,9 +16,9 @@ build_if_needed() {
 }
 
 # Starts the MarketServer stand-in (for the broker's servers) in the background on the ports of
-# 010_CALRIRIXMainUI/Servers.xml; it is stopped when this script exits.
+# CALRIRIX.MainUI/Servers.xml; it is stopped when this script exits.
 start_server() {
-  local server=stubs/MarketServer/bin/Debug/MarketServer.exe settings=010_CALRIRIXMainUI/Servers.xml
+  local server=stubs/MarketServer/bin/Debug/MarketServer.exe settings=CALRIRIX.MainUI/Servers.xml
   build_if_needed "$server" stubs/MarketServer/MarketServer.csproj
   port_of() { sed -n "s/.*name=\"$1\"[^>]*port=\"\([0-9]*\)\".*/\1/p" "$settings" | head -1; }
   # stdin from a fifo kept open, so that the server keeps reading commands ("drop", "quit")
@@ -36,21 +36,21 @@ stop_server() { echo quit >&3 2>/dev/null; exec 3>&-; sleep 1; kill "$SERVER_PID
 
 case "${1:-launcher}" in
   launcher)
-    LAUNCHER=010_CALRIRIXMainUI/bin/Debug/CALRIRIX.MainUI.exe
-    build_if_needed "$LAUNCHER" 010_CALRIRIXMainUI/CALRIRIX.MainUI.csproj
+    LAUNCHER=CALRIRIX.MainUI/bin/Debug/CALRIRIX.MainUI.exe
+    build_if_needed "$LAUNCHER" CALRIRIX.MainUI/CALRIRIX.MainUI.csproj
     start_server
     mono "$LAUNCHER"
     ;;
   alerts)
-    ALERTS=001_CALRIRIXAlertsUI/bin/Debug/CALRIRIX.AlertsUI.exe
-    build_if_needed "$ALERTS" 001_CALRIRIXAlertsUI/CALRIRIX.AlertsUI.csproj
+    ALERTS=CALRIRIX.AlertsUI/bin/Debug/CALRIRIX.AlertsUI.exe
+    build_if_needed "$ALERTS" CALRIRIX.AlertsUI/CALRIRIX.AlertsUI.csproj
     start_server
     # like the launcher, the program keeps its Config folder beside itself
     (cd "$(dirname "$ALERTS")" && mono "$(basename "$ALERTS")")
     ;;
   editposition)
-    EDITPOSITION=006_CALRIRIXEditPosition/bin/Debug/CALRIRIX.EditPosition.exe
-    build_if_needed "$EDITPOSITION" 006_CALRIRIXEditPosition/CALRIRIX.EditPosition.csproj
+    EDITPOSITION=CALRIRIX.EditPosition/bin/Debug/CALRIRIX.EditPosition.exe
+    build_if_needed "$EDITPOSITION" CALRIRIX.EditPosition/CALRIRIX.EditPosition.csproj
     start_server
     (cd "$(dirname "$EDITPOSITION")" && mono "$(basename "$EDITPOSITION")")
     ;;
