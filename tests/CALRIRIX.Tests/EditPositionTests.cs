@@ -87,14 +87,15 @@ namespace CALRIRIX.Tests
       return form;
     }
 
-    /// <summary>Proceed on the ticket, then on the cap check once it has passed.</summary>
-    private static void Proceed(EditPositionForm form)
+    /// <summary>Proceed on the ticket, then on the cap check once it has passed (and lists the given level).</summary>
+    private static void Proceed(EditPositionForm form, string level = null)
     {
       var proceed = Find<GraphicsButton>(form, "_btnProceed");
       Assert.True(proceed.Enabled, "Proceed is disabled");
       proceed.PerformClick();
       GraphicsButton capProceed = null;
-      Assert.True(WaitFor(() => (capProceed = Application.OpenForms.OfType<Form>().Where(f => f.GetType().Name == "PositionCapCheck")
+      Assert.True(WaitFor(() => (capProceed = Application.OpenForms.OfType<Form>().Where(f => f.GetType().Name == "PositionCapCheck"
+          && (level == null || Find<ListView>(f, "listDealDetails").Items.Cast<ListViewItem>().Any(i => i.SubItems[1].Text == level)))
         .SelectMany(f => All(f).OfType<GraphicsButton>()).FirstOrDefault(b => b.Name == "_btnProceed" && b.Enabled)) != null), "the cap check did not pass");
       capProceed.PerformClick();
     }
@@ -121,21 +122,8 @@ namespace CALRIRIX.Tests
       var stop = Find<L2UpDown>(form, "_stopLevel");
       decimal level = Math.Round(stop.DefaultValue - 1);
       stop.Value = level;
-      Proceed(form);
+      Proceed(form, level.ToString("0.00") + " (NG)");
       Assert.True(WaitFor(() => position.StopLevel == level), "stop " + position.StopLevel);
-    }
-
-    [Fact]
-    public void CapCheckOfAShareStopShowsTheLevel()
-    {
-      var form = Launch("amendorder", NewPosition("VOD.L"));
-      var stop = Find<L2UpDown>(form, "_stopLevel");
-      decimal level = Math.Round(stop.DefaultValue - 1);
-      stop.Value = level;
-      Find<GraphicsButton>(form, "_btnProceed").PerformClick();
-      Assert.True(WaitFor(() => Application.OpenForms.OfType<Form>().Where(f => f.GetType().Name == "PositionCapCheck")
-        .SelectMany(f => Find<ListView>(f, "listDealDetails").Items.Cast<ListViewItem>())
-        .Any(i => i.SubItems[1].Text == level.ToString("0.00") + " (NG)")), "no stop row");
     }
 
     [Fact]
