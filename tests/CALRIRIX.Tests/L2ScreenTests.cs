@@ -105,7 +105,7 @@ namespace CALRIRIX.Tests
       m_server.DropConnections();
       Thread.Sleep(300);
       var before = Rows().Select(r => r.Bid_Price).ToList();
-      Assert.True(WaitFor(() => !Rows().Select(r => r.Bid_Price).SequenceEqual(before)), "the book stays still");
+      Assert.True(WaitFor(() => !Rows().Select(r => r.Bid_Price).SequenceEqual(before) && Rows().Count(r => !double.IsNaN(r.Bid_Price)) == levels), "the book stays still");
       var bids = Rows().Select(r => r.Bid_Price).Where(p => !double.IsNaN(p)).ToList();
       Assert.Equal(bids.OrderByDescending(p => p), bids);
       Assert.Equal(levels, bids.Count);
