@@ -567,10 +567,7 @@ namespace CALRIRIX.AlertsUI
 
             // The selection is copied first, then each tagged alert is removed from the manager,
             // which raises RemovingAlert and deletes its row. Untagged or kept rows are skipped.
-            var selectedRows = new List<Row>();
-            foreach (Row selectedRow in gridAlerts.SelectedRows)
-                selectedRows.Add(selectedRow);
-            foreach (var row in selectedRows)
+            foreach (var row in new List<Row>(gridAlerts.SelectedRows))
             {
                 var alert = row.Tag as Alert;
                 if (alert != null)

@@ -543,10 +543,8 @@ namespace CALRIRIX.DictionaryViewer.Views
             if (disposing)
             {
                 LocalDispose();
-            }
-            if (disposing && components != null)
-            {
-                components.Dispose();
+                if (components != null)
+                    components.Dispose();
             }
             base.Dispose(disposing);
         }
