@@ -458,6 +458,7 @@ namespace CALRIRIX.FenmeVan
         private void RebuildBrokenItems()
         {
             List<PriceDepthItemUpdate> temp = new List<PriceDepthItemUpdate>();
+            lock (_list)
             lock (_BrokenItems)
             {
                 foreach (AggregateSplitItem item in _BrokenItems.Values)
