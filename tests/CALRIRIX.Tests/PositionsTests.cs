@@ -130,6 +130,23 @@ namespace CALRIRIX.Tests
     }
 
     [Fact]
+    public void PortfolioDailyTotalIsMissingWhenAHoldingHasNoBaseCurrencyValue()
+    {
+      var form = Open("ACC003");
+      try
+      {
+        Place("ACC003", "NESN.S", "1", 0);
+        var portfolio = All(form).OfType<global::Positions.Portfolio.PortfolioCtlDex>().Single();
+        Assert.True(WaitFor(() => Rows<global::Positions.Portfolio.PortfolioRowObject>(View<global::Positions.Portfolio.PortfolioCtlDex>(form)).Any(r => r.Symbol == "NESN.S" && r.CurrentPrice != PositionRowObject.NoPrice)), "no priced NESN.S holding");
+        Assert.True(WaitFor(() => portfolio.DailyBalance == PositionRowObject.NoPrice), "daily total " + portfolio.DailyBalance);
+      }
+      finally
+      {
+        Close(form);
+      }
+    }
+
+    [Fact]
     public void WorkingOrderAppearsUnderWorkingOrdersUntilCancelled()
     {
       var form = Open("ACC002");

@@ -1038,7 +1038,7 @@ namespace Positions.Portfolio
 
         /// <summary>
         /// Sums base-currency P&amp;L, for example 10.50 + -3.00 = 7.50. One entry without a value
-        /// ends the loop and sets that total to NoPrice.
+        /// sets that total to NoPrice; the other total still sums every entry.
         /// </summary>
         private void UpdatePL(IEnumerable<PortfolioRowObject> entries)
         {
@@ -1055,24 +1055,22 @@ namespace Positions.Portfolio
                 {
                     foreach (var entry in entries)
                     {
-                        if (Math.Abs(entry.BaseCurrencyProfitLoss) != PositionRowObject.NoPrice)
+                        if (dBalance != PositionRowObject.NoPrice && Math.Abs(entry.BaseCurrencyProfitLoss) != PositionRowObject.NoPrice)
                         {
                             dBalance += entry.BaseCurrencyProfitLoss;
                         }
                         else
                         {
                             dBalance = PositionRowObject.NoPrice;
-                            break;
                         }
 
-                        if (Math.Abs(entry.BaseCurrencyDailyProfitLoss) != PositionRowObject.NoPrice)
+                        if (dDailyBalance != PositionRowObject.NoPrice && Math.Abs(entry.BaseCurrencyDailyProfitLoss) != PositionRowObject.NoPrice)
                         {
                             dDailyBalance += entry.BaseCurrencyDailyProfitLoss;
                         }
                         else
                         {
                             dDailyBalance = PositionRowObject.NoPrice;
-                            break;
                         }
 
                     }
