@@ -341,9 +341,7 @@ namespace Positions.Portfolio
                     case "DailyProfitLoss":
                         if (entry.Symbol != null && entry.Symbol.StartsWith("FM"))
                         {
-                            // Writes an empty value into the row from inside the draw handler.
-                            // This changes the bound cell, not just how it is painted.
-                            gridView1.SetRowCellValue(e.RowHandle, e.Column.Name, string.Empty);
+                            e.DisplayText = string.Empty;
                         }
                         else
                         {
