@@ -1620,9 +1620,9 @@ namespace CALRIRIX.Positions
 					case COL_Latest:
 						if (row.Symbol != null && row.Symbol.StartsWith("FM"))
                         {
-                            // For symbols starting with "FM", these columns are cleared by writing
-                            // an empty value, and the base renderer is skipped for that cell.
-                            gridView1.SetRowCellValue(e.RowHandle, e.Column.Name, string.Empty);
+                            // For symbols starting with "FM", these columns are painted blank,
+                            // and the base renderer is skipped for that cell.
+                            e.DisplayText = string.Empty;
                             return;
                         }
 
@@ -1642,7 +1642,7 @@ namespace CALRIRIX.Positions
                     case COL_DailyPL:
                         if (row.Symbol != null && row.Symbol.StartsWith("FM"))
                         {
-                            gridView1.SetRowCellValue(e.RowHandle, e.Column.Name, string.Empty);
+                            e.DisplayText = string.Empty;
                         }
                         else
                         {
