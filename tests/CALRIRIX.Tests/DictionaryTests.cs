@@ -149,6 +149,39 @@ namespace CALRIRIX.Tests
     }
 
     [Fact]
+    public void InstrumentSortedIntoViewGetsPrices()
+    {
+      var view = Open();
+      try
+      {
+        var tabs = ExchangeTabs(view);
+        Assert.True(WaitFor(() => tabs.Tabs["Futures"] != null));
+        tabs.Tabs["Futures"].Select();
+        var tree = (L2TreeControl)tabs.Tabs["Futures"].Control;
+        InstrumentGrid futuresGrid = null;
+        Assert.True(WaitFor(() => (futuresGrid = All(view).OfType<InstrumentGrid>().FirstOrDefault(g => g.GetType().Name == "FuturesGrid")) != null));
+        var grid = Find<GridGroupingControl>(futuresGrid);
+        grid.TableOptions.RecordRowHeight = 2000; // only the first row is in view
+        tree.SelectedNode = tree.Nodes["Futures#EUREX"];
+        Assert.True(WaitFor(() => futuresGrid.Visible && Rows(grid).Count == 3));
+        var first = (FuturesRowObject)Rows(grid)[0];
+        Assert.True(WaitFor(() => !double.IsNaN(first.Bid)), "no price for the row in view");
+
+        // two clicks on the Epic header sort it descending, which brings another instrument into view
+        var header = grid.TableControl.GetRowBounds(1);
+        for (int i = 0; i < 2; i++)
+          Invoke(grid.TableControl, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, 30, header.Top + header.Height / 2, 0));
+        var shown = (FuturesRowObject)Rows(grid)[0];
+        Assert.NotSame(first, shown);
+        Assert.True(WaitFor(() => { grid.Refresh(); return !double.IsNaN(shown.Bid); }), "no price for " + shown.Symbol);
+      }
+      finally
+      {
+        Close(view);
+      }
+    }
+
+    [Fact]
     public void RestTabLoadsLevelsLazilyAndShowsTheBranchSortedByName()
     {
       var view = Open();

@@ -35,7 +35,7 @@ namespace CALRIRIX.DictionaryViewer.Grids
         private BindingList<T> _boundList;
         private PriceHandlerL1 _priceHandler;
         private Dictionary<string, T> _rowDictionary;
-        private Dictionary<int, long> _lastRowRenderedSecs;
+        private Dictionary<string, long> _lastRowRenderedSecs;
 
         private readonly object _lastRowRenderedSecsLock = new object();
         private readonly object _priceUpdateLock = new object();
@@ -92,7 +92,7 @@ namespace CALRIRIX.DictionaryViewer.Grids
         {
             _boundList = new BindingList<T>();
             _rowDictionary = new Dictionary<string, T>();
-            _lastRowRenderedSecs = new Dictionary<int, long>();
+            _lastRowRenderedSecs = new Dictionary<string, long>();
             _updates = new Dictionary<string, PriceUpdateL1>();
             _level1Dictionary = new Dictionary<string, PriceUpdateL1>();
             _priceHandler = new PriceHandlerL1(PriceUpdateCallback);
@@ -108,12 +108,10 @@ namespace CALRIRIX.DictionaryViewer.Grids
             Grid.Refresh();
         }
 
-        private event SingleParamDelegate<int> UnSubscribeFromRowEvent;
+        private event SingleParamDelegate<string> UnSubscribeFromRowEvent;
 
-        private void InstrumentPricingGrid_rowToRemove(int row)
+        private void InstrumentPricingGrid_rowToRemove(string symbol)
         {
-            var symbol = GetInstrumentFromRow(row);
-
             if (symbol != null)
             {
                 // Extra check, since we're locking on the level1Dictionary
@@ -160,12 +158,12 @@ namespace CALRIRIX.DictionaryViewer.Grids
                 // negative-aged after it and is not unsubscribed until it is stamped again; ages
                 // are only compared against a 10 second limit.
                 int secsNow = (int)Math.Floor(DateTime.UtcNow.TimeOfDay.TotalSeconds);
-                List<int> unsubList = new List<int>();
+                List<string> unsubList = new List<string>();
                 lock (_lastRowRenderedSecsLock)
                 {
-                    foreach (KeyValuePair<int, long> kvp in _lastRowRenderedSecs)
+                    foreach (KeyValuePair<string, long> kvp in _lastRowRenderedSecs)
                     {
-                        // A row counts as stale once its Bid cell has not been painted for more
+                        // A symbol counts as stale once its Bid cell has not been painted for more
                         // than 10 seconds, e.g. stamped at 100 and checked at 111; its
                         // subscription is then dropped.
                         if ((secsNow - kvp.Value) > 10)
@@ -178,17 +176,14 @@ namespace CALRIRIX.DictionaryViewer.Grids
 
                 // Candidates are collected under the lock and removed afterwards, because the
                 // dictionary cannot be changed while it is being enumerated.
-                foreach (int row in unsubList)
+                foreach (string symbol in unsubList)
                 {
                     lock (_lastRowRenderedSecsLock)
                     {
-                        _lastRowRenderedSecs.Remove(row);
+                        _lastRowRenderedSecs.Remove(symbol);
                     }
 
-                    // Rows are keyed by display row index, not symbol, so the symbol is looked up
-                    // from the grid at the moment of unsubscribing and may differ from the one
-                    // subscribed if rows have moved.
-                    UnSubscribeFromRowEvent(row);
+                    UnSubscribeFromRowEvent(symbol);
                 }
             }
             catch (Exception ex)
@@ -459,31 +454,28 @@ namespace CALRIRIX.DictionaryViewer.Grids
             {
                 // I don't know why but scrollbars cause resubscription to
                 // prevent grid going blank
-                if (_lastRowRenderedSecs.ContainsKey(e.TableCellIdentity.RowIndex))
+                string symbol = GetInstrumentFromRow(e.TableCellIdentity.RowIndex);
+                if (symbol != null && _lastRowRenderedSecs.ContainsKey(symbol))
                 {
                     // Update existing value
                     lock (_lastRowRenderedSecsLock)
                     {
-                        _lastRowRenderedSecs[e.TableCellIdentity.RowIndex] = (long)Math.Floor(DateTime.UtcNow.TimeOfDay.TotalSeconds);
+                        _lastRowRenderedSecs[symbol] = (long)Math.Floor(DateTime.UtcNow.TimeOfDay.TotalSeconds);
                     }
                 }
-                else
+                else if (symbol != null)
                 {
                     lock (_lastRowRenderedSecsLock)
                     {
-                        _lastRowRenderedSecs.Add(e.TableCellIdentity.RowIndex, (long)Math.Floor(DateTime.UtcNow.TimeOfDay.TotalSeconds));
+                        _lastRowRenderedSecs.Add(symbol, (long)Math.Floor(DateTime.UtcNow.TimeOfDay.TotalSeconds));
                     }
 
-                    string symbol = GetInstrumentFromRow(e.TableCellIdentity.RowIndex);
-                    if (symbol != null)
+                    // A symbol already in _level1Dictionary is not subscribed again, which
+                    // avoids a second AddInterest for the same symbol.
+                    if (!_level1Dictionary.ContainsKey(symbol))
                     {
-                        // A symbol already in _level1Dictionary is not subscribed again, which
-                        // avoids a second AddInterest for the same symbol.
-                        if (!_level1Dictionary.ContainsKey(symbol))
-                        {
-                            _logger.Debug(String.Format("InstrumentPricingGrid: subscribed to: {0}", symbol));
-                            SubscribeToPrices(symbol);
-                        }
+                        _logger.Debug(String.Format("InstrumentPricingGrid: subscribed to: {0}", symbol));
+                        SubscribeToPrices(symbol);
                     }
                 }
             }

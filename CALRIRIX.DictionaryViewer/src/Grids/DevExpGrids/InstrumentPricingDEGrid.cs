@@ -42,10 +42,10 @@ namespace CALRIRIX.DictionaryViewer.Grids.DevExpGrids
         private PriceHandlerL1 _priceHandler;
         private Dictionary<string, PriceUpdateL1> _level1Dictionary = new Dictionary<string,PriceUpdateL1>();
         /// <summary>
-        /// Keyed by grid row handle and holding UTC seconds since midnight, which the pricing timer
-        /// compares against to find rows that have gone off screen.
+        /// Keyed by symbol and holding UTC seconds since midnight, which the pricing timer
+        /// compares against to find instruments that have gone off screen.
         /// </summary>
-        private Dictionary<int, long> _lastRowRenderedSecs;
+        private Dictionary<string, long> _lastRowRenderedSecs;
         private readonly ScaleFactorService _scaleFactorService;
         /// <summary>
         /// Keyed by list index, not row handle, because the ListChanged event that adds entries
@@ -136,19 +136,18 @@ namespace CALRIRIX.DictionaryViewer.Grids.DevExpGrids
         {
             _boundList = new BindingList<T>();
             _rowDictionary = new Dictionary<string, T>();
-            _lastRowRenderedSecs = new Dictionary<int, long>();
+            _lastRowRenderedSecs = new Dictionary<string, long>();
             _updates = new Dictionary<string, PriceUpdateL1>();
             _level1Dictionary = new Dictionary<string, PriceUpdateL1>();
             _priceHandler = new PriceHandlerL1(PriceUpdateCallback);
         }
 
         /// <summary>
-        /// Runs for each stale row handle raised by the pricing timer and drops that row's price
+        /// Runs for each stale instrument raised by the pricing timer and drops its price
         /// interest so hidden rows stop receiving updates.
         /// </summary>
-        private void InstrumentPricingGrid_rowToRemove(int row)
+        private void InstrumentPricingGrid_rowToRemove(string instrument)
         {
-            var instrument = GetInstrumentFromRow(row);
             if (instrument != null)
             {
                 if (_level1Dictionary.ContainsKey(instrument))
@@ -183,14 +182,14 @@ namespace CALRIRIX.DictionaryViewer.Grids.DevExpGrids
                 // Seconds since UTC midnight wrap to zero at midnight, so for a moment after
                 // midnight the difference is negative and no row counts as stale.
                 int utcSeconds = (int)Math.Floor(DateTime.UtcNow.TimeOfDay.TotalSeconds);
-                List<int> keysToRemove = new List<int>();
+                List<string> keysToRemove = new List<string>();
                 lock (_lastRowRenderedSecsLock)
-                    foreach (KeyValuePair<int, long> pair in _lastRowRenderedSecs)
+                    foreach (KeyValuePair<string, long> pair in _lastRowRenderedSecs)
                         if (utcSeconds - pair.Value > 10)
                             keysToRemove.Add(pair.Key);
                 // Each key is removed under the lock but the event fires outside it, so the
                 // unsubscribe handlers never run while the render-time lock is held.
-                foreach (int key in keysToRemove)
+                foreach (string key in keysToRemove)
                 {
                     lock (_lastRowRenderedSecsLock)
                         _lastRowRenderedSecs.Remove(key);
@@ -473,24 +472,21 @@ namespace CALRIRIX.DictionaryViewer.Grids.DevExpGrids
             // recorded once per paint.
             if (e.Column.FieldName == "Bid")
             {
-                if (_lastRowRenderedSecs.ContainsKey(e.RowHandle))
+                string instrument = GetInstrumentFromRow(e.RowHandle);
+                if (instrument != null && _lastRowRenderedSecs.ContainsKey(instrument))
                 {
                     lock (_lastRowRenderedSecsLock)
-                        _lastRowRenderedSecs[e.RowHandle] = (int)Math.Floor(DateTime.UtcNow.TimeOfDay.TotalSeconds);
+                        _lastRowRenderedSecs[instrument] = (int)Math.Floor(DateTime.UtcNow.TimeOfDay.TotalSeconds);
                 }
-                else
+                else if (instrument != null)
                 {
-                    // A row handle seen for the first time subscribes its instrument, unless that
-                    // instrument already has a level 1 entry.
+                    // An instrument seen for the first time is subscribed, unless it already has
+                    // a level 1 entry.
                     lock (_lastRowRenderedSecsLock)
-                        _lastRowRenderedSecs.Add(e.RowHandle, (int)Math.Floor(DateTime.UtcNow.TimeOfDay.TotalSeconds));
-                    string instrument = GetInstrumentFromRow(e.RowHandle);
-                    if (instrument != null)
+                        _lastRowRenderedSecs.Add(instrument, (int)Math.Floor(DateTime.UtcNow.TimeOfDay.TotalSeconds));
+                    if (!_level1Dictionary.ContainsKey(instrument))
                     {
-                        if (!_level1Dictionary.ContainsKey(instrument))
-                        {
-                            SubscribeToPrices(instrument);
-                        }
+                        SubscribeToPrices(instrument);
                     }
                 }
             }
@@ -534,6 +530,6 @@ namespace CALRIRIX.DictionaryViewer.Grids.DevExpGrids
             }
         }
 
-        private event SingleParamDelegate<int> UnSubscribeFromRowEvent;
+        private event SingleParamDelegate<string> UnSubscribeFromRowEvent;
     }
 }
