@@ -551,13 +551,13 @@ public class ClosePosition : UserControl, IMultiTradable, ITradable
             // position.
             _scaleFactor = _closePosition != null ? (decimal)_closePosition.ScaleFactor : 1.0m;
             decimal volume;
-            decimal.TryParse(_closePosition.Quantity, out volume);
+            decimal.TryParse(_closePosition.Quantity, NumberStyles.Number, CultureInfo.InvariantCulture, out volume);
             volume = Math.Abs(volume);
             // The close size may not exceed the combined absolute quantity of all added positions;
             // e.g. positions of -3 and 5 give a maximum of 8.
             numericUpDownVol.Maximum += volume;
 
-            CumVolume = (numericUpDownVol.Value + volume).ToString();
+            CumVolume = (numericUpDownVol.Value + volume).ToString(CultureInfo.InvariantCulture);
 
             Description = translator.GetWord("ClosePosition_ToClose");
             Bid = _closePosition.BidPx;

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
+using System.Globalization;
 using CALRIRIX.Business;
 using CALRIRIX.Business.InstrumentDefinition.InstrumentTypes;
 using CALRIRIX.Business.AccountManagement;
@@ -160,7 +161,7 @@ namespace CALRIRIX.EditPosition
             // A quantity that parses is reformatted with up to 20 significant digits. Otherwise
             // the raw string is shown. With several positions a translated "multiple" word
             // replaces both.
-            if (decimal.TryParse(position.Quantity, out quantity))
+            if (decimal.TryParse(position.Quantity, NumberStyles.Number, CultureInfo.InvariantCulture, out quantity))
             {
                 _view.SummaryPanelPositionSize = _model.Positions.Length > 1 ? Translator.Instance.GetWord("ClosePosition_Multiple") : position.Direction + " " + quantity.ToString("G20");
             }

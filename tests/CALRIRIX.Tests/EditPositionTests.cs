@@ -62,8 +62,8 @@ namespace CALRIRIX.Tests
       return All(root).OfType<T>().Single(c => c.Name == name);
     }
 
-    /// <summary>A new position: a market buy of 3 on ACC002.</summary>
-    private PositionDefinition NewPosition(string symbol)
+    /// <summary>A new position: a market buy of 3 (or the given size) on ACC002.</summary>
+    private PositionDefinition NewPosition(string symbol, decimal size = 3)
     {
       var known = m_positions.Select(p => p.DealID).ToList();
       var instrument = InstrumentDefinitionService.Instance.GetInstrument(symbol);
@@ -71,11 +71,11 @@ namespace CALRIRIX.Tests
       order.AccountProfile = new AccountDefinition("ACC002");
       order.Side = new OrderSide(TradeDirection.Buy);
       order.Type = (OrderType)Business.OrderManager.OrderTypes.ClassFactory.CreateInstance("1", instrument);
-      order.Quantity = 3;
+      order.Quantity = (double)size;
       string orderRef, msg;
       Assert.True(order.TryPlaceOrder(out orderRef, out msg), msg);
       PositionDefinition position = null;
-      Assert.True(WaitFor(() => (position = Positions().FirstOrDefault(p => p.Symbol == symbol && p.OpenSizeDecimal == 3 && !known.Contains(p.DealID))) != null), "no position");
+      Assert.True(WaitFor(() => (position = Positions().FirstOrDefault(p => p.Symbol == symbol && p.OpenSizeDecimal == size && !known.Contains(p.DealID))) != null), "no position");
       return position;
     }
 
@@ -146,6 +146,16 @@ namespace CALRIRIX.Tests
       Proceed(form);
       Assert.True(WaitFor(() => position.OpenSizeDecimal == 2), "size " + position.OpenSizeDecimal);
       Assert.Contains(position, Positions());
+    }
+
+    [Fact]
+    public void FractionalSizeToCloseOnACommaDecimalCultureIsThePositionsSize()
+    {
+      var position = NewPosition("HS.D.VOD.L", 2.5m);
+      Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+      var form = Launch("closeorder", new List<PositionDefinition> { position });
+      Assert.Equal(2.5m, Find<NumericUpDown>(form, "numericUpDownVol").Value);
+      Assert.EndsWith(" 2,5", All(form).OfType<Summary>().Single().PositionSize);
     }
 
     [Fact]
