@@ -38,6 +38,7 @@ namespace CALRIRIX.DictionaryViewer.Views
         private readonly Dictionary<string, bool> _checkBoxStatii;
         private readonly IUserManager _userManager;
         private bool _refreshPending;
+        private bool _betInputDefaults;
         public SearchFilterControl()
             : this(SearchService.Instance,
                    Translator.Instance,
@@ -115,12 +116,13 @@ namespace CALRIRIX.DictionaryViewer.Views
             _instDefsMap.Add(SearchFilterType.FUTURES, new[] { "Future" });
             _instDefsMap.Add(SearchFilterType.IGMTF, new[] { "IGMTF" });
 
-            // Only the designer boxes are here at this point. Each is ticked and announced before
-            // CheckedChanged is wired, so this does not reach AddRemoveDefs; the definition lists
-            // are filled later in SetUpUserInterfaceBasedOnAccountSettings.
+            // Only the designer boxes are here at this point. Each is ticked (unless InitGlobalConfig
+            // left a bet-input user's unticked) and announced before CheckedChanged is wired, so this
+            // does not reach AddRemoveDefs; the definition lists are filled later in
+            // SetUpUserInterfaceBasedOnAccountSettings.
             foreach (CheckBox checkBox in flowLayoutPanelDMA.Controls)
             {
-                checkBox.Checked = true;
+                checkBox.Checked = !_betInputDefaults;
                 _checkBoxes.Add(checkBox);
                 OnSearchFilterChanged(checkBox.Tag.ToString(), checkBox.Checked);
             }
@@ -279,6 +281,7 @@ namespace CALRIRIX.DictionaryViewer.Views
 
             if (!_userManager.IsBetInputUser) return;
 
+            _betInputDefaults = true;
             equitiesCheckBox.Checked = false;
             fxCheckBox.Checked = false;
             CFDCheckBox.Checked = false;
