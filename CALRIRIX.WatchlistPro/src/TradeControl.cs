@@ -553,7 +553,7 @@ namespace CALRIRIX.WatchlistPro
 
             // Active rows are cancelled and not-submitted rows are passed to RemoveRow. Rows in
             // other states are left as they are.
-            foreach (OrderDataRow row in tradeGridControl.SelectedRows)
+            foreach (OrderDataRow row in new List<Row>(tradeGridControl.SelectedRows))
             {
                 orderSummaryStatus = GetSummaryStatus(row.OrderData.GetStatusFromOrder()); 
 
@@ -578,7 +578,7 @@ namespace CALRIRIX.WatchlistPro
             StatusSummary orderSummaryStatus;
 
             // Only not-submitted rows are affected. This runs from the Delete key handler.
-            foreach (OrderDataRow row in tradeGridControl.SelectedRows)
+            foreach (OrderDataRow row in new List<Row>(tradeGridControl.SelectedRows))
             {
                 orderSummaryStatus = GetSummaryStatus(row.OrderData.GetStatusFromOrder()); 
 
@@ -899,12 +899,11 @@ namespace CALRIRIX.WatchlistPro
         }
     
         /// <summary>
-        /// RemoveRow only refreshes the row's status display; the row is not taken out of the grid
-        /// here.
+        /// RemoveRow takes the row out of the grid.
         /// </summary>
         static void RemoveRow(OrderDataRow row)
         {
-            row.ShowOrderStatus();
+            row.Remove();
         }
 
         enum StatusSummary

@@ -104,6 +104,22 @@ namespace CALRIRIX.Tests
       return grid.DataRows.FirstOrDefault(r => (string)Cell(r, "Symbol") == symbol);
     }
 
+    /// <summary>Runs the action on the order list that Send All opens for two basket orders (not yet sent), then closes it.</summary>
+    private static void OnOrderList(FormTradeBasket form, Action<GridControl> action)
+    {
+      var grid = Grid(form);
+      Drop(grid, "BARC.L\t100\t1\tLimit\t\t\tBUY\tACC001\r\nHSBA.L\t50\t1000\tLimit\t\t\tBUY\tACC001");
+      Assert.True(WaitFor(() => grid.DataRows.Count == 2 && grid.DataRows.All(r => Cell(r, "Last") != null)));
+      Click(form, "buttonShowTrading");
+      form.BeginInvoke(new MethodInvoker(() =>
+      {
+        var dialog = Application.OpenForms.OfType<FormTradeControl>().Single();
+        action(Grid(dialog, "tradeGridControl"));
+        dialog.Close();
+      }));
+      Click(form, "buttonSendAll");
+    }
+
     [Fact]
     public void TypedSymbolGetsItsNameAndAMovingLast()
     {
@@ -250,6 +266,27 @@ namespace CALRIRIX.Tests
         }));
         Click(form, "buttonSendAll");
         Assert.Equal(new[] { "BARC.L WORKING", "HSBA.L FILLED", "BARC.L DELETED", "HSBA.L FILLED" }, statuses);
+      }
+      finally
+      {
+        Close(form);
+      }
+    }
+
+    [Fact]
+    public void DeleteTakesTheSelectedOrderOffTheOrderList()
+    {
+      var form = Open();
+      try
+      {
+        var symbols = new List<object>();
+        OnOrderList(form, orders =>
+        {
+          orders.DataRows[0].IsSelected = true;
+          typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(orders, new object[] { new KeyEventArgs(Keys.Delete) });
+          symbols.AddRange(orders.DataRows.Select(r => Cell(r, "columnSymbol")));
+        });
+        Assert.Equal(new object[] { "HSBA.L" }, symbols);
       }
       finally
       {
