@@ -816,10 +816,6 @@ namespace CALRIRIX.WatchlistPro
             if (button == null) return;
 
             var dataRow = e.Cell.ParentRow as OrderDataRow;
-            // SendOrder is cleared before the switch. For a not-submitted row the editor therefore
-            // always shows the unavailable, disabled button. The row is then also skipped by
-            // SendAll, which requires SendOrder.
-            dataRow.SendOrder = false;
 
             switch (GetSummaryStatus(dataRow.OrderData.GetStatusFromOrder()))
             {

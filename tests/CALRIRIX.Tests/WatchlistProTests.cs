@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -287,6 +288,30 @@ namespace CALRIRIX.Tests
           symbols.AddRange(orders.DataRows.Select(r => Cell(r, "columnSymbol")));
         });
         Assert.Equal(new object[] { "HSBA.L" }, symbols);
+      }
+      finally
+      {
+        Close(form);
+      }
+    }
+
+    [Fact]
+    public void ClickOnTheRemoveButtonTakesTheOrderOffTheOrderList()
+    {
+      var form = Open();
+      try
+      {
+        var symbols = new List<object>();
+        OnOrderList(form, orders =>
+        {
+          var cell = orders.DataRows[1].Cells["columnAction"];
+          var at = (from y in Enumerable.Range(0, orders.Height) from x in Enumerable.Range(0, orders.Width)
+                    where orders.GetVisualGridElementAtPoint(new Point(x + 2, y + 2)) == cell select new Point(x + 2, y + 2)).First();
+          Cursor.Position = orders.PointToScreen(at);
+          typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(orders, new object[] { new MouseEventArgs(MouseButtons.Left, 1, at.X, at.Y, 0) });
+          symbols.AddRange(orders.DataRows.Select(r => Cell(r, "columnSymbol")));
+        });
+        Assert.Equal(new object[] { "BARC.L" }, symbols);
       }
       finally
       {
