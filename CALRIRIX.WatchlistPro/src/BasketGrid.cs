@@ -1479,7 +1479,7 @@ namespace CALRIRIX.WatchlistPro
 
             // Font sizes come from the menu items' Tag strings, for example "8.25". A tag that
             // does not parse is ignored.
-            if (float.TryParse(e.ClickedItem.Tag.ToString(), out newFontSize))
+            if (float.TryParse(e.ClickedItem.Tag.ToString(), NumberStyles.Float, CultureInfo.InvariantCulture, out newFontSize))
                 FontSize = newFontSize;
         }
         

@@ -405,7 +405,7 @@ namespace CALRIRIX.WatchlistPro
 
             // The Tag values of the font size items are point sizes parsed as floats, for example
             // "8.25". A Tag that does not parse leaves the size unchanged.
-            if (float.TryParse(e.ClickedItem.Tag.ToString(), out f))
+            if (float.TryParse(e.ClickedItem.Tag.ToString(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out f))
                 FontSize = f;
         }
 

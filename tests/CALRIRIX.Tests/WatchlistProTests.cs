@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -315,6 +316,35 @@ namespace CALRIRIX.Tests
       }
       finally
       {
+        Close(form);
+      }
+    }
+
+    [Fact]
+    public void NormalFontSizeIsEightPointTwoFiveWhereTheDecimalSeparatorIsAComma()
+    {
+      var form = Open();
+      var culture = Thread.CurrentThread.CurrentCulture;
+      try
+      {
+        var basket = (BasketGrid)Grid(form).Parent;
+        Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+        ((ToolStripMenuItem)Grid(form).ContextMenuStrip.Items["miFontSize"]).DropDownItems["miFontSizeNormal"].PerformClick();
+        Thread.CurrentThread.CurrentCulture = culture;
+        Assert.Equal(8.25f, basket.FontSize);
+        var sizes = new List<float>();
+        OnOrderList(form, orders =>
+        {
+          Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+          ((ToolStripMenuItem)orders.ContextMenuStrip.Items["miFontSize"]).DropDownItems["miFontSizeNormal"].PerformClick();
+          Thread.CurrentThread.CurrentCulture = culture;
+          sizes.Add(((TradeControl)orders.Parent).FontSize);
+        });
+        Assert.Equal(new[] { 8.25f }, sizes);
+      }
+      finally
+      {
+        Thread.CurrentThread.CurrentCulture = culture;
         Close(form);
       }
     }
