@@ -265,7 +265,7 @@ namespace L2AutoTrade
             }
             else
             {
-                _socketHost.SendMessage(new OrderErrorMsg(null, "Order sending failed.", e.Value.Message), e.Value.ClientID);
+                _socketHost?.SendMessage(new OrderErrorMsg(null, "Order sending failed.", e.Value.Message), e.Value.ClientID);
             }
         }
 
@@ -545,7 +545,7 @@ namespace L2AutoTrade
                 case ConnectionStatus.CONNECTED:
                     // A new connection is only counted once it answers the client-type request
                     // with type 0.
-                    _socketHost.SendMessage(new RequestClientTypeMsg());
+                    _socketHost?.SendMessage(new RequestClientTypeMsg());
                     break;
                 case ConnectionStatus.DISCONNECTED:
                     lock (_connectedClients) _connectedClients.Remove(e.ClientID);
@@ -800,7 +800,7 @@ namespace L2AutoTrade
                     }
                     else
                     {
-                        _socketHost.SendMessage(new CancelOrderResponseMsg(cancelOrder.ActiveCell, "Order ref does not exist"), cancelOrder.ClientID);
+                        _socketHost?.SendMessage(new CancelOrderResponseMsg(cancelOrder.ActiveCell, "Order ref does not exist"), cancelOrder.ClientID);
                         return;
                     }
                 }
@@ -824,7 +824,7 @@ namespace L2AutoTrade
                         trackedOrder.CancelIssued = true;
                     }
 
-                    _socketHost.SendMessage(new CancelOrderResponseMsg(cancelOrder.ActiveCell, string.Format("CALRIRIX order '{0}' cancelled.", orderRef)), cancelOrder.ClientID);
+                    _socketHost?.SendMessage(new CancelOrderResponseMsg(cancelOrder.ActiveCell, string.Format("CALRIRIX order '{0}' cancelled.", orderRef)), cancelOrder.ClientID);
                 }
                 else
                 {
@@ -832,7 +832,7 @@ namespace L2AutoTrade
 
                     if (cancelIssuedBeforeToday)
                     {
-                        _socketHost.SendMessage(new CancelOrderResponseMsg(cancelOrder.ActiveCell, string.Format("A cancel request for order {0} has previously been sent", orderRef)), cancelOrder.ClientID);
+                        _socketHost?.SendMessage(new CancelOrderResponseMsg(cancelOrder.ActiveCell, string.Format("A cancel request for order {0} has previously been sent", orderRef)), cancelOrder.ClientID);
                     }
                     else
                     {
@@ -845,7 +845,7 @@ namespace L2AutoTrade
                             case "8": msg = string.Format("Order {0} has been rejected. Please refer to the Trade Book.", orderRef); break;
                             default: msg = string.Format("Order {0} has an incompatible status: {1}.", orderRef, FixOrderStatusValues.GetName(ordStatus)); break;
                         }
-                        _socketHost.SendMessage(new CancelOrderResponseMsg(cancelOrder.ActiveCell, msg), cancelOrder.ClientID);
+                        _socketHost?.SendMessage(new CancelOrderResponseMsg(cancelOrder.ActiveCell, msg), cancelOrder.ClientID);
                     }
                 }
             }
@@ -955,17 +955,17 @@ namespace L2AutoTrade
                     if (baseOrder != null)
                     {
                         var orderAvgPrice = baseOrder.AveragePriceAsString;
-                        _socketHost.SendMessage(new GeneralMsg(order.ActiveCell, string.Format("The avg price of order '{0}' is {1}", order.OrderRef, orderAvgPrice)), order.ClientID);
+                        _socketHost?.SendMessage(new GeneralMsg(order.ActiveCell, string.Format("The avg price of order '{0}' is {1}", order.OrderRef, orderAvgPrice)), order.ClientID);
                     }
                     else
                     {
-                        _socketHost.SendMessage(new GeneralMsg(order.ActiveCell, string.Format("The order '{0}' does not exist", order.OrderRef)), order.ClientID);
+                        _socketHost?.SendMessage(new GeneralMsg(order.ActiveCell, string.Format("The order '{0}' does not exist", order.OrderRef)), order.ClientID);
                     }
                     return;
                 }
                 
                 var orderAvgPriceTicks = trackedOrder.OrderAvgPrice;
-                _socketHost.SendMessage(new OrderAvgPriceMsg(order.ActiveCell, order.OrderRef, orderAvgPriceTicks), order.ClientID);
+                _socketHost?.SendMessage(new OrderAvgPriceMsg(order.ActiveCell, order.OrderRef, orderAvgPriceTicks), order.ClientID);
             }
         }
 
@@ -982,17 +982,17 @@ namespace L2AutoTrade
                     if (baseOrder != null)
                     {
                         var orderSizeLeft = baseOrder.SizeLeftAsString;
-                        _socketHost.SendMessage(new GeneralMsg(order.ActiveCell, string.Format("The size left of the order '{0}' is {1}", order.OrderRef, orderSizeLeft)), order.ClientID);
+                        _socketHost?.SendMessage(new GeneralMsg(order.ActiveCell, string.Format("The size left of the order '{0}' is {1}", order.OrderRef, orderSizeLeft)), order.ClientID);
                     }
                     else
                     {
-                        _socketHost.SendMessage(new GeneralMsg(order.ActiveCell, string.Format("The order '{0}' does not exist", order.OrderRef)), order.ClientID);
+                        _socketHost?.SendMessage(new GeneralMsg(order.ActiveCell, string.Format("The order '{0}' does not exist", order.OrderRef)), order.ClientID);
                     }
                     return;
                 }
 
                 var orderSizeLeftTicks = trackedOrder.OrderSizeLeft;
-                _socketHost.SendMessage(new OrderSizeLeftMsg(order.ActiveCell, order.OrderRef, orderSizeLeftTicks), order.ClientID);
+                _socketHost?.SendMessage(new OrderSizeLeftMsg(order.ActiveCell, order.OrderRef, orderSizeLeftTicks), order.ClientID);
             }
         }
 
@@ -1009,17 +1009,17 @@ namespace L2AutoTrade
                     if (baseOrder != null)
                     {
                         var orderSizeFilled = baseOrder.SizeFilledAsString;
-                        _socketHost.SendMessage(new GeneralMsg(order.ActiveCell, string.Format("The filled size of the order '{0}' is {1}", order.OrderRef, orderSizeFilled)), order.ClientID);
+                        _socketHost?.SendMessage(new GeneralMsg(order.ActiveCell, string.Format("The filled size of the order '{0}' is {1}", order.OrderRef, orderSizeFilled)), order.ClientID);
                     }
                     else
                     {
-                        _socketHost.SendMessage(new GeneralMsg(order.ActiveCell, string.Format("The order '{0}' does not exist", order.OrderRef)), order.ClientID);
+                        _socketHost?.SendMessage(new GeneralMsg(order.ActiveCell, string.Format("The order '{0}' does not exist", order.OrderRef)), order.ClientID);
                     }
                     return;
                 }
 
                 var orderSizeFilledTicks = trackedOrder.OrderSizeFilled;
-                _socketHost.SendMessage(new OrderSizeFilledMsg(order.ActiveCell, order.OrderRef, orderSizeFilledTicks), order.ClientID);
+                _socketHost?.SendMessage(new OrderSizeFilledMsg(order.ActiveCell, order.OrderRef, orderSizeFilledTicks), order.ClientID);
             }
         }
 
@@ -1051,18 +1051,18 @@ namespace L2AutoTrade
                         baseOrder.OrderUpdateEvent += OnOrderStatusDynUpdate;
 
                         _logger.Debug("Sending order status update to Excel. OrderRef={0}, Status={1}", order.OrderRef, baseOrder.StatusName);
-                        _socketHost.SendMessage(new DynOrderStatusUpdateMsg(order.OrderRef, baseOrder.StatusCode, baseOrder.StatusName));
+                        _socketHost?.SendMessage(new DynOrderStatusUpdateMsg(order.OrderRef, baseOrder.StatusCode, baseOrder.StatusName));
                     }
                     else
                     {
                         _logger.Debug("Sending order status update to Excel. OrderRef={0}, Status=<could not be obtained>", order.OrderRef);
-                        _socketHost.SendMessage(new DynOrderStatusUpdateMsg(order.OrderRef, null, null));
+                        _socketHost?.SendMessage(new DynOrderStatusUpdateMsg(order.OrderRef, null, null));
                     }
                 }
                 else
                 {
                     _logger.Debug("Sending order status update to Excel. OrderRef={0}, Status={1}", order.OrderRef, trackedOrder.OrderStatusCode);
-                    _socketHost.SendMessage(new DynOrderStatusUpdateMsg(order.OrderRef, trackedOrder.OrderStatusCode, trackedOrder.OrderStatusName));
+                    _socketHost?.SendMessage(new DynOrderStatusUpdateMsg(order.OrderRef, trackedOrder.OrderStatusCode, trackedOrder.OrderStatusName));
                 }
             }
         }
@@ -1189,7 +1189,7 @@ namespace L2AutoTrade
                     {
                         string msg = string.Format("[{0}][{1}]\n{2}\n", CellAddressTranls.ExtractCellNoDollar(portableMessage.ActiveCell), portableMessage.ToFormula(), ex.Message);
                         _parent._errorMsgQ.Enqueue(new ErrorMsgQueue.ErrorMsgItem(msg, packet.ClientID));
-                        _parent._socketHost.SendMessage(new GeneralMsg(portableMessage.ActiveCell, "Order sending failed."), packet.ClientID);
+                        _parent._socketHost?.SendMessage(new GeneralMsg(portableMessage.ActiveCell, "Order sending failed."), packet.ClientID);
                     }
                 }
                 finally
@@ -1709,7 +1709,7 @@ namespace L2AutoTrade
 
             if (!order.IsValid)
             {
-                _socketHost.SendMessage(new OrderPlacementResultMsg(orderValue.ActiveCell, null, "Order sending failed."), orderValue.ClientID);
+                _socketHost?.SendMessage(new OrderPlacementResultMsg(orderValue.ActiveCell, null, "Order sending failed."), orderValue.ClientID);
                 errorMsg = "Invalid order " + order;
                 return false;
             }
@@ -1733,7 +1733,7 @@ namespace L2AutoTrade
                 this.BeginInvoke(setOrderRefInGrid);
 
                 _logger.Info("Sending Order Ref '{0}' to Excel", orderRef);
-                _socketHost.SendMessage(new OrderPlacementResultMsg(orderValue.ActiveCell, orderRef, string.Format("{0}", orderRef)), orderValue.ClientID);
+                _socketHost?.SendMessage(new OrderPlacementResultMsg(orderValue.ActiveCell, orderRef, string.Format("{0}", orderRef)), orderValue.ClientID);
 
                 BaseOrder baseOrder = order.BaseOrder as BaseOrder;
                 if (baseOrder != null)
@@ -1762,11 +1762,11 @@ namespace L2AutoTrade
                 _logger.Info("Placing of order '{0}' failed with msg: {1}", orderValue, msg);
                 if (string.IsNullOrEmpty(orderRef))
                 {
-                    _socketHost.SendMessage(new OrderPlacementResultMsg(orderValue.ActiveCell, null, string.Format("Order {0} rejected, please refer to the CALRIRIX Tradebook for more information.", orderRef)), orderValue.ClientID);
+                    _socketHost?.SendMessage(new OrderPlacementResultMsg(orderValue.ActiveCell, null, string.Format("Order {0} rejected, please refer to the CALRIRIX Tradebook for more information.", orderRef)), orderValue.ClientID);
                 }
                 else
                 {
-                    _socketHost.SendMessage(new OrderPlacementResultMsg(orderValue.ActiveCell, null, string.Format("{0} Rejected, please refer to the CALRIRIX Tradebook for more information.", orderRef)), orderValue.ClientID);
+                    _socketHost?.SendMessage(new OrderPlacementResultMsg(orderValue.ActiveCell, null, string.Format("{0} Rejected, please refer to the CALRIRIX Tradebook for more information.", orderRef)), orderValue.ClientID);
                 }
             }
 
@@ -1836,12 +1836,12 @@ namespace L2AutoTrade
                 // Both branches send the same message. Only the non-rejected branch also logs it.
                 if (ordStatusCode == "8")
                 {
-                    _socketHost.SendMessage(new DynOrderStatusUpdateMsg(orderRef, ordStatusCode, ordStatusName));
+                    _socketHost?.SendMessage(new DynOrderStatusUpdateMsg(orderRef, ordStatusCode, ordStatusName));
                 }
                 else
                 {
                     _logger.Debug("OnOrderStatusDynUpdate Order Ref={0}, Status={1}", orderRef, ordStatusName);
-                    _socketHost.SendMessage(new DynOrderStatusUpdateMsg(orderRef, ordStatusCode, ordStatusName));
+                    _socketHost?.SendMessage(new DynOrderStatusUpdateMsg(orderRef, ordStatusCode, ordStatusName));
                 }
             }
             catch (Exception ex)

@@ -74,7 +74,7 @@ namespace CALRIRIX.Tests
       {
         foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
         {
-          var answer = form.GetType().Name.Contains("MessageBox") ? form.Controls.OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == button) : null;
+          var answer = form.GetType().Name.Contains("Message") ? form.Controls.OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == button) : null;
           if (answer == null)
             continue;
           timer.Stop();
@@ -248,6 +248,34 @@ namespace CALRIRIX.Tests
       while (Value(push, "StatusCode") != "2");
       Assert.Equal(orderRef, Value(push, "OrderRef"));
       Assert.Equal("FILLED", Value(push, "StatusName"));
+    }
+
+    [Fact]
+    public void AnOrderPlacedWhileDisconnectedStillPushesItsStatusAfterReconnecting()
+    {
+      var form = Open();
+      Connect(form);
+      Send(Order("BP.L", "2", 1, "$H$8"));
+      Assert.True(WaitFor(() => Rows(form, "TopGrid").Length == 1), "not pending");
+      var ok = Answer("OK");
+      Field<ToolStripMenuItem>(form, "m_disconnectToolStripItemDisconnect").PerformClick();
+      Assert.Equal("Excel connection error", ok());
+
+      Field<GridGroupingControl>(form, "_gridPendingOrders").Table.SelectedRecords.Add(Rows(form, "TopGrid")[0].GetRecord());
+      Answer("Yes");
+      Field<ToolStripMenuItem>(form, "m_sendToOSToolStripMenuItem").PerformClick();
+      Assert.True(WaitFor(() => Rows(form, "BottomGrid").Length == 1), "not in history");
+      string orderRef = ((L2AutoTradeCommn.OrderValue)((DataRowView)Rows(form, "BottomGrid")[0].GetData())["OrderValue"]).OrderRef;
+      Assert.True(WaitFor(() => TradeBook.Instance.Repository.GetOrder(orderRef)?.StatusCode == "0"), "not working");
+
+      Field<ToolStripMenuItem>(form, "m_connToolStripItemConnect").PerformClick();
+      Connect(form);
+      Send("CancelOrderID\tOrderRef=" + orderRef + "\tActiveCell=$H$9");
+      string push;
+      do
+        push = Receive("DynOrderStatusUpdateMsg");
+      while (Value(push, "StatusCode") != "4");
+      Assert.Equal(orderRef, Value(push, "OrderRef"));
     }
 
     [Fact]
