@@ -468,7 +468,7 @@ namespace L2AutoTrade
             if (InvokeRequired)
             {
                 MethodInvoker invoker = () => this.SetConnStatusIndicatorCore(icon, text);
-                Invoke(invoker);
+                BeginInvoke(invoker);
             }
             else
             {

@@ -100,8 +100,8 @@ namespace CALRIRIX.Tests
       WaitFor(() => form.IsDisposed, 5000);
     }
 
-    /// <summary>Connects like the add-in and answers the window's client-type request.</summary>
-    private void Connect(AutoTradeForm form)
+    /// <summary>Connects like the add-in and answers the window's client-type request (and waits to be counted).</summary>
+    private void Connect(AutoTradeForm form, bool counted = true)
     {
       m_client = new TcpClient();
       m_client.Connect(IPAddress.Loopback, m_port);
@@ -127,7 +127,8 @@ namespace CALRIRIX.Tests
         {
         }
       }) { IsBackground = true }.Start();
-      Assert.True(WaitFor(() => Field<TextBox>(form, "_connectionStatusTb").Text == "Connected: 1 client(s)"), "not connected");
+      if (counted)
+        Assert.True(WaitFor(() => Field<TextBox>(form, "_connectionStatusTb").Text == "Connected: 1 client(s)"), "not connected");
     }
 
     private void Send(string line)
@@ -276,6 +277,24 @@ namespace CALRIRIX.Tests
         push = Receive("DynOrderStatusUpdateMsg");
       while (Value(push, "StatusCode") != "4");
       Assert.Equal(orderRef, Value(push, "OrderRef"));
+    }
+
+    [Fact]
+    public void DisconnectWhileAClientIsBeingCountedDoesNotWaitForTheCount()
+    {
+      var form = Open();
+      var clients = Field<object>(form, "_connectedClients");
+      Monitor.Enter(clients);
+      Connect(form, false);
+      WaitFor(() => false, 1000);
+      Monitor.Exit(clients);
+      // the window's thread is busy while the count goes on; Disconnect then takes the clients
+      Thread.Sleep(500);
+      Assert.True(Monitor.TryEnter(clients, 1000), "the count holds the clients until the window is free");
+      Monitor.Exit(clients);
+      var ok = Answer("OK");
+      Field<ToolStripMenuItem>(form, "m_disconnectToolStripItemDisconnect").PerformClick();
+      Assert.Equal("Excel connection error", ok());
     }
 
     [Fact]
