@@ -13,6 +13,7 @@ using CALRIRIX.Trigger;
 using CALRIRIX.Trigger.Trigger2;
 using Xunit;
 using static CALRIRIX.Tests.Ui;
+using Logger = CALRIRIX.GeneralFunctionLibrary.Logger.Logger;
 
 namespace CALRIRIX.Tests
 {
@@ -108,6 +109,33 @@ namespace CALRIRIX.Tests
       m_page.Show();
       var shown = Rows().ToDictionary(r => r.Symbol, Last);
       Assert.True(WaitFor(() => Rows().All(r => Last(r) != shown[r.Symbol])), "Last does not move again");
+    }
+
+    [Fact]
+    public void APassThatFailsEachTimeIsTriedAgainOnlyAfterThePause()
+    {
+      var queue = (Dictionary<string, CALRIRIX.Business.Pricing.L1.PriceUpdateL1>)typeof(TriggerControl)
+        .GetField("_queueOfPrices", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(m_board);
+      var locker = typeof(TriggerControl).GetField("_priceLocker", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(m_board);
+      string log = Logger.LogFile;
+      Logger.LogFile = Path.Combine(m_dir, "test.log");
+      try
+      {
+        // sorted on Last, a pass redraws nothing before it fails
+        var last = m_board.GetVisibleColumns().Single(c => c.Name == "Last");
+        Mouse("OnMouseClick", new Point(last.Offset + last.Width / 2, RowData.HeaderRowHeight / 2), 1);
+        // a price of a symbol without a row fails each pass
+        lock (locker)
+          queue["NOROW.L"] = new CALRIRIX.Business.Pricing.L1.PriceUpdateL1("NOROW.L", null, null);
+        WaitFor(() => false, 1000);
+        lock (locker)
+          queue.Remove("NOROW.L");
+      }
+      finally
+      {
+        Logger.LogFile = log;
+      }
+      Assert.InRange(File.ReadAllLines(Path.Combine(m_dir, "test.log")).Count(l => l.Contains("pricing thread")), 1, 8);
     }
 
     [Fact]

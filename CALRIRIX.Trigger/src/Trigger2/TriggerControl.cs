@@ -453,6 +453,7 @@ namespace CALRIRIX.Trigger.Trigger2
                 catch (Exception ex)
                 {
                     Logger.LogError("Error in TriggerPage pricing thread: " + ex.Message);
+                    Thread.Sleep(PricingThreadSleepTimeMs);
                 }
             }
         }
