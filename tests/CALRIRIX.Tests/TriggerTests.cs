@@ -109,6 +109,11 @@ namespace CALRIRIX.Tests
       m_page.Show();
       var shown = Rows().ToDictionary(r => r.Symbol, Last);
       Assert.True(WaitFor(() => Rows().All(r => Last(r) != shown[r.Symbol])), "Last does not move again");
+      // taken again for the same fields: only updates that change one of them
+      var handler = typeof(TriggerControl).GetField("_priceHandlerL1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(m_board);
+      var fields = (Dictionary<string, CALRIRIX.GeneralFunctionLibrary.Fid.FidTag[]>)handler.GetType()
+        .GetField("m_interests", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(handler);
+      Assert.Equal(3, fields.Count(f => f.Value != null));
     }
 
     [Fact]

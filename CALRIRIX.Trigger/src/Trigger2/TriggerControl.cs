@@ -203,9 +203,7 @@ namespace CALRIRIX.Trigger.Trigger2
                         }
                         else
                         {
-                            // FieldsToSubscribeTo is not passed when resubscribing, unlike the
-                            // first subscription in ProcessInstrument.
-                            _priceHandlerL1.AddInterest(rowData.Instrument.Symbol, rowData.Instrument.SymbolSfx);
+                            _priceHandlerL1.AddInterest(rowData.Instrument.Symbol, rowData.Instrument.SymbolSfx, FieldsToSubscribeTo);
                         }
                     }
                 }
