@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.Threading;
 using System.Windows.Forms;
 using CALRIRIX.Business;
@@ -405,7 +406,7 @@ namespace CALRIRIX.WatchlistPro
 
             // The Tag values of the font size items are point sizes parsed as floats, for example
             // "8.25". A Tag that does not parse leaves the size unchanged.
-            if (float.TryParse(e.ClickedItem.Tag.ToString(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out f))
+            if (float.TryParse(e.ClickedItem.Tag.ToString(), NumberStyles.Float, CultureInfo.InvariantCulture, out f))
                 FontSize = f;
         }
 
